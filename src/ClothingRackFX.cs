@@ -1,0 +1,78 @@
+using UnityEngine;
+
+//-----------------------------------------------------------------------------
+[AddComponentMenu("Scripts/FX/ClothingRackFX")]
+public class ClothingRackFX : MonoBehaviour
+{
+	public GameObject	fxPrefab;
+	public float		zOffset = -1.0f;
+	public float		particleScale = 1.0f;
+	public float		heightScale = 1.5f;
+	public float		widthScale = 1.0f;
+	
+	public bool			emit = false;
+	private ParticleEmitter mEmitter;
+	/// <summary>
+	/// One particle per 1/15 second at most, and never more than one per frame.
+	/// </summary>
+	private float		mParticlesPerSecond = 15.0f;
+	private float		mLastEmitTime = 0.0f;
+	private float		mSecondsSinceStart = 0.0f;
+	
+	void Start()
+	{
+		if (fxPrefab != null)
+		{
+			GameObject gameObject = Instantiate(fxPrefab) as GameObject;
+			
+			if (gameObject != null)
+			{
+				// add it as a child of the widget gameObject
+				Tools.ChangeParent(gameObject, this.gameObject, true);
+				
+				mEmitter = gameObject.GetComponentInChildren<ParticleEmitter>();
+				if (mEmitter != null)
+				{
+					// The prefab's sizes are scaled once. Automatic emission is turned off so only
+					// the timed Emit calls below produce particles.
+					mEmitter.minSize *= particleScale;
+					mEmitter.maxSize *= particleScale;
+					mEmitter.emit = false;
+				}
+			}
+		}
+	}
+	
+	void Update()
+	{
+		mSecondsSinceStart += Time.deltaTime;
+		
+		if (mEmitter != null && emit && mParticlesPerSecond > 0.0f)
+		{
+			// emit particles at every interval
+			float secondsPerParticle = 1.0f / mParticlesPerSecond;
+			float secondsSinceLastEmit = mSecondsSinceStart - mLastEmitTime;
+			
+			if (secondsSinceLastEmit > secondsPerParticle)
+			{
+				// particle system on local space, so just pick some x/y values randomly in texture coords across button
+				float x = Random.Range(0.0f, 1.0f);
+				// x and y replace the local position, picking a point in a unit square from 0..1
+				// by -1..0. z keeps the local z offset by zOffset.
+				float y = Random.Range(-1.0f, 0.0f);
+				
+				Vector3 localPoint = this.transform.localPosition;
+				localPoint.x = x;
+				localPoint.y = y;
+				localPoint.z += this.zOffset;
+				Vector3 emitPoint = this.transform.TransformPoint(localPoint);
+				
+				// emit it!
+				mEmitter.transform.position = emitPoint;
+				mEmitter.Emit(1);
+				
+				mLastEmitTime = mSecondsSinceStart;
+			}
+		}
+	}
+}

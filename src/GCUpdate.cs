@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GCUpdate : MonoBehaviour {
+
+	void LateUpdate ()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LanvoNoButton : MonoBehaviour
+{
+	public void OnClick()
+	{
+		LanvoNoNetwork.StartLanvoNoUI();
+	}
+}

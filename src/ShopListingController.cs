@@ -1,0 +1,466 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Lists the stores of one district in two rows of cells: VIP first, then the salon for
+/// QuartierLatin, then that district's stores sorted by unlock level, with the café placed at index
+/// 3.
+/// </summary>
+[AddComponentMenu("Scripts/UI/Shop Listings Controller")]
+public class ShopListingController : MenuController
+{
+	public enum ShopListTab
+	{
+		QuartierLatin = 0,
+		AvenueMontaigne = 1,
+		LeMarais = 2
+	}
+
+	public UISlidingWindow slideWindow;
+
+	public GameObject shopItemPrefab;
+
+	public BoxCollider quartierLatinBtn;
+
+	public BoxCollider avenueMontaigneBtn;
+
+	public BoxCollider leMaraisBtn;
+
+	public ShopListTab tab;
+
+	private ShopListTab mTab;
+
+	public UIRadioButton[] radiobuttons;
+
+	public UIRadioButton selectedRadioBtn;
+
+	public UIRadioButton currentSelectedRadioBtn;
+
+	private List<ShopListItem> mListStores = new List<ShopListItem>();
+
+	public GameObject shopItemsRow1;
+
+	public GameObject shopItemsRow2;
+
+	public GridOfStores grid;
+
+	public Camera scrollListCamera;
+
+	public GameObject scrollList;
+
+	public int mCellSpacing;
+
+	private bool refresh;
+
+	private bool mGridIsShowing = true;
+
+	private bool mIphoneMode;
+
+	private bool mIsOpen;
+
+	public bool supressVIPStoreHighlight;
+
+	private int mShopsPerRow = 4;
+
+	private static ShopListingController sInstance = null;
+
+	/// <summary>
+	/// Created on first access from a resource far below the view and parented under "New Menu";
+	/// stays null if the resource cannot be instantiated.
+	/// </summary>
+	public static ShopListingController Instance
+	{
+		get
+		{
+			if (sInstance == null)
+			{
+				UnityEngine.Object original = Resources.Load("GUI/NEW_ShopListings");
+				GameObject gameObject = UnityEngine.Object.Instantiate(original, new Vector3(0f, -2000f, 0f), Quaternion.AngleAxis(0f, Vector3.zero)) as GameObject;
+				if (gameObject != null)
+				{
+					sInstance = gameObject.GetComponent<ShopListingController>();
+					gameObject.name = "NEW_ShopListings";
+					Tools.ChangeParent(gameObject, GameObject.Find("New Menu"), true);
+				}
+			}
+			return sInstance;
+		}
+	}
+
+	public bool isOpen()
+	{
+		return mIsOpen;
+	}
+
+	private void Awake()
+	{
+		mIphoneMode = Tools.IsIPhoneDevice();
+		if (!mIphoneMode && (bool)grid)
+		{
+			grid.enabled = false;
+		}
+	}
+
+	private void Update()
+	{
+		if (mIphoneMode)
+		{
+			// Squared distance to activePos at most 0.25, i.e. within 0.5 units, means the
+			// slide-in has finished and the scroll grid can be shown.
+			if (!mGridIsShowing && slideWindow != null && (slideWindow.transform.localPosition.x - slideWindow.activePos.x) * (slideWindow.transform.localPosition.x - slideWindow.activePos.x) + (slideWindow.transform.localPosition.y - slideWindow.activePos.y) * (slideWindow.transform.localPosition.y - slideWindow.activePos.y) <= 0.25f)
+			{
+				if ((bool)scrollList)
+				{
+					scrollList.SetActiveRecursively(true);
+				}
+				if ((bool)grid)
+				{
+					grid.enabled = true;
+				}
+				mGridIsShowing = true;
+			}
+			if (mIsOpen && (bool)PopUpManager.Instance)
+			{
+				if (PopUpManager.Instance.Active())
+				{
+					// The scroll camera is switched off while any popup is active, so the list
+					// does not draw over it.
+					scrollListCamera.gameObject.active = false;
+				}
+				else
+				{
+					scrollListCamera.gameObject.active = true;
+				}
+			}
+		}
+		if (currentSelectedRadioBtn != selectedRadioBtn)
+		{
+			UIRadioButton[] array = radiobuttons;
+			foreach (UIRadioButton uIRadioButton in array)
+			{
+				if (uIRadioButton != selectedRadioBtn)
+				{
+					uIRadioButton.selected = false;
+					currentSelectedRadioBtn = selectedRadioBtn;
+				}
+			}
+		}
+		bool flag = false;
+		// A tab change forces a rebuild; flag keeps the gambling tutorial from advancing on a tab
+		// switch, so only Show-triggered refreshes advance it.
+		if (mTab != tab)
+		{
+			mTab = tab;
+			refresh = true;
+			flag = true;
+		}
+		if (refresh && shopItemPrefab != null)
+		{
+			RefreshList();
+			refresh = false;
+			if ((bool)TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !Tools.IsIPhoneDevice() && !flag)
+			{
+				TutorialManager.Instance.ExecuteNextTutorialStage();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Ascending unlock level; levels are small, so the subtraction cannot overflow.
+	/// </summary>
+	private static int SortStoreByLevel(StoreID a, StoreID b)
+	{
+		return a.unlockLevel - b.unlockLevel;
+	}
+
+	public void Cheat()
+	{
+		refresh = true;
+	}
+
+	public override void Show()
+	{
+		mIsOpen = true;
+		if (mIphoneMode)
+		{
+			mGridIsShowing = false;
+			if ((bool)grid)
+			{
+				grid.refresh = true;
+			}
+			if ((bool)scrollListCamera)
+			{
+				scrollListCamera.enabled = true;
+			}
+		}
+		refresh = true;
+		base.gameObject.SendMessage("OnState", 1, SendMessageOptions.DontRequireReceiver);
+		base.Show();
+	}
+
+	public override void Hide()
+	{
+		supressVIPStoreHighlight = false;
+		mIsOpen = false;
+		if (mIphoneMode)
+		{
+			if ((bool)grid)
+			{
+				grid.enabled = false;
+			}
+			if ((bool)scrollListCamera)
+			{
+				scrollListCamera.enabled = false;
+			}
+			if ((bool)scrollList)
+			{
+				scrollList.SetActiveRecursively(false);
+			}
+		}
+		// Items are destroyed on every hide, so each Show rebuilds them from the prefab.
+		ClearList();
+		base.gameObject.SendMessage("OnState", 0, SendMessageOptions.DontRequireReceiver);
+		base.Hide();
+	}
+
+	private void ClearList()
+	{
+		foreach (ShopListItem mListStore in mListStores)
+		{
+			UnityEngine.Object.DestroyImmediate(mListStore.gameObject);
+		}
+		mListStores.Clear();
+		if (!Tools.IsHighEndDevice())
+		{
+			Resources.UnloadUnusedAssets();
+		}
+	}
+
+	private void RefreshList()
+	{
+		if (mIphoneMode)
+		{
+			if ((bool)grid)
+			{
+				grid.refresh = true;
+			}
+			return;
+		}
+		// Disables every UIMouse under the controller on each non-iPhone rebuild.
+		UIMouse[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIMouse>(true);
+		UIMouse[] array = componentsInChildren;
+		foreach (UIMouse uIMouse in array)
+		{
+			if ((bool)uIMouse)
+			{
+				uIMouse.enabled = false;
+			}
+		}
+		StoreID.StoreLocation storeLocation = StoreID.StoreLocation.QuartierLatin;
+		switch (mTab)
+		{
+		case ShopListTab.AvenueMontaigne:
+			storeLocation = StoreID.StoreLocation.AvenueMontaigne;
+			break;
+		case ShopListTab.LeMarais:
+			storeLocation = StoreID.StoreLocation.LeMarais;
+			break;
+		}
+		int num = 0;
+		int num2 = 0;
+		GameObject original = null;
+		// Cells are reused by index when mListStores already holds one, otherwise a new one is
+		// instantiated; num2 is that index and num counts cells parented to a row.
+		original = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
+		if ((bool)original)
+		{
+			if (shopItemsRow1 != null)
+			{
+				num++;
+				original.transform.parent = shopItemsRow1.transform;
+			}
+			original.transform.localScale = Vector3.one;
+			original.transform.localPosition = Vector3.zero;
+			original.transform.localPosition += new Vector3(0f, 0f, -10f);
+			ShopListItem component = original.GetComponent<ShopListItem>();
+			if ((bool)component)
+			{
+				component.SetVIPStore();
+			}
+			if (mListStores.Count < num2 + 1)
+			{
+				mListStores.Add(component);
+			}
+			num2++;
+		}
+
+		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
+		{
+			GameObject original2 = null;
+			original2 = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
+			if ((bool)original2)
+			{
+				if (shopItemsRow1 != null)
+				{
+					num++;
+					original2.transform.parent = shopItemsRow1.transform;
+				}
+				original2.transform.localScale = Vector3.one;
+				original2.transform.localPosition = Vector3.zero;
+				original2.transform.localPosition += new Vector3(0f, 0f, -10f);
+				ShopListItem component2 = original2.GetComponent<ShopListItem>();
+				if ((bool)component2)
+				{
+					component2.SetSalon();
+				}
+				if (mListStores.Count < num2 + 1)
+				{
+					mListStores.Add(component2);
+				}
+				num2++;
+			}
+		}
+		List<StoreID> list = new List<StoreID>(StoreIDs.Instance.storeIDs);
+		list.Sort(SortStoreByLevel);
+		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
+		{
+			// QuartierLatin has salon and café cells too, so its first row holds 3 instead of 4.
+			mShopsPerRow = 3;
+		}
+		else
+		{
+			mShopsPerRow = 4;
+		}
+		foreach (StoreID item in list)
+		{
+			if (item.location != storeLocation)
+			{
+				continue;
+			}
+			GameObject gameObject = null;
+			gameObject = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
+			if (!gameObject)
+			{
+				continue;
+			}
+			// The first mShopsPerRow parented cells fill row 1 and the rest go to row 2.
+			if (num < mShopsPerRow)
+			{
+				if (shopItemsRow1 != null)
+				{
+					num++;
+					gameObject.transform.parent = shopItemsRow1.transform;
+				}
+			}
+			else if (shopItemsRow2 != null)
+			{
+				num++;
+				gameObject.transform.parent = shopItemsRow2.transform;
+			}
+			gameObject.transform.localScale = Vector3.one;
+			gameObject.transform.localPosition = Vector3.zero;
+			gameObject.transform.localPosition += new Vector3(0f, 0f, -10f);
+			if (!gameObject.active)
+			{
+				gameObject.SetActiveRecursively(true);
+			}
+			ShopListItem component3 = gameObject.GetComponent<ShopListItem>();
+			if (!component3)
+			{
+				continue;
+			}
+			component3.SetStoreData(item);
+			if (mListStores.Count < num2 + 1)
+			{
+				mListStores.Add(component3);
+			}
+			num2++;
+		}
+		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
+		{
+			GameObject gameObject2 = null;
+			// The café is always freshly instantiated and inserted at index 3, shifting later
+			// stores by one; this keeps it in list order at the end of row 1's range.
+			gameObject2 = UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject;
+			if ((bool)gameObject2)
+			{
+				if (shopItemsRow2 != null)
+				{
+					num++;
+					gameObject2.transform.parent = shopItemsRow2.transform;
+				}
+				gameObject2.transform.localScale = Vector3.one;
+				gameObject2.transform.localPosition = Vector3.zero;
+				gameObject2.transform.localPosition += new Vector3(0f, 0f, -10f);
+				ShopListItem component4 = gameObject2.GetComponent<ShopListItem>();
+				if ((bool)component4)
+				{
+					component4.SetCafe();
+				}
+				mListStores.Insert(3, component4);
+			}
+		}
+		// Reused cells beyond the count placed this time are hidden rather than destroyed.
+		if (num < mListStores.Count)
+		{
+			for (int j = num; j < mListStores.Count; j++)
+			{
+				mListStores[j].gameObject.SetActiveRecursively(false);
+			}
+		}
+		// Each row lays out from x = 0 in steps of mCellSpacing; the index restarts at 0 for row
+		// 2.
+		for (int l = 0; l < num; l++)
+		{
+			if (l >= mShopsPerRow)
+			{
+				mListStores[l].gameObject.transform.localPosition += new Vector3((l - mShopsPerRow) * mCellSpacing, 0f, 0f);
+			}
+			else
+			{
+				mListStores[l].gameObject.transform.localPosition += new Vector3(l * mCellSpacing, 0f, 0f);
+			}
+		}
+		int num3 = 0;
+		if ((bool)shopItemsRow1)
+		{
+			if (num >= mShopsPerRow)
+			{
+				// Centres the row: for 4 cells at spacing 100, offset = 100*2 - 50 + 100 = 250, so
+				// the row is moved to x = -250.
+				num3 = (int)((float)mCellSpacing * ((float)mShopsPerRow / 2f) - (float)mCellSpacing / 2f);
+			}
+			else
+			{
+				num3 = (int)((float)mCellSpacing * ((float)num / 2f) - (float)mCellSpacing / 2f);
+			}
+			num3 += (int)((float)mCellSpacing / 1f);
+			shopItemsRow1.transform.localPosition = new Vector3(-num3, shopItemsRow1.transform.localPosition.y, shopItemsRow1.transform.localPosition.z);
+		}
+		if ((bool)shopItemsRow2 && num >= mShopsPerRow)
+		{
+			num3 = (int)((float)mCellSpacing * (((float)num - (float)mShopsPerRow) / 2f) - (float)mCellSpacing / 2f);
+			num3 += (int)((float)mCellSpacing / 1f);
+			shopItemsRow2.transform.localPosition = new Vector3(-num3, shopItemsRow2.transform.localPosition.y, shopItemsRow2.transform.localPosition.z);
+		}
+	}
+
+	public void OnClickBack()
+	{
+		Hide();
+		if ((bool)SmartphoneUIController.Instance)
+		{
+			SmartphoneUIController.Instance.SendMessage("OnState", 1);
+		}
+	}
+
+	public override void Close()
+	{
+		if ((bool)grid)
+		{
+			grid.Clear();
+		}
+		base.Close();
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine; 
+
+/// <summary>
+/// Shows the amount of "Diamonds" that the player has ( retrieves this from the profiles ).
+/// </summary>
+
+[AddComponentMenu("UI/Player Diamonds")]
+[RequireComponent(typeof(SpriteText))]
+public class UIPlayerDiamonds : MonoBehaviour
+{
+	SpriteText mText;
+	
+	void Start()
+	{
+		mText = GetComponent<SpriteText>();
+	}
+	
+	/// <summary>
+	/// Polled every frame; the label keeps its last value while PlayerStats.Instance is null.
+	/// </summary>
+	void Update()
+	{
+		if(PlayerStats.Instance != null)
+		{
+			mText.Text = PlayerStats.Instance.diamonds.ToString();
+		}
+	}
+}
