@@ -150,7 +150,7 @@ public class Achievement : MonoBehaviour
 	/// Calls OnAdvance on every registered instance of T, subclasses included. The base OnAdvance
 	/// returns false.
 	/// </summary>
-	public static void Advance<T> (int val) where T : Achievement
+	public static void Advance<T> (int val = 1) where T : Achievement
 	{
 		foreach (Achievement ach in list)
 		{

@@ -96,7 +96,7 @@ public class AdServer : MonoBehaviour
 
         // The banner shows only while more active ShowAds than HideAds exist, no loading screen or
         // quest-complete screen is up, and the level-up UI exists and is not pushed.
-        bool getShow = (countShow > countHide && LoadingScreen.Instance.stage == LoadingScreen.Stage.None && !QuestUIController.isCompletedScreenUp) && LevelUpUI.Instance != null ? !LevelUpUI.Instance.IsPushed() : false;
+        bool getShow = (countShow > countHide && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready && !QuestUIController.isCompletedScreenUp) && LevelUpUI.Instance != null ? !LevelUpUI.Instance.IsPushed() : false;
         
         // neu mat ket noi internet cung khong show quang cao
         if (Application.internetReachability == NetworkReachability.NotReachable)

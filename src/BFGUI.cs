@@ -437,7 +437,7 @@ public class BFGUI : MenuController
                            LocalizationText.GetText("GLOBAL_NO"), LocalizationText.GetText("GLOBAL_YES"), null,
                            MessageBox.IconType.None, false,
                            this, null, "SendGift", null, null, -1,
-                           UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, "sfx_menu_back");
+                           UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, "sfx_menu_back", null, null);
         PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Positive);
     }
     
@@ -452,7 +452,7 @@ public class BFGUI : MenuController
                            LocalizationText.GetText("GLOBAL_NO"), LocalizationText.GetText("GLOBAL_YES"), null,
                            MessageBox.IconType.None, false,
                            this, null, "SendBigGift", null, null, -1,
-                           UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, "sfx_menu_back");
+                           UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, "sfx_menu_back", null, null);
         PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Positive);
     }
     
@@ -534,7 +534,7 @@ public class BFGUI : MenuController
         // The Yes button calls BreakUp by name, so renaming BreakUp breaks the popup.
         WarningPopUp.ShowTwoButtonWithSoundSettings(String.Format(LocalizationText.GetText("BOY_MANAGEMENT_BREAKUP_WARNING_DESCRIPTION"), BFManager.Instance.GetName()),
                            LocalizationText.GetText("BOY_MANAGEMENT_BREAKUP_WARNING_TITLE"), LocalizationText.GetText("GLOBAL_NO"), 
-                           LocalizationText.GetText("GLOBAL_YES"), this, null, "BreakUp", false, true);
+                           LocalizationText.GetText("GLOBAL_YES"), this, null, "BreakUp", false, true, true);
         PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Negative);
     }
     

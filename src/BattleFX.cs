@@ -89,7 +89,7 @@ public class BattleFX : MonoBehaviour
 	/// <summary>
 	/// Create an FX from the specified prefab.
 	/// </summary>
-	static public BattleFX	Create(GameObject attacker, GameObject victim, GameObject fxParent, GameObject fxPrefab, Texture replaceTexture)
+	static public BattleFX	Create(GameObject attacker, GameObject victim, GameObject fxParent, GameObject fxPrefab, Texture replaceTexture = null)
 	{
 		BattleFX image = null;
 

@@ -25,7 +25,7 @@ public class BiTrackEquippedItems : MonoBehaviour
 		if(PlayerClothes.Instance)
 		{
 			int gridLocationLoadedFrom = 0; //closet
-			if(GridOfClothes.tabToLoad == GridOfClothes.RackTab.StarterClosetTab && LoadingScreen.previousStoreTypeBITID == 0)
+			if(GridOfClothes.tabToLoad == UISlidingTab.Tab.Wardrobe && LoadingScreen.previousStoreTypeBITID == 0)
 			{
 				gridLocationLoadedFrom = 1;	// starter wardrobe
 			}

@@ -360,7 +360,7 @@ public class BlogUIController : MonoBehaviour
 		// It closes an open popup first; otherwise it leaves the blog.
 		if (message_reciver_h.getKeyState((int)KeyAction.REWARDKEYS.ENTER_KEY))
 		{
-			if (Input.touchCount <= 0 && LoadingScreen.Instance.GetLoadingStage() == LoadingScreen.Stage.FadedIn)
+			if (Input.touchCount <= 0 && LoadingScreen.Instance.GetLoadingStage() == (int)LoadingScreen.Stage.Ready)
 			{
 				if (PopUpManager.Instance.Active() == false)
 					OnClickBack();

@@ -1,4 +1,4 @@
-using Blog;
+using static Blog;
 /// <summary>
 /// Stores one follower's id; Read and Write must keep the same field order.
 /// </summary>

@@ -1234,7 +1234,7 @@ public class Casino : MonoBehaviour
 			if (found.battleItemType == Consumable.BattleItemType.BadHairDay) 
 			{
 				consumableID = 9;
-			} else if (found.battleItemType == Consumable.BattleItemType.AllThumbsUp) 
+			} else if (found.battleItemType == Consumable.BattleItemType.NastyGossip) 
 			{
 				consumableID = 10;
 			} else if (found.battleItemType == Consumable.BattleItemType.BoyfriendMotivation) 
@@ -1328,7 +1328,7 @@ public class Casino : MonoBehaviour
 			if (found.battleItemType == Consumable.BattleItemType.BadHairDay) 
 			{
 				consumableID = 9;
-			} else if (found.battleItemType == Consumable.BattleItemType.AllThumbsUp) 
+			} else if (found.battleItemType == Consumable.BattleItemType.NastyGossip) 
 			{
 				consumableID = 10;
 			} else if (found.battleItemType == Consumable.BattleItemType.BoyfriendMotivation) 

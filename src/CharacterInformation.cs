@@ -1,4 +1,4 @@
-using Clothing;
+using static Clothing;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

@@ -114,7 +114,7 @@ public class CharacterLoadController : MonoBehaviour
                     mCachedFollowerLeaderboard.Clear();
 
                     if (mFollowerLeaderboard.Count > 0
-                        && ContestManager.Instance.enteredContest.state == ContestManager.ContestState.None
+                        && ContestManager.Instance.enteredContest.state == ContestManager.EnteredContest.State.NotEntered
                         && DLCDownloader.IsMandatoryDlcDownloaded()
                         && PlayerQuests.CanAddLeaderboardQuest())
                     {

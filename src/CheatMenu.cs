@@ -2356,7 +2356,7 @@ public class CheatMenu : MonoBehaviour
                 GUILayout.BeginHorizontal();
                 if (Button("Query All"))
                 {
-                    ContestManager.Instance.leaderboardAll.Query();
+                    ContestManager.Instance.leaderboardAll.Query((LeaderboardManager.Leaderboard.OnQueryResult)null);
                 }
                 if (Button("Query Me"))
                 {

@@ -131,7 +131,7 @@ public class ConsumableItem : MonoBehaviour
 			false, // disable while showing
 			this,
 			null,
-			"OnUseItem");
+			"OnUseItem", null, null);
 		
 		PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Positive);
 	}

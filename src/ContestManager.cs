@@ -284,7 +284,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             mUpdateRetryTimer = UpdateRetryInterval;
         }
 
-        public void Check(ContestManager.BaseContest.Callback callback)
+        public void Check(ContestManager.BaseContest.Callback callback = null)
         {
             Debug.Log("VotingContest.Check");
 
@@ -622,7 +622,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             mContestData = operation.contestData;
         }
 
-        public void Exit(FederationPlugin.OnRequestResult resultDelegate)
+        public void Exit(FederationPlugin.OnRequestResult resultDelegate = null)
         {
             FederationPlugin.PutData (FederationPlugin.Account.iPhone, EnteredContestKey, string.Empty, resultDelegate);
 
@@ -630,7 +630,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             mContestData = null;
         }
 
-        public void Enter(ContestManager.BaseContest.Callback callback)
+        public void Enter(ContestManager.BaseContest.Callback callback = null)
         {
             Debug.Log ("EnteredContest.Enter");
 
@@ -720,7 +720,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
                 if (diamondsReward > 0 || coinReward > 0)
                 {
                     ContestRewardUI.Display(rank, diamondsReward, coinReward);
-                    OpengraphManager.PostTimeline(OpengraphManager.Types.Contest);
+                    OpengraphManager.PostTimeline(OpengraphManager.Types.Contest, new string[] { rank.ToString() }); // OG_Contest wants one entry and does not read it
                 }
                 else
                 {
@@ -1400,7 +1400,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             }
         }
 
-        public void SelectContestants(OnOperationComplete onOperationComplete)
+        public void SelectContestants(OnOperationComplete onOperationComplete = null)
         {
             Debug.Log ("Faceoff.SelectContestants");
 
@@ -1836,7 +1836,7 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             return selectedFriend;
         }
 
-        public void Vote(bool left, Vote.OnVoteResult onVoteResult)
+        public void Vote(bool left, Vote.OnVoteResult onVoteResult = null)
         {
             if (mState != State.Ready)
             {

@@ -19,7 +19,7 @@ public class ContestOverPN : LocalPushNotification
         AlertPrompt prompt = this.randomAlertPrompt;
         // Queues only for an active entered contest whose estimated finish is still in the future.
         if(prompt != null && prompt.body != null && prompt.action != null && ContestManager.Instance != null 
-            && ContestManager.Instance.enteredContest != null && ContestManager.Instance.enteredContest.state == ContestManager.ContestState.ACTIVE
+            && ContestManager.Instance.enteredContest != null && ContestManager.Instance.enteredContest.state == ContestManager.EnteredContest.State.Entered
             && ContestManager.Instance.enteredContest.contestFinish != null && ContestManager.Instance.enteredContest.contestFinish.estimatedLocalTime > Tools.GetCurrentTime() )
         {
             DateTime time = ContestManager.Instance.enteredContest.contestFinish.estimatedLocalTime;

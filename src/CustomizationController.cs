@@ -67,7 +67,7 @@ public class CustomizationController : MonoBehaviour
 
         // Leaving the Skin tab closes any open filter and forgets it, so returning starts with
         // none selected.
-        if (UISlidingTab.activeTab != UISlidingTab.ActiveTab.Skin && mCurrentColourFilter != null)
+        if (UISlidingTab.activeTab != UISlidingTab.Tab.AvatarCustomization && mCurrentColourFilter != null)
         {
             DisableAllColourFilters();
             mCurrentColourFilter = null;

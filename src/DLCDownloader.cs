@@ -1287,11 +1287,11 @@ public class DLCDownloader : MonoBehaviour
             FileStream zipStream = new FileStream(m_unzippedBundleFullPath, FileMode.Open);
             if (!BLockUser)
             {
-                ZipUnpacker.UnzipAsync(zipStream, m_unzippedBundleFullPath, OnUnzip, OnNewPacksAdd, null);
+                ZipUnpacker.UnzipAsync(zipStream, m_unzippedBundleFullPath, OnUnzip, packs => OnNewPacksAdd(packs), null);
             }
             else
             {
-                ZipUnpacker.UnzipSync(zipStream, m_unzippedBundleFullPath, OnUnzip, OnNewPacksAdd, null);
+                ZipUnpacker.UnzipSync(zipStream, m_unzippedBundleFullPath, OnUnzip, packs => OnNewPacksAdd(packs), null);
             }
         }
         else

@@ -807,7 +807,7 @@ public class DailyLotto : PopUp
 			prizeToClaim = prizes[i];
 			if (prizeToClaim.CanClaim(rotation))
 			{
-				prizeToClaim.Claim(multiplier);
+				for (int m = 0; m < (prizeToClaim.type == Prize.Type.Coins || prizeToClaim.type == Prize.Type.Experience ? multiplier : 1); m++) prizeToClaim.Claim(); // the streak multiplies coins and experience, as tracked below
 				
 				// Records the item only if one was really drawn. This keeps -1 out of the saved
 				// list.
@@ -829,11 +829,11 @@ public class DailyLotto : PopUp
 		// multiplier.
 		if (prizeToClaim.type == Prize.Type.Diamonds)
 		{
-			prizeText = prizeToClaim.ToString(prizeToClaim.amount);
+			prizeText = prizeToClaim.amount.ToString();
 		}
 		else
 		{
-			prizeText = prizeToClaim.ToString(multiplier);
+			prizeText = prizeToClaim.ItemDescription();
 		}
 		
 		DailyLottoWinnerUI.IconType icon = DailyLottoWinnerUI.IconType.None;

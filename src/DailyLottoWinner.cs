@@ -28,11 +28,11 @@ public class DailyLottoWinner : MonoBehaviour
 		
 				if (prize.type == Prize.Type.Diamonds)
 				{
-					prizeText.Text = prize.ToString(prize.amount);
+					prizeText.Text = prize.amount.ToString();
 				}
 				else
 				{
-					prizeText.Text = prize.ToString(multiplier);
+					prizeText.Text = prize.ItemDescription();
 				}
 			}
 			

@@ -114,7 +114,7 @@ public class DailyLottoWinnerUI : PopUp
         if (mSlidingWindow)
         {
 			mActive = false;
-            mSlidingWindow.currentState = (int)UISlidingWindow.State.Hidden;
+            mSlidingWindow.currentState = (int)UISlidingWindow.State.Closed;
         }
         // reset text color
         if(txtReward)

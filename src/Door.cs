@@ -92,7 +92,7 @@ public class Door : MonoBehaviour
 
         WarningPopUp.Show(LocalizationText.GetText("EXTRA_TEXT_024"), confirmMessage, LocalizationText.GetText("GLOBAL_NO"), LocalizationText.GetText("GLOBAL_YES"), null,
            MessageBox.IconType.None, false, this, null, "UnlockStore", null, null, -1, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Blue, UIButtonColor.ColorType.Blue, price, Consumable.CostType.Diamonds,
-               null, true);
+               null);
     }
 
     void UnlockStore()

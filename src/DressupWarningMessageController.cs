@@ -30,13 +30,13 @@ public class DressupWarningMessageController : MonoBehaviour
         if (window)
         {
             // just showing, lets update the message
-            if (!msgUpdated && window.currentState == UISlidingWindow.State.animating)
+            if (!msgUpdated && window.currentState == UISlidingWindow.State.Opened)
             {
                 UpdateMessage();
             }
 
             // hiding, now we can update
-            if (msgUpdated && window.currentState == UISlidingWindow.State.beforeAnimation)
+            if (msgUpdated && window.currentState == UISlidingWindow.State.Closed)
             {
                 msgUpdated = false;
             }
@@ -101,7 +101,7 @@ public class DressupWarningMessageController : MonoBehaviour
                 {
                     hasBottom = true;
                 }
-                else if (item.group == Item.Group.Outfit)
+                else if (item.group == Item.Group.Dress)
                 {
                     // A one-piece outfit counts as both the top and the bottom.
                     hasTop = true;

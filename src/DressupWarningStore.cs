@@ -13,7 +13,7 @@ public class DressupWarningStore : MonoBehaviour
     public void ShowDressupWarningWithBoughtClothes()
     {
         mDressUpWarningWithBoughtClothes = true;
-        gameObject.SendMessage("OnState", UISlidingWindow.State.animating, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage("OnState", UISlidingWindow.State.Opened, SendMessageOptions.DontRequireReceiver);
         if (mainText != null)
         {
             mainText.Text = LocalizationText.GetText("EXTRA_TEXT_038");
@@ -42,7 +42,7 @@ public class DressupWarningStore : MonoBehaviour
     public void OnClickBack()
     {
         Close();
-        gameObject.SendMessage("OnState", UISlidingWindow.State.beforeAnimation, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage("OnState", UISlidingWindow.State.Closed, SendMessageOptions.DontRequireReceiver);
 
     }
 

@@ -225,7 +225,7 @@ public class EnterContestUI : PopUp
                 FashionistaEventTracker.Instance.RegisterEvent("Runway Contest Started",50);
             }
 
-            OpengraphManager.PostTimeline(OpengraphManager.Types.Runway);
+            OpengraphManager.PostTimeline(OpengraphManager.Types.Runway, new string[0]);
             // Exit runs before the confirmation popup, which calls back into this object by method
             // name, so those methods must stay public and keep their names.
             Exit();
@@ -301,7 +301,7 @@ public class EnterContestUI : PopUp
         else if (mRePushMe)
         {
             // Re-display this menu when done customizing.
-            if (LoadingScreen.currentLevel != "Customization" && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Inactive)
+            if (LoadingScreen.currentLevel != "Customization" && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready)
             {
                 Display();
             }

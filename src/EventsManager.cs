@@ -158,7 +158,7 @@ public class EventsManager : MonoBehaviour
 		public Color hostEyeColor = new Color(0.0f,0.65098f,0.57647f,1.0f);
 		public string hostNameKey;
 		public string eventNameKey;
-		public TimeSpan startTime;
+		public DateTime startTime;
 		public bool eventStarted;
 		public List<RandomNPC> randomNPCs = new List<RandomNPC>();
 		
@@ -190,7 +190,7 @@ public class EventsManager : MonoBehaviour
 			{
 				if(eventStarted)
 				{
-					TimeSpan currentTime = Tools.GetCurrentTime();
+					DateTime currentTime = Tools.GetCurrentTime();
 					TimeSpan difference = currentTime.Subtract(startTime);
 					mSecondsPassedSinceStarted += (int)difference.TotalSeconds;
 				}

@@ -71,7 +71,7 @@ public class FacebookNetwork : SocialNetwork
 		if ( result.succeeded )
 		{
 		}
-		else if ( result.errorCode != (int)SocialPlugin.FailureCode.OPERATION_FAILED && result.errorCode != (int)SocialPlugin.FailureCode.OPERATION_CANCELLED )
+		else if ( result.errorCode != (int)SocialPlugin.SNSErrorCode.SNS_ERROR_NONE && result.errorCode != (int)SocialPlugin.SNSErrorCode.SNS_ERROR_DIALOG_DISMISSED )
 		{
 			// Error popup.
 			WarningPopUp.ShowOneButton(LocalizationText.GetText("EXTRA_TEXT_180"), LocalizationText.GetText("EXTRA_TEXT_035"),LocalizationText.GetText("GLOBAL_OK"));

@@ -6,7 +6,6 @@ using System.Text;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
-using Debug = UnityEngine.Debug;
 
 public class FashionistaEventTracker : GameEventTracker
 {
@@ -25,6 +24,9 @@ public class FashionistaEventTracker : GameEventTracker
 	}
 
 	enum VideoAction{ Stopped = 21434, Watched = 21435, WatchedAndQuit = 21436 }
+	// Ids named by the job/merge board buttons and the boyfriend three-day prompt; src holds no numbers for them.
+	public enum Clicks { JobBoard, MergeBoard }
+	public enum UIBoyfriend3DaysOption { OptionBreakup, Option3DaysContinue }
 
 	private bool mEventsSentAtLaunch = false;
 
@@ -46,7 +48,7 @@ public class FashionistaEventTracker : GameEventTracker
 			if(mInstance == null) {
 				GameObject trackerPrefab = GameObject.Instantiate(Resources.Load("GameData/EventTracker")) as GameObject;
 				if (trackerPrefab == null) {
-					Debug.Log ("Fashionista Event Tracker config is null");
+					UnityEngine.Debug.Log ("Fashionista Event Tracker config is null");
 				}
 				if(trackerPrefab != null) {
 					trackerPrefab.transform.parent = GameObject.Find("_Persistent Objects").transform;
@@ -123,7 +125,7 @@ public class FashionistaEventTracker : GameEventTracker
 				}
 				catch(Exception ex)
 				{
-					Debug.Log("ERROR START FROM PN "+ex);
+					UnityEngine.Debug.Log("ERROR START FROM PN "+ex);
 					isStartFromPushNotification = false;
 				}
 				

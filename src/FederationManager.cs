@@ -308,7 +308,7 @@ public class FederationManager : Blog.BlogSerializer.SerializableMonoBehaviour
 					locFormatKey = "PN_FOLLOWERGIFT_NAME";
 					locFormatArg = sender;
 				}
-				FederationPlugin.SendApnsMessage(mAccount, FederationPlugin.ToCredential(mSNS), to, sender, title, PushNotificationPlugin.GetDefaultSound(), locKey, locFormatKey, locFormatArg, locActionArg);
+				FederationPlugin.SendApnsMessage(mAccount, FederationPlugin.ToCredential(mSNS), to, sender, title, PushNotificationPlugin.GetDefaultSound(), locKey, locFormatKey, locFormatArg, locActionArg, null);
 			}
 		}
 		
@@ -353,9 +353,9 @@ public class FederationManager : Blog.BlogSerializer.SerializableMonoBehaviour
 							int i = (int) numGifts;
 							while (--i >= 0) {
 								if (isExternal) {
-									FederationPlugin.DeleteGiftSecure(mAccount, (uint ) i);
+									FederationPlugin.DeleteGiftSecure(mAccount, (uint ) i, null);
 								} else {
-									FederationPlugin.DeleteGift(mAccount, (uint ) i);
+									FederationPlugin.DeleteGift(mAccount, (uint ) i, null);
 								}
 							}
 						}

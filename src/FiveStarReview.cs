@@ -46,9 +46,9 @@ public class FiveStarReview : MonoBehaviour
 			   "OnClickReview",
 			   "OnClickNotRightNow", 
 			   null,
-               buttonBackgroundColor0: UIButtonColor.ColorType.Red, buttonBackgroundColor1: UIButtonColor.ColorType.Green, buttonBackgroundColor2: UIButtonColor.ColorType.Green,
-               playSoundOnCloseFunc: true, playSoundOnButton0: true, playSoundOnButton1: true,
-               sfx0: "sfx_menu_back", sfx1: null, sfx2: "sfx_menu_back");
+               -1, UIButtonColor.ColorType.Red, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Green, 0, Consumable.CostType.Diamonds, null,
+               btn1UseDefaultSound: true, btn2UseDefaultSound: true, btn3UseDefaultSound: true,
+               btn1Sound: "sfx_menu_back", btn2Sound: null, btn3Sound: "sfx_menu_back");
 			found = true;
 		}
 		

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class FollowerIconOffset : MonoBehaviour 
 {	

@@ -484,7 +484,7 @@ public class GameEvent
 					
 					// An int value is an index into the named list and is sent as that entry's
 					// value. Out-of-range indexes are sent as the raw int.
-					if (detailValue.valueList != string.Empty && detailValue.valueList != ListManager.List.None.ToString())
+					if (detailValue.valueList != string.Empty && detailValue.valueList != "None")
 					{
 						List<ListManager.Entry> valueList = listManager.lists[detailValue.valueList];
 

@@ -75,7 +75,7 @@ public class GameEventTemplate
 		private string mName = string.Empty;
 
 		[SerializeField]
-		private string mValueList = ListManager.List.None.ToString(); 
+		private string mValueList = "None"; 
 
 		[SerializeField]
 		private bool mOptional = false;

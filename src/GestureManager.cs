@@ -252,7 +252,7 @@ public class GestureManager : MonoBehaviour
 	public void Update () 
 	{
 		if( LoadingScreen.Instance != null && 
-			LoadingScreen.Instance.stage != LoadingScreen.LoadingStage.Nothing )
+			LoadingScreen.Instance.stage != LoadingScreen.Stage.Ready )
 		{
 			// don't want do respond to gestures while loading is happening
 			return;

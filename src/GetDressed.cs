@@ -137,7 +137,7 @@ public class GetDressed : PopUp
     {
         // Show the event again once the player is back from the closet
         if (LoadingScreen.currentLevel != "Customization" && mPlayerVisitedCloset && mGettingDressed && mRePushMe &&
-                LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.None)
+                LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready)
         {
             if (mCurrentEvent != null)
             {

@@ -159,15 +159,15 @@ public class GiftManager : MonoBehaviour
 		public void Read(Blog.BlogSerializer serializer)
 		{
 			int stateI = 0;
-			serializer.Read(out stateI);
+			serializer.Read(ref stateI);
 			mState = (State)stateI;
 
 			int snsI = 0;
-			serializer.Read(out snsI);
+			serializer.Read(ref snsI);
 			mSNS = (SocialPlugin.SNS)snsI;
 
-			serializer.Read(out mUID);
-			serializer.Read(out mTime);
+			serializer.Read(ref mUID);
+			serializer.Read(ref mTime);
 		}
 
 		public void Write(Blog.BlogSerializer serializer)
@@ -245,8 +245,8 @@ public class GiftManager : MonoBehaviour
 	/// </summary>
 	private void Read(Blog.BlogSerializer serializer)
 	{
-		serializer.Read(out mGiftRewardTimes);
-		serializer.ReadList<GiftInfo>(out mGiftsSent);
+		serializer.Read(ref mGiftRewardTimes);
+		serializer.ReadList<GiftInfo>(ref mGiftsSent);
 	}
 
 	private void Write(Blog.BlogSerializer serializer)

@@ -86,7 +86,7 @@ public class GlobalAudioListener : MonoBehaviour {
 		Play(clip, volume);
 	}
 
-	public AudioSource Play(string clip, float volume)
+	public AudioSource Play(string clip, float volume = 1f)
 	{
 		return Play(clip, volume, false, false);
 	}

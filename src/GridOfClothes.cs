@@ -1221,7 +1221,7 @@ public partial class GridOfClothes : GridOfIcons
 			// uniqueStoreClothesItems at 0, the first purchase already triggers it.
 			if( storeClothesAlreadyBought.Count >= uniqueStoreClothesItems)
 			{	
-				Store.BoughtAllStoreItemsPopup(LoyaltyPrizeItemID, new Store.ClickOkayDelegate(OnLoyaltyPrizeClickOkay));
+				Store.BoughtAllStoreItemsPopup(LoyaltyPrizeItemID, new Store.ClickOkayDelegate(LoyaltyPrizeItemID));
 			}
 		}
 	}

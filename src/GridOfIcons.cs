@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.ootii.Messages;
 
 /// <summary>
 /// Lays icons out on a grid starting at the root, filling down columns when maxColumns exceeds

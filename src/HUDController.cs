@@ -957,7 +957,7 @@ public class HUDController : MonoBehaviour
             }
             else
             {
-                if (LoadingScreen.Instance == null || LoadingScreen.Instance.stage == LoadingScreen.Stage.OutDone)
+                if (LoadingScreen.Instance == null || LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready)
                 {
                     if (streetSign != null)
                     {
@@ -1612,7 +1612,7 @@ public class HUDController : MonoBehaviour
                             UIExitPremiumStore.Instance.warningMessage.OnClickBack();
                         }
                         else if (((PlayerClothes.Instance.isDressed && !PlayerClothes.Instance.isWearingLockedItem) ||
-                            UISlidingTab.activeTab == UISlidingTab.Tab.Closet && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Closet) &&
+                            UISlidingTab.activeTab == UISlidingTab.Tab.FittingRoom && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Closet) &&
                             (TutorialManager.Instance.ActiveTutorial != TutorialManager.FeatureTutorialType.FashionWeekRunaway ||
                              PlayerQuests.Instance.questsCompleted.Contains(74)))
                         {
@@ -1944,7 +1944,7 @@ public class HUDController : MonoBehaviour
                 {
                     isBottom = true;
                 }
-                else if (curItem.group == Item.Group.TopBottom)
+                else if (curItem.group == Item.Group.Dress)
                 {
                     isTop = true;
                     isBottom = true;

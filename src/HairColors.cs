@@ -1,5 +1,4 @@
 using UnityEngine;
-using ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>
 /// Holds the hair color data. The first active instance is made available through HairColors.instance.

@@ -145,7 +145,7 @@ public class IGPWelcomScreen : MonoBehaviour
 				{
 					// Only after the tutorial is graduated and while no feature tutorial is
 					// active, so the welcome screen cannot interrupt one.
-					if(playerStats.tutorialStage >= PlayerStats.TutorialStage.Graduated && 
+					if(playerStats.tutorialStage >= PlayerStats.TutorialStage.Completed && 
 						tutorialManager.ActiveTutorial == TutorialManager.FeatureTutorialType.None && 
 						sCanDisplayThisSession == true)
 					{

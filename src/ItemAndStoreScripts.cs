@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Globalization;
-using UnityEngine.SocialPlatforms;
 #endregion
 
 #region Definitions
@@ -710,7 +709,7 @@ public class Store : MonoBehaviour
         {
             // Posts the reward to the timeline when the player confirms the gift, then detaches
             // itself so the popup does not call it again.
-            OpengraphManager.PostTimeline(OpengraphManager.Types.Reward, LocalizationText.GetText(Database.Instance.GetItem(m_PrizeID).key, true));
+            OpengraphManager.PostTimeline(OpengraphManager.Types.Reward, new string[] { LocalizationText.GetText(Database.Instance.GetItem(m_PrizeID).key, true) });
             GiftPopUpUI.Instance.CallbacksDelegate = null;
         }
     }
@@ -951,6 +950,7 @@ public class StoreID : MonoBehaviour
         FaubourgSaintHonore,
         None,
     }
+    public enum StoreServicesFlags { ClothingStore = 1 } // tracking id of a clothing store, as GetStoreTypeBITrackingID gives it (the salon is 0)
 
     [SerializeField]
     private string storeName = string.Empty;

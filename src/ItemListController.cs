@@ -108,7 +108,7 @@ public class ItemListController : GenericItemListController
 		{
 			// Any tutorial stage other than None gets the basic HUD; outside the tutorial the HUD
 			// is hidden.
-			if(PlayerStats.Instance.tutorialStage != PlayerStats.TutorialStage.None)
+			if(PlayerStats.Instance.tutorialStage != PlayerStats.TutorialStage.CharacterCreation)
 			{
 				HUDController.Instance.SetMode(HUDController.Mode.Basic, gameObject);
 				mHudInitialized = true;
@@ -239,7 +239,7 @@ public class ItemListController : GenericItemListController
 			return;
 		}
 
-		if (PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.None)
+		if (PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.CharacterCreation)
 		{
 			if (tryOnPopUp)
 				tryOnPopUp.BringIn();

@@ -166,7 +166,7 @@ public class Item
 	/// </summary>
 	public bool isPremium => shopUnlockLevel > 0;
 
-	public int GetBeforeCost(UIItem.Price priceType)
+	public int GetBeforeCost(UIItem.Price priceType = UIItem.Price.None)
 	{
 		if ((isPremium || priceType == UIItem.Price.Diamonds))
 		{
@@ -182,7 +182,7 @@ public class Item
 	/// Percent discount truncated toward zero, e.g. diamonds 5 against previousDiamondCost 10 gives
 	/// 50; a complete promo reports 100 whatever the prices.
 	/// </summary>
-	public int GetRebate(UIItem.Price priceType)
+	public int GetRebate(UIItem.Price priceType = UIItem.Price.None)
 	{
 		if ( isCompletePromo)
 		{
@@ -200,7 +200,7 @@ public class Item
 	/// <summary>
 	/// The sale price never drops below 1, so a zero price still reports 1.
 	/// </summary>
-	public int GetAfterSaleCost(UIItem.Price priceType)
+	public int GetAfterSaleCost(UIItem.Price priceType = UIItem.Price.None)
 	{
 		// Set a minimum cost of 1 for promotions.
 		int result = 0;
@@ -221,7 +221,7 @@ public class Item
 	/// Equal before and after prices count as not on sale; the before price must exceed the clamped
 	/// sale price.
 	/// </summary>
-	public bool IsOnSale(UIItem.Price priceType)
+	public bool IsOnSale(UIItem.Price priceType = UIItem.Price.None)
 	{
 		return GetBeforeCost(priceType) > GetAfterSaleCost(priceType);
 	}

@@ -390,7 +390,7 @@ public class JobItem : MonoBehaviour
 
 					//explosion fx
 					float waitTime = 0f;
-					GameObject flakeRef = fxRef.Create(out waitTime);
+					GameObject flakeRef = fxRef.Create(ref waitTime);
 					
 					// event callback.
 					StartCoroutine(TriggerJobQuestCompleted(waitTime));

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Profile = AvatarData;
 
 /// <summary>
 /// Menu listing jobs. Registers itself as the singleton on its first Update rather than in Awake,

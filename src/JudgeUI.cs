@@ -359,10 +359,10 @@ public class JudgeUI : MonoBehaviour
 				this, "OnClickPopUpRetrySelectYes", "OnClickPopUpRetrySelectNo",
 				null, null, -1, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Purple,
 				UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds,
-				null, true, true, //x,y button percentages - default to equal
-				false, // immediate?
-				default2DImage: null, // custom image
-				cancelSound: "sfx_menu_back");
+				null, true, true,
+				false,
+				null,
+				"sfx_menu_back", null); // the No button plays the back sound
 		}
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using JSONSharp;
 using JSONSharp.Collections;
 using JSONSharp.Values;
-using Blog;
+using static Blog;
 
 	
 public class LeaderboardManager : MonoBehaviour

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Profile = AvatarData;
 
 /// <summary>
 /// Level-up popup. Queued levels sit on mStack; Show displays the top one, and Close pops it.

@@ -73,7 +73,7 @@ public class LoadingGraphicsController : MonoBehaviour
 			
 			// Dots show during any loading stage other than the default one, or always while the
 			// override is on.
-			if(LoadingScreen.Instance.stage != default(LoadingScreen.LoadingStage) || mShowDotsOverride)
+			if(LoadingScreen.Instance.stage != default(LoadingScreen.Stage) || mShowDotsOverride)
 			{
 				loadingDots.enabled = true;
 			}

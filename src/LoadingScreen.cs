@@ -488,7 +488,7 @@ public class LoadingScreen : MonoBehaviour
         {
             return true;
         }
-        else if(PlayerStats.Instance != null && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Hospitality1 ){
+        else if(PlayerStats.Instance != null && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Battle ){
             return true;
         }
         return false;
@@ -534,7 +534,7 @@ public class LoadingScreen : MonoBehaviour
         if (Instance.GetLoadingStage() !=(int) Stage.Ready)
         {
             if (PlayerStats.Instance 
-            && (PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Hospitality1))
+            && (PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Battle))
 			{
 				if (HUDController.Instance !=null)
 				{

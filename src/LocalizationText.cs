@@ -421,7 +421,7 @@ public class LocalizationText
         smallMat.mainTexture = smallTexture;
     }
 
-    public static string GetFormattedNumber(float number, bool isCurrency, bool hasDecimal)
+    public static string GetFormattedNumber(float number, bool isCurrency = false, bool hasDecimal = false)
     {
         // Zero returns early because an all-'#' custom format would render 0 as an empty string.
         if (number == 0)

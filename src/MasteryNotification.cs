@@ -1,5 +1,4 @@
 using UnityEngine;
-using Profile = AvatarData;
 
 /// <summary>
 /// Job mastery popup. It is created lazily from Resources on first access and parented under the EZ

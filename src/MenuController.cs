@@ -219,7 +219,7 @@ public class MenuController : MonoBehaviour
 	
 	private void UpdateHUD()
 	{		
-		if(currentMenu && !currentMenu.mHUDHidden && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Complete && !string.Equals(LoadingScreen.currentLevel,"Customization"))
+		if(currentMenu && !currentMenu.mHUDHidden && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready && !string.Equals(LoadingScreen.currentLevel,"Customization"))
 		{
 			if(HUDController.Instance)
 			{
@@ -233,7 +233,7 @@ public class MenuController : MonoBehaviour
 	// Update the BGM at the appropriate time
 	private void UpdateBGM()
 	{		
-		if(currentMenu && !currentMenu.mMusicPaused && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Complete)
+		if(currentMenu && !currentMenu.mMusicPaused && LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready)
 		{
 			Music bgMusic = Music.FindBackgroundMusic();
 			if(bgMusic)

@@ -79,7 +79,7 @@ public class MergeListingsController : MenuController
         NativeUtils.NativeLog("MergeListingsController::OnState");
 
         // Any state other than IN disables the grid.
-        if (state == (int)gObject.IN)
+        if (state == UISlidingWindow.State.Opened)
         {
             if (mGrid)
                 mGrid.enabled = true;
@@ -99,14 +99,14 @@ public class MergeListingsController : MenuController
         RefreshStats();
         // Sent to the whole GameObject, so other components with OnState also receive it;
         // DontRequireReceiver avoids an error when none exists.
-        gameObject.SendMessage("OnState", (int)gObject.IN, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage("OnState", UISlidingWindow.State.Opened, SendMessageOptions.DontRequireReceiver);
     }
 
     public override void Hide()
     {
         base.Hide();
 
-        gameObject.SendMessage("OnState", (int)gObject.OUT, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage("OnState", UISlidingWindow.State.Closed, SendMessageOptions.DontRequireReceiver);
     }
 
     public void OnClickBack()

@@ -672,7 +672,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 		}
 
 		// See if the scene-wide texture restrictions limit this to a lower resolution
-		if (SceneRoot.instance != null && SceneRoot.instance.textureRes != SceneRoot.MaxTexture.Default)
+		if (SceneRoot.instance != null && SceneRoot.instance.textureRes != MergeSkinnedMesh.TextureRes.Default)
 		{
 			// This relies on the TextureRes and SceneRoot.MaxTexture members being in the same
 			// ascending order, since the smaller cast value is taken.

@@ -202,7 +202,7 @@ public class MissionUIController : PopUp
 		MoveNPCtoScreen();
 		
 		// Create a sparkle, if needed
-		if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.Complete && btnOkay && SparkleManager.Instance)
+		if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.Completed && btnOkay && SparkleManager.Instance)
 		{
 			mCurrentSparkleParent = btnOkay;
 			BoxCollider okayCollider = btnOkay.GetComponentInChildren<BoxCollider>();
@@ -232,7 +232,7 @@ public class MissionUIController : PopUp
 		base.gameObject.SetActiveRecursively(false);
 		
 		// Remove our sparkle if it needs removing
-		if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.Complete && mCurrentSparkleParent && SparkleManager.Instance)
+		if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.Completed && mCurrentSparkleParent && SparkleManager.Instance)
 		{
 			// Uses the same tutorial condition as Show, so a sparkle made during the tutorial
 			// stays put if the tutorial ends while the popup is open.

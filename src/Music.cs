@@ -97,7 +97,7 @@ public class Music : MonoBehaviour
             }
         }
 
-        if (LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Finished)
+        if (LoadingScreen.Instance && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready)
         {
             if (mAudioSources == null)
             {

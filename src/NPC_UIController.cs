@@ -53,7 +53,7 @@ public class NPC_UIController : MonoBehaviour
             mBlogEntry = entry;
             messagePopUp.Show(null, LocalizationText.GetText("QUEST_BLOGPOSTED_TITLE"), LocalizationText.GetText("GLOBAL_OK"), 
                 shareText, 
-                null, MessageBox.IconType.BlogPosted, false, this, "OnClickExitShare", "OnClickShare");
+                null, MessageBox.IconType.BlogPosted, false, this, "OnClickExitShare", "OnClickShare", null, null);
         }
     }
 

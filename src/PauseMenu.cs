@@ -57,7 +57,7 @@ public class PauseMenu : MonoBehaviour
     {
         if (!isPaused)
         {
-            if (ShopGUIController.Instance && PlayerStats.Instance.tutorialStage >= PlayerStats.TutorialStage.BuySomething)
+            if (ShopGUIController.Instance && PlayerStats.Instance.tutorialStage >= PlayerStats.TutorialStage.Shopping)
             {
                 ShopGUIController.Instance.Close();
             }

@@ -213,7 +213,7 @@ public class PlayAnimationSequence : MonoBehaviour
 	/// <summary>
 	/// Returns null for an unknown sequence value; the component starts on its own in Start.
 	/// </summary>
-	public static PlayAnimationSequence Play(GameObject gameObject, Sequence sequence, OnFinishedDelegate onFinishedDelegate)
+	public static PlayAnimationSequence Play(GameObject gameObject, Sequence sequence, OnFinishedDelegate onFinishedDelegate = null)
 	{
 		PlayAnimationSequence playAnimationSquence = null;
 		switch (sequence)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
 using System.Text;
-using ICSharpCode.SharpZipLib.Zip;
 
 [AddComponentMenu("Scripts/UI/Blog/PlayerBlog")]
 public class PlayerBlog : Blog

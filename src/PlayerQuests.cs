@@ -1111,7 +1111,7 @@ public class PlayerQuests : MonoBehaviour
 		
         for( int i = quests.Count-1 ; i >= 0; i-- )
         {
-            if( quests[i].task.taskType == Task.TaskType.WinXStyleBattles && gameType == StyleBattle.MiniGameType.StyleBattle )
+            if( quests[i].task.taskType == Task.TaskType.WinXStyleBattles && gameType == StyleBattle.MiniGameType.Battle )
             {
 				// During the battle tutorial the task is expected to be a TutorialQuest. The "as"
 				// cast yields null otherwise, and the quest is skipped.
@@ -1140,7 +1140,7 @@ public class PlayerQuests : MonoBehaviour
 					}
 				}
             }
-            else if( quests[i].task.taskType == Task.TaskType.Celebrity && gameType == StyleBattle.MiniGameType.StyleBattle )
+            else if( quests[i].task.taskType == Task.TaskType.Celebrity && gameType == StyleBattle.MiniGameType.Battle )
             {
 				CelebrityEvent task = (CelebrityEvent)quests[i].task;
 				if( task )

@@ -81,6 +81,8 @@ public class PlayerStats : CharacterStats
 		FlirtingCompleted,
 		DeletedTutorialStage,
 		Completed,
+		// Stages named by scripts from other versions; this version's flow never reaches them.
+		AttributeCheck, Intro2, ChatMouse, Wardrobe, ChooseItems, Closet, DressingIn3Slots, EarnedOneCoin, RegularHairAnim, PicUp2, RuDemoEvent, Seven, Level3, NormalEvents, Celebrity, celebrity_battle3, IntroLouisePartyQuest, ShopTutorialComplete1, ShopTutorialComplete2, Top10Shop,
 	}
 
 	private TutorialStage mTutorialStage = TutorialStage.CharacterCreation;

@@ -45,7 +45,7 @@ public class PopUpManager : MonoBehaviour
                 mPopUp.Show();
 
                 // Super-fullscreen is switched on only once the tutorial is past BuySomething.
-                if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.BuySomething && HUDController.Instance)
+                if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Shopping && HUDController.Instance)
                 {
                     HUDController.Instance.ShowHideSuperFullscreen(true);
                 }

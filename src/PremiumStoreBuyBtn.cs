@@ -266,7 +266,7 @@ public class PremiumStoreBuyBtn : MonoBehaviour
 			// confidence as 0 and anything else as the default 0.
 			type = 3;
 		}
-		else if(parentItem.item.bonus != Consumable.BonusType.NoBonus)
+		else if(parentItem.item.bonus != Consumable.WeeklyBonus.NULL)
 		{
 			switch(parentItem.item.type)
 			{
@@ -371,7 +371,7 @@ public class PremiumStoreBuyBtn : MonoBehaviour
 		string title = LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_TITLE");
 		
 		WarningPopUp.Show(bonusMessage, title, null, null,
-			LocalizationText.GetText("GLOBAL_OK"), MessageBox.IconType.None, false);				
+			LocalizationText.GetText("GLOBAL_OK"), MessageBox.IconType.None, false, null, null, null, null, null);				
 		
 		PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Negative);
 	}
@@ -380,7 +380,7 @@ public class PremiumStoreBuyBtn : MonoBehaviour
 	{		
 		/// confirm with user
 		// check for bonus
-		if(parentItem.item.bonus != Consumable.BonusType.NoBonus)
+		if(parentItem.item.bonus != Consumable.WeeklyBonus.NULL)
 		{
 			switch(parentItem.item.type)
 			{

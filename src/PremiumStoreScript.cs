@@ -21,6 +21,7 @@ public class PremiumStoreScript : PopUp
 	}
 
 	public enum PackLocations{None, Cash, Coins , Confidience , Energy, NotEnoughtPrompt, LifestylePurse, StyleBattle, Cafe}   
+	public enum ScreenID { Gems, Cash, Confidence, Energy } // the MenuID of each tab: 0 diamonds, 1 coins, 2 confidence, 3 energy
 	
 	private const int IAP_UPDATE_MINUTES = 25;	
 	private static PremiumStoreScript mInstance = null;
@@ -376,7 +377,7 @@ public class PremiumStoreScript : PopUp
 				
 				break;
 			
-			case 2 : LoadItemsFromDatabase(Consumable.Type.Bunny);
+			case 2 : LoadItemsFromDatabase(Consumable.Type.Confidence);
 				break;
 			case 3: LoadItemsFromDatabase(Consumable.Type.Energy);
 				break;
@@ -565,7 +566,7 @@ public class PremiumStoreScript : PopUp
 								if(!(type == Consumable.Type.Diamonds && MinDiamondsNeeded != -1 && itemRes.amount < MinDiamondsNeeded) &&
 								   !(type == Consumable.Type.Coins && MinCoinsNeeded != -1 && item.amount < MinCoinsNeeded))
 								{
-									if(itemRes.IAPProduct != null || item.costType != Consumable.CostType.RealMoney){
+									if(itemRes.IAPProduct != null || item.costType != Consumable.CostType.Cash){
 										itemsToInstantiate.Add(itemRes);
 									}
 								}

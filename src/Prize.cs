@@ -27,6 +27,13 @@ using UnityEngine;
 	public bool isMergeBase;
 	public MergeItem.TypesOfGems gemType;
 	public MergeItem.TypesOfBases baseType;
+	public float startAngle;	// the wheel sector this prize covers, MIN_ANGLE to MAX_ANGLE degrees
+	public float endAngle;
+
+	public bool CanClaim(float angle) { return MathUtils.IsAngleInRange(angle, startAngle, endAngle); }
+
+	/// <summary>DailyLotto hands every ClothingItem prize the item it drew; -1 means none was left.</summary>
+	public void InitializeRandom(int randomItemID) { itemID = randomItemID; }
 
 	/// <summary>
 	/// Applies the prize to the player once per call; calling it twice grants the reward twice.

@@ -346,7 +346,7 @@ public class QuestBarUI : MonoBehaviour{
         // Check if any quests have been queued for display.
         if (mQueuedQuests.Count > 0                                               // Are there any quests queued?
             && mQuestHomeButtonDisplayed                                          // Has the quest bar's home button been displayed?
-            && LoadingScreen.Instance.stage == LoadingScreen.Stage.Inactive       // Make sure the loading screen is not in the middle of its stage  
+            && LoadingScreen.Instance.stage == LoadingScreen.Stage.Ready          // Make sure the loading screen is not in the middle of its stage  
             && PopUpManager.Instance && !PopUpManager.Instance.Active()           // Make sure no other pop up menu is being shown.    
             && !MenuController.IsAnyMenuActive()                                  // Can't be loading another menu.
             && LoadingScreen.currentLevel != "Customization"                      // Not in customization.

@@ -286,7 +286,7 @@ public partial class RandomEventsGenData
 		int minStyle = 0;
 		int maxStyle = 0;
 
-		if(region == EventsManager.Region.Latin)
+		if(region == EventsManager.Region.QuartierLatin)
 		{
 			minStyle = l.latin_style_min;
 			maxStyle = l.latin_style_max;
@@ -759,6 +759,17 @@ public partial class RandomEventsGenData
 		}
 		
 		return lipColourID;
+	}
+
+	/// <summary>
+	/// Stood in the part of this partial class that src lacks. Hair is one of the eight hair colour
+	/// IDs and the eyes get the host's pattern (no red, random green and blue); src holds no table
+	/// narrowing either by skin tone.
+	/// </summary>
+	private void GetAcceptableColoursFromSkinTone(int skinToneID, ref int hairColorID, ref Color eyeColor)
+	{
+		hairColorID = UnityEngine.Random.Range(0, 8);
+		eyeColor = new Color(0.0f, UnityEngine.Random.Range(0, 256) / 255.0f, UnityEngine.Random.Range(0, 256) / 255.0f, 1.0f);
 	}
 
 	#region Random Names

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Fashionista.Items;
 
 [AddComponentMenu("Scripts/Quest/Random Quest Givers")]
 public class RandomQuestGivers : MonoBehaviour

@@ -54,7 +54,7 @@ public class RepeatingClickIcon : MonoBehaviour
     }
 
     // The hint removes itself once the tutorial is past the Intro2 stage.
-    if(PlayerStats.Instance && PlayerStats.Instance.tutorialStage > TutorialStage.Intro2)
+    if(PlayerStats.Instance && PlayerStats.Instance.tutorialStage > PlayerStats.TutorialStage.Intro2)
     {
       DestroyImmediate(this.gameObject);
     }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Blog;
+using static Blog;
 
 /// <summary>
 /// Lazily created singleton that turns a server timestamp into an estimated local time, using the

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Blog;
+using static Blog;
 
 /// <summary>
 /// Requests the player id and retries on failure no sooner than the retry interval after the last

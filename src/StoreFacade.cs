@@ -276,7 +276,7 @@ public class StoreFacade : MonoBehaviour
 		Debug.Log("Made it into buyProduct");
 		// A purchase is dropped silently unless validation is idle and product info is loaded. No
 		// error event is raised in that case.
-		if (EcommerceManager.state == EcommerceManager.EState.VALIDATE_PURCHASE_IDLE && this.m_bProductInfoReady)
+		if (EcommerceManager.state == EcommerceManager.EcommerceManagerState.IDLE && this.m_bProductInfoReady)
 		{
 			Debug.Log("Buying " + strProductID + "...");
 			this.m_strProductIDToPurchase = strProductID;
@@ -349,7 +349,7 @@ public class StoreFacade : MonoBehaviour
 					cproductInfo.oldprice = Convert.ToDecimal(array2[7]);
 					// A pack counts as cash if field 10 contains "cash" in any letter case.
 					// Anything else, including an empty field, counts as coins.
-					cproductInfo.type = ((!array2[10].ToString().ToLower().Contains("cash")) ? Consumable.Type.TYPE_COINS : Consumable.Type.TYPE_CASH);
+					cproductInfo.type = ((!array2[10].ToString().ToLower().Contains("cash")) ? Consumable.Type.Coins : Consumable.Type.Diamonds);
 					cproductInfo.localizedPrice = array2[8];
 					cproductInfo.promoType = array2[9];
 					cproductInfo.typePackage = array2[10];

@@ -286,7 +286,7 @@ public class StoreState_Transaction : StoreState {
 		switch (EcommerceManager.state)
 		{
 			//waiting for the response
-			case EcommerceManager.EcommerceManagerState.INIT:
+			case EcommerceManager.EcommerceManagerState.IDLE:
 				string transactionReceipt = StoreFrameworkWrapper.getTransactionReceipt(m_transactionID);
 				Debug.Log ("Transaction Receipt: " + transactionReceipt);
 		

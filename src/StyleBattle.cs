@@ -6,7 +6,6 @@ using UnityEngine;
 using JSONSharp.Collections;
 using JSONSharp.Values;
 
-using Federation;
 
 /// <summary>
 /// Component for both head-to-head minigames. Mode is chosen per match by BeginMiniGame, and only

@@ -700,7 +700,7 @@ public class StyleBattleUIController : MonoBehaviour {
 	{
 		// The confirm callback is UseInsiderInfo, which is invoked by name, so renaming that
 		// method breaks the pop-up.
-		WarningPopUp.Show( LocalizationText.GetText( "NEWFEATURES_TEXT_2" ), LocalizationText.GetText( "FLIRTING_TOPIC_9" ), LocalizationText.GetText( "GLOBAL_NO" ), LocalizationText.GetText( "GLOBAL_YES" ), null, MessageBox.IconType.None, false, this, null, "UseInsiderInfo", null, null, -1, UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, false, true, false, null, null );
+		WarningPopUp.Show( LocalizationText.GetText( "NEWFEATURES_TEXT_2" ), LocalizationText.GetText( "FLIRTING_TOPIC_9" ), LocalizationText.GetText( "GLOBAL_NO" ), LocalizationText.GetText( "GLOBAL_YES" ), null, MessageBox.IconType.None, false, this, null, "UseInsiderInfo", null, null, -1, UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, false, true, false, null, null, null );
 	}
 	
 	//-------------------------------------------
@@ -1813,7 +1813,7 @@ public class StyleBattleUIController : MonoBehaviour {
 			return;
 		}
 		
-		if( SmartphoneUIController.Instance.getWindowState() == (int) SmartphoneUIController.WindowState.Normal && HUDController.Instance.GetMode() == HUDController.Mode.Showdown &&
+		if( SmartphoneUIController.Instance.getWindowState() == (int) UISlidingWindow.State.Closed && HUDController.Instance.GetMode() == HUDController.Mode.Showdown &&
 			StyleBattle.Instance.currentMiniGameType != StyleBattle.MiniGameType.None )
 		{
 			// check and see if the result of the _previous_ battle is showing
@@ -3381,7 +3381,7 @@ public class StyleBattleUIController : MonoBehaviour {
 			LocalizationText.GetText("GLOBAL_YES"),
 			LocalizationText.GetText("GLOBAL_NO"), 
 			null, MessageBox.IconType.None, false, this,
-			"OnClickClose", null, null, null, -1, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, null, "sfx_menu_back"  ); // leave now
+			"OnClickClose", null, null, null, -1, UIButtonColor.ColorType.Green, UIButtonColor.ColorType.Purple, UIButtonColor.ColorType.Red, 0, Consumable.CostType.Diamonds, null, true, true, false, null, "sfx_menu_back", null  ); // leave now
 		PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Normal);
 	}
 	

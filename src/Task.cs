@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Fashionista.Items;
 
 /// <summary>
 /// Original quest system put all quest information

@@ -178,7 +178,7 @@ public static class Tools
 	/// Change the parent of the game object.
 	/// </summary>
 
-	static public void ChangeParent (GameObject child, GameObject parent, bool preserveLocalTransform)
+	static public void ChangeParent (GameObject child, GameObject parent, bool preserveLocalTransform = true)
 	{
 		if (preserveLocalTransform)
 		{

@@ -124,7 +124,7 @@ public class TutorialCustomizationController : MonoBehaviour {
 	}
 	
 	void Update () {
-		if(PlayerStats.Instance != null && PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.None) // Customize state
+		if(PlayerStats.Instance != null && PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.CharacterCreation) // Customize state
 		{
 			if(!mMessageLoaded && mPrefabLoaded && msg)
 			{

@@ -40,6 +40,7 @@ public class TutorialManager : MonoBehaviour {
 		CarlaGossiBlogTutorial	=6,
 		SocialNPC				=7,						// Style battle with NPC1 quest
 		FriendsLeaderboard		=8,						// Friends Leaderboard 
+		_invalid,									// named by UIDrag as "never block"; no tutorial has it
 	}
 	public FeatureTutorialType ActiveTutorial;			// holds the active tutorial sequence
 

@@ -10,7 +10,7 @@ public class UIDisableIfGameReset : MonoBehaviour
 		{
 			gameObject.SetActiveRecursively(false);
 		}			
-		else if(PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.Done)
+		else if(PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.Completed)
 		{
 			gameObject.SetActiveRecursively(false);
 		}

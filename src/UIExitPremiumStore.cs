@@ -52,8 +52,8 @@ public class UIExitPremiumStore : MonoBehaviour
 			// Tracking context sent with every equip event: 0 by default, 1 when the bottoms tab
 			// is loaded, 2 while still in the tutorial, which overrides the tab.
 			int wearingOnQuit = 0;
-			if(GridOfClothes.tabToLoad == GridOfClothes.TabCategory.BOTTOMS) wearingOnQuit = 1;
-			if(PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.POST_TUTORIAL) wearingOnQuit = 2;
+			if(GridOfClothes.tabToLoad == UISlidingTab.Tab.Bottoms) wearingOnQuit = 1;
+			if(PlayerStats.Instance && PlayerStats.Instance.tutorialStage < PlayerStats.TutorialStage.Completed) wearingOnQuit = 2;
 
 			// Starts from a bare avatar so only starting clothes and non-clashing bought items end
 			// up worn.

@@ -19,6 +19,7 @@ public class UISlidingTab : MonoBehaviour
 		PremiumStore = 2,
 		StoreOwner = 3,
 		Override = 4,
+		Wardrobe, Bottoms, // tabs named by scripts from other versions; no screen of this version opens them
 	}
 	
 	public static Tab activeTab = Tab.None;

@@ -5,6 +5,7 @@ public class UISlidingWindow : MonoBehaviour
 {
 	public int currentState;		// This value will be passed through OnState
 	public int activeState;			// The value currentState needs to be in order to start animation
+	public static class State { public const int Closed = 0, Opened = 1; } // currentState values: 1 shows a window whose activeState is 1, 0 hides it
 	
 	public Vector3 activePos;		// Position of window when it's opened
 	public Vector3 inactivePos;		// Position of window when it's closed	
@@ -82,7 +83,7 @@ public class UISlidingWindow : MonoBehaviour
 			
 			if(windowDoneAnimating && LoadingScreen.Instance)
 			{
-				if(LoadingScreen.Instance.stage != LoadingScreen.Stage.None)
+				if(LoadingScreen.Instance.stage != LoadingScreen.Stage.Ready)
 				{
 					return;	
 				}

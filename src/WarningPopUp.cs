@@ -212,7 +212,7 @@ public class WarningPopUp : MessageBox
             );
     }
 
-    public static void ShowOneButtonWithIcon(string message, string title, string btnText, MonoBehaviour scriptWithMethodToInvoke, string btnMethodToInvoke, bool showExitBtn, MessageBox.IconType icon)
+    public static void ShowOneButtonWithIcon(string message, string title, string btnText, MonoBehaviour scriptWithMethodToInvoke, string btnMethodToInvoke = null, bool showExitBtn = false, MessageBox.IconType icon = MessageBox.IconType.None)
     {
         Show(
             message, title,
