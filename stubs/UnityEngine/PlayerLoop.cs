@@ -56,7 +56,22 @@ namespace UnityEngine
 		/// <summary>Makes Resources.Load(path) return the given asset (a prefab the host builds in code, say).</summary>
 		public static void RegisterResource(string path, Object asset)
 		{
+			GameObject go = asset as GameObject;
+			if (go != null) MakeAsset(go);
 			Resources.Register(path, asset);
+		}
+
+		/// <summary>Takes a GameObject tree out of the scene, as a prefab asset is: no lifecycle, not found, kept across loads; its copies come alive.</summary>
+		static void MakeAsset(GameObject go)
+		{
+			s_Objects.Remove(go);
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				s_Deferred.Remove(c);
+				if (c is MonoBehaviour mb) s_Behaviours.Remove(mb);
+			}
+			go.m_Active = true;
+			foreach (Transform child in go.transform) MakeAsset(child.gameObject);
 		}
 
 		/// <summary>Loads the first scene at once, as the player does at start (no OnLevelWasLoaded for it, as in Unity).</summary>
