@@ -10,26 +10,39 @@ namespace Host
 		public static void Build()
 		{
 			Prefab("GameData/EventTracker", typeof(ListManager), typeof(FashionistaEventTracker));
+			Prefab("GameData/ContestManager", typeof(ContestManager));
+			// Blank font art: the glyph pages LocalizationText swaps by language and the materials the texts are drawn with.
+			foreach (string page in new[] { "QuicksandB_0", "QuicksandS_0", "MatisseElegantPro_0", "MatisseElegantProS_0", "EunjinB_0", "EunjinSB_0", "WenQuanYi_0", "WenQuanYiS_0", "PT_Sans_0", "PT_SansS_0" })
+				PlayerLoop.RegisterResource("Fonts/" + page, new Texture2D(1, 1) { name = page });
+			foreach (string mat in new[] { "FontMat", "FontMatSmall", "FontMatBig" })
+				PlayerLoop.RegisterResource("Fonts/" + mat, new Material(Shader.Find("Unlit/Transparent")) { name = mat, mainTexture = new Texture2D(1, 1) });
 
 			GameObject persistent = new GameObject("_Persistent Objects", typeof(MakePersistent));
-			GameObject loading = new GameObject("LoadingScreen", typeof(LoadingGraphicsController), typeof(LoadingScreen));
-			new GameObject("LoadingCamera", typeof(Camera)).transform.parent = loading.transform;
-			GameObject backKeyLocked = new GameObject("BackKeyLocked", typeof(UISprite));
-			backKeyLocked.transform.parent = loading.transform;
-			loading.GetComponent<LoadingGraphicsController>().backKeyLocked = backKeyLocked.GetComponent<UISprite>();
+
+			// The player: the level cleanup spares PlayerStats' object, so it lives from here on.
+			GameObject player = new GameObject("Player", typeof(Player), typeof(PlayerStats), typeof(RegeneratePlayerStats), typeof(PlayerClothes),
+				typeof(PlayerQuests), typeof(ClickToMove), typeof(Movement));
+			Child(player, "Model", typeof(Animation), typeof(Clothing), typeof(CharacterAnimation), typeof(BoxCollider));
+			new GameObject("_GUICamera", typeof(Camera), typeof(GUICamera));
 
 			Child(persistent, "GlobalAudioListener", typeof(AudioListener), typeof(GlobalAudioListener));
 			Child(persistent, "Music", typeof(Music));
-			Child(persistent, "PlayerStats", typeof(PlayerStats), typeof(RegeneratePlayerStats));
 			Child(persistent, "ConsumableDatabase", typeof(ConsumableDatabase), typeof(PlayerConsumable));
-			Child(persistent, "PlayerQuests", typeof(PlayerQuests));
 			Child(persistent, "EventsManager", typeof(EventsManager));
 			Child(persistent, "BFManager", typeof(BFManager));
 			Child(persistent, "GiftManager", typeof(GiftManager));
 			Child(persistent, "Colors", typeof(SkinToneDatabase), typeof(HairColors), typeof(EyeColors), typeof(LipColors));
+			Wardrobe.Build(persistent);
 			Child(persistent, "StyleBattleManager", typeof(StyleBattleManager));
 			Child(persistent, "PopUpSounds", typeof(PopUpSounds));
 			Child(persistent, "MouseEventManager", typeof(MouseEventManager));
+
+			// Last, so that the managers it reads in Awake are already awake.
+			GameObject loading = new GameObject("_LoadingScreen", typeof(LoadingGraphicsController), typeof(LoadingScreen));
+			new GameObject("LoadingCamera", typeof(Camera)).transform.parent = loading.transform;
+			GameObject backKeyLocked = new GameObject("BackKeyLocked", typeof(UISprite));
+			backKeyLocked.transform.parent = loading.transform;
+			loading.GetComponent<LoadingGraphicsController>().backKeyLocked = backKeyLocked.GetComponent<UISprite>();
 		}
 
 		static GameObject Child(GameObject parent, string name, params System.Type[] components)

@@ -122,6 +122,7 @@ namespace UnityEngine
 			{
 				Debug.LogException(e.InnerException ?? e);
 			}
+			if (c is MonoBehaviour) FillSerializedCollections(c);
 			return c;
 		}
 
@@ -330,6 +331,20 @@ namespace UnityEngine
 			}
 			m_Destroyed = true;
 			PlayerLoop.Unregister(this);
+		}
+
+		// Unity's serializer never leaves a serialized array or list null: a new script holds empty ones.
+		static void FillSerializedCollections(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+					if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1)
+						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+						f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
 		}
 	}
 }
