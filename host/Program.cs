@@ -24,6 +24,8 @@ namespace Host
 		{
 			PlayerLoop.RegisterScene("Preloader", () => new GameObject("Preloader", typeof(Preloader)));
 			PlayerLoop.RegisterScene("_Start", StartScene.Build);
+			// Levels are not written: each holds only its scene root, which the game requires of every level.
+			PlayerLoop.RegisterScene("*", () => new GameObject(Application.loadedLevelName, typeof(SceneRoot)));
 			PlayerLoop.LoadFirstScene("Preloader");
 		}
 

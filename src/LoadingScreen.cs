@@ -168,7 +168,7 @@ public class LoadingScreen : MonoBehaviour
 
     public static void SetLastLoginDate(DateTime lastLoginDate)
 	{
-        Profile.Instance.Set("lastLoginDate", lastLoginDate.ToString("dd/MM/yyyy"));
+        Profile.Instance.Set("lastLoginDate", lastLoginDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public static string GetLastLoginDateAsString()

@@ -388,7 +388,7 @@ public class Profile : MonoBehaviour
 			// The session length is measured in whole seconds from Awake or from the last
 			// ResetSessionTime call.
 			Profile.Instance.Set("TimeSpentLastSession", timeSpentLastSession);
-			Profile.Instance.Set("DateLastSessionEnded", timeEnded.ToString("dd/MM/yyyy HH:mm:ss"));
+			Profile.Instance.Set("DateLastSessionEnded", timeEnded.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		var sb = new StringBuilder();

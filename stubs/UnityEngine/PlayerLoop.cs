@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		/// <summary>Says what a scene holds: the action builds its objects when the scene loads.</summary>
+		/// <summary>Says what a scene holds: the action builds its objects when the scene loads ("*": every scene not named).</summary>
 		public static void RegisterScene(string name, Action build)
 		{
 			if (!s_Scenes.ContainsKey(name)) s_SceneOrder.Add(name);
@@ -101,7 +101,7 @@ namespace UnityEngine
 			Application.s_LoadedLevelName = name;
 			Application.s_LoadedLevel = level;
 			Action build;
-			if (s_Scenes.TryGetValue(name, out build) && build != null)
+			if ((s_Scenes.TryGetValue(name, out build) || s_Scenes.TryGetValue("*", out build)) && build != null)
 				Build(build);
 			if (!sendLoaded) return;
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
