@@ -42,7 +42,7 @@ public class ACBiggerBag : Achievement
 				{
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				}
-				Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 	
 			if (gift != null)

@@ -40,7 +40,7 @@ public class ACCamsFlashing : Achievement
 				{
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				}
-				Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 	
 			if (gift != null)

@@ -25,10 +25,10 @@ public class ACDressThePart : Achievement
 		{
 			if (styleStages == null || styleStages.Length == 0)return 0f;
 			
-			// Returns a value from 0 to 100, for example 2 of 5 stages gives 40.
+			// Returns a value from 0 to 1, for example 2 of 5 stages gives 0.4.
 			float mProgressPercent = (float)CountPositiveBits(mProgress)/(float)styleStages.Length;		
 					
-			return mProgressPercent * 100;
+			return mProgressPercent;
 		}
 	}
 	/// <summary>
@@ -85,8 +85,8 @@ public class ACDressThePart : Achievement
 					if ((mProgress & styleStages[i]) != styleStages[i])
 					{
 						// temp achievements fix
-		            	SocialPlugin.SNS_GotAchievement(achievementIDs[mCurrentGoal]);
-						Achievement.UnlockedLanvoNoList.Add(achievementIDs[mCurrentGoal].ToString());
+		            	SocialPlugin.SNS_GotAchievement(achievementIDs[i]);
+						Achievement.UnlockedLanvoNoList.Add(achievementIDs[i].ToString());
 						// mCurrentGoal ends as the lowest stage completed in this call, because
 						// the loop runs downward.
 						mCurrentGoal = i;

@@ -34,7 +34,7 @@ public class ACFinestOnly : Achievement
 				if(Database.Instance)
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				
-				Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 			
 			if (gift != null)

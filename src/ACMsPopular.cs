@@ -28,10 +28,10 @@ public class ACMsPopular : Achievement
 		{
 			if (followerStages == null || followerStages.Length == 0)return 0f;
 			
-			// Ranges from 0 to 100; 3 of 5 flags gives 60.
+			// Ranges from 0 to 1; 3 of 5 flags gives 0.6.
 			float mProgressPercent = (float)CountPositiveBits(mProgress)/(float)followerStages.Length;		
 					
-			return mProgressPercent * 100;
+			return mProgressPercent;
 		}
 	}
 	/// <summary>
@@ -85,8 +85,8 @@ public class ACMsPopular : Achievement
 					if ((mProgress & followerStages[i]) != followerStages[i])
 					{
 						// temp achievements fix
-		            	SocialPlugin.SNS_GotAchievement(achievementIDs[mCurrentGoal]);
-						Achievement.UnlockedLanvoNoList.Add(achievementIDs[mCurrentGoal].ToString());
+		            	SocialPlugin.SNS_GotAchievement(achievementIDs[i]);
+						Achievement.UnlockedLanvoNoList.Add(achievementIDs[i].ToString());
 						
 						// After the loop mCurrentGoal holds the lowest stage completed in this
 						// call.

@@ -33,7 +33,7 @@ public class ACQueenBee : Achievement
 				if(Database.Instance)
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				
-				Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 			
 			if (gift != null)

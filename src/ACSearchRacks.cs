@@ -32,7 +32,7 @@ public class ACSearchRacks : Achievement
 				if(Database.Instance)
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				
-				Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log(gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 			
 			if (gift != null)

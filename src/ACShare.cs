@@ -44,7 +44,7 @@ public class ACShare : Achievement
 				{
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				}
-				Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 
 			if(gift != null) {

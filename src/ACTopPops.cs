@@ -25,14 +25,14 @@ public class ACTopPops : Achievement
 	}
 
 	/// <summary>
-	/// Progress is replaced, not added: amount is the current absolute value, and a goal fires only
-	/// when it equals the next stage exactly.
+	/// Progress is replaced, not added: amount is the current absolute value, and a goal fires once
+	/// it reaches the next stage, so a level-up that skips a stage still completes it.
 	/// </summary>
 	protected override bool OnAdvance (int amount)
 	{
 		mProgress = amount;
 		gift = null;
-		if (mCurrentGoal < stages.Length && mProgress == stages[mCurrentGoal])
+		if (mCurrentGoal < stages.Length && mProgress >= stages[mCurrentGoal])
 		{	
 			// Nếu goal hiện tại =  goal có gift => nhận quà
 			if(mCurrentGift < stagesWithGifts.Length && mCurrentGoal == stagesWithGifts[mCurrentGift] )
@@ -41,7 +41,7 @@ public class ACTopPops : Achievement
 				{
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				}
-				Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 			
 			if(gift != null) {

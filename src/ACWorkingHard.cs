@@ -41,7 +41,7 @@ public class ACWorkingHard : Achievement
 				{
 					gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
 				}
-				Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
+				if (gift != null) Debug.Log (gift.itemID + ", " + gift.name + ", " + gift.group);
 			}
 
 			if(gift != null) {

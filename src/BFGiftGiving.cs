@@ -546,7 +546,7 @@ public class BFGiftGiving : MonoBehaviour
             return ManlinessCategory.Manliness450;
         else if (manliness < 500)
             return ManlinessCategory.Manliness500;
-        else if (manliness > 500)
+        else if (manliness >= 500)
             return ManlinessCategory.ManlinessOver500;
 
         return ManlinessCategory.Rest;

@@ -1659,11 +1659,11 @@ public class BFManager : MonoBehaviour
                 mHappiness.ToString() + " " +
                 mBFJob.ToString() + " " +
                 mManliness + " " +
-                mStartTime.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                mNextGiftTime.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                mLastKiss.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                mLastCheapGiftTime.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                mTimePromptAppeared.ToString("dd/MM/yyyy HH:mm:ss") + " " +
+                mStartTime.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                mNextGiftTime.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                mLastKiss.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                mLastCheapGiftTime.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                mTimePromptAppeared.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
                 mSkinToneID.ToString() + " " +
                 mHairColorID.ToString() + " " +
                 mLipColorID.ToString() + " " +

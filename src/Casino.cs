@@ -171,7 +171,7 @@ public class Casino : MonoBehaviour
     {
         // The format must stay identical to the one in GetLastFreeSpinDate. Otherwise parsing
         // fails and the free spin is never offered.
-        Profile.Instance.Set("lastFreeSpinDate", lastFreeSpinDate.ToString("dd/MM/yyyy HH:mm:ss"));
+        Profile.Instance.Set("lastFreeSpinDate", lastFreeSpinDate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
     }
 
     private static string GetLastFreeSpinDateAsString()
@@ -1006,11 +1006,8 @@ public class Casino : MonoBehaviour
 		
 		
 		
-		// A result with an animation class above 0 mutes the music. EndVictoryAnimation unmutes
-		// it.
-		if (animationClass > 0 && GlobalAudioListener.instance && mSoundSource) {
-            mSoundSource.mute = true;
-        }
+		// The prize reveal (boxAnimation) is played from the cheat menu only, so the music is
+		// not muted here: EndVictoryAnimation, which would unmute it, never runs in play.
 
         //Advance the tutorial after the first spin during tutorial
         if (TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !TutorialManager.Instance.firstGamblingTutorialPrizeWon)

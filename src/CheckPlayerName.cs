@@ -52,6 +52,7 @@ public class CheckPlayerName : MonoBehaviour {
 			}
 			// The name is stored untrimmed, so leading or trailing spaces are kept.
 			Profile.Instance.Set("Name", nameText.Text);
+			Profile.Instance.Set("IsCharacterCreated", 1);
 			
 			if (nameText != null && nameToUpdate != null) {
 				nameToUpdate.text = nameText.text;

@@ -2597,11 +2597,10 @@ public class ContestManager : Blog.BlogSerializer.SerializableMonoBehaviour
             
             timeLeft = TimeSpanToString (timeUntilFinish);
 
+            // EnteredContest.Update starts the closure check, one at a time and with its retry interval.
             if (timeUntilFinish <= TimeSpan.Zero)
             {
                 EnteredContest.forceClosure = true;
-                ContestManager.Instance.enteredContest.mCheckingClosure = true;
-                ContestManager.Instance.enteredContest.CheckClosure(ContestManager.Instance.enteredContest.OnCheckClosureDone);
             }
         }
 

@@ -90,6 +90,7 @@ public class ContestRewardUI : PopUp
             if (PlayerStats.Instance != null)
             {
                 PlayerStats.Instance.AddDiamonds(mDiamondsReward);
+                PlayerStats.Instance.AddCoins(mCoinsReward);
             }
 
             // Exit is called only after the diamonds are added; on failure the popup stays open so

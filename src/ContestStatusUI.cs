@@ -24,8 +24,6 @@ public class ContestStatusUI : PopUp
     private LeaderboardManager.LeaderboardMe mLeaderboardMe = null;
     public static ContestStatusUI instance = null;
 
-	private static ContestStatusUI mInstance;
-	
 	public override bool stopBGM
 	{
 		get { return true; }
@@ -33,7 +31,7 @@ public class ContestStatusUI : PopUp
 	
     public static ContestStatusUI Instance
     {
-        get { return mInstance; }
+        get { return instance; }
     }
 
     public override bool destroyOnPop
@@ -59,7 +57,7 @@ public class ContestStatusUI : PopUp
     
     /// <summary>
     /// The public static instance is set even if creation failed, which leaves it null; Exit clears
-    /// it. mInstance is never assigned in this class.
+    /// it.
     /// </summary>
     public static void Display()
     {

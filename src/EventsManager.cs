@@ -181,8 +181,8 @@ public class EventsManager : MonoBehaviour
 		public int mSecondsPassedSinceStarted;
 		/// <summary>
 		/// Each read while eventStarted is true adds the seconds since startTime to the stored
-		/// total. startTime is not moved, so two reads add the same span twice. Save reads this
-		/// once per event.
+		/// total and moves startTime up to now, so a span is counted once. Save reads this once
+		/// per event.
 		/// </summary>
 		public int secondsPassedSinceStarted
 		{
@@ -193,6 +193,7 @@ public class EventsManager : MonoBehaviour
 					DateTime currentTime = Tools.GetCurrentTime();
 					TimeSpan difference = currentTime.Subtract(startTime);
 					mSecondsPassedSinceStarted += (int)difference.TotalSeconds;
+					startTime = startTime.AddSeconds((int)difference.TotalSeconds);
 				}
 				return mSecondsPassedSinceStarted;
 			}

@@ -666,8 +666,8 @@ public class GetDressed : PopUp
                 requiredFormalStyle.enabled = true;
                 playerFormalStyle.enabled = true;
                 
-                // This clears mPlayerMeetsRequirements even if a later category then passes with
-                // the larger sum.
+                // A shortfall here clears mPlayerMeetsRequirements; a later category that passes
+                // on the larger sum sets it again below.
                 if (playerStyle < mCurrentEvent.style)
                 {
                     mPlayerMeetsRequirements = false;
@@ -723,6 +723,8 @@ public class GetDressed : PopUp
                 }
             }
             
+            if (!mPlayerNeedsMoreStyle) mPlayerMeetsRequirements = true;
+
             if (txtRequiredStyle)
             {
                 txtRequiredStyle.Text = mCurrentEvent.style.ToString();

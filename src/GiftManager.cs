@@ -387,10 +387,8 @@ public class GiftManager : MonoBehaviour
 				}
 			}
 			
-			// The check uses <= after pruning, so a send still earns coins while the window holds
-			// exactly numGiftingRewardsPerInterval entries; with the default 10 the eleventh
-			// rewarded send in a window is still paid.
-			if(mGiftRewardTimes.Count <= numGiftingRewardsPerInterval)
+			// At most numGiftingRewardsPerInterval rewarded sends per window.
+			if(mGiftRewardTimes.Count < numGiftingRewardsPerInterval)
 			{
 				GiveReward(sns, uid, out numCoinsRewarded);
 			}

@@ -204,13 +204,9 @@ public class GlobalAudioListener : MonoBehaviour {
 		return null;
 	}
 
-	/// <summary>
-	/// The bool here selects the overrideSoundOption overload, so this plays once with the override
-	/// and does not loop.
-	/// </summary>
 	public void PlayLoop(AudioClip clip, float volume)
 	{
-		Play(clip, volume, true);
+		Play(clip, volume, true, false);
 	}
 
 	/// <summary>

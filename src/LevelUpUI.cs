@@ -317,13 +317,11 @@ public class LevelUpUI : PopUp
 		}
 
 		mStack.Push(level);
-		// mCurrentLevel still holds the previously shown level at this point, unless Push shows
-		// the popup synchronously, so the coins added may not match this level.
 		Push();
 		PlayerStats playerStats = PlayerStats.Instance;
 		if(playerStats)
 		{
-			playerStats.AddCoins(mCurrentLevel * 5);
+			playerStats.AddCoins(level * 5);
 			playerStats.RewardDiamonds();
 		}
 

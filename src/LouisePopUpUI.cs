@@ -30,6 +30,13 @@ public class LouisePopUpUI : MessageBox
 		get { return true; }
 	}
 	
+	// The buttons call back on this popup itself through Invoke, which runs on a later frame; the close is queued
+	// the same way, so that the popup is destroyed after its callback has run rather than before it.
+	protected override void Close(bool afterInvoke)
+	{
+		if (afterInvoke) Invoke("Close", 0f);
+	}
+
 	// 
 	// CREATE
 	// Instantiates & returns a new PopUp instance

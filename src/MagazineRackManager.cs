@@ -62,10 +62,10 @@ public class MagazineRackManager : MonoBehaviour
 			try{
 				whichRegionsTurn = (Region)int.Parse(dataStrings[0]);
 				mNextRestockTime = DateTime.ParseExact(dataStrings[1] , "dd/MM/yyyy", CultureInfo.InvariantCulture);
-				// Only the three rotating regions are read back; the flags at indexes 3 and 5 keep
-				// their current values.
 				stocked[(int)Region.QuartierLatin] = bool.Parse(dataStrings[2]);
+				stocked[(int)Region.Salon] = bool.Parse(dataStrings[3]);
 				stocked[(int)Region.Montaigne] = bool.Parse(dataStrings[4]);			
+				stocked[(int)Region.Cafe] = bool.Parse(dataStrings[5]);
 				stocked[(int)Region.LeMarais] = bool.Parse(dataStrings[6]);
 			}
 			catch

@@ -393,8 +393,7 @@ public class MergeItem: MonoBehaviour
         Debug.Log("Number of " + mItemData.baseType + " bases before Merge: " + numberOfBases[(int)mItemData.baseType]);
         // Tracking code is the base offset plus the gem index: base offsets are 0, 6, 12, 18 and
         // 24. For example, RingStat15 with Purple gives 12 + 3 = 15. It stays -1 if no base is
-        // left, though that path only reaches tracking when the gem check passes on an old
-        // buffValue.
+        // left, and then no merge is made.
         int buffStyle = -1;
 
         //Set a Buff value and base stat depending on base type used
@@ -432,7 +431,7 @@ public class MergeItem: MonoBehaviour
         }
 
         //Check if we have gems and a valid buff before Merging
-        if (numberOfGems[(int)mItemData.gemType] > 0 && buffValue != 0)
+        if (numberOfGems[(int)mItemData.gemType] > 0 && buffStyle != -1)
         {
             // Clears any earlier boost first, so a one-style gem doesn't leave another style's old
             // value in place.

@@ -1576,7 +1576,7 @@ public class PlayerQuests : MonoBehaviour
                     quest.task = (SearchAllRacks)qObj.GetComponent( "SearchAllRacks" );
                     quest.task.complete = false;
                     SearchAllRacks task1 = (SearchAllRacks)quest.task;
-                    for( int i = 10; i < qSplit.Length; i++ )
+                    for( int i = 12; i < qSplit.Length; i++ )
                     {
                         task1.storesSearched.Add( qSplit[i] );
                     }

@@ -427,13 +427,13 @@ public class PlayerStats : CharacterStats
 		pro.Set("askForRemotePN", Convert.ToInt32(askForRemotePN));
 		// Every timestamp in the profile uses the "dd/MM/yyyy HH:mm:ss" pattern, and Start parses
 		// them back with that exact pattern. Both sides must change together.
-		pro.Set("lastTimeAskForRemotePN", lastTimeAskForRemotePN != null ? lastTimeAskForRemotePN.Value.ToString("dd/MM/yyyy HH:mm:ss") : string.Empty);
+		pro.Set("lastTimeAskForRemotePN", lastTimeAskForRemotePN != null ? lastTimeAskForRemotePN.Value.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) : string.Empty);
 		pro.Set("askForEnergyPN", Convert.ToInt32(askForEnergyPN));
 		pro.Set("askForConfidencePN", Convert.ToInt32(askForConfidencePN));
 		pro.Set("askForBoyfriendPN", Convert.ToInt32(askForBoyfriendPN));
 		pro.Set("BFJobXPBonus", BFJobXPBonus);
 		pro.Set("BFJobCoinsBonus", BFJobCoinsBonus);
-		pro.Set("CoinsBonusPurchaseTime", coinsBonus.ToString("dd/MM/yyyy HH:mm:ss"));
+		pro.Set("CoinsBonusPurchaseTime", coinsBonus.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 		pro.Set("ShowedIGMTutorialHint", Convert.ToInt32(tutorialIGMHintShowed));
 		pro.Set("AllFollowers", followers);
 		if(visitedClosetFirstTime)
@@ -448,7 +448,7 @@ public class PlayerStats : CharacterStats
 		LoadingScreen.SetLastLoginDate(DateTime.Now);
 		if (mTimeConfidenceRefilled.HasValue)
 		{
-			pro.Set("TimeForConfidenceToRefill", mTimeConfidenceRefilled.Value.ToString("dd/MM/yyyy HH:mm:ss"));
+			pro.Set("TimeForConfidenceToRefill", mTimeConfidenceRefilled.Value.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 		}
 		else
 		{
@@ -456,7 +456,7 @@ public class PlayerStats : CharacterStats
 		}
 		if (mTimeEnergyRefilled.HasValue)
 		{
-			pro.Set("TimeForEnergyToRefill", mTimeEnergyRefilled.Value.ToString("dd/MM/yyyy HH:mm:ss"));
+			pro.Set("TimeForEnergyToRefill", mTimeEnergyRefilled.Value.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 		}
 		else
 		{

@@ -1002,6 +1002,8 @@ public class PremiumStoreScript : PopUp
 				}
 			}	
 		}
+		if(idToCheck != -1 && Profile.Instance != null)
+			Profile.Instance.Set("Quantity", 0); // credited here, so LoadingScreen's pending-purchase check does not credit it again
 
 		PauseMenu.isProcessingIAP = false;
 	}

@@ -100,6 +100,10 @@ using UnityEngine;
 			    }
                 break;
 
+            case Type.Diamonds:
+                PlayerStats.Instance.AddDiamonds( amount );
+                break;
+
             case Type.Loss:
                 Debug.Log("Losses give you nothing.");
                 break;

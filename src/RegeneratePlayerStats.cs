@@ -160,14 +160,13 @@ public class RegeneratePlayerStats : MonoBehaviour
             if (delta.Ticks < 0)
             {
                 double totalMinutes = delta.TotalMinutes * -1;
-                // Convert.ToInt32 rounds to nearest, so 11 minutes at 5 minutes per unit gives 2
-                // units (2.2 rounded down), and 13 minutes gives 3 (2.6 rounded up).
-                mInitialDelta = Convert.ToInt32(totalMinutes / actualMinutesPerUnit) * mDeltaPerUnit;
+                // Units fell due at the saved time and every unit after it: 11 minutes late at 5
+                // minutes per unit gives 3 (at +0, +5 and +10), and the next is due in 4 minutes.
+                mInitialDelta = ((int)(totalMinutes / actualMinutesPerUnit) + 1) * mDeltaPerUnit;
 
                 double partialUnitMinutes = totalMinutes % actualMinutesPerUnit;
-                double remainingPercent = partialUnitMinutes * actualMinutesPerUnit;
 
-                mNextUpdate = Tools.GetCurrentTime().AddMinutes(actualMinutesPerUnit - remainingPercent);
+                mNextUpdate = Tools.GetCurrentTime().AddMinutes(actualMinutesPerUnit - partialUnitMinutes);
             }
         }
 
@@ -398,19 +397,19 @@ public class RegeneratePlayerStats : MonoBehaviour
     {
         if (energyRegen != null && confidenceRegen != null && boyfriendHappinessRegen != null)
         {
-            string output = energyRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                confidenceRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss") + " " +
-                boyfriendHappinessRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss");
+            string output = energyRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                confidenceRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " " +
+                boyfriendHappinessRegen.nextUpdate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 
             Profile.Instance.Set("RegeneratePlayerStats", output);
 
             Profile.Instance.Set("EnergyModifier", energyRegen.modifier.ToString());
             Profile.Instance.Set("EnergyBFBoost", energyRegen.BFBoost.ToString());
-            Profile.Instance.Set("EnergyConsumableBoost", energyRegen.ConsumableBoostTimestamp.ToString("dd/MM/yyyy HH:mm:ss"));
+            Profile.Instance.Set("EnergyConsumableBoost", energyRegen.ConsumableBoostTimestamp.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 
             Profile.Instance.Set("ConfidenceModifier", confidenceRegen.modifier.ToString());
             Profile.Instance.Set("ConfidenceBFBoost", confidenceRegen.BFBoost.ToString());
-            Profile.Instance.Set("ConfidenceConsumableBoost", confidenceRegen.ConsumableBoostTimestamp.ToString("dd/MM/yyyy HH:mm:ss"));
+            Profile.Instance.Set("ConfidenceConsumableBoost", confidenceRegen.ConsumableBoostTimestamp.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
         }
         else
         {

@@ -135,7 +135,7 @@ public class StorePanelUIController : MonoBehaviour
 				UIButtonColor.ColorType.Purple,
 				UIButtonColor.ColorType.Blue,
 				UIButtonColor.ColorType.Blue,
-				3,
+				Store.Instance.restockPrice,
 				Consumable.CostType.Diamonds,
 				Store.Instance.GetRestockTimer(), 
 				true,

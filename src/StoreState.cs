@@ -281,7 +281,7 @@ public class StoreState_Transaction : StoreState {
 	{	
 		base.Update();
 		
-		// Driven by the shared manager state: INIT sends the receipt, RESPONSE_RECEIVED ends the
+		// Driven by the shared manager state: IDLE sends the receipt, RESPONSE_RECEIVED ends the
 		// purchase.
 		switch (EcommerceManager.state)
 		{
@@ -297,7 +297,7 @@ public class StoreState_Transaction : StoreState {
 				}
 				else
 				{
-					// Nothing moves the manager out of INIT here, so this branch can start a
+					// Nothing moves the manager out of IDLE here, so this branch can start a
 					// registration coroutine on every frame until the request changes the state.
 					if(m_pStore.isConsumable)
 						m_pStore.StartCoroutine(EcommerceManager.registerConsumableTransaction(m_pStore.productIDToPurchase, transactionReceipt, m_pStore.ixtarexLiveID));

@@ -50,11 +50,11 @@ public class TutorialGiftPopUpUI : PopUp
 	public void DisplayGift()
 	{
 		// If the player already got the reward, we don't need the box
-		isTutorialGiftPopUp = true;
 		if(mPlayerReceivedReward == true)
 		{
 			return;
 		}
+		isTutorialGiftPopUp = true;
 		// Find the OKAY button
 		BoxCollider[] btns = null;
 		if(root)

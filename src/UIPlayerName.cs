@@ -147,7 +147,9 @@ public class UIPlayerName : UIEZInput
 					StopCoroutine("CheckBadWords");
 					StopCoroutine("BannedWords.ContainsBannedWord");
 				}
-				else
+				// Update may have met the banned-word result first and put the old name back;
+				// then the checked text is not the field's any more and is not assigned.
+				else if (this.text == text)
 				{
 					if (Player.Instance != null)
 					{

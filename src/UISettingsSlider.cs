@@ -77,11 +77,11 @@ public class UISettingsSlider : UIDraggable
 		{
 			mKnobPos.x += delta.x;
 		
-			if(mKnobPos.x < -mBarSize.x*.5f)
-				mKnobPos.x = -mBarSize.x*.5f;
+			if(mKnobPos.x < mBarPos.x - mBarSize.x*.5f)
+				mKnobPos.x = mBarPos.x - mBarSize.x*.5f;
 		
-			if(mKnobPos.x > mBarSize.x*.5f)
-				mKnobPos.x = mBarSize.x*.5f;
+			if(mKnobPos.x > mBarPos.x + mBarSize.x*.5f)
+				mKnobPos.x = mBarPos.x + mBarSize.x*.5f;
 			knob.transform.localPosition = mKnobPos;
 			// Inverse of SetCurrentValue: knob x=50, bar at 0, width 200, range 0..10 gives
 			// (150/200)*10 = 7.5.
@@ -94,11 +94,11 @@ public class UISettingsSlider : UIDraggable
 		{
 			mKnobPos.y += delta.y;
 		
-			if(mKnobPos.y < -mBarSize.y*.5f)
-				mKnobPos.y = -mBarSize.y*.5f;
+			if(mKnobPos.y < mBarPos.y - mBarSize.y*.5f)
+				mKnobPos.y = mBarPos.y - mBarSize.y*.5f;
 		
-			if(mKnobPos.y > mBarSize.y*.5f)
-				mKnobPos.y = mBarSize.y*.5f;
+			if(mKnobPos.y > mBarPos.y + mBarSize.y*.5f)
+				mKnobPos.y = mBarPos.y + mBarSize.y*.5f;
 			knob.transform.localPosition = mKnobPos;
 			currentVal = minVal + ((mKnobPos.y - (mBarPos.y - mBarSize.y*.5f))/(mBarSize.y)
 							* (maxVal - minVal));

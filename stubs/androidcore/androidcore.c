@@ -21,12 +21,13 @@
  *   Federation_ConsumeResult. GetServiceLocation locates a service; Authorize with the iPhone
  *   credential and a non-empty login (from Federation_CreateUniqueLogin) succeeds and makes
  *   IsAuthorized true for that account and service, other credentials fail with 401; PutData and
- *   GetData keep and return a string by key (unknown key: 404); leaderboards keep one entry per
+ *   GetData keep and return a string by key for the login the account was authorized with, so a
+ *   new login (a new install) starts with no data (unknown key: 404); leaderboards keep one entry per
  *   entry name (or display name when the entry name is empty), honour the replace condition and
  *   answer GetLeaderboard with {"total_entries":n,"data":[{"rank","score","display_name","custom",
  *   "credential"}]} sorted by score, highest first, from offset (counted from the named entry when
  *   a name is given) for limit rows; an empty or unknown board or an unknown name answers 404;
- *   SendGift puts a gift in the sender account's inbox, GetMessages(Secure) fetches that inbox (a
+ *   SendGift (from an account authorized for the Message service, else 401) puts a gift in the sender account's inbox, GetMessages(Secure) fetches that inbox (a
  *   gift with isExternal goes to the secure inbox) so that GetNumGifts/GetGift read it and
  *   DeleteGift/DeleteMessage remove it; GetFriendData, AddPermission and AuthorizeWithFriend find
  *   nobody (404 or 401); lottery, news feed and prize calls succeed with empty data; APNs endpoint,
@@ -481,6 +482,7 @@ EXPORT int64_t SNS_GetServerTime(void)
 #define FED_ACCOUNTS 4     /* FederationPlugin.Account: Shared, Facebook, LanvoNo, iPhone */
 #define FED_SERVICES 12    /* FederationPlugin.Service: Pandora .. Lottery */
 #define FED_CREDENTIAL_IPHONE 3
+#define FED_SERVICE_MESSAGE 5
 #define FED_NOT_AUTHORIZED 401
 #define FED_BAD_REQUEST 400
 #define FED_NOT_FOUND 404
@@ -517,6 +519,7 @@ typedef struct FedResultNode {
 } FedResultNode;
 
 typedef struct KeyValue {
+	char *owner;   /* the login the account was authorized with when the value was put */
 	char *key;
 	char *value;
 	struct KeyValue *next;
@@ -561,6 +564,7 @@ static FedResultNode **sFedResultsTail = &sFedResults;
 static int sLocated[FED_SERVICES];
 static int sAuthorized[FED_ACCOUNTS][FED_SERVICES];
 static KeyValue *sData;
+static char *sLogin[FED_ACCOUNTS];   /* the login each account was last authorized with */
 static Leaderboard *sLeaderboards;
 static long long sLeaderboardOrder;
 static Inbox sInbox[FED_ACCOUNTS][2];   /* [account][0 default, 1 secure] */
@@ -645,6 +649,7 @@ EXPORT void Federation_Authorize(int32_t *requestID, uint32_t account, uint32_t 
 		fed_fail(requestID, FED_NOT_AUTHORIZED);
 	} else {
 		sAuthorized[account][service] = 1;
+		keep_str(&sLogin[account], username);
 		fed_succeed(requestID, "");
 	}
 }
@@ -669,10 +674,11 @@ EXPORT void Federation_AddCredentials(int32_t *requestID, uint32_t account, cons
 
 /* --- Storage --- */
 
-static KeyValue *find_data(const char *key)
+static KeyValue *find_data(uint32_t account, const char *key)
 {
+	const char *owner = account < FED_ACCOUNTS ? sLogin[account] : NULL;
 	for (KeyValue *kv = sData; kv != NULL; kv = kv->next) {
-		if (str_eq(kv->key, key)) {
+		if (str_eq(kv->key, key) && str_eq(kv->owner, owner)) {
 			return kv;
 		}
 	}
@@ -681,10 +687,10 @@ static KeyValue *find_data(const char *key)
 
 EXPORT void Federation_PutData(int32_t *requestID, uint32_t account, const char *key, const char *data)
 {
-	(void) account;
-	KeyValue *kv = find_data(key);
+	KeyValue *kv = find_data(account, key);
 	if (kv == NULL) {
 		kv = calloc(1, sizeof *kv);
+		kv->owner = dup_str(account < FED_ACCOUNTS ? sLogin[account] : NULL);
 		kv->key = dup_str(key);
 		kv->next = sData;
 		sData = kv;
@@ -695,8 +701,7 @@ EXPORT void Federation_PutData(int32_t *requestID, uint32_t account, const char 
 
 EXPORT void Federation_GetData(int32_t *requestID, uint32_t account, const char *key)
 {
-	(void) account;
-	KeyValue *kv = find_data(key);
+	KeyValue *kv = find_data(account, key);
 	if (kv == NULL) {
 		fed_fail(requestID, FED_NOT_FOUND);
 	} else {
@@ -915,6 +920,10 @@ EXPORT void Federation_SendGift(int32_t *requestID, uint32_t account, uint32_t f
 	Inbox *inbox = inbox_of(account, isExternal != 0);
 	if (inbox == NULL) {
 		fed_fail(requestID, FED_BAD_REQUEST);
+		return;
+	}
+	if (!sAuthorized[account][FED_SERVICE_MESSAGE]) {
+		fed_fail(requestID, FED_NOT_AUTHORIZED);
 		return;
 	}
 	char id[32];

@@ -20,7 +20,11 @@ public class StartTests
 		Xunit.Assert.Equal("WelcomeScreen", Application.loadedLevelName);
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 
-		Profile.Instance.Set("IsCharacterCreated", 1);
+		// The character is created when her name is accepted.
+		GameObject nameScreen = new GameObject("NameScreen", typeof(SpriteText), typeof(CheckPlayerName));
+		nameScreen.GetComponent<CheckPlayerName>().nameText = nameScreen.GetComponent<SpriteText>();
+		nameScreen.GetComponent<SpriteText>().Text = "Ann";
+		nameScreen.SendMessage("OnClick");
 		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
 		LoadAndWait("Montaigne");
 		LoadAndWait("Fitting Room");
@@ -32,6 +36,7 @@ public class StartTests
 		TestGame.Restart();
 		Xunit.Assert.Equal("Montaigne", Application.loadedLevelName);
 		Xunit.Assert.Equal("Customization", Profile.Instance.GetString("Previous Zone"));
+		Xunit.Assert.Equal("Ann", Profile.Instance.GetString("Name"));
 	}
 
 	[Fact]

@@ -1,6 +1,8 @@
 // Boots the game as the host does, in a fresh save folder, so that each test runs through the game's own start.
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -25,8 +27,27 @@ public static class TestGame
 
 	static void Start()
 	{
+		ResetGameStatics();
 		PlayerLoop.Exceptions.Clear();
 		Host.Program.Boot();
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded(), "the first level did not load");
+	}
+
+	/// <summary>Gives the game's static fields the values a new process starts with.</summary>
+	static void ResetGameStatics()
+	{
+		foreach (Type t in typeof(Profile).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer == null) continue;
+			// Reflection no longer reruns a type initializer, so a small method calls it.
+			DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = rerun.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			((Action)rerun.CreateDelegate(typeof(Action)))();
+		}
 	}
 }

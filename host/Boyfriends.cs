@@ -1,0 +1,17 @@
+// What BFManager's inspector fields hold in the "_Start" scene (replaces the boyfriend, boy and rival-girl NPC prefabs set in the editor): blank NPCs with the components the code looks up.
+using UnityEngine;
+
+namespace Host
+{
+	public static class Boyfriends
+	{
+		/// <summary>Gives the BFManager under the given root its NPC prefabs: the boyfriend brought back after a load, a bought boy, and the rival girl.</summary>
+		public static void Build(GameObject root)
+		{
+			BFManager manager = root.GetComponentInChildren<BFManager>();
+			manager.npcPrefab = StartScene.Prefab("NPCs/Boyfriend", typeof(NPCMovement), typeof(Clothing), typeof(CharacterAnimation));
+			manager.maleNPCPrefab = StartScene.Prefab("NPCs/MaleNPC", typeof(NPCMovement), typeof(NPCClick), typeof(Clothing), typeof(CharacterAnimation));
+			manager.girlOpponentPrefab = StartScene.Prefab("NPCs/GirlOpponent", typeof(NPCMovement), typeof(NPCClick), typeof(Clothing), typeof(CharacterAnimation));
+		}
+	}
+}

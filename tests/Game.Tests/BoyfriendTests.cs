@@ -1,0 +1,201 @@
+// Boyfriends: the relationship (gifts, happiness, job bonuses, saving), the boyfriend phone and buying a boyfriend job.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class BoyfriendTests
+{
+	static BFManager StartOnTheStreet()
+	{
+		TestGame.StartFresh();
+		// A profile without a created and named character starts over, so the character is made first.
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		// What the street level holds for its NPCs (scenes are not written): spawn points, wander spots and the boyfriend's spots.
+		PlayerLoop.RegisterScene("LatinQuarter", () =>
+		{
+			new GameObject("LatinQuarter", typeof(SceneRoot));
+			NPCsData data = new GameObject("NPCsData", typeof(NPCsData)).GetComponent<NPCsData>();
+			data.spawnPoints = new GameObject("SpawnPoints");
+			new GameObject("Point").transform.parent = data.spawnPoints.transform;
+			data.boyfriendPointsOfInterest = new GameObject("BoyfriendSpots");
+			new GameObject("Spot").transform.parent = data.boyfriendPointsOfInterest.transform;
+			data.pointsOfInterestSets = new[] { data.boyfriendPointsOfInterest };
+			data.npcsRoot = new GameObject("NPCs");
+		});
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		return BFManager.Instance;
+	}
+
+	static NPCClick.BoyFriendData Boy(BFManager.Job job, int manliness)
+	{
+		return new NPCClick.BoyFriendData { name = "RANDOMNPCBOY_7", job = job, manliness = manliness, skinToneID = 2, hairColorID = 3, lipColorID = 10, eyeColor = Color.green, clothList = new List<int>() };
+	}
+
+	/// <summary>Moves the game clock on (the cheat menu's fake hours) and lets a few frames run.</summary>
+	static void Wait(float hours)
+	{
+		Tools.AddFakeHours(hours);
+		PlayerLoop.Run(3);
+	}
+
+	[Fact]
+	public void ABoyfriendGivesHisJobBonusAndTimedGiftsAndIsKeptAcrossARestart()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Trucker, 40), false);
+		Xunit.Assert.Equal(0.1f, PlayerStats.Instance.BFJobCoinsBonus);
+		int coins = PlayerStats.Instance.coins;
+		try
+		{
+			Wait(11.9f);
+			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
+			Wait(0.2f);
+			// Manliness 40 starts at the first gift: 50 coins (plus the Trucker's coin bonus).
+			Xunit.Assert.InRange(PlayerStats.Instance.coins - coins, 50, 55);
+			Xunit.Assert.Equal(1, bf.GetNumGiftsGiven());
+		}
+		finally { Tools.AddFakeHours(-12.1f); }
+
+		TestGame.Restart();
+		bf = BFManager.Instance;
+		Xunit.Assert.True(bf.GetRelationshipStatus());
+		Xunit.Assert.Equal("RANDOMNPCBOY_7", bf.GetNameKey());
+		Xunit.Assert.Equal(BFManager.JobCategory.Cars, bf.GetBFJobType());
+		Xunit.Assert.Equal(40, bf.GetManliness());
+		Xunit.Assert.Equal(1, bf.GetNumGiftsGiven());
+		Xunit.Assert.InRange((Tools.GetCurrentTime() - bf.GetDatingTime()).TotalHours, -1, 1);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DatesSavedUnderAnotherCultureReadBack()
+	{
+		BFManager bf = StartOnTheStreet();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			bf.StartRelationship(Boy(BFManager.Job.Chef, 120), false);
+			DateTime started = bf.GetDatingTime();
+			TestGame.Restart();
+			Xunit.Assert.InRange((BFManager.Instance.GetDatingTime() - started).TotalSeconds, -1, 1);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
+	public void ABoyfriendOfManlinessFiveHundredGivesAllSixGifts()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Athlete, 500), false);
+		float waited = 0;
+		try
+		{
+			for (int i = 0; i < 6; i++)
+			{
+				bf.AddHappiness(1f);
+				Wait(12.1f);
+				waited += 12.1f;
+			}
+		}
+		finally { Tools.AddFakeHours(-waited); }
+		Xunit.Assert.Equal(6, bf.GetNumGiftsGiven());
+		Xunit.Assert.DoesNotContain(PlayerLoop.Exceptions, e => e is ArgumentOutOfRangeException);
+	}
+
+	[Fact]
+	public void UnhappinessBringsTheRivalWarningAndPayingDiamondsMakesHimHappyAgain()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
+		PlayerStats.Instance.AddDiamonds(10);
+		int diamonds = PlayerStats.Instance.diamonds;
+		bf.AddHappiness(-0.85f);
+		Xunit.Assert.True(bf.mFlirtEventHappening);
+		PlayerLoop.Run(3);
+
+		// The warning's buttons call BFManager's handlers by name: pay, then the confirmation's Yes.
+		bf.SendMessage("OnClickPayForHappiness");
+		bf.SendMessage("PayForHappiness");
+		Xunit.Assert.Equal(diamonds - 5, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(1f, bf.GetHappiness());
+		Xunit.Assert.False(bf.mFlirtEventHappening);
+
+		// Without diamonds the payment is refused and happiness stays low.
+		PlayerStats.Instance.SpendDiamonds(PlayerStats.Instance.diamonds);
+		bf.AddHappiness(-1f);
+		bf.SendMessage("PayForHappiness");
+		Xunit.Assert.Equal(0f, bf.GetHappiness());
+	}
+
+	[Fact]
+	public void ThePhoneKissesAndSendsGiftsForTheirPrice()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
+		bf.AddHappiness(-0.7f);
+		PlayerStats.Instance.AddCoins(1000);
+		PlayerStats.Instance.AddDiamonds(10);
+		int coins = PlayerStats.Instance.coins, diamonds = PlayerStats.Instance.diamonds;
+		// The phone panel as its prefab holds it: a child per widget and the five manliness stars.
+		GameObject prefab = Host.Quests.Screen("GUI/TestBFGUI", typeof(BFGUI));
+		BFGUI template = prefab.GetComponent<BFGUI>();
+		template.manlinessStars = new GameObject[5];
+		template.manlinessStarOutlines = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			template.manlinessStars[i] = new GameObject("Star" + i, typeof(UISprite));
+			template.manlinessStarOutlines[i] = new GameObject("Outline" + i, typeof(UISprite));
+		}
+		GameObject phone = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		PlayerLoop.Run(2);
+		BFGUI gui = phone.GetComponent<BFGUI>();
+		gui.Show();
+
+		phone.SendMessage("Kiss");
+		Xunit.Assert.Equal(0.4f, bf.GetHappiness(), 3);
+		Xunit.Assert.False(bf.CanKiss());
+		phone.SendMessage("SendGift");
+		Xunit.Assert.Equal(coins - 300, PlayerStats.Instance.coins);
+		Xunit.Assert.Equal(0.9f, bf.GetHappiness(), 3);
+		Xunit.Assert.False(bf.CanGiveCheapGift());
+		phone.SendMessage("SendBigGift");
+		Xunit.Assert.Equal(diamonds - 5, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(1f, bf.GetHappiness());
+
+		phone.SendMessage("BreakUp");
+		Xunit.Assert.False(bf.GetRelationshipStatus());
+	}
+
+	[Fact]
+	public void BuyingABoyfriendJobSpendsItsPriceAndStartsTheRelationship()
+	{
+		BFManager bf = StartOnTheStreet();
+		PlayerStats.Instance.AddDiamonds(30);
+		int diamonds = PlayerStats.Instance.diamonds;
+		BoyfriendItem item = new GameObject("Trucker", typeof(BoyfriendItem)).GetComponent<BoyfriendItem>();
+		item.SetData(BFManager.Job.Trucker, BFManager.JobCategory.Cars, true, 23);
+		Xunit.Assert.Equal(22, item.boyfriendCost);	// one diamond less per player level
+
+		item.SendMessage("BuyBoyfriend");	// the confirmation's Yes
+		Xunit.Assert.True(PlayerLoop.Run(() => bf.GetRelationshipStatus(), 30));
+		Xunit.Assert.Equal(diamonds - 22, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(BFManager.JobCategory.Cars, bf.GetBFJobType());
+		Xunit.Assert.NotNull(GameObject.Find(bf.GetNameKey()));
+		Profile.Instance.Save();
+		Xunit.Assert.Equal(1 << (int)BFManager.Job.Trucker, Profile.Instance.GetInt("BFUnlocks") & (1 << (int)BFManager.Job.Trucker));
+
+		// Without enough diamonds nothing is bought.
+		bf.EndRelationship(false);
+		PlayerStats.Instance.SpendDiamonds(PlayerStats.Instance.diamonds - 21);
+		item.SendMessage("BuyBoyfriend");
+		PlayerLoop.Run(5);
+		Xunit.Assert.False(bf.GetRelationshipStatus());
+		Xunit.Assert.Equal(21, PlayerStats.Instance.diamonds);
+	}
+}

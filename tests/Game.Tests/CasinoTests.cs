@@ -1,0 +1,259 @@
+// The casino wheel (a free daily spin or a bid of diamonds) and the daily login lotto, and the prizes they give.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class CasinoTests
+{
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Part(GameObject parent, string name)
+	{
+		return Part<Transform>(parent, name).gameObject;
+	}
+
+	static Prize Coins(int amount) { return new Prize { type = Prize.Type.Coins, amount = amount, itemID = 0 }; }
+
+	static Casino.Wheel Wheel(int bid, Prize prize)
+	{
+		Casino.Wheel wheel = new Casino.Wheel { requiredBid = bid, results = new List<Casino.CasinoResult> { new Casino.CasinoResult { chance = 1, prize = prize } } };
+		for (int i = 0; i < 8; i++)
+			wheel.segments[i] = new Casino.WheelSegment { type = i == 3 ? prize.type : Prize.Type.Coins, amount = i == 3 ? prize.amount : 10 };
+		return wheel;
+	}
+
+	/// <summary>The "Casino" scene's root as the scene holds it: the wheel with its eight wedges, the wheel definitions prefab, the bid buttons and the result dialog.</summary>
+	static Casino NewCasino(params Casino.Wheel[] wheels)
+	{
+		Casino casino = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject root = new GameObject("Casino Root");
+			casino = root.AddComponent<Casino>();
+			// The stand-in has no touch input to drag the wheel with: with no minimum speed the wheel is let go at once.
+			casino.maximumSpeed = 400;
+			GameObject definitions = new GameObject("WheelDefinitions");
+			definitions.AddComponent<CasinoWheelDefinitions>().wheels = wheels;
+			PlayerLoop.RegisterResource("Casino/WheelDefinitions", definitions);
+			casino.wheelDataPrefab = definitions;
+			casino.wheelCamera = Part<Camera>(root, "WheelCamera");
+			casino.wheelObject = Part(root, "Wheel").transform;
+			for (int i = 0; i < 8; i++)
+			{
+				CasinoWedge wedge = Part<CasinoWedge>(casino.wheelObject.gameObject, "Wedge" + i);
+				wedge.amount = Part<SpriteText>(wedge.gameObject, "Amount");
+				wedge.mergeIcon = Part<UISprite>(wedge.gameObject, "Merge");
+				wedge.box = Part<UISprite>(wedge.gameObject, "Box");
+				wedge.xpIcon = Part<UISprite>(wedge.gameObject, "XP");
+				wedge.coinIcon = Part<UISprite>(wedge.gameObject, "Coin");
+				wedge.poseIcon = Part<UISprite>(wedge.gameObject, "Pose");
+				wedge.consumableIcon = Part<UISprite>(wedge.gameObject, "Consumable");
+				wedge.wedge = Part<UISprite>(wedge.gameObject, "Wedge");
+				wedge.lossIcon = Part<UISprite>(wedge.gameObject, "Loss");
+			}
+			casino.casinoAvatar = Part(root, "Avatar");
+			Part<Clothing>(casino.casinoAvatar, "Model");
+			casino.animationDummyBase = Part(root, "Dummy");
+			casino.leaveButton = Part(root, "Leave");
+			casino.lowBidButton = Part(root, "Bid Low");
+			casino.midBidButton = Part(root, "Bid Mid");
+			casino.highBidButton = Part(root, "Bid High");
+			casino.mActiveIcon = Part(root, "Free");
+			casino.biddingTimer = Part<SpriteText>(root, "Timer");
+			casino.availableSpinText = Part<SpriteText>(root, "Available");
+			casino.evoSprite = Part<UISprite>(root, "Evo");
+			casino.origSprite = Part<UISprite>(root, "Orig");
+			casino.topPrizeDisplayArea = Part(root, "Top Prize");
+			casino.topPrizeDisplayName = Part<SpriteText>(casino.topPrizeDisplayArea, "Name");
+			casino.topPrizeInfo = Part<UIItem>(casino.topPrizeDisplayArea, "Info");
+			casino.topPrizeMerge = Part<UISprite>(casino.topPrizeDisplayArea, "Merge");
+			casino.rewardDialog = Part(root, "Reward");
+			casino.titleText = Part<SpriteText>(casino.rewardDialog, "Title");
+			casino.instructionText = Part<SpriteText>(casino.rewardDialog, "Instruction");
+			Casino.ItemDisplayArea item = casino.middleItem = new Casino.ItemDisplayArea();
+			item.root = Part(casino.rewardDialog, "Item");
+			item.nameText = Part<SpriteText>(item.root, "Name");
+			item.messageText = Part<SpriteText>(item.root, "Message");
+			item.coinIcon = Part(item.root, "Coin");
+			item.xpIcon = Part(item.root, "XP");
+			item.diamondIcon = Part(item.root, "Diamond");
+			item.consumableIcon = Part(item.root, "Consumable");
+			item.consumableIconSprite = Part<UISprite>(item.consumableIcon, "Sprite");
+			item.mergeIcon = Part(item.root, "Merge");
+			item.mergeIconSprite = Part<UISprite>(item.mergeIcon, "Sprite");
+			item.styleParent = Part(item.root, "Styles");
+			item.casualStyleSprite = Part(item.styleParent, "Casual");
+			item.formalStyleSprite = Part(item.styleParent, "Formal");
+			item.nightStyleSprite = Part(item.styleParent, "Night");
+			item.topStylePosition = Part(item.root, "Top");
+			item.midStylePosition = Part(item.root, "Mid");
+			item.botStylePosition = Part(item.root, "Bot");
+			item.clothingThumbnailObj = Part(item.root, "Thumbnail");
+			item.clothingUI = Part<UIItem>(item.clothingThumbnailObj, "UI");
+			casino.AnimationClassToSlotMapping = new List<Casino.ListContainer>();
+		});
+		return casino;
+	}
+
+	static void SpinUntilTheResultShows(Casino casino)
+	{
+		Xunit.Assert.True(PlayerLoop.Run(() => casino.isRewardShowing(), 3000), "the wheel did not stop");
+	}
+
+	static void StartAfterTheCasinoTutorial()
+	{
+		TestGame.StartFresh();
+		TutorialManager.Instance.CasinoTutorialCompleted = true;
+		PlayerStats.Instance.AddDiamonds(28);
+	}
+
+	[Fact]
+	public void AFreeDailySpinThenABidOfFiveGiveTheirPrizesOnce()
+	{
+		StartAfterTheCasinoTutorial();
+		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddDays(-1).AddMinutes(-1));
+		Xunit.Assert.True(Casino.HasFreeSpin());
+		Casino casino = NewCasino(Wheel(0, Coins(50)), Wheel(5, new Prize { type = Prize.Type.Diamonds, amount = 12, itemID = 0 }), Wheel(20, Coins(500)));
+		PlayerLoop.Run(2);
+
+		SpinUntilTheResultShows(casino);
+		Xunit.Assert.Equal(30, PlayerStats.Instance.diamonds);               // the free spin costs nothing
+		Xunit.Assert.False(Casino.HasFreeSpin());                            // and the next is a day away
+		Xunit.Assert.Equal("0 50 0 False 0 0", Profile.Instance.GetString("Casino.wit"));
+		Xunit.Assert.Equal("50 coins", casino.middleItem.nameText.Text);
+		casino.HandleOkay();
+		Xunit.Assert.Equal(150, PlayerStats.Instance.coins);
+		Xunit.Assert.Equal(string.Empty, Profile.Instance.GetString("Casino.wit"));
+
+		SpinUntilTheResultShows(casino);                                     // OK spins again: no free spin left, so wheel 1 and a bid of 5
+		Xunit.Assert.Equal(25, PlayerStats.Instance.diamonds);
+		casino.HandleQuit();
+		Xunit.Assert.Equal(37, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(150, PlayerStats.Instance.coins);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>The "GUI/Daily Lotto Root" prefab: the lotto popup with its wheel button and its winner popup, and the prizes around the wheel.</summary>
+	static void RegisterDailyLottoPrefab(params Prize[] prizes)
+	{
+		GameObject prefab = new GameObject("Daily Lotto Root");
+		DailyLotto lotto = Part<DailyLotto>(prefab, "Daily Lotto");
+		lotto.root = Part(lotto.gameObject, "Root");
+		lotto.wheel = Part<UIButton>(lotto.root, "Wheel");
+		lotto.exitButtonRoot = Part(lotto.root, "Exit");
+		lotto.minimumSpeed = 10;
+		lotto.prizes = prizes;
+		lotto.RandomItems = new int[0];
+		DailyLottoWinnerUI winner = lotto.winnerPopUp = Part<DailyLottoWinnerUI>(prefab, "Winner");
+		winner.root = Part(winner.gameObject, "Root");
+		winner.root.AddComponent<UISlidingWindow>().activeState = 1;
+		winner.txtReward = Part<SpriteText>(winner.root, "Reward");
+		winner.icons = new List<UISprite> { Part<UISprite>(winner.root, "Coins"), Part<UISprite>(winner.root, "Diamonds") };
+		PlayerLoop.RegisterResource("GUI/Daily Lotto Root", prefab);
+	}
+
+	/// <summary>A player on the street with the lotto's scene pieces, one day after her last login: the lotto pops up.</summary>
+	static DailyLotto StartOnANewDay()
+	{
+		StatsTests.StartNamedPlayer();
+		RegisterDailyLottoPrefab(new Prize { type = Prize.Type.Coins, amount = 20, startAngle = -180, endAngle = 0 },
+			new Prize { type = Prize.Type.Coins, amount = 20, startAngle = 0, endAngle = 180 });
+		// What the street scene holds: the HUD, the level-up popup, the lotto's parent and its check.
+		StatsTests.NewHUD();
+		StatsTests.NewLevelUpUI();
+		new GameObject("DailyLotto", typeof(DailyLottoCheck));
+		// The boyfriend panel hides itself on load, which lets low-priority popups such as the lotto through.
+		PopUpManager.Instance.minimumPriorityLevelEnabled = PopUpManager.PriorityLevel.Low;
+		PlayerLoop.Run(5);
+		Xunit.Assert.False(PopUpManager.Instance.Active());   // already played today
+
+		Tools.AddFakeHours(24);
+		PlayerLoop.Run(5);
+		Xunit.Assert.True(DailyLotto.Instance.IsPushed());
+		return DailyLotto.Instance;
+	}
+
+	static void FlickTheWheel(DailyLotto lotto)
+	{
+		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS });
+		Xunit.Assert.True(PlayerLoop.Run(() => lotto.winnerPopUp.IsPushed(), 3000), "the wheel did not stop");
+		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE });
+	}
+
+	[Fact]
+	public void TheDailyLottoShowsOnANewDayAndGivesItsPrizeOnce()
+	{
+		try
+		{
+			DailyLotto lotto = StartOnANewDay();
+			FlickTheWheel(lotto);
+			Xunit.Assert.Equal(120, PlayerStats.Instance.coins);
+			Xunit.Assert.Equal("20 coins", lotto.winnerPopUp.txtReward.Text);
+
+			lotto.winnerPopUp.OnClickOkay();
+			PlayerLoop.Run(30);
+			Xunit.Assert.False(PopUpManager.Instance.Active());
+			Xunit.Assert.Equal(120, PlayerStats.Instance.coins);
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void SpinningTheLottoAgainCostsADiamondAndIsRefusedWithoutOne()
+	{
+		try
+		{
+			DailyLotto lotto = StartOnANewDay();
+			FlickTheWheel(lotto);
+			lotto.winnerPopUp.OnClickSpinAgain();
+			Xunit.Assert.Equal(1, PlayerStats.Instance.diamonds);
+			Xunit.Assert.False(lotto.winnerPopUp.IsPushed());
+			FlickTheWheel(lotto);
+			Xunit.Assert.Equal(140, PlayerStats.Instance.coins);
+
+			PlayerStats.Instance.SpendDiamonds(1);
+			lotto.winnerPopUp.OnClickSpinAgain();
+			Xunit.Assert.True(lotto.winnerPopUp.IsPushed());
+			Xunit.Assert.Equal(140, PlayerStats.Instance.coins);
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void APrizeLeftUnclaimedWhenTheAppClosedIsShownAgainAndClaimedOnQuit()
+	{
+		StartAfterTheCasinoTutorial();
+		Profile.Instance.Set("Casino.wit", new Prize { type = Prize.Type.Diamonds, amount = 4, itemID = 0 }.ToString());
+		Profile.Instance.Set("Casino.windex", 1);
+		Casino casino = NewCasino(Wheel(0, Coins(50)), Wheel(5, Coins(100)), Wheel(20, Coins(500)));
+		PlayerLoop.Run(30);
+		Xunit.Assert.True(casino.isRewardShowing());
+		Xunit.Assert.Equal(30, PlayerStats.Instance.diamonds);   // no new spin, nothing charged
+		casino.HandleQuit();
+		Xunit.Assert.Equal(34, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(string.Empty, Profile.Instance.GetString("Casino.wit"));
+	}
+
+	[Fact]
+	public void TheFreeSpinDateReadsBackWhateverTheMachineCulture()
+	{
+		TestGame.StartFresh();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddDays(-2));
+			Xunit.Assert.True(Casino.HasFreeSpin());
+			Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddHours(-23));
+			Xunit.Assert.False(Casino.HasFreeSpin());
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+}

@@ -1,0 +1,264 @@
+// Parties, celebrities, style battles and flirting: the party roster, attending a party, celebrity events and the invitation's style check.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PartiesTests
+{
+	static EventsManager StartPastTutorial()
+	{
+		TestGame.StartFresh();
+		// A profile without a created and named character starts over, so the character is made first.
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		RunUntilLoaded("LatinQuarter");
+		EventsManager.Instance.PopulateEvents();
+		return EventsManager.Instance;
+	}
+
+	/// <summary>What a party level holds (scenes are not written): NPCsData with a spawn point and a wander set, and "NPCs" with the guest prefabs.</summary>
+	static void RegisterPartyScenes()
+	{
+		GameObject female = Host.StartScene.Prefab("Test/FemaleNPC", typeof(NPCMovement), typeof(WearClothes));
+		GameObject male = Host.StartScene.Prefab("Test/MaleNPC", typeof(NPCMovement), typeof(NPCClick), typeof(WearClothes));
+		male.GetComponent<WearClothes>().clothesIDs = new[] { 26000, 27000 };	// the boy's outfit
+		foreach (var scene in new[] { "WineCellar", "Club", "Banquet", "Park" })
+			PlayerLoop.RegisterScene(scene, () =>
+			{
+				new GameObject(scene, typeof(SceneRoot));
+				var data = new GameObject("NPCsData", typeof(NPCsData)).GetComponent<NPCsData>();
+				data.spawnPoints = new GameObject("SpawnPoints");
+				new GameObject("Point").transform.parent = data.spawnPoints.transform;
+				var poi = new GameObject("POI");
+				new GameObject("Spot").transform.parent = poi.transform;
+				data.pointsOfInterestSets = new[] { poi };
+				data.celebritySpawnPoint = new GameObject("CelebritySpawn");
+				var npcs = new GameObject("NPCs", typeof(OverridePredefinedNPCs)).GetComponent<OverridePredefinedNPCs>();
+				npcs.femaleNPCPrefab = female;
+				npcs.maleNPCPrefab = male;
+				npcs.location = scene == "Club" ? EventsManager.EventLocation.NightClub : (EventsManager.EventLocation)Enum.Parse(typeof(EventsManager.EventLocation), scene);
+			});
+	}
+
+	static string SceneOf(EventsManager.EventLocation location)
+	{
+		return location == EventsManager.EventLocation.NightClub ? "Club" : location.ToString();
+	}
+
+	static void RunUntilLoaded(string scene)
+	{
+		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == scene && LoadingScreen.Instance.GetLoadingStage() == (int)LoadingScreen.Stage.Ready, 5000), "did not reach " + scene);
+		PlayerLoop.Run(3);
+	}
+
+	[Fact]
+	public void RosterIsToppedUpToSixPerDistrictSavedRestoredAndPurged()
+	{
+		EventsManager em = StartPastTutorial();
+		var districts = new[] { em.Events_QuartierLatin, em.Events_AvenueMontaigne, em.Events_LeMarais, em.Events_FaubourgSaintHonore };
+		Xunit.Assert.All(districts, d => Xunit.Assert.Equal(6, d.Count));
+		// Level 1 reads the first row of GameData/RandomEventsData: Quartier Latin style 6 to 8.
+		Xunit.Assert.All(em.Events_QuartierLatin, e => Xunit.Assert.InRange(e.style, 6, 8));
+		Xunit.Assert.True(em.AddCelebrityEvent(2));
+		Xunit.Assert.False(em.AddCelebrityEvent(2));
+		EventsManager.SocialEvent celeb = em.Events_AvenueMontaigne[0];
+		Xunit.Assert.Equal(new object[] { 2, 600, 300, 120, BFManager.JobCategory.Fashion, EventsManager.EventLocation.NightClub, true },
+			new object[] { celeb.ID, celeb.XP, celeb.coins, celeb.style, celeb.exclusiveType, celeb.location, celeb.night });
+		var ids = districts.Select(d => d.Select(e => e.ID).ToArray()).ToArray();
+
+		TestGame.Restart();
+		em = EventsManager.Instance;
+		districts = new[] { em.Events_QuartierLatin, em.Events_AvenueMontaigne, em.Events_LeMarais, em.Events_FaubourgSaintHonore };
+		Xunit.Assert.Equal(ids, districts.Select(d => d.Select(e => e.ID).ToArray()).ToArray());
+		int randomID = em.Events_LeMarais[0].ID;
+		Xunit.Assert.False(string.IsNullOrEmpty(Profile.Instance.GetString("RndEvent" + randomID)));
+
+		em.PurgeRandomEvents();
+		Xunit.Assert.Equal(new[] { 2 }, districts.SelectMany(d => d).Select(e => e.ID).ToArray());
+		Xunit.Assert.True(string.IsNullOrEmpty(Profile.Instance.GetString("RndEvent" + randomID)));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void PartyIsAttendedWonAndResumedWithItsGuestsAfterARestart()
+	{
+		EventsManager em = StartPastTutorial();
+		RegisterPartyScenes();
+		EventsManager.SocialEvent party = em.Events_LeMarais[0];
+		em.StartEvent(party.ID);
+		Xunit.Assert.Same(party, em.mActiveEvent);
+		Xunit.Assert.Null(em.FindEvent(party.ID));
+		Xunit.Assert.True(PlayerQuests.Instance.IsQuestActive(em.mEventQuest.ID));
+		RunUntilLoaded(SceneOf(party.location));
+		var guests = party.randomNPCs.Select(n => n.name).ToArray();
+		Xunit.Assert.NotEmpty(guests);
+		Xunit.Assert.All(guests, g => Xunit.Assert.NotNull(GameObject.Find(g)));
+		em.UpdateActiveEventWithBattleWon();
+		Xunit.Assert.Equal(2, party.battlesLeftToComplete);
+
+		TestGame.Restart();
+		RegisterPartyScenes();
+		LoadingScreen.Load(SceneOf(party.location));
+		RunUntilLoaded(SceneOf(party.location));
+		em = EventsManager.Instance;
+		Xunit.Assert.Equal(party.ID, em.mActiveEvent.ID);
+		Xunit.Assert.Equal(2, em.mActiveEvent.battlesLeftToComplete);
+		Xunit.Assert.Equal(guests, em.mActiveEvent.randomNPCs.Select(n => n.name).ToArray());
+		Xunit.Assert.All(guests, g => Xunit.Assert.NotNull(GameObject.Find(g)));
+
+		// Winning the last two battles completes the party; leaving clears its save.
+		em.UpdateActiveEventWithBattleWon();
+		em.UpdateActiveEventWithBattleWon();
+		Xunit.Assert.Equal(0, em.mActiveEvent.battlesLeftToComplete);
+		em.EndEvent(false);
+		Xunit.Assert.Null(em.mActiveEvent);
+		Xunit.Assert.Equal(string.Empty, Profile.Instance.GetString("currentEvent"));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SavedPartyTimeCountsEachSpanOnce()
+	{
+		EventsManager em = StartPastTutorial();
+		RegisterPartyScenes();
+		EventsManager.SocialEvent party = em.Events_QuartierLatin[0];
+		em.StartEvent(party.ID);
+		party.startTime = party.startTime.AddSeconds(-100);
+		Profile.Instance.Save();
+		Profile.Instance.Save();
+		int saved = int.Parse(Profile.Instance.GetString("currentEvent").Split(',')[28]);
+		Xunit.Assert.InRange(saved, 100, 105);
+	}
+
+	[Fact]
+	public void WinningTheCelebrityBattleCompletesHerAndUnlocksHerGift()
+	{
+		EventsManager em = StartPastTutorial();
+		RegisterPartyScenes();
+		CelebrityEvent task = null;
+		PlayerLoop.Build(() =>
+		{
+			task = new GameObject("CelebrityQuest", typeof(CelebrityEvent)).GetComponent<CelebrityEvent>();
+			task.eventID = 1;
+			task.quantity = 1;
+		});
+		Xunit.Assert.Equal(1, em.Events_QuartierLatin[0].ID);
+		var quest = new Quest { ID = 500, task = task, titleKey = "QUEST_CELEBRITY", shortDescriptionKey = "QUEST_CELEBRITY_SHORT", longDescriptionKey = "QUEST_CELEBRITY_LONG", completionTextKey = "QUEST_CELEBRITY_DONE", introDescriptionKey = "QUEST_CELEBRITY_INTRO" };
+		PlayerLoop.Run(2);
+
+		task.UpdateStyleBattlesWon(quest);
+		Xunit.Assert.False(task.complete);	// no active party: the win does not count
+		em.StartEvent(1);
+		RunUntilLoaded("Banquet");
+		new GameObject("GiftPopUp", typeof(GiftPopUpUI));	// the level's gift popup
+		PlayerLoop.Run(1);
+		task.UpdateStyleBattlesWon(quest);
+
+		Xunit.Assert.True(task.complete);
+		Xunit.Assert.True(em.IsCelebrityUnlocked(1));
+		Xunit.Assert.Contains("1", em.completedCelebs);
+		int gift = em.Celebrities.First(c => c.ID == 1).giftID;
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(gift));
+		Profile.Instance.Save();
+		Xunit.Assert.Equal(1, Profile.Instance.GetInt("ACFriendsHighPlaces"));
+		Xunit.Assert.Equal(1, Profile.Instance.GetInt("ACLifeOfParty"));
+		Xunit.Assert.Equal("1,", Profile.Instance.GetString("completedCelebs"));
+	}
+
+	[Fact]
+	public void TheInvitationChecksTheOutfitsRunningStyleSumAndGoesToTheParty()
+	{
+		EventsManager em = StartPastTutorial();
+		RegisterPartyScenes();
+		// What the level and the popup prefab hold: the GUI root and the popup with a child per widget.
+		GameObject ui = new GameObject("PlayerUI");
+		new GameObject("EZScreenCenter").transform.parent = ui.transform;
+		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
+		Clothing outfit = PlayerClothes.Instance.clothing;
+		Xunit.Assert.True(outfit.casual > 0);
+
+		// Formal alone falls short; formal and casual together reach the requirement.
+		EventsManager.SocialEvent party = em.Events_AvenueMontaigne[0];
+		party.formal = party.casual = true;
+		party.night = false;
+		party.following = 0;
+		party.exclusiveType = BFManager.JobCategory.None;
+		party.style = outfit.formal + outfit.casual;
+		GetDressed popup = GetDressed.Instance;
+		popup.DisplayEvent(party);
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(popup.btnGoToParty.active);
+		Xunit.Assert.False(popup.btnNotEnough.active);
+
+		party.style++;
+		popup.DisplayEvent(party);
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(popup.btnGoToParty.active);
+		Xunit.Assert.True(popup.btnNotEnough.active);
+
+		party.style--;
+		popup.DisplayEvent(party);
+		popup.SendMessage("OnClickGoToParty");
+		Xunit.Assert.Same(party, em.mActiveEvent);
+		RunUntilLoaded(SceneOf(party.location));
+	}
+
+	[Fact]
+	public void TheListingsShowTheDistrictsPartiesAndARowOpensItsInvitation()
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		RunUntilLoaded("LatinQuarter");
+		// What the level and the prefabs hold: the menu and GUI roots, the listings and the invitation popup.
+		new GameObject("New Menu");
+		GameObject ui = new GameObject("PlayerUI");
+		new GameObject("EZScreenCenter").transform.parent = ui.transform;
+		Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
+		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
+		EventsManager em = EventsManager.Instance;
+		Xunit.Assert.Empty(em.Events_LeMarais);
+
+		EventListingsController listings = EventListingsController.Instance;
+		listings.Show();
+		Xunit.Assert.Equal(6, em.Events_LeMarais.Count);
+		EventListTabBtn tab = new GameObject("LeMaraisTab", typeof(EventListTabBtn)).GetComponent<EventListTabBtn>();
+		tab.tab = EventListingsController.EventListTab.LeMarais;
+		tab.OnClick();
+		Xunit.Assert.Equal(EventListingsController.EventListTab.LeMarais, listings.tab);
+		Xunit.Assert.Same(tab, listings.selectedRadioBtn);
+
+		EventItem row = new GameObject("Row", typeof(EventItem)).GetComponent<EventItem>();
+		row.styleParent = new GameObject("Style");
+		row.SetEventData(em.Events_LeMarais[2]);
+		row.SendMessage("OnClickAction");
+		Xunit.Assert.Same(em.Events_LeMarais[2], GetDressed.Instance.CurrentEvent());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AFriendsShowdownWonPaysTheBattleRewardsAndALostOnePaysNothing()
+	{
+		StartPastTutorial();
+		new GameObject("StyleBattle", typeof(StyleBattle));	// the level's battle object
+		Host.Quests.Screen("GUI/ShowDownResultUI", typeof(ShowDownResultUI));
+		PlayerLoop.Run(2);
+		PlayerStats stats = PlayerStats.Instance;
+		int coins = stats.coins, diamonds = stats.diamonds, xp = stats.currentXP;
+
+		ShowDownResultUI.OnShowShowdownResult(true, "Zoe");
+		Xunit.Assert.True(ShowDownResultUI.IsShown());
+		Xunit.Assert.Equal(new[] { coins + StyleBattle.cashReward, diamonds + StyleBattle.diamondReward, xp + StyleBattle.xpReward }, new[] { stats.coins, stats.diamonds, stats.currentXP });
+		ShowDownResultUI.Instance.OkButton();
+		Xunit.Assert.False(ShowDownResultUI.IsShown());
+
+		ShowDownResultUI.OnShowShowdownResult(false, "Zoe");
+		Xunit.Assert.Equal(coins + StyleBattle.cashReward, stats.coins);
+		Xunit.Assert.False(ShowDownResultUI.Instance.winButtons.active);
+	}
+}

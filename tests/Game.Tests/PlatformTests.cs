@@ -1,0 +1,232 @@
+// The platform: local and remote notifications, ads, analytics, the review prompt, cross-promotion, credits, help and the Android bridge.
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using UnityEngine;
+using Xunit;
+
+public class PlatformTests
+{
+	/// <summary>Runs frames until the condition holds, for up to ten seconds of real time (a server answers on its own thread).</summary>
+	static bool Wait(Func<bool> until)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!until())
+		{
+			if (clock.Elapsed.TotalSeconds > 10) return false;
+			PlayerLoop.Step();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
+
+	[DllImport("androidcore")]
+	static extern string androidcore_test_list_local_notifications();
+
+	/// <summary>The local notifications the native layer holds, each as delay seconds, body, action, user info, badge.</summary>
+	static string[][] Scheduled()
+	{
+		return androidcore_test_list_local_notifications().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('\t')).ToArray();
+	}
+
+	/// <summary>The application goes to the background: the profile saves and the reminders go to the native layer.</summary>
+	static void Pause()
+	{
+		Profile.Instance.SendMessage("OnApplicationPause", true);
+	}
+
+	/// <summary>Clicks a message box's button as EZ GUI does, then lets the invoked methods run.</summary>
+	static void Click(GameObject button)
+	{
+		button.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");
+		PlayerLoop.Run(3);
+	}
+
+	/// <summary>The Louise popup on screen, if any.</summary>
+	static LouisePopUpUI Prompt()
+	{
+		return (LouisePopUpUI)UnityEngine.Object.FindObjectOfType(typeof(LouisePopUpUI));
+	}
+
+	// ---- Local notifications ----
+
+	[Fact]
+	public void PausingSchedulesTheDailySpinReminderADayAfterTheLastFreeSpin()
+	{
+		TestGame.StartFresh();
+		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddHours(-2));
+		Pause();
+
+		string[] daily = Scheduled().Single(n => n[3] == "DailyLotto");
+		Xunit.Assert.InRange(int.Parse(daily[0]), 22 * 3600 - 60, 22 * 3600 + 60);
+		Xunit.Assert.Equal("Your free spin is ready!", daily[1]);
+		Xunit.Assert.Equal("Spin", daily[2]);
+		Xunit.Assert.Equal(Tools.GetCurrentTime().AddHours(22).ToString("dd/MM/yyyy HH:mm"), Profile.Instance.GetString("DailyLotto").Substring(0, 16));
+	}
+
+	[Fact]
+	public void AnAlertTurnedOffInTheSettingsCancelsItsReminder()
+	{
+		TestGame.StartFresh();
+		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddHours(-2));
+		Pause();
+		Xunit.Assert.Contains(Scheduled(), n => n[3] == "DailyLotto");
+
+		Settings.SetOption(Settings.Options.AlertDaily, false);
+		Pause();
+		Xunit.Assert.DoesNotContain(Scheduled(), n => n[3] == "DailyLotto");
+	}
+
+	[Fact]
+	public void SpendingConfidenceAsksOnceAndYesTurnsTheAlertOnAndSchedulesTheRecharge()
+	{
+		TestGame.StartFresh();
+		Settings.SetOption(Settings.Options.AlertConfidence, false);
+		PlayerStats stats = PlayerStats.Instance;
+		stats.askForConfidencePN = true;
+		stats.SpendConfidence(stats.confidence - 10);
+
+		LouisePopUpUI prompt = Prompt();
+		Xunit.Assert.NotNull(prompt);
+		Xunit.Assert.Equal("Shall I tell you when your confidence is full again?", prompt.txtMessage.Text);
+		Click(prompt.btn3);
+		Xunit.Assert.True(Settings.GetOption(Settings.Options.AlertConfidence));
+		Xunit.Assert.Null(Prompt());
+
+		stats.SpendConfidence(1);
+		Xunit.Assert.Null(Prompt());
+		Pause();
+		Xunit.Assert.Contains(Scheduled(), n => n[3] == "ConfidenceRecharge" && n[1] == "Your confidence is full again!" && int.Parse(n[0]) > 0);
+	}
+
+	[Fact]
+	public void NoAtTheBoyfriendPromptStopsTheQuestionAndKeepsTheAlertOff()
+	{
+		TestGame.StartFresh();
+		Settings.SetOption(Settings.Options.AlertBoyfriend, false);
+		PlayerStats.Instance.askForBoyfriendPN = true;
+		BFManager.Instance.SetRelationshipStatus(true);
+		SceneRoot.instance.allowWelcomeScreen = true;
+		PushNotificationManager.Instance.localNotifications.OfType<BoyfriendHappinessPN>().Single().OnHappinessUpdated(0.3f);
+
+		LouisePopUpUI prompt = Prompt();
+		Click(prompt.btn1);
+		Xunit.Assert.False(PlayerStats.Instance.askForBoyfriendPN);
+		Xunit.Assert.False(Settings.GetOption(Settings.Options.AlertBoyfriend));
+	}
+
+	[Fact]
+	public void TheRemotePromptIsShownOnceAndYesRegistersTheDevice()
+	{
+		TestGame.StartFresh();
+		RemotePushNotifications.DisplayPrompt();
+		LouisePopUpUI prompt = Prompt();
+		Xunit.Assert.Equal("Shall I send you news from the fashion world?", prompt.txtMessage.Text);
+		Click(prompt.btn3);
+		Xunit.Assert.True(Settings.GetOption(Settings.Options.AlertRemote));
+
+		Settings.SetOption(Settings.Options.AlertRemote, false);
+		RemotePushNotifications.DisplayPrompt();
+		Xunit.Assert.Null(Prompt());
+	}
+
+	// ---- Ads ----
+
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>The HUD's menus that the ad server consults, as the HUD scene holds them: settings, phone, level-up popup and premium store.</summary>
+	static void HudMenus()
+	{
+		PlayerLoop.Build(() =>
+		{
+			Part(null, "SettingsMenu", typeof(SettingsMenuController));
+			Part(null, "LifestyleMenu(Clone)");
+			Part(null, "Smartphone", typeof(SmartphoneUIController));
+			UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/LevelUpUI", typeof(LevelUpUI)));
+			GameObject store = (GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/PremiumStore", typeof(PremiumStoreScript)));
+			Part(store, "PSBackground", typeof(UIBorderedSprite), typeof(BoxCollider));
+			Part(store, "PSBanner", typeof(UIBorderedSprite));
+			Part(store, "PSTitle", typeof(SpriteText), typeof(MeshRenderer));
+			foreach (string name in new[] { "PSCloseButton", "PSViewAllButton", "Button - FreeCash", "IAPDisableOverlay", "LoadingItemsWheel" })
+				Part(store, name);
+		});
+		PlayerLoop.Run(2);
+	}
+
+	[Fact]
+	public void TheBannerShowsWhileMoreScreensAskForAdsThanHideThemAndStopsWhenSettingsOpen()
+	{
+		TestGame.StartFresh();
+		HudMenus();
+		ShowAds street = Part(null, "Street ads", typeof(ShowAds)).GetComponent<ShowAds>();
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(SocialPlugin.adsStarted);
+
+		HideAds purse = Part(null, "Purse no ads", typeof(HideAds)).GetComponent<HideAds>();
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(SocialPlugin.adsStarted);
+
+		purse.gameObject.active = false;
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(SocialPlugin.adsStarted);
+		SettingsMenuController.Instance.Show();
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(SocialPlugin.adsStarted);
+	}
+
+	// ---- Analytics ----
+
+	[Fact]
+	public void AlertChangesAreBatchedAndSentToTheAnalyticsServer()
+	{
+		using var server = new Servers.AnalyticsServer();
+		TestGame.StartFresh();
+		FashionistaEventTracker tracker = FashionistaEventTracker.Instance;
+		tracker.server = server.Url;
+		Settings.TrackLocalPNStatus(Settings.Options.AlertBoyfriend, LocalPushNotification.PNStatus.Off, LocalPushNotification.PNChangedLocation.InGameMenu);
+		tracker.ForceSend();
+		Xunit.Assert.True(Wait(() => server.Batches.Length > 0 && !File.Exists(Application.persistentDataPath + "/EventsQueued")));
+
+		var pn = server.Events.Where(e => e["type"] == "3").ToArray();
+		Xunit.Assert.Equal(new[] { "3", "4" }, pn.Select(e => e["data.pn_type"]));
+		Xunit.Assert.All(pn, e => Xunit.Assert.Equal("0", e["data.status"]));
+		Xunit.Assert.All(pn, e => Xunit.Assert.Equal("1", e["data.location"]));
+		Xunit.Assert.Equal("000000000000000", server.Batches.Last()["udid"]);
+	}
+
+	[Fact]
+	public void ABatchTheServerRefusesIsWrittenBackAndSentAgain()
+	{
+		using var server = new Servers.AnalyticsServer { Refuse = true };
+		TestGame.StartFresh();
+		FashionistaEventTracker tracker = FashionistaEventTracker.Instance;
+		tracker.server = server.Url;
+		tracker.RegisterEvent("Rate the Game", 16229, 3);
+		tracker.ForceSend();
+		Xunit.Assert.True(Wait(() => server.Batches.Length > 0 && File.Exists(Application.persistentDataPath + "/EventsQueued")));
+
+		server.Refuse = false;
+		tracker.ForceSend();
+		Xunit.Assert.True(Wait(() => server.Batches.Length > 1));
+		var rated = server.Events.Where(e => e["type"] == "4").ToArray();
+		Xunit.Assert.Equal(2, rated.Length);
+		Xunit.Assert.Equal(rated[0]["token"], rated[1]["token"]);
+	}
+
+	[Fact]
+	public void WithSendingOffNothingIsQueued()
+	{
+		TestGame.StartFresh();
+		FashionistaEventTracker tracker = FashionistaEventTracker.Instance;
+		tracker.sendEvents = false;
+		int before = tracker.queuedEvents.Count;
+		tracker.RegisterEvent("Rate the Game", 16229, 3);
+		Xunit.Assert.Equal(before, tracker.queuedEvents.Count);
+	}
+}

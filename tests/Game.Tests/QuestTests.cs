@@ -1,0 +1,136 @@
+// Quests and the job board: the quest engine (add, notify, complete, rewards, follow-ups, random quests, saving),
+// the quest screen's paid completion, and a job done on the job board.
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+	// A created character past the tutorial, so that the profile is kept across a restart.
+	static PlayerQuests StartCreated()
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		return PlayerQuests.Instance;
+	}
+
+	[Fact]
+	public void ThreeJobsCompleteTheJobQuestPayItsRewardsAndTheNextQuestSurvivesARestart()
+	{
+		PlayerQuests quests = StartCreated();
+		PlayerStats stats = PlayerStats.Instance;
+		int coins = stats.coins, diamonds = stats.diamonds;
+		quests.AddQuest(20, false); // "do 3 jobs": 50 coins, 1 diamond, then quest 61
+
+		quests.UpdateJobDone();
+		quests.UpdateJobDone();
+		Xunit.Assert.Equal(1, quests.GetQuest(20).task.quantity);
+		Xunit.Assert.Equal(coins, stats.coins);
+		quests.UpdateJobDone();
+		Xunit.Assert.True(quests.IsQuestCompleted(20));
+		Xunit.Assert.Equal(coins + stats.CalculateCoinRewardWithBonuses(50), stats.coins);
+		Xunit.Assert.Equal(diamonds + 1, stats.diamonds);
+		Xunit.Assert.True(quests.IsQuestActive(61));
+		quests.UpdateStyleBattleWon(0, StyleBattle.MiniGameType.Battle);
+
+		TestGame.Restart();
+		quests = PlayerQuests.Instance;
+		Xunit.Assert.True(quests.IsQuestCompleted(20));
+		Xunit.Assert.Equal(1, quests.quests.Find(q => q.ID == 61).task.quantity);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void OnlyStyleBattlesAdvanceTheBattleQuestAndFinishingItOpensRandomBattleQuests()
+	{
+		PlayerQuests quests = StartCreated();
+		Quest battle = quests.AddQuest(61, false);
+		quests.UpdateStyleBattleWon(0, StyleBattle.MiniGameType.Flirting);
+		Xunit.Assert.Equal(2, battle.task.quantity);
+		quests.UpdateStyleBattleWon(0, StyleBattle.MiniGameType.Battle);
+		quests.UpdateStyleBattleWon(0, StyleBattle.MiniGameType.Battle);
+		Xunit.Assert.True(quests.IsQuestCompleted(61));
+		Xunit.Assert.True(quests.enableBattleRandomQuests);
+
+		Quest random = Xunit.Assert.Single(quests.GetRandomizedQuests());
+		Xunit.Assert.True(quests.IsQuestRandom(random.ID) && quests.IsQuestActive(random.ID));
+		Xunit.Assert.Empty(quests.GetRandomizedQuests()); // one generated quest per group at a time
+	}
+
+	[Fact]
+	public void ARandomRackSearchQuestKeepsItsSearchedStoresAcrossARestart()
+	{
+		PlayerQuests quests = StartCreated();
+		quests.enableMonetizationRandomQuests = true;
+		Quest search = null;
+		for (int i = 0; i < 50 && search == null; i++)
+		{
+			Quest q = quests.GetRandomizedQuests()[0];
+			if (q.task.taskType == Task.TaskType.SearchAllRacks) search = q;
+			else quests.CompleteQuest(q.ID);
+		}
+		Xunit.Assert.NotNull(search);
+
+		TestGame.Restart();
+		quests = PlayerQuests.Instance;
+		SearchAllRacks task = (SearchAllRacks)quests.quests.Find(q => q.ID == search.ID).task;
+		Xunit.Assert.Equal(search.task.quantity, task.quantity);
+		Xunit.Assert.DoesNotContain("SearchAllRacks", task.storesSearched); // the type tag is not a searched store
+		quests.UpdateAllRacksSearched("Shop A");
+		Xunit.Assert.True(quests.IsQuestCompleted(search.ID));
+		Xunit.Assert.False(quests.activeMonetizationRandomQuest); // the group is free for a new random quest
+	}
+
+	[Fact]
+	public void CompletingAQuestWithDiamondsChargesTwoForAStoryQuestAndPaysItsRewards()
+	{
+		PlayerQuests quests = StartCreated();
+		PlayerStats stats = PlayerStats.Instance;
+		stats.AddDiamonds(2 - stats.diamonds);
+		QuestUIController ui = QuestUIController.Instance;
+		ui.ShowQuest(quests.AddQuest(20, false));
+		ui.SendMessage("OnCompleteQuest"); // the "complete now" button
+		Xunit.Assert.True(quests.IsQuestCompleted(20));
+		Xunit.Assert.Equal(1, stats.diamonds); // 2 - 2 + the quest's 1
+
+		ui.ShowQuest(quests.AddQuest(61, false));
+		ui.SendMessage("OnCompleteQuest");
+		Xunit.Assert.True(quests.IsQuestActive(61)); // not enough diamonds: nothing changes
+		Xunit.Assert.Equal(1, stats.diamonds);
+	}
+
+	[Fact]
+	public void DoingAJobSpendsEnergyPaysCoinsAndAdvancesTheJobQuest()
+	{
+		PlayerQuests quests = StartCreated();
+		PlayerStats stats = PlayerStats.Instance;
+		Quest jobQuest = quests.AddQuest(20, false);
+
+		// a job row as the job list prefab holds it, with the first job of GridOfJobs
+		GameObject row = new GameObject("JobItem");
+		row.active = false;
+		JobItem item = row.AddComponent<JobItem>();
+		GameObject bar = new GameObject("BarXP", typeof(UISprite), typeof(UISpriteProgressBar));
+		bar.transform.parent = row.transform;
+		item.barXP = bar.GetComponent<UISpriteProgressBar>();
+		row.active = true;
+		PlayerLoop.Step();
+		item.SetJobData(new JobItem.JobData { jobID = 1, jobNameLocKey = "JOB_NAME_1", levelRequired = 1, coinsEarned0Ribbon = 3, coinsEarned1Ribbon = 4,
+			coinsEarned2Ribbons = 5, energyRequired = 1, diamondReward = 1, bitrackingIndex = 32, unlocked = true });
+
+		int energy = stats.energy, coins = stats.coins;
+		row.SendMessage("OnClickDoJob");
+		Xunit.Assert.Equal(energy - 1, stats.energy);
+		Xunit.Assert.Equal(coins + stats.CalculateCoinRewardWithBonuses(3), stats.coins);
+		Xunit.Assert.Equal(1, item.GetXpEarned());
+		PlayerLoop.Run(() => jobQuest.task.quantity == 2, 300); // after the sparkle
+		Xunit.Assert.Equal(2, jobQuest.task.quantity);
+		Xunit.Assert.Equal("", Profile.Instance.GetString("PendingJobQuestCompleted"));
+
+		stats.SpendEnergy(stats.energy);
+		row.SendMessage("OnClickDoJob"); // no energy: nothing is paid
+		Xunit.Assert.Equal(1, item.GetXpEarned());
+	}
+}

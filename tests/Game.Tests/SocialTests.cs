@@ -1,0 +1,184 @@
+// The blog, gifts, social sign-in and sharing, and the server sync on the federation game server's stand-in (Facebook and LanvoNo never sign in).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests
+{
+	static T PopUpPrefab<T>() where T : PopUp
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.active = false;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>Starts with a created, named character on the street, so that the profile is kept by the next start (the level load saves it).</summary>
+	static void StartCreated()
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+	}
+
+	/// <summary>What the server holds under the key for the game's login, asked every second until it holds what is wanted.</summary>
+	static bool WaitForData(string key, Func<string, bool> wanted, int seconds)
+	{
+		for (int i = 0; i < seconds; i++)
+		{
+			FederationPlugin.RequestResult answer = GetData(key);
+			if (answer.succeeded && wanted(answer.data)) return true;
+			PlayerLoop.Run(30);
+		}
+		return false;
+	}
+
+	static FederationPlugin.RequestResult GetData(string key)
+	{
+		FederationPlugin.RequestResult? answer = null;
+		FederationPlugin.GetData(FederationPlugin.Account.iPhone, key, r => answer = r);
+		Xunit.Assert.True(PlayerLoop.Run(() => answer != null, 300));
+		return answer.Value;
+	}
+
+	[Fact]
+	public void LevelUpsPostNewestFirstKeepTwentyAndSurviveARestart()
+	{
+		StartCreated();
+		PlayerBlog blog = PlayerBlog.Instance;
+		int before = blog.entries.Count;
+		for (int level = 2; level <= 26; level++)
+			Xunit.Assert.NotNull(blog.BlogLevelUp(level));
+		Xunit.Assert.Equal(20, blog.entries.Count);
+		Xunit.Assert.Equal("26", blog.entries[0].mTextArgs[0].value);
+		Xunit.Assert.Equal("7", blog.entries[19].mTextArgs[0].value);
+		// A level without a rank (level 1 is index 0) posts nothing.
+		Xunit.Assert.Null(blog.BlogLevelUp(1));
+		blog.status = "Off to Paris";
+
+		TestGame.Restart();
+		blog = PlayerBlog.Instance;
+		Xunit.Assert.Equal(20, blog.entries.Count);
+		Xunit.Assert.Equal("26", blog.entries[0].mTextArgs[0].value);
+		Xunit.Assert.Equal("Off to Paris", blog.status);
+		// Every entry posted advanced the Gossip Girl achievement, the trimmed ones too.
+		Xunit.Assert.Equal(before + 25, Profile.Instance.GetInt("ACGossipGirl"));
+	}
+
+	[Fact]
+	public void TheGameUploadsItsBlogAndCharacterUnderItsOwnLogin()
+	{
+		// The profile's save on the level load takes the character information to upload.
+		StartCreated();
+		Xunit.Assert.True(PlayerLoop.Run(() => GameObject.Find("_FederationManager") != null && FederationPlugin.IsAuthorized(FederationPlugin.Account.iPhone, FederationPlugin.Service.Storage), 3000), "not authorized");
+		// The character information goes up a minute after the start, the blog at once.
+		Xunit.Assert.True(WaitForData("character_information", data => data.Contains("Ann"), 90), "no character upload");
+		string expected = string.Empty;
+		Xunit.Assert.True(PlayerBlog.Instance.GetUploadString(ref expected));
+		Xunit.Assert.Equal(expected, GetData("Blog").data);
+
+		// A changed blog goes up again within the resend time.
+		PlayerBlog.Instance.status = "New status";
+		Xunit.Assert.True(WaitForData("Blog", data => data.Contains("New status"), 40), "changed blog not uploaded");
+	}
+
+	[Fact]
+	public void ServerTimeComesFromTheServerClock()
+	{
+		TestGame.StartFresh();
+		ServerTime.Time time = null;
+		ServerTime.Instance.RequestServerTime((t, error) => time = t);
+		Xunit.Assert.True(PlayerLoop.Run(() => time != null, 300));
+		Xunit.Assert.InRange((time.serverTime - DateTime.UtcNow).TotalMinutes, -1, 1);
+	}
+
+	[Fact]
+	public void AGiftWhileNotSignedInFailsPaysNothingAndKeepsNoCooldown()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Run(200);
+		int coins = PlayerStats.Instance.coins;
+		bool? sent = null;
+		int error = 0;
+		GiftManager.Instance.SendRandomGift(SocialPlugin.SNS.FACEBOOK, "friend-1", (ok, rewarded, code) => { sent = ok; error = code; });
+		Xunit.Assert.True(PlayerLoop.Run(() => sent != null, 300));
+		Xunit.Assert.False(sent.Value);
+		Xunit.Assert.Equal(401, error);
+		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
+		Xunit.Assert.True(GiftManager.Instance.CanSendGift(SocialPlugin.SNS.FACEBOOK, "friend-1"));
+	}
+
+	[Fact]
+	public void SentGiftsPayTheSenderAtMostTenTimesADayAcrossARestart()
+	{
+		StartCreated();
+		var ok = new FederationPlugin.RequestResult { succeeded = true };
+		int coins = PlayerStats.Instance.coins;
+		int paid = 0;
+		for (int i = 0; i < 6; i++)
+			new GiftManager.GiftInfo(SocialPlugin.SNS.FACEBOOK, "f" + i, DateTime.Now, (s, n, e) => paid += n).OnRequestResult(ok);
+		TestGame.Restart();
+		for (int i = 6; i < 12; i++)
+			new GiftManager.GiftInfo(SocialPlugin.SNS.FACEBOOK, "f" + i, DateTime.Now, (s, n, e) => paid += n).OnRequestResult(ok);
+		Xunit.Assert.Equal(10 * GiftManager.Instance.numCoinsToReward, paid);
+		Xunit.Assert.Equal(coins + paid, PlayerStats.Instance.coins);
+	}
+
+	[Fact]
+	public void ReceivedGiftsAddCoinsDiamondsAndDrinksAndShowTheGiftPopUp()
+	{
+		TestGame.StartFresh();
+		SocialGiftUI prefab = PopUpPrefab<SocialGiftUI>();
+		GameObject Part(string name) { GameObject go = new GameObject(name); go.transform.parent = prefab.transform; return go; }
+		prefab.mainPanel = Part("Main");
+		prefab.rewardPanel = Part("Reward");
+		prefab.internalGiftControls = Part("Internal");
+		prefab.internalOKButton = Part("OK");
+		prefab.internalSendGiftButton = Part("SendBack");
+		prefab.externalGiftControls = Part("External");
+		PopUpManager.Instance.socialGiftUIPrefab = prefab;
+		int coins = PlayerStats.Instance.coins, diamonds = PlayerStats.Instance.diamonds;
+		Consumable energy = ConsumableDatabase.Instance.GetConsumable(GiftManager.Instance.energyConsumableItemID);
+		int drinks = energy.ownedAmount;
+		Xunit.Assert.True(GiftManager.Instance.ApplyGifts(SocialPlugin.SNS.FACEBOOK, false, "", new List<string> { "f1" }, new List<string> { "Ann" }, 2, 0, 3, 1));
+		Xunit.Assert.Equal(coins + 2 * GiftManager.Instance.numCoinsToGift, PlayerStats.Instance.coins);
+		Xunit.Assert.Equal(diamonds + 1, PlayerStats.Instance.diamonds);
+		Xunit.Assert.Equal(drinks + 3, energy.ownedAmount);
+		// The popup offers to send a gift back to the giver.
+		SocialGiftUI shown = PopUpManager.Instance.GetComponentsInChildren<SocialGiftUI>(true).Single();
+		Xunit.Assert.True(shown.mainPanel.active);
+		Xunit.Assert.True(shown.internalSendGiftButton.active);
+	}
+
+	[Fact]
+	public void SignInIsRefusedAndTheNetworksStayLoggedOut()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Run(200);
+		FacebookNetwork.Instance.LogIn(null);
+		PlayerLoop.Run(60);
+		Xunit.Assert.False(FacebookNetwork.Instance.IsLoggedIn());
+		Xunit.Assert.False(FederationPlugin.IsAuthorized(FederationPlugin.Account.Facebook, FederationPlugin.Service.Message));
+	}
+
+	[Fact]
+	public void SharingWhileLoggedOutShowsTheNetworkChoice()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Run(200);
+		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
+		bool exited = false;
+		ShareUI.Instance.Share("My outfit", Blog.EntryType.Cash.ToString(), () => exited = true, ShareUI.ShareLocations.MyBlog);
+		PlayerLoop.Run(5);
+		Xunit.Assert.True(ShareUI.Instance.IsActive());
+		Xunit.Assert.True(ShareUI.Instance.gameObject.active);
+		ShareUI.Instance.SendMessage("OnClickFacebook");
+		PlayerLoop.Run(60);
+		Xunit.Assert.False(FacebookNetwork.Instance.IsLoggedIn());
+		Xunit.Assert.False(exited);
+	}
+}

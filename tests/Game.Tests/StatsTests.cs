@@ -1,0 +1,293 @@
+// The player's wallet, level, energy and confidence, their regeneration over time, and the HUD that shows them.
+using System;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class StatsTests
+{
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Part(GameObject parent, string name)
+	{
+		return Part<Transform>(parent, name).gameObject;
+	}
+
+	/// <summary>The level-up popup as its prefab holds it: a root, the star and rank texts, and the row of reward icons.</summary>
+	internal static LevelUpUI NewLevelUpUI()
+	{
+		GameObject go = new GameObject("LevelUpUI");
+		LevelUpUI ui = go.AddComponent<LevelUpUI>();
+		ui.root = Part(go, "Root");
+		ui.txtStarLevel = Part<SpriteText>(ui.root, "Star");
+		ui.txtStarLevelOutline = Part<SpriteText>(ui.root, "StarOutline");
+		ui.txtLevelRank = Part<SpriteText>(ui.root, "Rank");
+		ui.txtCoinsGained = Part<SpriteText>(ui.root, "Coins Gained");
+		ui.iconsRoot = Part(ui.root, "Icons");
+		ui.iconCoinsIncreased = Part<UISprite>(ui.iconsRoot, "Coins").gameObject;
+		ui.iconDiamondsIncreased = Part<UISprite>(ui.iconsRoot, "Diamonds").gameObject;
+		ui.iconConfidenceIncreased = Part<UISprite>(ui.iconsRoot, "Confidence").gameObject;
+		ui.iconEnergyIncreased = Part<UISprite>(ui.iconsRoot, "Energy").gameObject;
+		PlayerLoop.Run(2);
+		return ui;
+	}
+
+	/// <summary>A player past the name screen and the tutorial, on the street, so that a restart reads her back.</summary>
+	internal static PlayerStats StartNamedPlayer()
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Zoe");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		return PlayerStats.Instance;
+	}
+
+	/// <summary>A HUD bar as the "PlayerUI" prefab holds it: its icon, its text or bordered progress bar, its sparkle and its tool tip.</summary>
+	static GameObject Bar(GameObject parent, string name, bool counter, out UISprite icon)
+	{
+		GameObject bar = Part(parent, name);
+		if (counter) Part<SpriteText>(bar, "Text");
+		else Part<UIBorderedProgressBar>(bar, "Progress");
+		icon = Part<UISprite>(bar, "Icon");
+		Part<ButtonFX>(bar, "FX");
+		if (!counter) Part<SpriteText>(Part<ToolTip>(bar, "ToolTip").gameObject, "Text");
+		return bar;
+	}
+
+	internal static HUDController NewHUD()
+	{
+		HUDController hud = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject go = new GameObject("HUD");
+			hud = go.AddComponent<HUDController>();
+			hud.rootMainHUD = Part(go, "Main");
+			hud.hudBackgroundParent = Part(hud.rootMainHUD, "Background");
+			hud.coinsBar = Bar(hud.rootMainHUD, "Coins", true, out hud.coinIcon);
+			hud.diamondsBar = Bar(hud.rootMainHUD, "Diamonds", true, out hud.diamondIcon);
+			hud.xpProgressBar = Bar(hud.rootMainHUD, "XP", false, out hud.xpIcon);
+			hud.confidenceProgressBar = Bar(hud.rootMainHUD, "Confidence", false, out hud.confidenceIcon);
+			hud.energyProgressBar = Bar(hud.rootMainHUD, "Energy", false, out hud.energyIcon);
+			hud.confidenceRefillTimer = Part<SpriteText>(hud.confidenceProgressBar, "Timer");
+			hud.energyRefillTimer = Part<SpriteText>(hud.energyProgressBar, "Timer");
+			hud.btnMyLife = Part<UISprite>(hud.rootMainHUD, "My Life").gameObject;
+			hud.btnMyBoyfriend = Part<UISprite>(hud.rootMainHUD, "My Boyfriend").gameObject;
+			hud.btnFreeSpin = Part<UISprite>(hud.rootMainHUD, "Free Spin").gameObject;
+			hud.btnNewShopItems = Part<UISprite>(hud.rootMainHUD, "New Items").gameObject;
+			hud.TopTempPosition = Part(hud.rootMainHUD, "Top").transform;
+			hud.BottomTempPosition = Part(hud.rootMainHUD, "Bottom").transform;
+			hud.diamondPromoIcon = Part(hud.rootMainHUD, "Diamond Promo");
+			hud.coinPromoIcon = Part(hud.rootMainHUD, "Coin Promo");
+			hud.freemiumBtns = new GameObject[0];
+		});
+		PlayerLoop.Run(2);
+		return hud;
+	}
+
+	[Fact]
+	public void TheHUDCountsUpToTheWalletShowsBarsAndRefillTimersAndHidesForAPopUp()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		HUDController hud = NewHUD();
+		ps.AddCoins(50);
+		ps.SpendEnergy(3);
+		PlayerLoop.Run(90);
+
+		Xunit.Assert.Equal("150", hud.coinsBar.GetComponentInChildren<SpriteText>().Text);
+		Xunit.Assert.Equal("17/20", hud.energyProgressBar.GetComponentInChildren<ToolTip>().GetComponentInChildren<SpriteText>().Text);
+		Xunit.Assert.Matches("^0[45]:[0-5][0-9]$", hud.energyRefillTimer.Text);
+
+		GameObject popUp = new GameObject("PopUp");
+		hud.SetMode(HUDController.Mode.Hidden, popUp);
+		Xunit.Assert.False(hud.coinIcon.enabled);
+		hud.SetMode(HUDController.Mode.Menu, hud.gameObject);
+		hud.RemoveMode(popUp);
+		Xunit.Assert.Equal(HUDController.Mode.Menu, hud.GetMode());
+		Xunit.Assert.True(hud.coinIcon.enabled);
+		Xunit.Assert.False(hud.btnMyLife.GetComponent<UISprite>().enabled);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LevellingUpRefillsPaysThroughThePopupAndIsReadBackAfterARestart()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		LevelUpUI ui = NewLevelUpUI();
+		ps.SpendEnergy(5);
+		ps.SpendConfidence(30);
+
+		ps.AddExperience(105);
+
+		Xunit.Assert.Equal(2, ps.level);
+		Xunit.Assert.Equal(21, ps.energy);
+		Xunit.Assert.Equal(124, ps.confidence);
+		Xunit.Assert.True(ui.IsPushed());
+		Xunit.Assert.Equal("2", ui.txtStarLevel.Text);
+		Xunit.Assert.Equal("Rising Star", ui.txtLevelRank.Text);
+		Xunit.Assert.Equal(110, ps.coins);   // level 2 pays 2 x 5 coins
+		Xunit.Assert.Equal(3, ps.diamonds);  // and the 1 diamond the table adds at level 2
+		ui.SendMessage("OnClickOkay");
+		Xunit.Assert.False(ui.IsPushed());
+
+		TestGame.Restart();
+		ps = PlayerStats.Instance;
+		Xunit.Assert.Equal(new[] { 2, 105, 110, 3 }, new[] { ps.level, ps.currentXP, ps.coins, ps.diamonds });
+		Xunit.Assert.Equal("wqy", Profile.Instance.GetString("NPC1"));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SpendingMoreThanTheWalletHoldsChangesNothing()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		Xunit.Assert.False(ps.SpendCoins(101));
+		Xunit.Assert.False(ps.SpendDiamonds(3));
+		Xunit.Assert.False(ps.SpendEnergy(21));
+		Xunit.Assert.Equal(new[] { 100, 2, 20 }, new[] { ps.coins, ps.diamonds, ps.energy });
+		Xunit.Assert.True(ps.SpendCoins(100));
+		Xunit.Assert.Equal(0, ps.coins);
+	}
+
+	[Fact]
+	public void CoinBonusAddsHalfForADayAndTheBoyfriendJobBonusOnTop()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		Xunit.Assert.Equal(10, ps.AddCoins(10));
+		ps.StartCoinsBonus(Tools.GetCurrentTime());
+		ps.BFJobCoinsBonus = 0.2f;
+		Xunit.Assert.Equal(17, ps.AddCoins(10));
+		ps.StartCoinsBonus(Tools.GetCurrentTime().AddDays(-1).AddMinutes(-1));
+		Xunit.Assert.Equal(12, ps.AddCoins(10));
+		Xunit.Assert.Equal(139, ps.coins);
+	}
+
+	[Fact]
+	public void ExperienceCrossingTwoLevelsQueuesBothDiamondRewards()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		ps.AddExperience(330);   // levels 2, 3 and 4 at once: no popup in this scene, the rewards wait in the queue
+		Xunit.Assert.Equal(4, ps.level);
+		Xunit.Assert.Equal(22, ps.maxEnergy);
+		ps.RewardDiamonds();
+		ps.RewardDiamonds();
+		ps.RewardDiamonds();
+		Xunit.Assert.Equal(5, ps.diamonds);
+	}
+
+	[Fact]
+	public void AProfileSavedUnderAnotherLocaleLoadsBack()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			PlayerStats ps = StartNamedPlayer();
+			ps.AddCoins(50);
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			TestGame.Restart();
+			Xunit.Assert.Equal(150, PlayerStats.Instance.coins);
+			Xunit.Assert.Empty(PlayerLoop.Exceptions);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
+	public void EnergyComesBackOneUnitEveryFiveMinutesAndCatchesUpAfterARestart()
+	{
+		try
+		{
+			PlayerStats ps = StartNamedPlayer();
+			ps.SpendEnergy(10);
+			Tools.AddFakeHours(5.1f / 60);
+			PlayerLoop.Run(2);
+			Xunit.Assert.Equal(11, ps.energy);
+
+			// Closed until 12 minutes past the next due time: units fall due at +0, +5 and +10, and the next at +15.
+			DateTime due = RegeneratePlayerStats.Instance.energyRegen.nextUpdate;
+			Tools.AddFakeHours((float)(due - Tools.GetCurrentTime()).TotalHours + 12f / 60);
+			TestGame.Restart();
+			PlayerLoop.Run(5);
+			Xunit.Assert.Equal(14, PlayerStats.Instance.energy);
+			double toNext = (RegeneratePlayerStats.Instance.energyRegen.nextUpdate - Tools.GetCurrentTime()).TotalMinutes;
+			Xunit.Assert.InRange(toNext, 2.5, 3.1);
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void AConsumableBoostHalvesTheConfidenceInterval()
+	{
+		try
+		{
+			PlayerStats ps = StartNamedPlayer();
+			int before = ps.confidence;
+			RegeneratePlayerStats.Instance.confidenceRegen.SetConsumableBoostActive(true);
+			Tools.AddFakeHours(3.1f / 60);
+			PlayerLoop.Run(10);
+			Xunit.Assert.Equal(before + 5, ps.confidence);   // due at 1 minute as before the boost, then every half minute
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void TheCoinBonusIconCountsDownADayAndCannotBeClickedMeanwhile()
+	{
+		try
+		{
+			PlayerStats ps = StartNamedPlayer();
+			GameObject go = new GameObject("Coin Bonus");
+			BonusIcon icon = go.AddComponent<BonusIcon>();
+			icon.countdownText = Part<SpriteText>(go, "Countdown");
+			icon.iconRoot = Part<UISprite>(go, "Icon").gameObject;
+			BoxCollider button = Part<BoxCollider>(go, "Button");
+			ps.StartCoinsBonus(Tools.GetCurrentTime());
+			PlayerLoop.Run(1);
+			Xunit.Assert.StartsWith("23:59:", icon.countdownText.Text);
+			Xunit.Assert.False(button.enabled);
+
+			Tools.AddFakeHours(24.01f);
+			PlayerLoop.Run(1);
+			Xunit.Assert.Equal(string.Empty, icon.countdownText.Text);
+			Xunit.Assert.True(button.enabled);
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void SpendingMoreEnergyThanIsLeftShowsTheRunningLowPopUp()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		new GameObject("RunningLowUI", typeof(RunningLowUI));   // a scene object, found once it has run a frame
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(ps.SpendEnergy(25));
+		Xunit.Assert.True(WarningPopUp.Instance.IsPushed());
+		WarningPopUp.Instance.SendMessage("OnClickBtn1");   // "not now"
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(PopUpManager.Instance.Active());
+		Xunit.Assert.Equal(20, ps.energy);
+	}
+
+	[Fact]
+	public void FreeCashStaysHiddenForThisGameIdAndItsAwardIsKeptUntilOK()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		GameObject button = new GameObject("Button - FreeCash");
+		GameObject label = Part(button, "Label");
+		button.AddComponent<UIFreeCashButton>();
+		Xunit.Assert.False(label.active);   // the native layer's game id is not the one the offer wall runs for
+
+		UIFreeCashButton.OnAwardFreeCash(5);
+		Xunit.Assert.Equal(7, ps.diamonds);
+		Xunit.Assert.Equal("5 diamonds", Profile.Instance.GetString("AwardingCashInProgress"));
+		WarningPopUp.Instance.SendMessage("OnClickBtn1");   // OK
+		PlayerLoop.Run(1);
+		Xunit.Assert.Equal(string.Empty, Profile.Instance.GetString("AwardingCashInProgress"));
+	}
+}
+

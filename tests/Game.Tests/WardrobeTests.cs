@@ -1,0 +1,420 @@
+// The avatar, the clothing database and the wardrobe, through the game's own classes after the start.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class WardrobeTests
+{
+	static Clothing Avatar { get { return PlayerClothes.Instance.clothing; } }
+
+	// A screen object as its prefab holds it: created, then woken like a loaded prefab.
+	static GameObject Screen(string name, params System.Type[] components)
+	{
+		GameObject go = null;
+		PlayerLoop.Build(() => go = new GameObject(name, components));
+		return go;
+	}
+
+	// A grid tile as the grid's icon prefab holds it: the item script and its thumbnail.
+	static UIItem Tile(int itemID, UIItem.Price price)
+	{
+		UIItem tile = null;
+		PlayerLoop.Build(() =>
+		{
+			tile = new GameObject("Tile", typeof(UISprite), typeof(UIItem)).GetComponent<UIItem>();
+			GameObject thumb = new GameObject("Thumbnail", typeof(MeshRenderer), typeof(ItemThumbnail));
+			thumb.transform.parent = tile.transform;
+			tile.thumbnail = thumb.GetComponent<ItemThumbnail>();
+			tile.itemID = itemID;
+			tile.price = price;
+		});
+		return tile;
+	}
+
+	// The clothing grid as the customization screen holds it, with its icon prefab.
+	static GridOfClothes Grid(UISlidingTab.Tab tab)
+	{
+		GridOfClothes.tabToLoad = tab;
+		GridOfClothes grid = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject icon = new GameObject("Icon", typeof(UISprite), typeof(UIItem));
+			GameObject thumb = new GameObject("Thumbnail", typeof(MeshRenderer), typeof(ItemThumbnail));
+			thumb.transform.parent = icon.transform;
+			icon.GetComponent<UIItem>().thumbnail = thumb.GetComponent<ItemThumbnail>();
+			PlayerLoop.RegisterResource("GUI/ClothingIcon", icon);
+
+			grid = new GameObject("Grid", typeof(GridOfClothes), typeof(UIShowTxtWhenNoItem)).GetComponent<GridOfClothes>();
+			grid.prefab = icon;
+			grid.scrollViewCamera = new GameObject("ScrollCamera", typeof(Camera)).GetComponent<Camera>();
+			grid.closetBanner = new GameObject("ClosetBanner");
+			grid.saleButton = new GameObject("SaleButton");
+			grid.allButtonColor = new GameObject("All", typeof(UIButtonColor)).GetComponent<UIButtonColor>();
+			grid.newButtonColor = new GameObject("New", typeof(UIButtonColor)).GetComponent<UIButtonColor>();
+			grid.saleButtonColor = new GameObject("Sale", typeof(UIButtonColor)).GetComponent<UIButtonColor>();
+			grid.top10ButtonColor = new GameObject("Top10", typeof(UIButtonColor)).GetComponent<UIButtonColor>();
+			grid.GetComponent<UIShowTxtWhenNoItem>().txt = new GameObject("NoItems", typeof(SpriteText)).GetComponent<SpriteText>();
+		});
+		PlayerLoop.Run(3);
+		return grid;
+	}
+
+	static List<int> Shown(GridOfClothes grid)
+	{
+		List<int> ids = new List<int>();
+		foreach (UIItem tile in grid.GetComponentsInChildren<UIItem>())
+			ids.Add(tile.itemID);
+		ids.Sort();
+		return ids;
+	}
+
+	static List<int> Worn()
+	{
+		List<int> ids = new List<int>();
+		Avatar.GetEquippedItems(ids);
+		return ids;
+	}
+
+	static void NoErrors()
+	{
+		Xunit.Assert.True(PlayerLoop.Exceptions.Count == 0, string.Join("\n", PlayerLoop.Exceptions));
+	}
+
+	[Fact]
+	public void TheDatabaseHoldsTheCollectionsWithTheStatsFileApplied()
+	{
+		TestGame.StartFresh();
+		Database db = Database.Instance;
+
+		Item blazer = db.GetItem(1002);
+		Xunit.Assert.Equal(Limbs.Slot.Jacket, blazer.slot);
+		Xunit.Assert.Equal(Item.Group.Top, blazer.group);
+		Xunit.Assert.Equal(3, blazer.unlockLevel);
+		// Rank 1 is the best quality; an unranked style gets no points
+		Xunit.Assert.Equal(Item.Quality.Purple, blazer.qualityFormal);
+		Xunit.Assert.Equal(Item.Quality.Gray, blazer.qualityCasual);
+		Xunit.Assert.Equal(20, blazer.formal);
+		Xunit.Assert.Equal(0, blazer.casual);
+		Xunit.Assert.Equal((int)ClothingInfo.RarityLevel.RARITY_UNCOMMON, blazer.rarity);
+		Xunit.Assert.Equal(40f / 255f, blazer.color0.b, 4);
+		Xunit.Assert.Equal(300, blazer.cost);
+		Xunit.Assert.Equal(30, blazer.diamonds);
+
+		// Collection 28's sixth item
+		Xunit.Assert.Equal("BF_MAKEUP_5", db.GetItem(28005).key);
+		Xunit.Assert.Null(db.GetItem(28006));
+
+		// A premium item is priced in diamonds whatever is asked for
+		Item bag = db.GetItem(5001);
+		Xunit.Assert.True(bag.isPremium);
+		Xunit.Assert.Equal(25, bag.GetAfterSaleCost(UIItem.Price.Coins));
+		Xunit.Assert.False(bag.IsOnSale());
+
+		// A time-limited item stays out of the shop until its window opens
+		Xunit.Assert.False(db.GetItem(6004).m_IsItemNeedShowInShop);
+		Xunit.Assert.True(db.GetItem(6000).m_IsItemNeedShowInShop);
+
+		// "TRUE" is new at every level, "1,5" only from level 1 to 5
+		List<int> NewAt(int level) => ClothingInfo.Instance.GetWhatsNewList(level).ConvertAll(e => e.item.itemID);
+		Xunit.Assert.Equal(new[] { 3001, 6000 }, NewAt(1).ToArray());
+		Xunit.Assert.Equal(new[] { 6000 }, NewAt(6).ToArray());
+
+		// An item added under a known id takes the old one's place
+		int count = db.items.Count;
+		Item replacement = new Item { itemID = 1000, key = "TOP_BASIC_TEE", slot = Limbs.Slot.Shirt };
+		db.AddItem(replacement);
+		Xunit.Assert.Same(replacement, db.GetItem(1000));
+		Xunit.Assert.Equal(count, db.items.Count);
+		NoErrors();
+	}
+
+	[Fact]
+	public void RandomPicksLeaveOutTheTutorialDressBoysClothesAndCelebrityItems()
+	{
+		TestGame.StartFresh();
+		Database db = Database.Instance;
+		for (int i = 0; i < 20; i++)
+		{
+			Xunit.Assert.NotEqual(6003, db.GetRandomItem(Limbs.Slot.Dress_Short, 0, 0, 0).itemID);
+			Xunit.Assert.False(db.GetRandomItem(Limbs.Slot.Pants, 0, 0, 0).key.StartsWith("BF_"));
+			// Only the gown fits formal 40 / nightlife 20; the celebrity gown never comes
+			Xunit.Assert.Equal(6001, db.GetRandomItem(Limbs.Slot.Dress_Long, 0, 40, 20).itemID);
+			Xunit.Assert.NotEqual(8000, db.GetRandomItem(Limbs.Slot.Dress_Long, 0, 40, 20, new List<int> { 6001 }).itemID);
+		}
+		Xunit.Assert.Null(db.GetRandomItem(Limbs.Slot.Socks, 0, 0, 0));
+	}
+
+	[Fact]
+	public void EquippingReplacesOverlappingItemsAndTheDescriptionDressesAnother()
+	{
+		TestGame.StartFresh();
+		Xunit.Assert.Equal(new[] { 1000, 3000, 4000, 7000, 101000, 102000 }, Worn().ToArray());
+
+		// A dress covers top and bottom; the shoes stay
+		Xunit.Assert.True(Avatar.Equip(6000));
+		Xunit.Assert.False(Avatar.IsEquipped(1000) || Avatar.IsEquipped(3000));
+		Xunit.Assert.True(Avatar.IsEquipped(4000));
+		Xunit.Assert.False(Avatar.Equip(6000));
+		Xunit.Assert.False(Avatar.Equip(99999));
+
+		// With the top taken off, the underwear is put back on at the remerge
+		Avatar.Equip(1000);
+		Avatar.Equip(3000);
+		Avatar.Unequip(1000);
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(Avatar.IsEquipped(2000));
+		Xunit.Assert.False(Avatar.IsEquipped(18000));
+
+		Avatar.skinToneID = 2;
+		Clothing.ClothingDescription outfit = Avatar.GetDescription();
+		Clothing npc = Screen("NPC", typeof(Clothing)).GetComponent<Clothing>();
+		npc.ApplyDescription(outfit);
+		Xunit.Assert.Equal(outfit.equippedItems, npc.GetDescription().equippedItems);
+		Xunit.Assert.Equal(2, npc.skinToneID);
+		PlayerLoop.Run(2);
+		NoErrors();
+	}
+
+	[Fact]
+	public void SwatchesAndSkinTilesRecolourTheAvatar()
+	{
+		TestGame.StartFresh();
+		GameObject hair = Screen("Hair", typeof(UISprite), typeof(UIHairColor));
+		hair.GetComponent<UIHairColor>().index = 2;
+		GameObject lips = Screen("Lips", typeof(UISprite), typeof(UILipColor));
+		lips.GetComponent<UILipColor>().index = 1;
+		GameObject eyes = Screen("Eyes", typeof(UISprite), typeof(UIEyeColor));
+		eyes.GetComponent<UIEyeColor>().index = 2;
+		PlayerLoop.Run(1);
+
+		hair.SendMessage("OnClick");
+		Xunit.Assert.Equal(2, Avatar.hairColorID);
+		// While the grid reloads its icons, a second swatch does nothing
+		lips.SendMessage("OnClick");
+		Xunit.Assert.Equal(0, Avatar.lipColorID);
+
+		ListOfIcons.isReloading = false;
+		lips.SendMessage("OnClick");
+		ListOfIcons.isReloading = false;
+		eyes.SendMessage("OnClick");
+		Xunit.Assert.Equal(1, Avatar.lipColorID);
+		Xunit.Assert.Equal(Tools.ColorToInt(EyeColors.instance.list[2]), Tools.ColorToInt(Avatar.eyeColor));
+		ListOfIcons.isReloading = false;
+
+		// Skin tile -11 is tone 1
+		UIItem tile = Tile(-11, UIItem.Price.None);
+		tile.SendMessage("OnClick");
+		Xunit.Assert.Equal(1, Avatar.skinToneID);
+		PlayerLoop.Run(2);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheClosetAndOutfitAreKeptAfterARestartAndUndressLeavesHairAndFace()
+	{
+		TestGame.StartFresh();
+		// A profile whose character was never finished starts over, so the character is made first.
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		PlayerClothes pc = PlayerClothes.Instance;
+		Xunit.Assert.True(pc.isDressed);
+		Xunit.Assert.Equal(6, pc.CalculateClosetScore());
+		// Tee 12 + jeans 10 + sneakers 8 casual, nothing else
+		Xunit.Assert.Equal(30, pc.CalculateStyleScore());
+		Xunit.Assert.Equal(Clothing.StyleType.Casual, pc.GetMaxStyle());
+		Xunit.Assert.False(pc.CanMeetStyleRequirements(40, Clothing.StyleType.Formal));
+
+		pc.Unlock(6001);
+		Avatar.Equip(6001);
+		Avatar.skinToneID = 2;
+		Xunit.Assert.True(pc.isValidForSaving);
+		// The gown (formal 40) alone reaches formal 40
+		Xunit.Assert.True(pc.CanMeetStyleRequirements(40, Clothing.StyleType.Formal));
+		TestGame.Restart();
+
+		pc = PlayerClothes.Instance;
+		Xunit.Assert.True(pc.HasUnlocked(6001) && pc.HasUnlocked(1000));
+		Xunit.Assert.True(Avatar.IsEquipped(6001) && Avatar.IsEquipped(4000));
+		Xunit.Assert.Equal(2, Avatar.skinToneID);
+
+		Screen("Undress", typeof(UIUndress)).SendMessage("OnClick");
+		Xunit.Assert.False(pc.isDressed);
+		Xunit.Assert.Equal(new[] { 7000, 101000, 102000 }, Worn().ToArray());
+
+		// Wearing an item not owned is not kept: the last good outfit comes back
+		Avatar.Equip(6000);
+		Avatar.Equip(4000);
+		Xunit.Assert.True(pc.isWearingLockedItem);
+		pc.WearPlayerClothes();
+		Xunit.Assert.True(Avatar.IsEquipped(6001) && !Avatar.IsEquipped(6000));
+		NoErrors();
+	}
+
+	[Fact]
+	public void ATileTriesOnThenBuysForDiamondsAndLeavingTheStoreKeepsThePurchase()
+	{
+		TestGame.StartFresh();
+		PlayerStats stats = PlayerStats.Instance;
+		stats.diamonds = 100;
+		Screen("Selection", typeof(CurrentSelection));
+		UIItem gown = Tile(6001, UIItem.Price.Diamonds);
+		UIItem bag = Tile(5001, UIItem.Price.Diamonds);
+		PlayerLoop.Run(2);
+
+		// First click tries on, the next tile's try-on takes the unbought gown off again
+		gown.SendMessage("OnClick");
+		Xunit.Assert.True(Avatar.IsEquipped(6001) && UIExitPremiumStore.dressed);
+		Xunit.Assert.True(PlayerClothes.Instance.isWearingLockedItem);
+		bag.SendMessage("OnClick");
+		Xunit.Assert.False(Avatar.IsEquipped(6001));
+		gown.SendMessage("OnClick");
+		PlayerLoop.Run(1);
+
+		// Second click buys at the sale price
+		gown.SendMessage("OnClick");
+		Xunit.Assert.Equal(40, stats.diamonds);
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(6001));
+		Xunit.Assert.False(PlayerClothes.Instance.isWearingLockedItem);
+
+		// Too dear: nothing is charged or unlocked
+		stats.diamonds = 10;
+		bag.SendMessage("OnClick");
+		PlayerLoop.Run(1);
+		bag.SendMessage("OnClick");
+		Xunit.Assert.Equal(10, stats.diamonds);
+		Xunit.Assert.False(PlayerClothes.Instance.HasUnlocked(5001));
+		NoErrors();
+	}
+
+	[Fact]
+	public void NpcsWearARandomPickFromTheirRangesAndTheirJobClothes()
+	{
+		TestGame.StartFresh();
+		GameObject girl = null, boy = null;
+		PlayerLoop.Build(() =>
+		{
+			girl = new GameObject("Girl", typeof(Clothing), typeof(WearRandomClothes));
+			girl.GetComponent<WearRandomClothes>().clothesIDs = new[] { "1000-1001", "x", "3000", "4000,4001" };
+			girl.GetComponent<WearRandomClothes>().skinToneID = 1;
+			boy = new GameObject("Boy", typeof(Clothing), typeof(WearRandomClothesEventBoy));
+			boy.GetComponent<WearRandomClothesEventBoy>().clothesIDs = new[] { "26001" };
+			boy.GetComponent<WearRandomClothesEventBoy>().SetJobClothes(BFManager.Job.Actor);
+		});
+		PlayerLoop.Run(3);
+
+		List<int> worn = new List<int>();
+		girl.GetComponent<Clothing>().GetEquippedItems(worn);
+		Xunit.Assert.Contains(worn[0], new[] { 1000, 1001 });
+		Xunit.Assert.Equal(3000, worn[1]);
+		Xunit.Assert.Contains(worn[2], new[] { 4000, 4001 });
+		Xunit.Assert.Equal(1, girl.GetComponent<Clothing>().skinToneID);
+
+		// The actor's jeans take the pants slot from the random khakis
+		boy.GetComponent<Clothing>().GetEquippedItems(worn);
+		Xunit.Assert.Equal(new[] { 26000, 27000, 28005 }, worn.ToArray());
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheGridShowsTheTabsItemsThroughItsFiltersAndSaysWhenThereAreNone()
+	{
+		TestGame.StartFresh();
+		PlayerClothes.Instance.Unlock(1002);
+		// The fitting room opens on dresses, and she owns none
+		GridOfClothes grid = Grid(UISlidingTab.Tab.FittingRoom);
+		UIShowTxtWhenNoItem none = grid.GetComponent<UIShowTxtWhenNoItem>();
+		Xunit.Assert.Empty(Shown(grid));
+		Xunit.Assert.True(none.showTxt);
+		Xunit.Assert.Equal(LocalizationText.GetText("DRESSUP_HAVE_NONE"), none.txt.Text);
+
+		GameObject tops = Screen("Tops", typeof(UIClothingTab));
+		tops.GetComponent<UIClothingTab>().tabID = UISlidingTab.Tab.FittingRoom;
+		tops.GetComponent<UIClothingTab>().page = GridOfClothes.Page.Clothes;
+		tops.GetComponent<UIClothingTab>().group = Item.Group.Top;
+		tops.SendMessage("OnClick");
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(new[] { 1000, 1002 }, Shown(grid).ToArray());
+		Xunit.Assert.False(none.showTxt);
+
+		// Casual off leaves the formal blazer; all three off turns them all back on
+		GameObject styles = Screen("Styles", typeof(UICustomizationStyleToggle));
+		styles.SendMessage("OnClickCasual");
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(new[] { 1002 }, Shown(grid).ToArray());
+		styles.SendMessage("OnClickFormal");
+		styles.SendMessage("OnClickNightlife");
+		PlayerLoop.Run(3);
+		Xunit.Assert.True(GridOfClothes.includeCasual && GridOfClothes.includeFormal && GridOfClothes.includeNightlife);
+
+		// Sorting by formal leaves out what has no formal points; a second click undoes it
+		GameObject formal = Screen("SortFormal", typeof(UISortByStyle));
+		formal.GetComponent<UISortByStyle>().style = UISortByStyle.Style.Formal;
+		PlayerLoop.Run(1);
+		formal.SendMessage("OnClick");
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(new[] { 1002 }, Shown(grid).ToArray());
+		formal.SendMessage("OnClick");
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(GridOfClothes.SortCriteria.Either, GridOfClothes.sortCriteria);
+		Xunit.Assert.Equal(2, Shown(grid).Count);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LeavingThePremiumStoreWearsTheStartingClothesWithThePurchasesOnTop()
+	{
+		TestGame.StartFresh();
+		PlayerStats.Instance.diamonds = 100;
+		GridOfClothes grid = Grid(UISlidingTab.Tab.PremiumStore);
+		UIItem gown = Tile(6001, UIItem.Price.Diamonds);
+		PlayerLoop.Run(2);
+		gown.SendMessage("OnClick");
+		PlayerLoop.Run(1);
+		gown.SendMessage("OnClick");
+		Xunit.Assert.Equal(new[] { 6001 }, grid.GetBoughtItems().ToArray());
+		// She then tries on the bag but leaves without buying it
+		Avatar.Equip(5001);
+
+		GameObject exit = Screen("Exit", typeof(UIExitPremiumStore));
+		PlayerLoop.Run(1);
+		exit.SendMessage("OnClick");
+		Xunit.Assert.True(Avatar.IsEquipped(6001) && Avatar.IsEquipped(4000));
+		Xunit.Assert.False(Avatar.IsEquipped(5001) || Avatar.IsEquipped(1000) || Avatar.IsEquipped(3000));
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheDressUpWarningNamesWhatIsMissing()
+	{
+		TestGame.StartFresh();
+		GameObject box = null;
+		PlayerLoop.Build(() =>
+		{
+			box = new GameObject("DressupWarning", typeof(UISlidingWindow), typeof(DressupWarningMessageController));
+			box.GetComponent<DressupWarningMessageController>().warningTxt = new GameObject("Text", typeof(SpriteText)).GetComponent<SpriteText>();
+		});
+		SpriteText text = box.GetComponent<DressupWarningMessageController>().warningTxt;
+		string Shown(string key)
+		{
+			box.SendMessage("OnState", UISlidingWindow.State.Closed);
+			PlayerLoop.Run(1);
+			box.SendMessage("OnState", UISlidingWindow.State.Opened);
+			PlayerLoop.Run(1);
+			return text.Text == LocalizationText.GetText(key) ? key : text.Text;
+		}
+
+		PlayerClothes.Instance.Unlock(1002);
+		PlayerClothes.Instance.Undress();
+		Xunit.Assert.Equal("DRESSUP_WARNING_TEXT1", Shown("DRESSUP_WARNING_TEXT1"));
+		Avatar.Equip(1002);
+		Avatar.Equip(3000);
+		Avatar.Equip(4000);
+		Xunit.Assert.Equal("DRESSUP_WARNING_JACKET_NO_TOP", Shown("DRESSUP_WARNING_JACKET_NO_TOP"));
+		// A tried-on item she does not own overrides the rest
+		Avatar.Equip(6000);
+		Xunit.Assert.Equal("EXTRA_TEXT_043", Shown("EXTRA_TEXT_043"));
+		NoErrors();
+	}
+}
