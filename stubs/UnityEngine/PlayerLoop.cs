@@ -53,6 +53,12 @@ namespace UnityEngine
 			s_Scenes[name] = build;
 		}
 
+		/// <summary>Points a host name that the game's code names at an address on this machine ("127.0.0.1:port"), as a hosts file would.</summary>
+		public static void MapHost(string host, string address)
+		{
+			WWW.s_Hosts[host] = address;
+		}
+
 		/// <summary>Makes Resources.Load(path) return the given asset (a prefab the host builds in code, say).</summary>
 		public static void RegisterResource(string path, Object asset)
 		{

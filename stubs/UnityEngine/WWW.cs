@@ -14,6 +14,7 @@ namespace UnityEngine
 		static readonly HttpClient s_Client = new HttpClient();
 
 		readonly string m_Url;
+		readonly string m_Target;
 		readonly Task m_Task;
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];
@@ -26,9 +27,18 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers["Content-Type"]) { }
 
+		// The machine's host table: a host name the game's code names, answered at another address (like a hosts file).
+		internal static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> s_Hosts =
+			new System.Collections.Concurrent.ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
 		WWW(string url, byte[] postData, string contentType)
 		{
 			m_Url = url;
+			Uri uri;
+			string address;
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && s_Hosts.TryGetValue(uri.Host, out address))
+				url = uri.Scheme + "://" + address + uri.PathAndQuery;
+			m_Target = url;
 			m_Task = Task.Run(() => Fetch(postData, contentType));
 		}
 
@@ -46,11 +56,11 @@ namespace UnityEngine
 				{
 					var content = new ByteArrayContent(postData);
 					content.Headers.TryAddWithoutValidation("Content-Type", contentType);
-					response = await s_Client.PostAsync(m_Url, content).ConfigureAwait(false);
+					response = await s_Client.PostAsync(m_Target, content).ConfigureAwait(false);
 				}
 				else
 				{
-					response = await s_Client.GetAsync(m_Url).ConfigureAwait(false);
+					response = await s_Client.GetAsync(m_Target).ConfigureAwait(false);
 				}
 				using (response)
 				{

@@ -208,9 +208,13 @@ public class StatsTests
 			PlayerLoop.Run(2);
 			Xunit.Assert.Equal(11, ps.energy);
 
-			// Closed until 12 minutes past the next due time: units fall due at +0, +5 and +10, and the next at +15.
-			DateTime due = RegeneratePlayerStats.Instance.energyRegen.nextUpdate;
-			Tools.AddFakeHours((float)(due - Tools.GetCurrentTime()).TotalHours + 12f / 60);
+			// The next start (a new process, without the fake hours) finds the next unit due 12 minutes ago: units fell due at +0, +5 and +10, and the next is at +15.
+			Profile.onAboutToSave += pro =>
+			{
+				string[] saved = pro.GetString("RegeneratePlayerStats").Split(' ');
+				string due = DateTime.Now.AddMinutes(-12).ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+				pro.Set("RegeneratePlayerStats", due + " " + string.Join(" ", saved, 2, 4));
+			};
 			TestGame.Restart();
 			PlayerLoop.Run(5);
 			Xunit.Assert.Equal(14, PlayerStats.Instance.energy);
