@@ -16,7 +16,7 @@ public static class EcommerceManager {
     private const string GGI = "YOUR_GGI";
     private const bool IS_GAME_GOLD = true;
     private const bool NOTIFY_ONLINE_SERVER = false;
-    private const string EVE_URL = "http://localhost:20001/config/"; // the config server stand-in on this machine
+    private const string EVE_URL = "http://eve.example:20001/config/";
 
 /* Public internal class for managing ecommerce products. */
      public class CECommerceProduct
@@ -98,7 +98,7 @@ public static class EcommerceManager {
         WWW eveRequest = new WWW(EVE_URL + clientID);
         yield return eveRequest;
         
-        string eCommerceURL = "http://localhost:20001/iap/";
+        string eCommerceURL = "http://iap.example/partners/igcontents_test/";
         if(eveRequest.error == null)
         {
 //          Filling parser with response.
@@ -187,7 +187,7 @@ public static class EcommerceManager {
          WWW eveRequest = new WWW(EVE_URL + clientID);
          yield return eveRequest;
          
-         string eCommerceURL = "http://localhost:20001/iap/";
+         string eCommerceURL = "http://iap.example/partners/igcontents_test/";
          if(eveRequest.error == null && !string.IsNullOrEmpty(eveRequest.text))
          {
 // Parsing with JSON!

@@ -159,8 +159,8 @@ public class OfflinePricingManager : MonoBehaviour
 	private const string PLATFORM_CODE = "&platform=android";
 	private const string GET_SERVER_TIME = "&st=1";
 	
-	private const string EVE_URL = "http://localhost:20001/config/"; // the config server stand-in on this machine
-	private const string OFFLINE_PRICING_URL = "http://localhost:20001/offline_ingame/item_list.php";
+	private const string EVE_URL = "http://eve.config.example:20001/config/";
+	private const string OFFLINE_PRICING_URL = "http://confirmation.pricing.example/partners/offline_ingame/item_list.php";
 	private const string GLUE = "?product=";
 
 	private float firstCheckTimeLimit = 30.0f;

@@ -8,60 +8,21 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Stand-in for the game's config, e-commerce and offline-pricing servers (the game's URL settings point at
-/// localhost:20001): the config names the other two, the e-commerce server lists two packs in its comma format,
-/// the pricing server puts item 1000 on sale for 60 coins (was 100) in the XML the game's parser reads.
-/// </summary>
-sealed class GameServers : IDisposable
-{
-	readonly HttpListener mListener = new HttpListener();
-	readonly Thread mThread;
-
-	public GameServers()
-	{
-		mListener.Prefixes.Add("http://localhost:20001/");
-		mListener.Start();
-		mThread = new Thread(Serve) { IsBackground = true };
-		mThread.Start();
-	}
-
-	void Serve()
-	{
-		while (mListener.IsListening)
-		{
-			HttpListenerContext context;
-			try { context = mListener.GetContext(); }
-			catch (Exception) { return; }
-			string path = context.Request.Url.AbsolutePath, body = "";
-			if (path.StartsWith("/config/"))
-				body = "{\"apple_iap\":\"http://localhost:20001/iap/\",\"offline_items\":\"http://localhost:20001/offline_ingame/item_list.php\"}";
-			else if (path == "/iap/")
-				body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd().Contains("action=consumablelist")
-					? "2,diamondpack01,pack01.png,40|50,0.99,coinspack01,pack02.png,500|500,0.99"
-					: "<iap_promos><server_time>2030-01-01 00:00:00</server_time><price_promos></price_promos></iap_promos>";
-			else if (path == "/offline_ingame/item_list.php" && context.Request.QueryString["product"] == "1279")
-				body = "<offline_item_prices><product_id>1279</product_id><product_name>game</product_name><server_time>2030-01-01 00:00:00</server_time>"
-					+ "<items><item><item_id>1000</item_id><price_type>coin</price_type><price_value>60</price_value><previous_price_value>100</previous_price_value></item></items>"
-					+ "<promos></promos></offline_item_prices>";
-			else
-				context.Response.StatusCode = 404;
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
-		}
-	}
-
-	public void Dispose()
-	{
-		mListener.Stop();
-		mListener.Close();
-	}
-}
-
 public class PremiumStoreTests : IDisposable
 {
-	readonly GameServers mServers = new GameServers();
+	readonly Servers.StoreServer mServers = new Servers.StoreServer();
+
+	// The game's config, e-commerce and pricing servers, pointed at the stand-in: two packs, and item 1000 on sale
+	// for 60 coins (was 100).
+	public PremiumStoreTests()
+	{
+		mServers.Packs.Add("diamondpack01,pack01.png,40|50,0.99");
+		mServers.Packs.Add("coinspack01,pack02.png,500|500,0.99");
+		mServers.Prices.Add("1000,coin,60,100");
+		string address = new Uri(mServers.Url).Authority;
+		foreach (string host in new[] { "eve.example", "eve.config.example", "iap.example", "confirmation.pricing.example" })
+			PlayerLoop.MapHost(host, address);
+	}
 
 	public void Dispose()
 	{
@@ -104,7 +65,7 @@ public class PremiumStoreTests : IDisposable
 	public void TheStartLoadsServerPricesAndASaleLowersAnItemsPrice()
 	{
 		Begin();
-		Xunit.Assert.True(PlayerLoop.Run(() => OfflinePricingManager.Instance.IsDataLoaded, 300));
+		Xunit.Assert.True(PlayerLoop.Run(() => { Thread.Sleep(5); return OfflinePricingManager.Instance.IsDataLoaded; }, 1000));
 		PlayerLoop.Run(2);
 
 		Item item = Database.Instance.GetItem(1000);
@@ -239,7 +200,7 @@ public class PremiumStoreTests : IDisposable
 		PlayerLoop.Run(1);
 
 		store.initializeStore("-1");
-		Xunit.Assert.True(PlayerLoop.Run(() => EcommerceManager.products != null && EcommerceManager.products.Length == 2, 300));
+		Xunit.Assert.True(PlayerLoop.Run(() => { Thread.Sleep(5); return EcommerceManager.products != null && EcommerceManager.products.Length == 2; }, 1000));
 		Xunit.Assert.Equal("diamondpack01", EcommerceManager.products[0].id);
 		Xunit.Assert.Equal("50", EcommerceManager.products[0].consumableAmount);
 		Xunit.Assert.Equal("40", EcommerceManager.products[0].oldConsumableAmount);
