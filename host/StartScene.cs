@@ -35,7 +35,7 @@ namespace Host
 			Child(persistent, "EventsManager", typeof(EventsManager));
 			Child(persistent, "BFManager", typeof(BFManager));
 			Boyfriends.Build(persistent);
-			Child(persistent, "GiftManager", typeof(GiftManager));
+			Social.Configure(Child(persistent, "GiftManager", typeof(GiftManager)));
 			Child(persistent, "Colors", typeof(SkinToneDatabase), typeof(HairColors), typeof(EyeColors), typeof(LipColors));
 			Wardrobe.Build(persistent, player);
 			Child(persistent, "StyleBattleManager", typeof(StyleBattleManager));

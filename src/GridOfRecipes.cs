@@ -8,8 +8,7 @@ public class GridOfRecipes : GridOfIcons
 	public static GridOfRecipes Instance{get{return mInstance;}}
 	public UIDrag dragToCopy;
 	/// <summary>
-	/// Static and only filled by the first instance, so the recipe list lasts across instances and
-	/// is never built twice.
+	/// Static, and rebuilt by each grid that becomes the instance (SetupList clears it first).
 	/// </summary>
 	static List<MergeItem.MergeData> mMergeDataList = new List<MergeItem.MergeData>();
 	List<MergeItem> mMergeScrollList = new List<MergeItem>();
@@ -276,7 +275,7 @@ public class GridOfRecipes : GridOfIcons
 	/// </summary>
 	void SetupList()
 	{
-		mMergeScrollList.Clear();
+		mMergeDataList.Clear();
 		
 		// Add all recipes
 		AddMerge(MergeItem.TypesOfGems.Orange, MergeItem.TypesOfBases.RingStat5);

@@ -35,19 +35,19 @@ public class ItemListWPriceController : ItemListControllerBase
 			break;
 
 		case 1:
-			this.UpdateList(0, Item.Group.Top);
+			this.UpdateList(0);
 			break;
 		case 2:
-			this.UpdateList(1, Item.Group.Top);
+			this.UpdateList(1);
 			break;
 		case 3:
-			this.UpdateList(2, Item.Group.Top);
+			this.UpdateList(2);
 			break;
 		case 4:
-			this.UpdateList(3, Item.Group.Top);
+			this.UpdateList(3);
 			break;
 		case 5:
-			this.UpdateList(4, Item.Group.Top);
+			this.UpdateList(4);
 			break;
 		case 10:
 			this.UpdateList(Item.Group.Top);

@@ -1,7 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no members; adding it to an object does nothing beyond existing as a component.
+/// Loads the cheat menu: the object it is placed on gets a CheatMenu when it starts. The menu
+/// removes itself when it is exited.
 /// </summary>
 public class LoadCheatMenu : MonoBehaviour
-{}
+{
+	void Start()
+	{
+		gameObject.AddComponent<CheatMenu>();
+	}
+}

@@ -200,17 +200,30 @@ public class MergeAllMeshes : MonoBehaviour
 
 		if (verts.Count > 0)
 		{
-			// Each call overwrites the same filter and renderer, so when several materials merge,
-			// only the last one is kept.
-			if (mFilter == null) mFilter = gameObject.AddComponent<MeshFilter>();
+			// The first material merges into this object; each further material gets its own child,
+			// so that every group keeps its geometry.
+			MeshFilter filter = mFilter;
+			MeshRenderer ren = mRenderer;
+			if (ren != null && ren.sharedMaterial != mat)
+			{
+				GameObject group = new GameObject("[Merged] " + name + " " + mat.name);
+				group.layer = gameObject.layer;
+				group.transform.parent = transform;
+				group.transform.localPosition = Vector3.zero;
+				group.transform.localRotation = Quaternion.identity;
+				group.transform.localScale = Vector3.one;
+				filter = group.AddComponent<MeshFilter>();
+				ren = group.AddComponent<MeshRenderer>();
+			}
+			if (filter == null) filter = mFilter = gameObject.AddComponent<MeshFilter>();
 
-			Mesh mesh = mFilter.sharedMesh;
+			Mesh mesh = filter.sharedMesh;
 
 			if (mesh == null)
 			{
 				mesh = new Mesh();
 				mesh.name = "[Merged] " + name;
-				mFilter.mesh = mesh;
+				filter.mesh = mesh;
 			}
 			else
 			{
@@ -221,8 +234,8 @@ public class MergeAllMeshes : MonoBehaviour
 			mesh.uv = uvs.ToArray();
 			mesh.triangles = indices.ToArray();
 		
-			if (mRenderer == null) mRenderer = gameObject.AddComponent<MeshRenderer>();
-			mRenderer.sharedMaterial = mat;
+			if (ren == null) ren = mRenderer = gameObject.AddComponent<MeshRenderer>();
+			ren.sharedMaterial = mat;
 		}
 	}
 }

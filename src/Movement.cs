@@ -111,6 +111,11 @@ public class Movement : MonoBehaviour
         if (mUsePathfinding && PathFinding.Instance != null)
         {
             mTargetPath = PathFinding.Instance.GetPath(transform.position, pos);
+            // First node of the path is same as our current location, no need to travel to it.
+            if (mTargetPath.Count > 2)
+            {
+                mTargetPath.Dequeue();
+            }
             MoveAlongPath();
         }
         else
@@ -183,12 +188,6 @@ public class Movement : MonoBehaviour
         }
         else
         {
-            // First node of the path is same as our current location, no need to travel to it.
-            if (mTargetPath.Count > 2)
-            {
-                mTargetPath.Dequeue();
-            }
-
             InternalMove(mTargetPath.Dequeue());
         }
     }

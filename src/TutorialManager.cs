@@ -285,6 +285,8 @@ public class TutorialManager : MonoBehaviour {
 				MergeItem.numberOfGems[0] = MergeItem.numberOfGems[0] + 1;
 			else if(MergeTutorialRingBaseGiven)
 				MergeItem.numberOfBases[0] = MergeItem.numberOfBases[0] - 1;
+			// Cleared like the casino flag above, so the refund runs once and not on every launch.
+			MergeTutorialBuffGiven = MergeTutorialRingBaseGiven = false;
 		}
 	}
 

@@ -42,7 +42,8 @@ public class WarningPopUp : MessageBox
 	private PopUpManager.PriorityLevel priorityLevelOfPopUp = PopUpManager.PriorityLevel.Medium;
 	
     /// <summary>
-    /// One entry is pushed per Show call on this instance and popped per Close.
+    /// Meant to hold earlier warnings to restore after this one closes; nothing pushes to it, so
+    /// Close's pop finds it empty.
     /// </summary>
     private Stack<WarningPopUpData> mStack = new Stack<WarningPopUpData>();
 	

@@ -25,6 +25,7 @@ public class PartiesTests
 		GameObject female = Host.StartScene.Prefab("Test/FemaleNPC", typeof(NPCMovement), typeof(WearClothes));
 		GameObject male = Host.StartScene.Prefab("Test/MaleNPC", typeof(NPCMovement), typeof(NPCClick), typeof(WearClothes));
 		male.GetComponent<WearClothes>().clothesIDs = new[] { 26000, 27000 };	// the boy's outfit
+		male.GetComponent<NPCClick>().npcType = NPCClick.NPCType.Boy;
 		foreach (var scene in new[] { "WineCellar", "Club", "Banquet", "Park" })
 			PlayerLoop.RegisterScene(scene, () =>
 			{
@@ -233,8 +234,8 @@ public class PartiesTests
 		Xunit.Assert.Equal(EventListingsController.EventListTab.LeMarais, listings.tab);
 		Xunit.Assert.Same(tab, listings.selectedRadioBtn);
 
-		EventItem row = new GameObject("Row", typeof(EventItem)).GetComponent<EventItem>();
-		row.styleParent = new GameObject("Style");
+		// A listing row as the grid's icon prefab holds it: the row with a child per widget.
+		EventItem row = (UnityEngine.Object.Instantiate(Host.Quests.Screen("GUI/TestEventItem", typeof(EventItem))) as GameObject).GetComponent<EventItem>();
 		row.SetEventData(em.Events_LeMarais[2]);
 		row.SendMessage("OnClickAction");
 		Xunit.Assert.Same(em.Events_LeMarais[2], GetDressed.Instance.CurrentEvent());
@@ -260,5 +261,41 @@ public class PartiesTests
 		ShowDownResultUI.OnShowShowdownResult(false, "Zoe");
 		Xunit.Assert.Equal(coins + StyleBattle.cashReward, stats.coins);
 		Xunit.Assert.False(ShowDownResultUI.Instance.winButtons.active);
+	}
+
+	[Fact]
+	public void TheStreetFillsWithWanderingNPCsAndOneSuperBattlerOnceTheFirstQuestIsDone()
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		PlayerQuests.Instance.questsCompleted.Add(1);
+		GameObject female = Host.StartScene.Prefab("Test/StreetGirl", typeof(NPCMovement), typeof(WearClothes));
+		GameObject male = Host.StartScene.Prefab("Test/StreetBoy", typeof(NPCMovement), typeof(NPCClick), typeof(WearRandomBoyClothesSets));
+		male.GetComponent<NPCClick>().npcType = NPCClick.NPCType.Boy;
+		// What the street level holds: its NPC data and the spawner with the NPC prefabs.
+		PlayerLoop.RegisterScene("LeMarais", () =>
+		{
+			new GameObject("LeMarais", typeof(SceneRoot));
+			NPCsData data = new GameObject("NPCsData", typeof(NPCsData)).GetComponent<NPCsData>();
+			data.spawnPoints = new GameObject("SpawnPoints");
+			new GameObject("Point").transform.parent = data.spawnPoints.transform;
+			data.pointsOfInterestSets = new[] { new GameObject("POI") };
+			new GameObject("Spot").transform.parent = data.pointsOfInterestSets[0].transform;
+			SpawnStreetNPCs spawner = new GameObject("Spawner", typeof(SpawnStreetNPCs)).GetComponent<SpawnStreetNPCs>();
+			spawner.femaleNPCPrefab = female;
+			spawner.maleNPCPrefab = male;
+			spawner.region = EventsManager.Region.LeMarais;
+		});
+		LoadingScreen.Load("LeMarais");
+		RunUntilLoaded("LeMarais");
+
+		NPCClick[] npcs = UnityEngine.Object.FindObjectsOfType(typeof(NPCClick)).Cast<NPCClick>().ToArray();
+		Xunit.Assert.Contains(npcs, n => n.npcType == NPCClick.NPCType.StyleBattler);
+		Xunit.Assert.Contains(npcs, n => n.npcType == NPCClick.NPCType.Boy);
+		Xunit.Assert.Single(npcs, n => n.stats.superBattler);
+		Xunit.Assert.All(npcs, n => Xunit.Assert.NotNull(n.GetComponent<NPCMovement>().pointsOfInterest));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

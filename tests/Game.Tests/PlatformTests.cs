@@ -229,4 +229,119 @@ public class PlatformTests
 		tracker.RegisterEvent("Rate the Game", 16229, 3);
 		Xunit.Assert.Equal(before, tracker.queuedEvents.Count);
 	}
+
+	// ---- Review, credits, help ----
+
+	[Fact]
+	public void TheReviewPromptsRateButtonStopsTheQuestionAndRunsTheCallback()
+	{
+		TestGame.StartFresh();
+		FiveStarReview review = Part(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		PlayerLoop.Run(1);
+		PlayerStats.Instance.askForReview = true;
+		int done = 0;
+		review.CheckForFiveStartReview(3, () => done++);
+		Xunit.Assert.Equal("Rate the game", WarningPopUp.Instance.txtTitle.Text);
+		Xunit.Assert.Equal(0, done);
+
+		WarningPopUp.Instance.SendMessage("OnClickBtn2");
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(PlayerStats.Instance.askForReview);
+		Xunit.Assert.Equal(1, done);
+		Xunit.Assert.Contains(FashionistaEventTracker.Instance.queuedEvents, e => e.template.name == "Rate the Game" && (int)e.details[0].value == 16230);
+
+		review.CheckForFiveStartReview(9, () => done++);
+		Xunit.Assert.Null(WarningPopUp.Instance);
+		Xunit.Assert.Equal(2, done);
+	}
+
+	[Fact]
+	public void NotNowAtTheReviewPromptAsksAgainLater()
+	{
+		TestGame.StartFresh();
+		FiveStarReview review = Part(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		PlayerLoop.Run(1);
+		PlayerStats.Instance.askForReview = true;
+		review.CheckForFiveStartReview(3, null);
+		WarningPopUp.Instance.SendMessage("OnClickBtn3");
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(PlayerStats.Instance.askForReview);
+		review.CheckForFiveStartReview(3, null);
+		Xunit.Assert.NotNull(WarningPopUp.Instance);
+	}
+
+	[Fact]
+	public void TheCreditsShowTheVersionAndBackReturnsToTheSettings()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
+		PlayerLoop.Run(1);
+		CreditsController credits = CreditsController.Instance;
+		credits.Show();
+		Xunit.Assert.Equal("Version 1.0.3", credits.txtVersion.Text);
+		Xunit.Assert.True(credits.IsShowing());
+
+		credits.OnClickBack();
+		PlayerLoop.Run(1);
+		Xunit.Assert.False(credits);
+		Xunit.Assert.True(SettingsMenuController.Instance.IsShowing());
+	}
+
+	[Fact]
+	public void HelpBackReturnsToTheSettingsMenu()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
+		PlayerLoop.Run(1);
+		HelpMenuController.Instance.Show();
+		Xunit.Assert.Same(HelpMenuController.Instance, MenuController.currentMenu);
+
+		HelpMenuController.Instance.OnClickBack();
+		Xunit.Assert.Same(SettingsMenuController.Instance, MenuController.currentMenu);
+		Xunit.Assert.False(HelpMenuController.Instance.IsActive());
+	}
+
+	// ---- The Android bridge ----
+
+	[Fact]
+	public void TheBackKeyMessageIsLatchedUntilReadOnceAndUnknownMessagesAreIgnored()
+	{
+		TestGame.StartFresh();
+		message_reciver_h receiver = Part(null, "message_reciver_h", typeof(message_reciver_h)).GetComponent<message_reciver_h>();
+		receiver.SendMessage("JavaMessage", "KEYCODE_BACK");
+		receiver.SendMessage("JavaMessage", "KEYCODE_VOLUME");
+		Xunit.Assert.True(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK));
+		Xunit.Assert.False(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK));
+		Xunit.Assert.False(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_MENU));
+	}
+
+	[Fact]
+	public void ResumingDuringAPurchaseReportsItToTheStoreAsFailed()
+	{
+		TestGame.StartFresh();
+		HudMenus();
+		PauseMenu.isProcessingIAP = true;
+		message_reciver_h.processMessage("onResume");
+		Xunit.Assert.False(PauseMenu.isProcessingIAP);
+	}
+
+	[Fact]
+	public void ALayoutTakesTheIPadPlacementOnTheStandInsWideScreen()
+	{
+		TestGame.StartFresh();
+		UIIPhoneIPadLayoutData layout = null;
+		PlayerLoop.Build(() =>
+		{
+			layout = Part(null, "Button", typeof(UIIPhoneIPadLayoutData)).GetComponent<UIIPhoneIPadLayoutData>();
+			layout.hasIphoneSettings = true;
+			layout.iphonePosition = new Vector3(1, 0, 0);
+			layout.iphoneScale = Vector3.one * 0.5f;
+			layout.ipadPosition = new Vector3(2, 0, 0);
+			layout.ipadScale = Vector3.one;
+		});
+		Xunit.Assert.False(Tools.IsIPhoneDevice());
+		Xunit.Assert.False(Tools.IsKindleFireDevice());
+		Xunit.Assert.Equal(new Vector3(2, 0, 0), layout.transform.localPosition);
+		Xunit.Assert.Equal(Vector3.one, layout.transform.localScale);
+	}
 }

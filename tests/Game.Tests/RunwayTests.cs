@@ -273,7 +273,13 @@ public class RunwayTests : IDisposable
 			bool? loaded = null;
 			Top10Manager.Instance.Top10LoadedEvent += (sender, ok) => loaded = ok;
 			Top10Manager.Instance.LoadTop10();
-			Xunit.Assert.True(PlayerLoop.Run(() => loaded != null, 300), "no answer after " + server.Requests.Length + " requests");
+			// The request is real HTTP, answered in real time: frames are run with a pause until it is.
+			for (int i = 0; i < 500 && loaded == null; i++)
+			{
+				PlayerLoop.Step();
+				System.Threading.Thread.Sleep(10);
+			}
+			Xunit.Assert.True(loaded != null, "no answer");
 			return button;
 		}
 		finally

@@ -97,17 +97,17 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void AGiftWhileNotSignedInFailsPaysNothingAndKeepsNoCooldown()
+	public void AGiftFromAFollowerRowWhileNotSignedInIsRefusedPaysNothingAndKeepsNoCooldown()
 	{
 		TestGame.StartFresh();
 		PlayerLoop.Run(200);
 		int coins = PlayerStats.Instance.coins;
-		bool? sent = null;
-		int error = 0;
-		GiftManager.Instance.SendRandomGift(SocialPlugin.SNS.FACEBOOK, "friend-1", (ok, rewarded, code) => { sent = ok; error = code; });
-		Xunit.Assert.True(PlayerLoop.Run(() => sent != null, 300));
-		Xunit.Assert.False(sent.Value);
-		Xunit.Assert.Equal(401, error);
+		FollowerListItemController row = new GameObject("Follower", typeof(FollowerListItemController)).GetComponent<FollowerListItemController>();
+		row.Initialize(FacebookNetwork.Instance, new Follower("friend-1", SocialPlugin.SNS.FACEBOOK, FacebookNetwork.Instance));
+		row.SendMessage("OnClickSendGift");
+		// The server refuses a gift from an account that never signed in (401): the error popup shows.
+		Xunit.Assert.True(PlayerLoop.Run(() => WarningPopUp.Instance != null, 300), "no error popup");
+		Xunit.Assert.Equal(LocalizationText.GetText("GIFT_SEND_ERROR_MSG"), WarningPopUp.Instance.txtMessage.Text);
 		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 		Xunit.Assert.True(GiftManager.Instance.CanSendGift(SocialPlugin.SNS.FACEBOOK, "friend-1"));
 	}
@@ -180,5 +180,20 @@ public class SocialTests
 		PlayerLoop.Run(60);
 		Xunit.Assert.False(FacebookNetwork.Instance.IsLoggedIn());
 		Xunit.Assert.False(exited);
+	}
+
+	[Fact]
+	public void TheTestNetworkSignsInAndInvitesAtOnceButNeverAnswersAShare()
+	{
+		TestGame.StartFresh();
+		TestSocialNetwork.CreateInstance();
+		bool? loggedIn = null, invited = null, shared = null;
+		TestSocialNetwork.Instance.LogIn((ok, code) => loggedIn = ok);
+		TestSocialNetwork.Instance.InviteFriend("friend-1", r => invited = r.succeeded);
+		TestSocialNetwork.Instance.Share("Hello", r => shared = r.succeeded);
+		PlayerLoop.Run(30);
+		Xunit.Assert.True(loggedIn);
+		Xunit.Assert.True(invited);
+		Xunit.Assert.Null(shared);
 	}
 }

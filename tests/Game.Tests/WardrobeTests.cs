@@ -75,6 +75,16 @@ public class WardrobeTests
 		return ids;
 	}
 
+	// A created character past the tutorial, in the given level (a profile whose character was never finished starts over).
+	static void Created(string level = "LatinQuarter")
+	{
+		TestGame.StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load(level);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+	}
+
 	static void NoErrors()
 	{
 		Xunit.Assert.True(PlayerLoop.Exceptions.Count == 0, string.Join("\n", PlayerLoop.Exceptions));
@@ -212,12 +222,7 @@ public class WardrobeTests
 	[Fact]
 	public void TheClosetAndOutfitAreKeptAfterARestartAndUndressLeavesHairAndFace()
 	{
-		TestGame.StartFresh();
-		// A profile whose character was never finished starts over, so the character is made first.
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Created();
 		PlayerClothes pc = PlayerClothes.Instance;
 		Xunit.Assert.True(pc.isDressed);
 		Xunit.Assert.Equal(6, pc.CalculateClosetScore());
@@ -415,6 +420,133 @@ public class WardrobeTests
 		// A tried-on item she does not own overrides the rest
 		Avatar.Equip(6000);
 		Xunit.Assert.Equal("EXTRA_TEXT_043", Shown("EXTRA_TEXT_043"));
+		NoErrors();
+	}
+
+	static GameObject Child(GameObject parent, string name, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// A fitting-room list screen as its prefab holds it: the top and left tab rows, the list with its row prefab, the style totals.
+	static T ListScreen<T>(params System.Type[] tile) where T : ItemListControllerBase
+	{
+		T screen = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject row = Host.StartScene.Prefab("GUI/Tests/" + typeof(T).Name + "Row", typeof(UIListItemContainer), tile[0]);
+			foreach (string name in new[] { "TopItem", "BottomItem" })
+			{
+				GameObject item = Child(row, name, tile[1]);
+				// The editor gives a serializable field its default object
+				if (item.GetComponent<UIShopItemWithPrice>() is UIShopItemWithPrice priced) priced.shopItem = new Item();
+				Child(item, "Button", typeof(MeshRenderer), typeof(UIButton)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+				Child(item, "price", typeof(SpriteText));
+				Child(item, "buy", typeof(MeshRenderer), typeof(SpriteText));
+			}
+			screen = new GameObject("ItemList", typeof(T)).GetComponent<T>();
+			screen.listItemPrefab = row;
+			screen.scrollList = Child(screen.gameObject, "List", typeof(UIScrollList)).GetComponent<UIScrollList>();
+			GameObject top = Child(screen.gameObject, "Top"), left = Child(screen.gameObject, "Left");
+			for (int i = 0; i < 11; i++)
+			{
+				string name = i < 7 ? "top" + i : "left" + (i - 7);
+				typeof(ItemListControllerBase).GetField(name).SetValue(screen, Child(i < 7 ? top : left, name, typeof(UIRadioBtn)).GetComponent<UIRadioBtn>());
+			}
+			if (screen is ItemListController room)
+			{
+				room.imgHotnessCasual = Child(room.gameObject, "Casual", typeof(UIButton)).GetComponent<UIButton>();
+				room.imgHotnessNightlife = Child(room.gameObject, "Nightlife", typeof(UIButton)).GetComponent<UIButton>();
+				room.imgHotnessFormal = Child(room.gameObject, "Formal", typeof(UIButton)).GetComponent<UIButton>();
+				room.mcName = Child(room.gameObject, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
+			}
+		});
+		PlayerLoop.Run(2);
+		return screen;
+	}
+
+	// The items the list's rows show, in order.
+	static List<int> Listed(ItemListControllerBase screen)
+	{
+		List<int> ids = new List<int>();
+		foreach (GenericItemController tile in screen.scrollList.GetComponentsInChildren<GenericItemController>(true))
+			if (tile.itemData is GenericItemData<Item> data) ids.Add(data.item.itemID);
+		foreach (UIShopItemWithPrice tile in screen.scrollList.GetComponentsInChildren<UIShopItemWithPrice>(true))
+			if (tile.visible) ids.Add(tile.shopItem.itemID);
+		return ids;
+	}
+
+	static void Tab(UIRadioBtn tab)
+	{
+		tab.Value = true;
+		PlayerLoop.Run(2);
+	}
+
+	[Fact]
+	public void TheFittingRoomListsOwnedItemsOfATabTwoToARowTotalsTheOutfitAndDoneLeavesOnlyWhenDressed()
+	{
+		Created();
+		PlayerClothes.Instance.Unlock(1002);
+		PlayerClothes.Instance.Unlock(2000);
+		// The only item tile script in the game's scripts stands in the rows
+		ItemListController room = ListScreen<ItemListController>(typeof(GenericItemContainer), typeof(SkinItemController));
+		// It opens on dresses, and she owns none; tee 12 + jeans 10 + sneakers 8 casual
+		Xunit.Assert.Empty(Listed(room));
+		Xunit.Assert.Equal(new[] { "30", "0", "0" }, new[] { room.imgHotnessCasual.Text, room.imgHotnessNightlife.Text, room.imgHotnessFormal.Text });
+
+		// Tops: the tee and the blazer in one row, the underwear left out
+		Tab(room.top1);
+		Xunit.Assert.Equal(new[] { 1000, 1002 }, Listed(room).ToArray());
+		Xunit.Assert.Equal(1, room.scrollList.Count);
+		Avatar.Equip(1002);
+		ItemListController.ReloadStylePoints();
+		PlayerLoop.Run(1);
+		Xunit.Assert.Equal("20", room.imgHotnessFormal.Text);
+
+		// Undressed, Done stays; in character creation it shows her name, afterwards it goes to the closet
+		room.SendMessage("UnDress");
+		Xunit.Assert.False(PlayerClothes.Instance.isDressed);
+		room.SendMessage("OnClickDone");
+		Xunit.Assert.Equal("", room.mcName.Text);
+		PlayerClothes.Instance.WearPlayerClothes();
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.CharacterCreation);
+		room.SendMessage("OnClickDone");
+		Xunit.Assert.Equal(PlayerStats.Instance.name, room.mcName.Text);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		room.SendMessage("OnClickDone");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Closet", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ThePriceListFiltersByGroupAndStyleAndATileOnlyPutsItsItemOn()
+	{
+		Created();
+		ItemListWPriceController shop = ListScreen<ItemListWPriceController>(typeof(UIItemContainerWithPrice), typeof(UIShopItemWithPrice));
+		Xunit.Assert.Equal(Database.Instance.items.Count, Listed(shop).Count);
+		Tab(shop.left2);
+		Xunit.Assert.All(Listed(shop), id => Xunit.Assert.Equal(Item.Group.Bottom, Database.Instance.GetItem(id).group));
+		// Style tab 4 is formal: the pencil skirt and the boys' khakis
+		Tab(shop.top4);
+		Xunit.Assert.Equal(new[] { 3002, 26001 }, Listed(shop).ToArray());
+		// On the "all" column a style tab filters every group
+		Tab(shop.left0);
+		Xunit.Assert.Contains(1002, Listed(shop));
+		Xunit.Assert.Contains(6001, Listed(shop));
+
+		int coins = PlayerStats.Instance.coins;
+		UIShopItemWithPrice skirt = System.Array.Find(shop.scrollList.GetComponentsInChildren<UIShopItemWithPrice>(), t => t.shopItem.itemID == 3002);
+		skirt.SendMessage("OnSelected");
+		PlayerLoop.Run(1);
+		Xunit.Assert.True(Avatar.IsEquipped(3002) && skirt.selected);
+		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
+		Xunit.Assert.False(PlayerClothes.Instance.HasUnlocked(3002));
+
+		shop.SendMessage("UnDress");
+		Xunit.Assert.Equal(new[] { 7000, 101000, 102000 }, Worn().ToArray());
 		NoErrors();
 	}
 }

@@ -1,0 +1,301 @@
+// Moving in the world, the camera bounds, the menus, the popups, the cheat menu and the merged meshes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>An orthographic camera looking at the level from in front, as the levels hold it.</summary>
+	static Camera LevelCamera(float size)
+	{
+		Camera cam = Part(null, "Level Camera", typeof(Camera)).GetComponent<Camera>();
+		cam.gameObject.tag = "MainCamera";
+		cam.orthographic = true;
+		cam.orthographicSize = size;
+		cam.transform.position = new Vector3(0, 0, -10);
+		return cam;
+	}
+
+	// ---- Moving by tapping ----
+
+	[Fact]
+	public void TappingTheGroundWalksThePlayerAroundTheBlocksThroughEveryWaypoint()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(5);
+		PathFinding ground = null;
+		GameObject surface = null;
+		PlayerLoop.Build(() =>
+		{
+			ground = Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
+			ground.walkableArea = new Rect(-4, -3, 8, 6);
+			ground.blockedAreas = new[] { new Rect(-1.5f, -3, 1, 3.5f), new Rect(0.5f, -0.5f, 1, 3.5f) };
+			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+		});
+		PlayerLoop.Run(2);
+		Transform player = Player.Instance.transform;
+		player.position = new Vector3(-3, 0, 0);
+		Vector3 target = new Vector3(3, 0, 0);
+		Vector3[] waypoints = ground.GetPath(player.position, target).ToArray();
+		Xunit.Assert.True(waypoints.Length > 4, "the blocks should put corners on the way");
+
+		surface.SendMessage("EmulatedOnMouseTap", (Vector2)cam.WorldToScreenPoint(target));
+		float[] closest = waypoints.Select(w => float.MaxValue).ToArray();
+		for (int frame = 0; frame < 900; frame++)
+		{
+			PlayerLoop.Step();
+			Vector2 at = player.position;
+			Xunit.Assert.DoesNotContain(ground.blockedAreas, r => r.Contains(at));
+			for (int i = 0; i < waypoints.Length; i++) closest[i] = Math.Min(closest[i], Vector2.Distance(at, waypoints[i]));
+		}
+		Xunit.Assert.True(Vector2.Distance(player.position, target) < 0.01f, "ended at " + player.position);
+		Xunit.Assert.All(closest.Skip(1), d => Xunit.Assert.True(d < 0.05f, "a waypoint was skipped"));
+	}
+
+	[Fact]
+	public void ATapOnABlockedSpotDoesNotMoveThePlayer()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(5);
+		GameObject surface = null;
+		PlayerLoop.Build(() =>
+		{
+			PathFinding ground = Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
+			ground.blockedAreas = new[] { new Rect(1, -1, 2, 2) };
+			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+		});
+		PlayerLoop.Run(2);
+		Transform player = Player.Instance.transform;
+		player.position = new Vector3(-2, 0, 0);
+		surface.SendMessage("EmulatedOnMouseTap", (Vector2)cam.WorldToScreenPoint(new Vector3(2, 0, 0)));
+		PlayerLoop.Run(60);
+		Xunit.Assert.Equal(new Vector3(-2, 0, 0), player.position);
+	}
+
+	[Fact]
+	public void TheCameraIsPushedBackInsideItsLowerAndUpperBounds()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(2);
+		CameraBounds bounds = null;
+		PlayerLoop.Build(() =>
+		{
+			bounds = Part(null, "Bounds", typeof(CameraBounds)).GetComponent<CameraBounds>();
+			bounds.lowerBounds = new[] { new Vector2(-10, -1), new Vector2(10, -1) };
+			bounds.upperBounds = new[] { new Vector2(-10, 6), new Vector2(10, 6) };
+		});
+		PlayerLoop.Run(1);
+		bounds.ClampCameraPosition(cam);
+		Xunit.Assert.Equal(1f, cam.transform.position.y, 3);
+
+		cam.transform.position = new Vector3(3, 5, -10);
+		bounds.ClampCameraPosition(cam);
+		Xunit.Assert.Equal(4f, cam.transform.position.y, 3);
+		Xunit.Assert.Equal(3f, cam.transform.position.x);
+	}
+
+	// ---- Popups ----
+
+	/// <summary>Stands for a screen that asks a question and keeps the answer its button named.</summary>
+	public class Asker : MonoBehaviour
+	{
+		public List<string> answers = new List<string>();
+		void OnYes() { answers.Add("yes"); }
+		void OnNo() { answers.Add("no"); }
+	}
+
+	[Fact]
+	public void AWarningPopUpsButtonCallsTheMethodItNamesAndClosesIt()
+	{
+		TestGame.StartFresh();
+		Asker asker = Part(null, "Asker", typeof(Asker)).GetComponent<Asker>();
+		WarningPopUp.ShowTwoButton("Sell it?", "Shop", "No", "Yes", asker, "OnNo", "OnYes", false);
+		WarningPopUp popUp = WarningPopUp.Instance;
+		Xunit.Assert.Equal("Sell it?", popUp.txtMessage.Text);
+		Xunit.Assert.True(popUp.IsPushed());
+
+		popUp.SendMessage("OnClickBtn2");
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal(new[] { "yes" }, asker.answers);
+		Xunit.Assert.False(PopUpManager.Instance.Active());
+		Xunit.Assert.Null(WarningPopUp.Instance);
+	}
+
+	[Fact]
+	public void ASecondPopUpStacksInFrontAndClosingItShowsTheFirstAgain()
+	{
+		TestGame.StartFresh();
+		Asker asker = Part(null, "Asker", typeof(Asker)).GetComponent<Asker>();
+		WarningPopUp.ShowTwoButton("First", "One", "No", "Yes", asker, "OnNo", "OnYes", false);
+		WarningPopUp first = WarningPopUp.Instance;
+		LouisePopUpUI.Show("Second", "Yes", () => asker.answers.Add("louise"), null, null, null, null);
+		LouisePopUpUI second = (LouisePopUpUI)UnityEngine.Object.FindObjectOfType(typeof(LouisePopUpUI));
+
+		Xunit.Assert.True(second.transform.localPosition.z < first.transform.localPosition.z);
+		Xunit.Assert.False(first.root.active);
+		second.btn1.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(new[] { "louise" }, asker.answers);
+		Xunit.Assert.True(first.root.active);
+		Xunit.Assert.True(first.IsPushed());
+	}
+
+	// ---- Menus ----
+
+	[Fact]
+	public void ThePurseOpensTheStatsScreenAndBackReturnsToThePurse()
+	{
+		TestGame.StartFresh();
+		PurseMenuController purse = PurseMenuController.Instance;
+		purse.Show();
+		purse.SendMessage("OnClickStats");
+		Xunit.Assert.True(MyStatsController.Instance.IsActive());
+		Xunit.Assert.Same(MyStatsController.Instance, MenuController.currentMenu);
+
+		MyStatsController.Instance.OnClickBack();
+		Xunit.Assert.False(MyStatsController.Instance.IsActive());
+		Xunit.Assert.Same(purse, MenuController.currentMenu);
+	}
+
+	// ---- Cheat menu and debug ----
+
+	[Fact]
+	public void LoadCheatMenuLoadsTheCheatMenuOntoItsObject()
+	{
+		TestGame.StartFresh();
+		LevelCamera(5);
+		GameObject loader = Part(null, "Cheats", typeof(LoadCheatMenu));
+		PlayerLoop.Run(2);
+		Xunit.Assert.NotNull(loader.GetComponent<CheatMenu>());
+		Xunit.Assert.NotNull(loader.GetComponent<BoxCollider>());
+	}
+
+	// ---- Merged meshes ----
+
+	static MeshRenderer Quad(GameObject parent, string name, Material mat, float x)
+	{
+		GameObject go = Part(parent, name, typeof(MeshFilter), typeof(MeshRenderer));
+		go.transform.localPosition = new Vector3(x, 0, 0);
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(1, 1, 0) };
+		mesh.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+		mesh.triangles = new[] { 0, 2, 1, 1, 2, 3 };
+		go.GetComponent<MeshFilter>().sharedMesh = mesh;
+		MeshRenderer ren = go.GetComponent<MeshRenderer>();
+		ren.sharedMaterial = mat;
+		return ren;
+	}
+
+	[Fact]
+	public void MergingKeepsTheGeometryOfEveryMaterialGroup()
+	{
+		TestGame.StartFresh();
+		Material wood = new Material(Shader.Find("Diffuse")) { name = "wood" };
+		Material glass = new Material(Shader.Find("Diffuse")) { name = "glass" };
+		GameObject root = Part(null, "Shop front");
+		Quad(root, "w1", wood, 0); Quad(root, "w2", wood, 2);
+		Quad(root, "g1", glass, 4); Quad(root, "g2", glass, 6);
+		MergeAllMeshes merge = root.AddComponent<MergeAllMeshes>();
+		merge.Merge(true);
+		PlayerLoop.Run(1);
+
+		MeshRenderer[] merged = root.GetComponentsInChildren<MeshRenderer>();
+		Xunit.Assert.Equal(new[] { "glass", "wood" }, merged.Select(r => r.sharedMaterial.name).OrderBy(n => n));
+		foreach (MeshRenderer r in merged)
+			Xunit.Assert.Equal(8, r.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+	}
+
+	[Fact]
+	public void ThePhonesExitSavesTheSessionAndClosesTheGame()
+	{
+		TestGame.StartFresh();
+		SmartphoneUIController phone = null;
+		PlayerLoop.Build(() =>
+		{
+			Part(null, "LifestyleMenu(Clone)");
+			phone = Part(null, "Smartphone", typeof(SmartphoneUIController)).GetComponent<SmartphoneUIController>();
+		});
+		PlayerLoop.Run(1);
+		phone.OnClickExitGame();
+		Xunit.Assert.True(WarningPopUp.Instance.IsExitGame());
+
+		WarningPopUp.Instance.SendMessage("OnClickBtn2");
+		PlayerLoop.Run(2);
+		Xunit.Assert.NotEqual(string.Empty, Profile.Instance.GetString("DateLastSessionEnded"));
+		Xunit.Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "Save.data")));
+	}
+
+	[Fact]
+	public void TheNewItemsPopUpShowsItsTextsAndOkHidesIt()
+	{
+		TestGame.StartFresh();
+		NewItemsInShopPopUp.ShowPopUp("New in!", "Ten new dresses");
+		NewItemsInShopPopUp popUp = NewItemsInShopPopUp.Instance;
+		Xunit.Assert.True(popUp.rootObject.active);
+		Xunit.Assert.Equal("Ten new dresses", popUp.descText.Text);
+		popUp.OkButton();
+		Xunit.Assert.False(popUp.rootObject.active);
+	}
+
+	[Fact]
+	public void TheGamesOwnLogStaysSilentUntilDebugBuildIsOn()
+	{
+		TestGame.StartFresh();
+		var output = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try
+		{
+			global::Debug.Log("quiet line");
+			global::Debug.isDebugBuild = true;
+			global::Debug.Log("loud line");
+		}
+		finally
+		{
+			global::Debug.isDebugBuild = false;
+			Console.SetOut(console);
+		}
+		Xunit.Assert.DoesNotContain("quiet line", output.ToString());
+		Xunit.Assert.Contains("loud line", output.ToString());
+	}
+
+	// ---- Effects ----
+
+	[Fact]
+	public void EffectsLeaveTheStateTheySet()
+	{
+		TestGame.StartFresh();
+		GameObject sorted = null, icon = null;
+		Spin spin = null;
+		PlayerLoop.Build(() =>
+		{
+			sorted = Part(null, "Sorted", typeof(SetZDepthByHeight));
+			sorted.transform.position = new Vector3(1, 2, 0);
+			spin = Part(null, "Spinner", typeof(Spin)).GetComponent<Spin>();
+			spin.rpm = new Vector3(0, 0, 1);
+			icon = Part(null, "Click Icon", typeof(ClickIcon));
+			ClickIcon click = icon.GetComponent<ClickIcon>();
+			click.dot = Part(icon, "Dot", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			click.ring = Part(icon, "Ring", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+		});
+		Xunit.Assert.Equal(-10f, sorted.transform.position.z);
+		sorted.transform.position = new Vector3(1, -1, -10);
+		PlayerLoop.Run(1);
+		Xunit.Assert.Equal(5f, sorted.transform.position.z);
+
+		PlayerLoop.Run(5);
+		Xunit.Assert.True(icon.transform.Find("Dot").localScale.x > 0f);
+		Xunit.Assert.True(spin.transform.localRotation.eulerAngles.z > 0f);
+		PlayerLoop.Run(10);
+		Xunit.Assert.False(icon);
+	}
+}
