@@ -5,8 +5,7 @@ using System.Text;
 
 public class Top10Manager : MonoBehaviour
 {
-	// The query address; the blob is appended. A setting, so a local stand-in can answer.
-	public static string s_serverURL = "http://top10.service.example/ope/GenericXPlayer_v1.php?v=4&b=";
+	private const string s_serverURL = "http://top10.service.example/ope/GenericXPlayer_v1.php?v=4&b=";
 	private const string s_blobEncodeTable = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789_-";
 	
 	private const string s_gameGGI = "YOUR_GAME_GGI";

@@ -19,9 +19,6 @@ namespace Servers
 		int[] m_BestSellers;
 		readonly List<string> m_Queries = new List<string>();
 
-		/// <summary>The query address the game's setting takes; the game appends the blob.</summary>
-		public string QueryUrl { get { return Url + "ope/GenericXPlayer_v1.php?v=4&b="; } }
-
 		/// <summary>The decoded blobs of the queries received, oldest first.</summary>
 		public string[] Queries
 		{

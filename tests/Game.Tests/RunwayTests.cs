@@ -261,31 +261,23 @@ public class RunwayTests : IDisposable
 		Xunit.Assert.Empty(empty.list);
 	}
 
-	/// <summary>Starts the game with the top-10 setting pointed at the server, puts a Top 10 button up, then loads the list.</summary>
+	/// <summary>Starts the game with the top-10 server's host pointed at the stand-in, puts a Top 10 button up, then loads the list.</summary>
 	static GameObject LoadTop10(Servers.Top10Server server)
 	{
-		string url = Top10Manager.s_serverURL;
-		try
+		TestGame.StartFresh();
+		PlayerLoop.MapHost("top10.service.example", new Uri(server.Url).Authority);
+		GameObject button = new GameObject("Top10", typeof(Top10Button));
+		bool? loaded = null;
+		Top10Manager.Instance.Top10LoadedEvent += (sender, ok) => loaded = ok;
+		Top10Manager.Instance.LoadTop10();
+		// The request is real HTTP, answered in real time: frames are run with a pause until it is.
+		for (int i = 0; i < 500 && loaded == null; i++)
 		{
-			TestGame.StartFresh();
-			Top10Manager.s_serverURL = server.QueryUrl;
-			GameObject button = new GameObject("Top10", typeof(Top10Button));
-			bool? loaded = null;
-			Top10Manager.Instance.Top10LoadedEvent += (sender, ok) => loaded = ok;
-			Top10Manager.Instance.LoadTop10();
-			// The request is real HTTP, answered in real time: frames are run with a pause until it is.
-			for (int i = 0; i < 500 && loaded == null; i++)
-			{
-				PlayerLoop.Step();
-				System.Threading.Thread.Sleep(10);
-			}
-			Xunit.Assert.True(loaded != null, "no answer");
-			return button;
+			PlayerLoop.Step();
+			System.Threading.Thread.Sleep(10);
 		}
-		finally
-		{
-			Top10Manager.s_serverURL = url;
-		}
+		Xunit.Assert.True(loaded != null, "no answer");
+		return button;
 	}
 
 	[Fact]
