@@ -17,7 +17,7 @@ public class MergeTests
 	}
 
 	/// <summary>The merge board: the controller on its sliding window, the recipe grid under it with its scroll camera and card prefab.</summary>
-	static MergeListingsController Board()
+	internal static MergeListingsController Board()
 	{
 		GameObject board = (GameObject)Object.Instantiate(Host.Quests.Screen("Tests/MergeBoard", typeof(MergeListingsController)));
 		UISlidingWindow window = board.AddComponent<UISlidingWindow>();
@@ -41,6 +41,11 @@ public class MergeTests
 	static MergeItem[] Open(MergeListingsController board)
 	{
 		board.Show();
+		return Cards(board);
+	}
+
+	internal static MergeItem[] Cards(MergeListingsController board)
+	{
 		PlayerLoop.Run(() => board.GetComponentsInChildren<MergeItem>().Length > 0, 300);
 		PlayerLoop.Step(); // the cards start
 		return board.GetComponentsInChildren<MergeItem>();

@@ -298,4 +298,105 @@ public class PartiesTests
 		Xunit.Assert.All(npcs, n => Xunit.Assert.NotNull(n.GetComponent<NPCMovement>().pointsOfInterest));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	/// <summary>What a street level holds for a style battle (scenes are not written): its environment and battle spot art,
+	/// path finding, the main camera, the battle object, the battle screen, the NPC popup and one NPC standing there.</summary>
+	static GameObject BattleStreet(NPCClick.NPCType type)
+	{
+		Host.StartScene.Prefab("Environments/LatinQuarter/BattleBackground");
+		Host.StartScene.Prefab("Environments/LatinQuarter/Environment");
+		GameObject battleUI = Host.Quests.Screen("GUI/TestStyleBattleUI", typeof(StyleBattleUIController));
+		GameObject popup = Host.Quests.Screen("GUI/TestNPCPopUp", typeof(NPCPopUp));
+		GameObject npcUI = Host.Quests.Screen("GUI/TestNPCUI", typeof(NPC_UIController));
+		// Their labels and icons: each widget of the two screens carries its text; the icon widgets are drawn on the screen itself.
+		foreach (Component screen in new Component[] { battleUI.GetComponent<StyleBattleUIController>(), popup.GetComponent<NPCPopUp>() })
+			foreach (var f in screen.GetType().GetFields())
+			{
+				if (f.FieldType == typeof(UIWidget) && f.GetValue(screen) as UIWidget == null)
+					f.SetValue(screen, screen.GetComponent<UISprite>() ?? screen.gameObject.AddComponent<UISprite>());
+				object v = f.GetValue(screen);
+				GameObject g = v is GameObject go ? go : v is Component c && c ? c.gameObject : null;
+				if (g && !g.GetComponent<SpriteText>()) g.AddComponent<SpriteText>();
+			}
+		GameObject npc = null;
+		PlayerLoop.RegisterScene("LatinQuarter", () =>
+		{
+			new GameObject("LatinQuarter", typeof(SceneRoot));
+			new GameObject("Environment", typeof(EnvironmentLevel)).GetComponent<EnvironmentLevel>().environmentRoot = new GameObject("EnvironmentRoot");
+			new GameObject("PathFinding", typeof(PathFinding)).GetComponent<PathFinding>().walkableArea = new Rect(-100, -100, 200, 200);
+			new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+			GameObject battle = new GameObject("StyleBattle", typeof(StyleBattle), typeof(AudioSource));
+			battle.GetComponent<StyleBattle>().sourceBGM = battle.GetComponent<AudioSource>();
+			UnityEngine.Object.Instantiate(battleUI);
+			UnityEngine.Object.Instantiate(popup);
+			UnityEngine.Object.Instantiate(npcUI);
+			npc = new GameObject(type == NPCClick.NPCType.Boy ? "RANDOMNPCBOY_3" : "RANDOMNPCGIRL_3", typeof(NPCClick), typeof(NPCMovement), typeof(WearClothes), typeof(BoxCollider));
+			NPCClick click = npc.GetComponent<NPCClick>();
+			click.npcType = type;
+			click.stats = new NPCClick.NPCData { level = 1, style = 1, confidence = 50 };
+			click.manlinessScore = 60;
+			click.npcJob = BFManager.Job.Chef;
+		});
+		LoadingScreen.Load("LatinQuarter");
+		RunUntilLoaded("LatinQuarter");
+		PlayerStats.Instance.AddConfidence(100);
+		return npc;
+	}
+
+	[Fact]
+	public void ABattleStartedFromTheNPCPopupSpendsConfidenceAndAWinPaysAndRemovesTheNPC()
+	{
+		StartPastTutorial();
+		GameObject npc = BattleStreet(NPCClick.NPCType.StyleBattler);
+		PlayerStats stats = PlayerStats.Instance;
+		int confidence = stats.confidence, coins = stats.coins, xp = stats.currentXP, diamonds = stats.diamonds;
+
+		npc.SendMessage("EmulatedOnMouseTap");
+		NPCPopUp.Instance.SendMessage("ActionButton");
+		Xunit.Assert.Equal(confidence - StyleBattle.Instance.styleBattleFlirtingCost, stats.confidence);
+		Xunit.Assert.True(PlayerLoop.Run(() => StyleBattle.Instance.StyleBattleModeActive(), 30));
+		// Style poses on each of the player's turns until the results show.
+		for (int turn = 0; turn < 10; turn++)
+		{
+			StyleBattleUIController.Instance.SendMessage("Button1");
+			PlayerLoop.Run(150);
+		}
+		StyleBattleUIController.Instance.SendMessage("OnClickExitResults");
+		PlayerLoop.Run(30);
+
+		Xunit.Assert.False(StyleBattle.Instance.StyleBattleModeActive());
+		Xunit.Assert.Equal(new[] { coins + StyleBattle.cashReward, xp + StyleBattle.xpReward, diamonds + StyleBattle.diamondReward }, new[] { stats.coins, stats.currentXP, stats.diamonds });
+		Xunit.Assert.False(npc);
+	}
+
+	[Fact]
+	public void AFlirtWonWithInsiderInfoMakesTheBoyHerBoyfriend()
+	{
+		StartPastTutorial();
+		GameObject boy = BattleStreet(NPCClick.NPCType.Boy);
+		PlayerStats.Instance.AddDiamonds(5);
+		int diamonds = PlayerStats.Instance.diamonds;
+
+		boy.SendMessage("EmulatedOnMouseTap");
+		NPCPopUp.Instance.SendMessage("ActionButton");
+		Xunit.Assert.True(PlayerLoop.Run(() => StyleBattle.Instance.currentMiniGameType == StyleBattle.MiniGameType.Flirting, 30));
+		PlayerLoop.Run(10);
+		// Insider info: the topic popup's Yes calls UseInsiderInfo by name; one diamond a turn.
+		for (int turn = 0; turn < 5 && !BFManager.Instance.GetRelationshipStatus(); turn++)
+		{
+			StyleBattleUIController.Instance.SendMessage("FlirtInsiderInfo");
+			StyleBattleUIController.Instance.SendMessage("UseInsiderInfo");
+			PlayerLoop.Run(150);
+		}
+		Xunit.Assert.True(BFManager.Instance.GetRelationshipStatus());
+		Xunit.Assert.InRange(diamonds - PlayerStats.Instance.diamonds, 1, 5);
+		StyleBattleUIController.Instance.SendMessage("OnClickExitResults");
+		PlayerLoop.Run(30);
+
+		Xunit.Assert.Equal("RANDOMNPCBOY_3", BFManager.Instance.GetNameKey());
+		Xunit.Assert.Equal(BFManager.JobCategory.Food, BFManager.Instance.GetBFJobType());
+		Xunit.Assert.Equal(0.1f, PlayerStats.Instance.BFJobXPBonus);
+		Xunit.Assert.Equal(NPCClick.NPCType.Boyfriend, boy.GetComponent<NPCClick>().npcType);
+		Xunit.Assert.False(StyleBattle.Instance.StyleBattleModeActive());
+	}
 }

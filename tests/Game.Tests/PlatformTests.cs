@@ -66,14 +66,26 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void AnAlertTurnedOffInTheSettingsCancelsItsReminder()
+	public void TheNotificationsMenuToggleTurnsTheDailyAlertOffAndBackSavesAndReturnsToSettings()
 	{
 		TestGame.StartFresh();
+		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
 		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddHours(-2));
-		Pause();
-		Xunit.Assert.Contains(Scheduled(), n => n[3] == "DailyLotto");
+		NotificationsController menu = NotificationsController.Instance;
+		GameObject toggle = null;
+		PlayerLoop.Build(() =>
+		{
+			toggle = Part(menu.gameObject, "Daily alert", typeof(UIToggleState), typeof(UISetting));
+			toggle.GetComponent<UISetting>().option = Settings.Options.AlertDaily;
+		});
+		menu.Show();
+		PlayerLoop.Run(1);
+		toggle.SendMessage("OnClick");
+		Xunit.Assert.False(Settings.GetOption(Settings.Options.AlertDaily));
+		Xunit.Assert.Equal(new[] { 9, 8 }, FashionistaEventTracker.Instance.queuedEvents.Where(e => e.template.name == "Local PN Status").Select(e => (int)e.details[0].value));
 
-		Settings.SetOption(Settings.Options.AlertDaily, false);
+		menu.OnClickBack();
+		Xunit.Assert.Same(SettingsMenuController.Instance, MenuController.currentMenu);
 		Pause();
 		Xunit.Assert.DoesNotContain(Scheduled(), n => n[3] == "DailyLotto");
 	}

@@ -549,4 +549,122 @@ public class WardrobeTests
 		Xunit.Assert.Equal(new[] { 7000, 101000, 102000 }, Worn().ToArray());
 		NoErrors();
 	}
+
+	// A shop interior's rack menu and the try-on popup as their prefabs hold them, with the dummy the popup dresses.
+	static TryOnPopUp TryOnScreen()
+	{
+		TryOnPopUp popup = null;
+		PlayerLoop.Build(() =>
+		{
+			new GameObject("Store", typeof(Store)).GetComponent<Store>().storeCollections = new Store.ItemCollection[0];
+			ShopGUIController shop = new GameObject("ShopMenu", typeof(ShopGUIController)).GetComponent<ShopGUIController>();
+			shop.shopMenuRoot = Child(shop.gameObject, "Root");
+			GameObject dummy = new GameObject("DummyNPC", typeof(DummyNPC));
+			dummy.GetComponent<DummyNPC>().dummyNPC = Child(dummy, "Dummy", typeof(Clothing), typeof(BoxCollider));
+			popup = new GameObject("TryOn", typeof(TryOnPopUp)).GetComponent<TryOnPopUp>();
+			popup.styleOffset = Child(popup.gameObject, "Styles").transform;
+			popup.casualIconHolder = Child(popup.styleOffset.gameObject, "Casual");
+			popup.formalIconHolder = Child(popup.styleOffset.gameObject, "Formal");
+			popup.nightlifeIconHolder = Child(popup.styleOffset.gameObject, "Nightlife");
+			popup.txtPrice = Child(popup.gameObject, "Price", typeof(SpriteText)).GetComponent<SpriteText>();
+			popup.purchasedIcon = Child(popup.gameObject, "Purchased", typeof(UISprite)).GetComponent<UISprite>();
+			popup.playerLocation = Child(popup.gameObject, "PlayerLocation").transform;
+			popup.playerLocation.position = new Vector3(5, 6, 0);
+		});
+		PlayerLoop.Run(2);
+		return popup;
+	}
+
+	[Fact]
+	public void TheTryOnPopUpShowsTheItemOnTheDummyAndBuysItInItsOwnCurrency()
+	{
+		Created("Int_BEO");
+		PlayerStats stats = PlayerStats.Instance;
+		stats.coins = 500;
+		stats.diamonds = 100;
+		TryOnPopUp popup = TryOnScreen();
+		GameObject dummy = DummyNPC.Instance.dummyNPC;
+		void TryOn(int itemID)
+		{
+			ShopGUIController.Instance.OpenBuyMenu(Database.Instance.GetItem(itemID), new GameObject("Rack"));
+			ShopGUIController.Instance.TryClothing();
+			PlayerLoop.Run(3);
+		}
+
+		// The dummy wears her outfit with the gown, shown in the popup's spot on the GUI layer
+		TryOn(6001);
+		Xunit.Assert.True(popup.IsPushed());
+		Xunit.Assert.Equal("60", popup.txtPrice.Text);
+		Xunit.Assert.True(dummy.GetComponent<Clothing>().IsEquipped(6001) && dummy.GetComponent<Clothing>().IsEquipped(4000));
+		Xunit.Assert.Equal(popup.playerLocation.position, dummy.transform.position);
+		Xunit.Assert.Equal(LayerMask.NameToLayer("GUI"), dummy.layer);
+		Xunit.Assert.False(dummy.GetComponent<BoxCollider>().enabled);
+
+		// Buying charges diamonds and closes the popup, which puts the dummy back
+		popup.SendMessage("BuyClothing");
+		Xunit.Assert.Equal(40, stats.diamonds);
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(6001));
+		Xunit.Assert.False(popup.IsPushed());
+		Xunit.Assert.Null(dummy.GetComponent<CharacterToGUI>());
+		Xunit.Assert.Equal(Vector3.zero, dummy.transform.position);
+		Xunit.Assert.True(dummy.GetComponent<BoxCollider>().enabled);
+
+		// A coin item is paid in coins
+		TryOn(1002);
+		popup.SendMessage("BuyClothing");
+		Xunit.Assert.Equal(200, stats.coins);
+		Xunit.Assert.Equal(40, stats.diamonds);
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(1002));
+
+		// Too dear: nothing is charged or unlocked; the game shows no message, the popup just closes
+		stats.diamonds = 10;
+		TryOn(5001);
+		popup.SendMessage("BuyClothing");
+		Xunit.Assert.Equal(10, stats.diamonds);
+		Xunit.Assert.False(PlayerClothes.Instance.HasUnlocked(5001));
+		Xunit.Assert.False(popup.IsPushed());
+		NoErrors();
+	}
+
+	[Fact]
+	public void ABlogOwnerWearsTheOutfitOfTheBlogBeingReadOnceItHasOne()
+	{
+		TestGame.StartFresh();
+		BlogUIController.blogType = BlogUIController.BlogType.External;
+		GameObject owner = Screen("BlogOwner", typeof(Clothing), typeof(WearBlogClothes));
+		PlayerLoop.Run(2);
+		Xunit.Assert.NotNull(owner.GetComponent<WearBlogClothes>());
+
+		Avatar.Equip(6000);
+		Avatar.skinToneID = 2;
+		ExternalBlog.Instance.clothingDescription = Avatar.GetDescription();
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal(ExternalBlog.Instance.clothingDescription.equippedItems, owner.GetComponent<Clothing>().GetDescription().equippedItems);
+		Xunit.Assert.Equal(2, owner.GetComponent<Clothing>().skinToneID);
+		Xunit.Assert.Null(owner.GetComponent<WearBlogClothes>());
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheStyleSortButtonsFollowTheOpenTab()
+	{
+		TestGame.StartFresh();
+		SortingButtonsController sorting = null;
+		PlayerLoop.Build(() =>
+		{
+			sorting = new GameObject("Sorting", typeof(SortingButtonsController)).GetComponent<SortingButtonsController>();
+			sorting.casualRoot = Child(sorting.gameObject, "Casual", typeof(BoxCollider));
+			sorting.formalRoot = Child(sorting.gameObject, "Formal", typeof(BoxCollider));
+			sorting.nightlifeRoot = Child(sorting.gameObject, "Nightlife", typeof(BoxCollider));
+		});
+		// They show, and are clickable except while the battle event is being added
+		sorting.formalRoot.SetActiveRecursively(false);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.AddBattleEvent);
+		sorting.SetMode(UISlidingTab.Tab.FittingRoom);
+		Xunit.Assert.False(sorting.casualRoot.GetComponent<BoxCollider>().enabled);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		sorting.SetMode(UISlidingTab.Tab.FittingRoom);
+		Xunit.Assert.True(sorting.formalRoot.active && sorting.casualRoot.GetComponent<BoxCollider>().enabled);
+		NoErrors();
+	}
 }

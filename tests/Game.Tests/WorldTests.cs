@@ -103,6 +103,65 @@ public class WorldTests
 		Xunit.Assert.Equal(3f, cam.transform.position.x);
 	}
 
+	[Fact]
+	public void AManualPanMovesTheCameraToTheSpotButKeepsTheViewOnTheBackground()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(2);
+		PanCamera pan = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject background = Part(null, "Background", typeof(MeshFilter), typeof(MeshRenderer));
+			Mesh mesh = new Mesh();
+			mesh.vertices = new[] { new Vector3(-10, -10, 0), new Vector3(10, -10, 0), new Vector3(-10, 10, 0), new Vector3(10, 10, 0) };
+			mesh.triangles = new[] { 0, 2, 1, 1, 2, 3 };
+			background.GetComponent<MeshFilter>().sharedMesh = mesh;
+			pan = cam.gameObject.AddComponent<PanCamera>();
+			pan.background = background;
+		});
+		PlayerLoop.Run(2);
+		Player.Instance.transform.position = Vector3.zero;
+		pan.ManualPan(new Vector3(100, 3, 0));
+		PlayerLoop.Run(150);
+		float halfWidth = 2f * Screen.width / Screen.height;
+		Xunit.Assert.Equal(10f - halfWidth, cam.transform.position.x, 2);
+		Xunit.Assert.Equal(3f, cam.transform.position.y, 2);
+	}
+
+	static List<GestureManager.Touch> Fingers(params (Vector2 from, Vector2 to)[] fingers)
+	{
+		return fingers.Select(f => new GestureManager.Touch { ptr = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.DRAG, origPos = f.from, devicePos = f.to, inputDelta = f.to - f.from } }).ToList();
+	}
+
+	[Fact]
+	public void TwoFingersSpreadingZoomAndSmallJitterIsIgnored()
+	{
+		var pinch = new PinchGestureRecognizer();
+		var seen = new List<(PinchGestureRecognizer.PinchMode, float)>();
+		pinch.AddGestureDelegate(r => seen.Add((r.pinchMode, r.pinchRatio)));
+		pinch.Update(Fingers((new Vector2(100, 100), new Vector2(50, 100)), (new Vector2(200, 100), new Vector2(250, 100))));
+		pinch.Update(Fingers((new Vector2(100, 100), new Vector2(101, 100)), (new Vector2(200, 100), new Vector2(200, 100))));
+		pinch.Update(Fingers((new Vector2(100, 100), new Vector2(120, 100)), (new Vector2(200, 100), new Vector2(180, 100))));
+		Xunit.Assert.Equal(new[] { (PinchGestureRecognizer.PinchMode.Spread, 2f), (PinchGestureRecognizer.PinchMode.Pinch, 0.6f) }, seen);
+	}
+
+	[Fact]
+	public void ADragContinuesWhileTheFingerRestsButNotAfterItLifts()
+	{
+		var drag = new DragGestureRecognizer();
+		int calls = 0;
+		drag.AddGestureDelegate(r => calls++);
+		List<GestureManager.Touch> resting = Fingers((new Vector2(0, 0), new Vector2(10, 0)));
+		resting[0].ptr.evt = POINTER_INFO.INPUT_EVENT.NO_CHANGE;
+		drag.Update(resting);
+		Xunit.Assert.Equal(0, calls);
+		drag.Update(Fingers((new Vector2(0, 0), new Vector2(10, 0))));
+		drag.Update(resting);
+		drag.Update(new List<GestureManager.Touch>());
+		drag.Update(resting);
+		Xunit.Assert.Equal(2, calls);
+	}
+
 	// ---- Popups ----
 
 	/// <summary>Stands for a screen that asks a question and keeps the answer its button named.</summary>
@@ -286,6 +345,8 @@ public class WorldTests
 			ClickIcon click = icon.GetComponent<ClickIcon>();
 			click.dot = Part(icon, "Dot", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			click.ring = Part(icon, "Ring", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			click.dot.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+			click.ring.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 		});
 		Xunit.Assert.Equal(-10f, sorted.transform.position.z);
 		sorted.transform.position = new Vector3(1, -1, -10);
@@ -293,7 +354,9 @@ public class WorldTests
 		Xunit.Assert.Equal(5f, sorted.transform.position.z);
 
 		PlayerLoop.Run(5);
+		MeshRenderer ring = icon.transform.Find("Ring").GetComponent<MeshRenderer>();
 		Xunit.Assert.True(icon.transform.Find("Dot").localScale.x > 0f);
+		Xunit.Assert.InRange(ring.material.color.a, 0.01f, 0.99f);
 		Xunit.Assert.True(spin.transform.localRotation.eulerAngles.z > 0f);
 		PlayerLoop.Run(10);
 		Xunit.Assert.False(icon);
