@@ -14,6 +14,7 @@ namespace Host
 			Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
 			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
 			Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController));
+			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));
 		}
 	}
 }

@@ -36,12 +36,13 @@ namespace Host
 			Child(persistent, "BFManager", typeof(BFManager));
 			Boyfriends.Build(persistent);
 			Social.Configure(Child(persistent, "GiftManager", typeof(GiftManager)));
+			Child(persistent, "CharacterLoadController", typeof(CharacterLoadController));
 			Child(persistent, "Colors", typeof(SkinToneDatabase), typeof(HairColors), typeof(EyeColors), typeof(LipColors));
 			Wardrobe.Build(persistent, player);
 			Child(persistent, "StyleBattleManager", typeof(StyleBattleManager));
 			Child(persistent, "PopUpSounds", typeof(PopUpSounds));
 			Child(persistent, "MouseEventManager", typeof(MouseEventManager));
-			Child(persistent, "TutorialManager", typeof(TutorialManager));
+			Tutorials.Build(Child(persistent, "TutorialManager", typeof(TutorialManager)));
 			PopUps.Build(Child(persistent, "PopUpManager", typeof(PopUpManager)));
 			Menus.Register();
 			Child(persistent, "DLCDownloader", typeof(DLCDownloader));

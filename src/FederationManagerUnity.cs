@@ -9,10 +9,7 @@ using System.Security.Cryptography;
 public static class FederationManagerUnity 
 {	
 	private const string PID = "YOUR_PRODUCT_ID";
-	// The config server's address, and the scheme put in front of the asset host the locator names: settings, so that
-	// they can point at another server.
-	public static string EVE_URL = "http://config.example:20001/config/"; 
-	public static string IrisScheme = "https://";
+	private const string EVE_URL = "http://config.example:20001/config/"; 
 	
 	[DllImport("androidcore")]
 	private static extern IntPtr UnityOS_GetGGI();
@@ -104,7 +101,7 @@ public static class FederationManagerUnity
 	{
 		EventCurrent = "Get Asset Hash.";
 		
-		string url = IrisScheme + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/" + assetName + "/metadata/hash";
+		string url = "https://" + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/" + assetName + "/metadata/hash";
 		
 		WWW assetRequest = new WWW(url);
 		yield return assetRequest;
@@ -282,7 +279,7 @@ public static class FederationManagerUnity
 			
 			assetListHash = FileSHA256(assetListPath);
 			// проверка актуальности списка файлов
-			string url = IrisScheme + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/packs/metadata/hash"; 
+			string url = "https://" + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/packs/metadata/hash"; 
 			WWW hashRequest = new WWW(url);
 			yield return hashRequest;
 			if (hashRequest.error != null)
@@ -299,7 +296,7 @@ public static class FederationManagerUnity
 		if (assetListHash == null || assetListHash != newAssetListHash)
 		{
 			// если список устарел, загружаем новый
-			string url = IrisScheme + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/packs";
+			string url = "https://" + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/packs";
 			
 			WWW assetRequest = new WWW(url);
 			EventCurrent = "Loading new packs list: " + assetRequest.progress.ToString();
@@ -351,7 +348,7 @@ public static class FederationManagerUnity
 	
 	public static string GetAssetURL(string assetName)
 	{
-		string path = IrisScheme + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/" + assetName;
+		string path = "https://" + IrisUrl + "/assets/" + WWW.EscapeURL(ClientId) + "/" + assetName;
 		return path;
 	}
 }

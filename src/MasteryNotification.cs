@@ -94,10 +94,14 @@ public class MasteryNotification : PopUp
 		// Push comes before the text setup, so the content is filled in after the popup is pushed.
 		Push();
 		PlaySound(levelUPString);
-		// The maxed state shows the bar and the diamond count. The increased state hides them and
-		// also deactivates txtReward, which the maxed branch never reactivates.
+		// The maxed state shows the bar, the reward and the diamond count. The increased state hides
+		// them.
 		if(masteryMaxed)
 		{
+			if(txtReward)
+			{
+				txtReward.gameObject.active = true;
+			}
 			if(txtDialog)
 			{
 				txtDialog.Text = LocalizationText.GetText("JOB_MASTERY_MAXED_DESCRIPTION");

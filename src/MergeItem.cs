@@ -80,8 +80,8 @@ public class MergeItem: MonoBehaviour
     /// </summary>
     private static MergeItem selected = null;
     /// <summary>
-    /// Static and never reset here, so after the first valid base it stays non-zero. The gem check
-    /// in DoMerge can then pass with a value left over from an earlier merge.
+    /// Static and never reset here, so after the first valid base it stays non-zero; DoMerge only
+    /// merges when it has just set it from a base in stock.
     /// </summary>
     public static int buffValue;
     /// <summary>

@@ -14,7 +14,7 @@ public class UIDrag : UIDraggable
 	public Vector2 padding = Vector2.zero;
 	public GameObject horizontalSlider;
 	public GameObject verticalSlider;
-    public TutorialManager.FeatureTutorialType DisableOnTutorialType;
+    public TutorialManager.FeatureTutorialType DisableOnTutorialType = TutorialManager.FeatureTutorialType._invalid;
     public bool shouldCacheData = false;
     private GridOfClothes iconGrid = null;
     private GridOfJobs jobGrid = null;

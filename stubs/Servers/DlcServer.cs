@@ -9,17 +9,14 @@ using System.Text;
 namespace Servers
 {
 	/// <summary>
-	/// GET config/&lt;client id&gt; answers {"pandora": "&lt;Url&gt;pandora"}; GET pandora/locate/asset answers the asset host
-	/// "127.0.0.1:&lt;port&gt;/iris" (the game puts its asset scheme in front); GET iris/assets/&lt;client id&gt;/packs answers the pack
+	/// Reached through the host table for the config server's host name. GET config/&lt;client id&gt; answers {"pandora": "&lt;Url&gt;pandora"}; GET pandora/locate/asset answers the asset host
+	/// "127.0.0.1:&lt;port&gt;/iris" (the game puts "https://" in front; the engine reaches this machine over plain HTTP); GET iris/assets/&lt;client id&gt;/packs answers the pack
 	/// list, one "&lt;name&gt;.zip &lt;sha256 of the pack&gt;" a line; GET iris/assets/&lt;client id&gt;/packs/metadata/hash answers
 	/// {"hash": "&lt;sha256 of that list&gt;"}; GET iris/assets/&lt;client id&gt;/&lt;name&gt; answers the pack's bytes. Anything else is 404.
 	/// </summary>
 	public sealed class DlcServer : LocalServer
 	{
 		readonly Dictionary<string, byte[]> m_Packs = new Dictionary<string, byte[]>();
-
-		/// <summary>The config address the game's setting takes; the game appends its client id.</summary>
-		public string ConfigUrl { get { return Url + "config/"; } }
 
 		/// <summary>Puts a pack (a zip) on the asset host under its name, or replaces it.</summary>
 		public void AddPack(string name, byte[] zip)

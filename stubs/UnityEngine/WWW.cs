@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers["Content-Type"]) { }
 
-		// The machine's host table: a host name the game's code names, answered at another address (like a hosts file).
+		// The machine's host table: a host name the game's code names, answered at an address on this machine (like a hosts file).
 		internal static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> s_Hosts =
 			new System.Collections.Concurrent.ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -36,8 +36,11 @@ namespace UnityEngine
 			m_Url = url;
 			Uri uri;
 			string address;
+			// The stand-in servers on this machine speak plain HTTP.
 			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && s_Hosts.TryGetValue(uri.Host, out address))
-				url = uri.Scheme + "://" + address + uri.PathAndQuery;
+				url = "http://" + address + uri.PathAndQuery;
+			else if (uri != null && uri.IsLoopback && uri.Scheme == "https")
+				url = "http://" + uri.Authority + uri.PathAndQuery;
 			m_Target = url;
 			m_Task = Task.Run(() => Fetch(postData, contentType));
 		}

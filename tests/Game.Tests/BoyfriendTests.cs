@@ -25,6 +25,7 @@ public class BoyfriendTests
 			new GameObject("Spot").transform.parent = data.boyfriendPointsOfInterest.transform;
 			data.pointsOfInterestSets = new[] { data.boyfriendPointsOfInterest };
 			data.npcsRoot = new GameObject("NPCs");
+			new GameObject("StyleBattle", typeof(StyleBattle));
 		});
 		LoadingScreen.Load("LatinQuarter");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
@@ -109,7 +110,7 @@ public class BoyfriendTests
 	}
 
 	[Fact]
-	public void UnhappinessBringsTheRivalWarningAndPayingDiamondsMakesHimHappyAgain()
+	public void UnhappinessBringsWarningsWherePayingDiamondsKeepsHimAndBreakingUpEndsIt()
 	{
 		BFManager bf = StartOnTheStreet();
 		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
@@ -131,6 +132,12 @@ public class BoyfriendTests
 		bf.AddHappiness(-1f);
 		bf.SendMessage("PayForHappiness");
 		Xunit.Assert.Equal(0f, bf.GetHappiness());
+
+		// The break-up warning's Break up, then its confirmation's Yes.
+		PlayerLoop.Run(3);
+		bf.SendMessage("OnClickBreakup");
+		bf.SendMessage("BreakUp");
+		Xunit.Assert.False(bf.GetRelationshipStatus());
 	}
 
 	[Fact]
@@ -145,6 +152,7 @@ public class BoyfriendTests
 		// The phone panel as its prefab holds it: a child per widget and the five manliness stars.
 		GameObject prefab = Host.Quests.Screen("GUI/TestBFGUI", typeof(BFGUI));
 		BFGUI template = prefab.GetComponent<BFGUI>();
+		template.bfNPC.prefab = bf.npcPrefab;
 		template.manlinessStars = new GameObject[5];
 		template.manlinessStarOutlines = new GameObject[5];
 		for (int i = 0; i < 5; i++)

@@ -37,12 +37,11 @@ public class DlcTests : IDisposable
 		return bytes.ToArray();
 	}
 
-	/// <summary>Starts the game with the DLC settings pointed at the stand-in, and an empty DLC folder.</summary>
+	/// <summary>Starts the game with the config server's host mapped to the stand-in and an empty DLC folder.</summary>
 	void Start()
 	{
 		TestGame.StartFresh();
-		FederationManagerUnity.EVE_URL = server.ConfigUrl;
-		FederationManagerUnity.IrisScheme = "http://";
+		PlayerLoop.MapHost("config.example", new Uri(server.Url).Authority);
 		if (Directory.Exists(DLCDownloader.DLCPath)) Directory.Delete(DLCDownloader.DLCPath, true);
 		Directory.CreateDirectory(DLCDownloader.DLCPath);
 	}
@@ -53,7 +52,7 @@ public class DlcTests : IDisposable
 		List<string> urls = null;
 		DLCDownloader.Instance.StartCoroutine(FederationManagerUnity.LoadConfig(
 			() => DLCDownloader.Instance.StartCoroutine(FederationManagerUnity.LoadAssetList(list => urls = list)), () => urls = null));
-		Xunit.Assert.True(Wait(() => urls != null), FederationManagerUnity.EventCurrent + string.Join("\n", PlayerLoop.Exceptions));
+		Xunit.Assert.True(Wait(() => urls != null), FederationManagerUnity.EventCurrent);
 		return urls;
 	}
 

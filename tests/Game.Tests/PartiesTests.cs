@@ -6,15 +6,20 @@ using Xunit;
 
 public class PartiesTests
 {
-	static EventsManager StartPastTutorial()
+	/// <summary>A named character past the tutorial (a profile without one starts over), on the given street.</summary>
+	static void StartOn(string street)
 	{
 		TestGame.StartFresh();
-		// A profile without a created and named character starts over, so the character is made first.
 		Profile.Instance.Set("IsCharacterCreated", 1);
 		Profile.Instance.Set("Name", "Ann");
 		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		RunUntilLoaded("LatinQuarter");
+		LoadingScreen.Load(street);
+		RunUntilLoaded(street);
+	}
+
+	static EventsManager StartPastTutorial()
+	{
+		StartOn("LatinQuarter");
 		EventsManager.Instance.PopulateEvents();
 		return EventsManager.Instance;
 	}
@@ -174,6 +179,11 @@ public class PartiesTests
 	{
 		EventsManager em = StartPastTutorial();
 		RegisterPartyScenes();
+		// The player is already at a party.
+		EventsManager.SocialEvent current = em.Events_LeMarais[0];
+		em.StartEvent(current.ID);
+		RunUntilLoaded(SceneOf(current.location));
+		Quest currentQuest = em.mEventQuest;
 		// What the level and the popup prefab hold: the GUI root and the popup with a child per widget.
 		GameObject ui = new GameObject("PlayerUI");
 		new GameObject("EZScreenCenter").transform.parent = ui.transform;
@@ -200,22 +210,21 @@ public class PartiesTests
 		Xunit.Assert.False(popup.btnGoToParty.active);
 		Xunit.Assert.True(popup.btnNotEnough.active);
 
+		// Going asks first, and the warning's OK leaves the current party for this one.
 		party.style--;
 		popup.DisplayEvent(party);
 		popup.SendMessage("OnClickGoToParty");
+		Xunit.Assert.Same(current, em.mActiveEvent);
+		em.SendMessage("OnClickLeaveEvent");
 		Xunit.Assert.Same(party, em.mActiveEvent);
+		Xunit.Assert.False(PlayerQuests.Instance.IsQuestActive(currentQuest.ID));
 		RunUntilLoaded(SceneOf(party.location));
 	}
 
 	[Fact]
 	public void TheListingsShowTheDistrictsPartiesAndARowOpensItsInvitation()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Ann");
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		RunUntilLoaded("LatinQuarter");
+		StartOn("LatinQuarter");
 		// What the level and the prefabs hold: the menu and GUI roots, the listings and the invitation popup.
 		new GameObject("New Menu");
 		GameObject ui = new GameObject("PlayerUI");
@@ -266,10 +275,7 @@ public class PartiesTests
 	[Fact]
 	public void TheStreetFillsWithWanderingNPCsAndOneSuperBattlerOnceTheFirstQuestIsDone()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Ann");
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		StartOn("LatinQuarter");
 		PlayerQuests.Instance.questsCompleted.Add(1);
 		GameObject female = Host.StartScene.Prefab("Test/StreetGirl", typeof(NPCMovement), typeof(WearClothes));
 		GameObject male = Host.StartScene.Prefab("Test/StreetBoy", typeof(NPCMovement), typeof(NPCClick), typeof(WearRandomBoyClothesSets));
@@ -327,8 +333,10 @@ public class PartiesTests
 			new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
 			GameObject battle = new GameObject("StyleBattle", typeof(StyleBattle), typeof(AudioSource));
 			battle.GetComponent<StyleBattle>().sourceBGM = battle.GetComponent<AudioSource>();
+			battle.GetComponent<StyleBattle>().girlFlirtingSoundsString = new System.Collections.Generic.List<string> { "sfx_flirt_girl" };
 			UnityEngine.Object.Instantiate(battleUI);
-			UnityEngine.Object.Instantiate(popup);
+			NPCPopUp shownPopup = (UnityEngine.Object.Instantiate(popup) as GameObject).GetComponent<NPCPopUp>();
+			shownPopup.manlinessStars = Enumerable.Range(0, 5).Select(i => new GameObject("Star" + i, typeof(UISprite))).ToArray();
 			UnityEngine.Object.Instantiate(npcUI);
 			npc = new GameObject(type == NPCClick.NPCType.Boy ? "RANDOMNPCBOY_3" : "RANDOMNPCGIRL_3", typeof(NPCClick), typeof(NPCMovement), typeof(WearClothes), typeof(BoxCollider));
 			NPCClick click = npc.GetComponent<NPCClick>();

@@ -83,6 +83,9 @@ public class RunwayScreensTests : IDisposable
 			Xunit.Assert.True(PlayerLoop.Run(() => judge.rightVoteState.GetState() == "Voting" && judge.leftName.Text != "", 300), "no faceoff for vote " + vote);
 			ContestManager.Faceoff faceoff = ContestManager.Instance.faceoff;
 			Xunit.Assert.Equal(faceoff.leftContestant.displayName, judge.leftName.Text);
+			var worn = new System.Collections.Generic.List<int>();
+			judge.rightNPC.GetComponentInChildren<Clothing>().GetEquippedItems(worn);
+			Xunit.Assert.Subset(new System.Collections.Generic.HashSet<int>(worn), new System.Collections.Generic.HashSet<int>(faceoff.rightContestant.clothingDescription.equippedItems));
 			Xunit.Assert.Equal("Choose your favorite!", judge.topTitle.Text);
 			Xunit.Assert.False(judge.nextButton.active);
 			int remaining = ContestManager.Instance.votingContest.contestData.numVotesRemainingThisPeriod;
@@ -115,5 +118,116 @@ public class RunwayScreensTests : IDisposable
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName != "JudgeUI", 300) && Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal(level, Application.loadedLevelName);
 		Xunit.Assert.False(hud.isInJudgeScreen());
+	}
+
+	/// <summary>The leaderboard popup as its prefab holds it: rows of five texts, an avatar, and a network icon each; page buttons and headers.</summary>
+	static LeaderboardUI LeaderboardPrefab(int rows)
+	{
+		LeaderboardUI board = Host.Quests.Screen("Tests/LeaderboardUI", typeof(LeaderboardUI)).GetComponent<LeaderboardUI>();
+		board.listEntries = new GameObject[rows];
+		board.avatarRenderer = new MeshRenderer[rows];
+		board.facebookIcons = new GameObject[rows];
+		board.gliveIcons = new GameObject[rows];
+		for (int i = 0; i < rows; i++)
+		{
+			board.listEntries[i] = Child(board.gameObject, "Entry" + i);
+			foreach (string text in new[] { "Text - Name", "Text - Rank", "Text - FriendRank", "Text - FriendLevel", "Text - Follower" })
+				Child(board.listEntries[i], text, typeof(SpriteText));
+			board.avatarRenderer[i] = Child(board.listEntries[i], "Avatar", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			board.avatarRenderer[i].sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+			board.facebookIcons[i] = Child(board.listEntries[i], "Facebook");
+			board.gliveIcons[i] = Child(board.listEntries[i], "LanvoNo");
+		}
+		Child(board.gameObject, "Symbol");
+		PopUpManager.Instance.leaderboardUI = board;
+		return board;
+	}
+
+	static string[] Column(LeaderboardUI board, string text)
+	{
+		return board.listEntries.Where(e => e.active).Select(e => e.transform.Find(text).GetComponent<SpriteText>().Text).ToArray();
+	}
+
+	[Fact]
+	public void TheLeaderboardPagesThroughAllEntriesAndShowsThePlayersOwnRow()
+	{
+		StartOnline();
+		string contest = CurrentContest();
+		bool? entered = null;
+		ContestManager.Instance.enteredContest.Enter(ok => entered = ok);
+		Xunit.Assert.True(PlayerLoop.Run(() => entered != null, 300) && entered.Value);
+		for (int i = 1; i <= 6; i++)
+			PutOtherEntry(contest, "P" + i, i * 10, 1000);
+		LeaderboardPrefab(5);
+		LeaderboardUI.Display();
+		LeaderboardUI board = Shown<LeaderboardUI>();
+		// The board asks the contest's name first, then loads the first page of everyone.
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300), "no rows");
+		Xunit.Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Column(board, "Text - Rank"));
+		Xunit.Assert.Equal(new[] { "P6", "P5", "P4", "P3", "P2" }, Column(board, "Text - Name"));
+		Xunit.Assert.True(board.commonHeader.active);
+		Xunit.Assert.False(board.pageUpButton.active);
+		Xunit.Assert.True(board.pageDownButton.active);
+
+		board.SendMessage("OnClickPageDown");
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 2, 300));
+		Xunit.Assert.Equal(new[] { "P1", PlayerStats.Instance.name }, Column(board, "Text - Name"));
+		// Paging down stops only at the last entry, so it is still offered.
+		Xunit.Assert.True(board.pageUpButton.active && board.pageDownButton.active);
+		board.SendMessage("OnClickPageUp");
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300));
+		Xunit.Assert.Equal("P6", Column(board, "Text - Name")[0]);
+
+		// "Me" starts the board at the player's own entry, selected, with no paging.
+		board.OnClickMe();
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 1, 300));
+		Xunit.Assert.Equal(new[] { "7" }, Column(board, "Text - Rank"));
+		Xunit.Assert.Equal(0, board.currentEntry.selection);
+		Xunit.Assert.False(board.pageUpButton.active || board.pageDownButton.active);
+		board.OnClickAll();
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300));
+	}
+
+	[Fact]
+	public void TheFriendsBoardWhileSignedOutWarnsAndSendsThePlayerToTheSocialScreen()
+	{
+		StartOnline();
+		// The social screen goes under the player UI's screen centre.
+		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
+		Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		LeaderboardPrefab(5);
+		LeaderboardUI.Display();
+		LeaderboardUI board = Shown<LeaderboardUI>();
+		Xunit.Assert.True(PlayerLoop.Run(() => ContestManager.Instance.leaderboardFriends != null, 300));
+		board.OnClickFriends();
+		Xunit.Assert.True(board.followerHeader.active);
+		// The friends board waits up to ten seconds of the clock for the followers' rows, then asks.
+		for (int i = 0; i < 1500 && WarningPopUp.Instance == null; i++)
+		{
+			PlayerLoop.Step();
+			System.Threading.Thread.Sleep(10);
+		}
+		Xunit.Assert.NotNull(WarningPopUp.Instance);
+		Xunit.Assert.Equal(LocalizationText.GetText("Update_3_warrning_SN_login"), WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.True(SocialUI.Instance.socialPanel.gameObject.active);
+		Xunit.Assert.Null(Shown<LeaderboardUI>());
+	}
+
+	[Fact]
+	public void AboutTheContestListsTheRankPrizesAndCloses()
+	{
+		TestGame.StartFresh();
+		AboutContestUI prefab = Host.Quests.Screen("Tests/AboutContestUI", typeof(AboutContestUI)).GetComponent<AboutContestUI>();
+		prefab.placementRewardAmounts = Enumerable.Range(0, 6).Select(i => Child(prefab.gameObject, "Place" + i, typeof(SpriteText)).GetComponent<SpriteText>()).ToArray();
+		PopUpManager.Instance.aboutContestUI = prefab;
+		AboutContestUI.Display();
+		AboutContestUI about = Shown<AboutContestUI>();
+		Xunit.Assert.True(about.gameObject.active);
+		// Five prizes in the table: the sixth label keeps its own text.
+		Xunit.Assert.Equal(new[] { "50", "30", "20", "10", "10", "" }, about.placementRewardAmounts.Select(t => t.Text));
+		Xunit.Assert.Equal("5", about.top1PercentRewardAmount.Text);
+		about.OnClickOK();
+		PlayerLoop.Run(2);
+		Xunit.Assert.Null(Shown<AboutContestUI>());
 	}
 }

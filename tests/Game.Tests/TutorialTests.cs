@@ -26,7 +26,9 @@ public class TutorialTests
 		Start(PlayerStats.TutorialStage.Shopping);
 		PlayerStats stats = PlayerStats.Instance;
 		PlayerQuests quests = PlayerQuests.Instance;
-		new GameObject("StoreTutorial", typeof(TutorialStoreController)).GetComponent<TutorialStoreController>().OnClickExit(); // the exit carpet
+		TutorialStoreController store = new GameObject("StoreTutorial").AddComponent<TutorialStoreController>();
+		store.enabled = false; // as the dispatcher leaves it outside the shop
+		store.OnClickExit(); // the exit carpet
 		Xunit.Assert.Equal(PlayerStats.TutorialStage.AssignBattleQuest, stats.tutorialStage);
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("LatinQuarter", LoadingScreen.currentLevel);
@@ -118,6 +120,10 @@ public class TutorialTests
 		Press(ui, "Close");
 		MergeItem.numberOfGems[0] = 1; // won at the casino
 
+		// The closet level's camera (levels are not written), named so that the cleanup before the load spares it.
+		GameObject camera = new GameObject("_Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		Object.DontDestroyOnLoad(camera);
 		ui.ShowQuest(quests.AddQuest(72, false)); // "create an item"
 		Press(ui, "OnClickGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());

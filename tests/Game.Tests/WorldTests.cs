@@ -162,6 +162,42 @@ public class WorldTests
 		Xunit.Assert.Equal(2, calls);
 	}
 
+	[Fact]
+	public void DraggingAListScrollsItsCameraToTheContentEdgeAndMovesTheScrollThumb()
+	{
+		TestGame.StartFresh();
+		UIDrag drag = null;
+		Camera listCam = null;
+		UISlider slider = null;
+		PlayerLoop.Build(() =>
+		{
+			listCam = Part(null, "List Camera", typeof(Camera)).GetComponent<Camera>();
+			listCam.orthographic = true;
+			listCam.orthographicSize = 1;
+			listCam.transform.position = new Vector3(0, 0, -10);
+			GameObject rows = Part(null, "Rows");
+			foreach (float y in new[] { 0f, -5f, -10f })
+				Part(rows, "Row", typeof(BoxCollider)).transform.position = new Vector3(0, y, 0);
+			slider = Part(null, "Slider", typeof(UISlider)).GetComponent<UISlider>();
+			slider.thumb = Part(slider.gameObject, "Thumb").transform;
+			slider.max = Part(slider.gameObject, "Top").transform;
+			slider.min = Part(slider.gameObject, "Bottom").transform;
+			slider.min.position = new Vector3(5, -4, 0);
+			drag = Part(null, "Drag area", typeof(UIDrag)).GetComponent<UIDrag>();
+			drag.target = listCam.transform;
+			drag.rootForBounds = rows.transform;
+			drag.verticalSlider = slider.gameObject;
+		});
+		PlayerLoop.Run(2);
+
+		drag.SendMessage("OnDrag", new Vector3(0, -100, 0));
+		Xunit.Assert.Equal(-9.5f, listCam.transform.position.y, 3);
+		Xunit.Assert.Equal(slider.min.position, slider.thumb.position);
+		drag.SendMessage("OnDrag", new Vector3(0, 100, 0));
+		Xunit.Assert.Equal(-0.5f, listCam.transform.position.y, 3);
+		Xunit.Assert.Equal(slider.max.position, slider.thumb.position);
+	}
+
 	// ---- Popups ----
 
 	/// <summary>Stands for a screen that asks a question and keeps the answer its button named.</summary>
@@ -206,6 +242,24 @@ public class WorldTests
 		Xunit.Assert.Equal(new[] { "louise" }, asker.answers);
 		Xunit.Assert.True(first.root.active);
 		Xunit.Assert.True(first.IsPushed());
+	}
+
+	[Fact]
+	public void TheMasteryPopUpShowsTheRewardWhenMaxedEvenAfterAnIncreaseHidIt()
+	{
+		TestGame.StartFresh();
+		Part(Part(null, "PlayerUI"), "EZScreenCenter");
+		MasteryNotification mastery = MasteryNotification.Instance;
+		mastery.DisplayMastery("Chef", false, 0);
+		Xunit.Assert.True(mastery.IsPushed());
+		Xunit.Assert.Equal("Chef", mastery.txtDialogJob.Text);
+		Xunit.Assert.False(mastery.txtReward.gameObject.active);
+		mastery.SendMessage("OnClickOkay");
+		Xunit.Assert.False(mastery.IsPushed());
+
+		mastery.DisplayMastery("Chef", true, 5);
+		Xunit.Assert.Equal("5", mastery.txtDiamonds.Text);
+		Xunit.Assert.True(mastery.txtReward.gameObject.active);
 	}
 
 	// ---- Menus ----
