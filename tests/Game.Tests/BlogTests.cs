@@ -126,6 +126,11 @@ public class BlogTests
 		Xunit.Assert.Equal(new Color(0.2f, 0, 0), background.color);
 		Xunit.Assert.Equal(new Color(0, 0.1f, 0), title.GetComponent<SpriteText>().color);
 
+		// An entry's Share button: nobody is signed in, so the share screen asks for a network.
+		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
+		Row(blog, 1).GetComponentInChildren<BlogEntryController>().SendMessage("OnClickShare");
+		Xunit.Assert.True(ShareUI.Instance.IsActive() && ShareUI.Instance.gameObject.active);
+
 		TestGame.Restart();
 		Xunit.Assert.Equal(2, PlayerBlog.Instance.themeID);
 		Xunit.Assert.Equal("Off to Paris ", PlayerBlog.Instance.status);
@@ -209,7 +214,7 @@ public class BlogTests
 		Xunit.Assert.True(login.gameObject.active);
 		// A login without a name is refused by the dialog itself.
 		login.SendMessage("OnClickLogin");
-		Xunit.Assert.NotNull(WarningPopUp.Instance);
+		Xunit.Assert.Equal("Please enter your user name.", WarningPopUp.Instance.txtMessage.Text);
 		WarningPopUp.Instance.Close();
 		PlayerLoop.Run(2);
 		// The native layer starts no LanvoNo session, so a full login gets no answer; the player gives up.
