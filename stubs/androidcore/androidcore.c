@@ -13,7 +13,7 @@
  *   stand-in values; plain Android store, not the Korean, KT, Amazon or K store;
  * - billing: unpaid. No product info, a purchase request goes nowhere, nothing is pending, no
  *   transaction id, no receipt. Only androidcore_test_set_purchase_state (below) changes that;
- * - sign-in and social services (Facebook, LanvoNo): not supported, not signed in; every request
+ * - sign-in and social services (Facebook, LanvoNo): they start, but nobody is signed in; every request
  *   to them is answered later through SNS_ConsumeResult as failed with -2 (no connection);
  *   SNS_RequestServerTime succeeds and SNS_GetServerTime gives the machine's clock (UTC seconds);
  * - the federation game server (FederationPlugin): in memory, for this device's one account, while
@@ -371,7 +371,7 @@ EXPORT int32_t SNS_ConsumeResult(SnsResult *result)
 
 EXPORT int32_t SNS_Update(void) { return 0; }
 EXPORT int32_t SNS_IsSnsInitialized(uint32_t SN) { (void) SN; return 0; }
-EXPORT int32_t SNS_InitSns(uint32_t SN) { (void) SN; return 0; }
+EXPORT int32_t SNS_InitSns(uint32_t SN) { (void) SN; return 1; }
 EXPORT int32_t SNS_IsLoggedIn(uint32_t SN) { (void) SN; return 0; }
 EXPORT int32_t SNS_IsSnsSupported(uint32_t SN) { (void) SN; return 0; }
 EXPORT void SNS_Login(int32_t *requestID, uint32_t SN) { (void) SN; sns_fail(requestID); }

@@ -201,7 +201,7 @@ public class BlogTests
 	}
 
 	[Fact]
-	public void SharingThroughLanvoNoAsksForTheLoginWhichGetsNoSessionAndTheTimelineIsNotPosted()
+	public void SharingThroughLanvoNoAsksForTheLoginWhichIsRefusedAndTheTimelineIsNotPosted()
 	{
 		StartCreated();
 		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
@@ -217,16 +217,13 @@ public class BlogTests
 		Xunit.Assert.Equal("Please enter your user name.", WarningPopUp.Instance.txtMessage.Text);
 		WarningPopUp.Instance.Close();
 		PlayerLoop.Run(2);
-		// The native layer starts no LanvoNo session, so a full login gets no answer; the player gives up.
+		// The native layer refuses the sign-in: the game says so and stays logged out.
 		login.username.text = "ann";
 		login.password.text = "secret";
 		login.SendMessage("OnClickLogin");
 		PlayerLoop.Run(30);
+		Xunit.Assert.Equal("No network connection.", WarningPopUp.Instance.txtMessage.Text);
 		Xunit.Assert.False(LanvoNoNetwork.Instance.IsLoggedIn());
-		login.SendMessage("OnClickCancel");
-		PlayerLoop.Run(3);
-		Xunit.Assert.False(login.gameObject.active);
-		Xunit.Assert.True(ShareUI.Instance.IsActive());
 
 		// The timeline post is only made for a Facebook session.
 		OpengraphManager.PostTimeline(OpengraphManager.Types.Level, new[] { "5" });

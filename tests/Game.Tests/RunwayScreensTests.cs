@@ -99,7 +99,7 @@ public class RunwayScreensTests : IDisposable
 			Xunit.Assert.Equal("Loser", (left ? judge.rightVoteState : judge.leftVoteState).GetState());
 			Xunit.Assert.Contains((left ? judge.leftComment : judge.rightComment).Text, new[] { "Fabulous!", "Stunning!", "Gorgeous!" });
 			Xunit.Assert.Equal(remaining - 1, ContestManager.Instance.votingContest.contestData.numVotesRemainingThisPeriod);
-			judge.leftName.Text = "";
+			judge.leftName.Text = ""; // so that the wait above sees the next faceoff's names
 			judge.SendMessage("OnClickNext");
 		}
 
