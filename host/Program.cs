@@ -12,6 +12,7 @@ namespace Host
 		{
 			Boot();
 			bool loaded = RunUntilLevelLoaded();
+			Console.WriteLine("Profile: " + (Profile.Instance.isFirstLaunch ? "new" : "read from the last save"));
 			Console.WriteLine("Level: " + Application.loadedLevelName);
 			if (PlayerStats.Instance != null)
 				Console.WriteLine("Player level: " + PlayerStats.Instance.level + ", coins: " + PlayerStats.Instance.coins + ", diamonds: " + PlayerStats.Instance.diamonds);
