@@ -5,7 +5,7 @@ namespace Host
 {
 	public static class PopUps
 	{
-		/// <summary>Gives the popup manager its two message-box prefabs: a root with the title, the message and three buttons plus an exit button, each button a clickable with its label.</summary>
+		/// <summary>Gives the popup manager its two message-box prefabs: a root with the title, the message (plain and beside an icon) and three buttons plus an exit button, each button a clickable with its label.</summary>
 		public static void Build(GameObject manager)
 		{
 			PopUpManager popUps = manager.GetComponent<PopUpManager>();
@@ -22,6 +22,7 @@ namespace Host
 			box.root = Child(go, "Root");
 			box.txtTitle = Child(box.root, "Title", typeof(SpriteText)).GetComponent<SpriteText>();
 			box.txtMessage = Child(box.root, "Message", typeof(SpriteText)).GetComponent<SpriteText>();
+			box.txtMessageWithIcon = Child(box.root, "MessageWithIcon", typeof(SpriteText)).GetComponent<SpriteText>();
 			box.btn1 = Button(box.root, "Button1");
 			box.btn2 = Button(box.root, "Button2");
 			box.btn3 = Button(box.root, "Button3");

@@ -212,4 +212,64 @@ public class PremiumStoreTests : IDisposable
 		Xunit.Assert.Equal(5, stats.diamonds);
 		Xunit.Assert.Equal(string.Empty, store.productIDToPurchase);
 	}
+
+	[Fact]
+	public void TheDiamondTabWaitsForPacksThatUnpaidBillingNeverListsAndTakesNothing()
+	{
+		PlayerStats stats = Begin(diamonds: 5);
+		PremiumStoreScript store = StatsTests.NewStoreBesideHUD(mServers, out _);
+		store.MenuID = (int)PremiumStoreScript.ScreenID.Gems;
+		store.ShowAll();
+		Xunit.Assert.True(PlayerLoop.Run(() => { Thread.Sleep(5); return EcommerceManager.products != null && EcommerceManager.products.Length == 2; }, 1000));
+		PlayerLoop.Run(30);
+
+		Xunit.Assert.True(store.IsVisible());
+		Xunit.Assert.True(store.transform.Find("LoadingItemsWheel").gameObject.active);
+		Xunit.Assert.False(store.m_storeFacadeScript.productInfoReady);
+		Xunit.Assert.Empty(store.gridOfPremiumItems.listConsumables);
+		Xunit.Assert.Equal(5, stats.diamonds);
+		store.OnClickBack();
+		Xunit.Assert.False(store.IsPushed());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// An inventory slot as the "GUI/ConsumablesMenu" prefab holds it under the menu: its count and its buy-more icon.
+	static SpriteText MenuSlot(ConsumableMenuController menu, int consumableID)
+	{
+		ConsumableItem slot = Child(menu.gameObject, "Slot " + consumableID, typeof(ConsumableItem)).GetComponent<ConsumableItem>();
+		slot.consumableItemID = consumableID;
+		slot.iconPremium = Child(slot.gameObject, "Premium", typeof(UISprite));
+		return Child(slot.gameObject, "Count", typeof(SpriteText)).GetComponent<SpriteText>();
+	}
+
+	[Fact]
+	public void MyStuffInThePurseCountsTheDrinksAndAnEmptySlotOpensItsStoreTab()
+	{
+		Begin();
+		PremiumStoreScript store = StatsTests.NewStoreBesideHUD(mServers, out _);
+		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 2);
+		ConsumableMenuController menu = ConsumableMenuController.Instance;
+		SpriteText energy = MenuSlot(menu, 4000);
+		SpriteText confidence = MenuSlot(menu, 3000);
+		PurseMenuController.Instance.Show();
+
+		PurseMenuController.Instance.SendMessage("OnClickMyStuff");
+		PlayerLoop.Run(2);
+		Xunit.Assert.Same(menu, MenuController.currentMenu);
+		Xunit.Assert.Equal("2", energy.Text);
+		Xunit.Assert.Equal(string.Empty, confidence.Text);
+		Xunit.Assert.True(confidence.transform.parent.Find("Premium").GetComponent<UISprite>().enabled);
+
+		confidence.transform.parent.GetComponent<ConsumableItem>().OnClickIcon();
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(store.IsPushed());
+		Xunit.Assert.Equal((int)PremiumStoreScript.ScreenID.Confidence, store.MenuID);
+		Xunit.Assert.True(store.arrivedFromPurse);
+		Xunit.Assert.Contains(store.gridOfPremiumItems.listConsumables, c => c.itemID == 3000);
+
+		store.OnClickBack();
+		menu.OnClickBack();
+		Xunit.Assert.Same(PurseMenuController.Instance, MenuController.currentMenu);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

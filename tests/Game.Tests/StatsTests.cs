@@ -91,6 +91,37 @@ public class StatsTests
 		return hud;
 	}
 
+	/// <summary>
+	/// The HUD scene's "PlayerUI" root: the HUD and beside it the premium store screen with the children it finds by
+	/// name, its grid pointing back at it, and the level-up popup; the store's config, e-commerce and pricing servers
+	/// are the given stand-in, which prices one item.
+	/// </summary>
+	internal static PremiumStoreScript NewStoreBesideHUD(Servers.StoreServer servers, out HUDController hud)
+	{
+		servers.Prices.Add("1000,coin,60,100");
+		NewLevelUpUI();
+		foreach (string host in new[] { "eve.example", "eve.config.example", "iap.example", "confirmation.pricing.example" })
+			PlayerLoop.MapHost(host, new Uri(servers.Url).Authority);
+		HUDController h = hud = NewHUD();
+		PremiumStoreScript store = null;
+		PlayerLoop.Build(() =>
+		{
+			GameObject root = new GameObject("PlayerUI");
+			h.transform.parent = root.transform;
+			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/PremiumStore", typeof(PremiumStoreScript)));
+			go.transform.parent = root.transform;
+			Part<UIBorderedSprite>(go, "PSBackground").gameObject.AddComponent<BoxCollider>();
+			Part<UIBorderedSprite>(go, "PSBanner");
+			Part<SpriteText>(go, "PSTitle").gameObject.AddComponent<MeshRenderer>();
+			foreach (string name in new[] { "PSCloseButton", "PSViewAllButton", "Button - FreeCash", "IAPDisableOverlay", "LoadingItemsWheel" })
+				Part(go, name);
+			store = go.GetComponent<PremiumStoreScript>();
+			store.gridOfPremiumItems.storeScript = store;
+		});
+		PlayerLoop.Run(2);
+		return store;
+	}
+
 	[Fact]
 	public void TheHUDCountsUpToTheWalletShowsBarsAndRefillTimersAndHidesForAPopUp()
 	{
@@ -293,5 +324,77 @@ public class StatsTests
 		PlayerLoop.Run(1);
 		Xunit.Assert.Equal(string.Empty, Profile.Instance.GetString("AwardingCashInProgress"));
 	}
-}
 
+	[Fact]
+	public void TheBonusIconsOpenTheirTabOfThePremiumStore()
+	{
+		using var servers = new Servers.StoreServer();
+		StartNamedPlayer();
+		PremiumStoreScript store = NewStoreBesideHUD(servers, out _);
+		BonusIcon icon = new GameObject("Energy Bonus").AddComponent<BonusIcon>();
+		icon.countdownText = Part<SpriteText>(icon.gameObject, "Countdown");
+		icon.bonusType = BonusIcon.BonusType.Energy;
+
+		icon.SendMessage("OnClickIcon");
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(store.IsPushed());
+		Xunit.Assert.Equal((int)PremiumStoreScript.ScreenID.Energy, store.MenuID);
+		Xunit.Assert.Equal(LocalizationText.GetText("EXTRA_TEXT_014"), store.Title);
+		Xunit.Assert.All(store.gridOfPremiumItems.listConsumables, c => Xunit.Assert.Equal(Consumable.Type.Energy, c.type));
+		Xunit.Assert.NotEmpty(store.gridOfPremiumItems.listConsumables);
+
+		icon.bonusType = BonusIcon.BonusType.Coins;
+		icon.SendMessage("OnClickIcon");
+		Xunit.Assert.Equal((int)PremiumStoreScript.ScreenID.Cash, store.MenuID);
+		Xunit.Assert.Equal(LocalizationText.GetText("EXTRA_TEXT_012"), store.Title);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RunningLowOnEnergyOffersTheDrinkOwnedOrElseTheStoresEnergyTab()
+	{
+		using var servers = new Servers.StoreServer();
+		PlayerStats ps = StartNamedPlayer();
+		PremiumStoreScript store = NewStoreBesideHUD(servers, out _);
+		new GameObject("RunningLowUI", typeof(RunningLowUI));
+		PlayerLoop.Run(2);
+
+		ps.SpendEnergy(25);
+		Xunit.Assert.Equal(LocalizationText.GetText("RUNNINGLOW_WARNING_TEXTENERGY"), WarningPopUp.Instance.txtMessageWithIcon.Text);
+		WarningPopUp.Instance.SendMessage("OnClickBtn2");   // get more
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(store.IsPushed());
+		Xunit.Assert.Equal((int)PremiumStoreScript.ScreenID.Energy, store.MenuID);
+		Xunit.Assert.True(store.arrivedFromRunningLow);
+		store.OnClickBack();
+		PlayerLoop.Run(2);
+
+		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 1);
+		BoxCollider back = ConsumableMenuController.Instance.backButton.AddComponent<BoxCollider>();   // the inventory's back button, as its prefab holds it
+		ps.SpendEnergy(25);
+		Xunit.Assert.Equal(LocalizationText.GetText("EXTRA_TEXT_019"), WarningPopUp.Instance.txtMessageWithIcon.Text);
+		WarningPopUp.Instance.SendMessage("OnClickBtn2");   // to the inventory, without its back button
+		PlayerLoop.Run(2);
+		Xunit.Assert.Same(ConsumableMenuController.Instance, MenuController.currentMenu);
+		Xunit.Assert.False(back.enabled);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheHUDsCasinoAndVIPStoreButtonsLoadTheirScenes()
+	{
+		StartNamedPlayer();
+		HUDController hud = NewHUD();
+		hud.GoToCasino();
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Casino", Application.loadedLevelName);
+
+		hud = NewHUD();
+		hud.GoToVIPStore();
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Customization", Application.loadedLevelName);   // the VIP store is the dressing scene's store tab
+		Xunit.Assert.Equal(UISlidingTab.Tab.PremiumStore, GridOfClothes.tabToLoad);
+		Xunit.Assert.True(PlayerStats.Instance.insidePremiumStore);
+		Xunit.Assert.True(GridOfClothes.cameFromHudButton);
+	}
+}
