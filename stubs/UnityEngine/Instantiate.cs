@@ -62,8 +62,9 @@ namespace UnityEngine
 
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
 		{
-			for (Type type = src.GetType(); type != null && type != typeof(Component) && type != typeof(MonoBehaviour); type = type.BaseType)
+			for (Type type = src.GetType(); type != null && type != typeof(Component); type = type.BaseType)
 			{
+				if (type == typeof(MonoBehaviour)) continue;
 				bool engine = type.Assembly == s_Engine;
 				foreach (FieldInfo f in type.GetFields(Declared))
 				{

@@ -1,5 +1,5 @@
 // Achievements and collections: the achievement components that "_Start" holds, advanced by the game's own callers,
-// their ribbons and gifts, and the achievement menu row.
+// their ribbons, gifts and completion popup, and the achievements menu with its rows.
 using UnityEngine;
 using Xunit;
 
@@ -99,31 +99,90 @@ public class AchievementTests
 		Achievement.Advance<ACQueenBee>(1);
 		for (int i = 0; i < 59; i++) Achievement.Advance<ACQueenBee>(1); // 60 battles won: past 50, on the way to 100
 
-		GameObject row = new GameObject("AchievementItem");
-		row.active = false;
-		AchievementMenuItem item = row.AddComponent<AchievementMenuItem>();
-		item.achievementTitle = Child(row, "Title").AddComponent<SpriteText>();
-		item.achievementDescription = Child(row, "Description").AddComponent<SpriteText>();
-		item.ribbon1 = Child(row, "Ribbon1"); item.ribbon1.AddComponent<UISprite>();
-		item.ribbon2 = Child(row, "Ribbon2"); item.ribbon2.AddComponent<UISprite>();
-		GameObject bar = Child(row, "Bar");
-		bar.AddComponent<UISprite>();
-		bar.AddComponent<UISpriteProgressBar>();
-		row.active = true;
-
+		AchievementMenuItem item = ((GameObject)Object.Instantiate(AchievementRow())).GetComponent<AchievementMenuItem>();
 		ACQueenBee queenBee = Get<ACQueenBee>();
 		item.SetData(queenBee);
 		Xunit.Assert.Equal(queenBee.shortName, item.achievementTitle.Text);
 		Xunit.Assert.Equal(string.Format(queenBee.description, LocalizationText.GetFormattedNumber(100, false, false)), item.achievementDescription.Text);
 		Xunit.Assert.True(item.ribbon1.GetComponent<UISprite>().enabled);
 		Xunit.Assert.False(item.ribbon2.GetComponent<UISprite>().enabled);
-		Xunit.Assert.Equal(0.2f, bar.transform.localScale.x, 3); // (60 - 50) / (100 - 50)
+		Xunit.Assert.Equal(0.2f, item.GetComponentInChildren<UISpriteProgressBar>().transform.localScale.x, 3); // (60 - 50) / (100 - 50)
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	[Fact]
+	public void ReachingAStageShowsTheCongratulationsPopupThatOkCloses()
+	{
+		StartCreated();
+		Achievement.Advance<ACBoyCrazy>(1);
+		WarningPopUp popUp = WarningPopUp.Instance;
+		Xunit.Assert.NotNull(popUp);
+		Xunit.Assert.Equal("Congratulations!", popUp.txtTitle.Text);
+		Xunit.Assert.Equal("Boy Crazy\nWin 1 flirt.", popUp.txtMessage.Text);
+		popUp.SendMessage("OnClickBtn1");	// OK
+		PlayerLoop.Run(2);
+		Xunit.Assert.Null(WarningPopUp.Instance);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheMenuListsTheAchievementsNearTheViewInIdOrderAndBackReturnsToThePurse()
+	{
+		StartCreated();
+		Achievement.Advance<ACBoyCrazy>(1);
+		// The menu prefab: its sliding window (in from y=-2000) and the scrolling grid of rows, one cell a row.
+		GameObject prefab = Part(null, "AchievementsMenu", typeof(AchievementsMenuController), typeof(UISlidingWindow));
+		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
+		window.activeState = 1;
+		window.inactivePos = new Vector3(0, -2000, 0);
+		GridOfAchievements grid = Part(Part(prefab, "ScrollList"), "Grid", typeof(GridOfAchievements)).GetComponent<GridOfAchievements>();
+		prefab.GetComponent<AchievementsMenuController>().scrollList = grid.transform.parent.gameObject;
+		grid.enabled = false;	// it runs only while the menu is shown
+		grid.prefab = AchievementRow();
+		grid.maxColumns = 1;
+		grid.maxRows = 100;
+		grid.cellSize = new Vector2(600, 150);
+		grid.slidingWindow = window;
+		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
+		PlayerLoop.RegisterResource("GUI/AchievementsMenu", prefab);
+
+		AchievementsMenuController menu = AchievementsMenuController.Instance;
+		PlayerLoop.Run(2);
+		menu.Show();
+		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<AchievementMenuItem>().Length > 0, 300), "no rows");
+		AchievementMenuItem[] rows = menu.GetComponentsInChildren<AchievementMenuItem>();
+		Xunit.Assert.Equal(8, rows.Length);	// of 27: only the rows less than 1200 below the view are built
+		AchievementMenuItem third = System.Array.Find(rows, r => r.name == "0 2");
+		Xunit.Assert.Equal("Boy Crazy", third.achievementTitle.Text);	// id 3
+		Xunit.Assert.True(third.ribbon1.GetComponent<UISprite>().enabled);
+
+		menu.OnClickBack();
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(menu.IsActive());
+		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
+		Xunit.Assert.Empty(menu.GetComponentsInChildren<AchievementMenuItem>(true));
+	}
+
+	/// <summary>The menu row's prefab: title, description, the ribbons and the progress bar.</summary>
+	static GameObject AchievementRow()
+	{
+		GameObject row = Part(null, "AchievementItem", typeof(AchievementMenuItem));
+		AchievementMenuItem item = row.GetComponent<AchievementMenuItem>();
+		item.achievementTitle = Part(row, "Title", typeof(SpriteText)).GetComponent<SpriteText>();
+		item.achievementDescription = Part(row, "Description", typeof(SpriteText)).GetComponent<SpriteText>();
+		item.ribbon1 = Part(row, "Ribbon1", typeof(UISprite));
+		item.ribbon2 = Part(row, "Ribbon2", typeof(UISprite));
+		Part(row, "Bar", typeof(UISprite), typeof(UISpriteProgressBar));
+		PlayerLoop.RegisterResource("Tests/AchievementItem", row);
+		return row;
+	}
+
+	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
+	static GameObject Part(GameObject parent, string name, params System.Type[] components)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
+		go.active = false;
+		foreach (System.Type t in components) go.AddComponent(t);
+		if (parent != null) go.transform.parent = parent.transform;
 		return go;
 	}
 }

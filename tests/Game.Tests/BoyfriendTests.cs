@@ -1,4 +1,4 @@
-// Boyfriends: the relationship (gifts, happiness, job bonuses, saving), the boyfriend phone and buying a boyfriend job.
+// Boyfriends: the relationship (gifts, happiness, the rival, job bonuses, saving), the boyfriend phone, buying a boyfriend job and the collection (rewards, rows, menu).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -205,5 +205,107 @@ public class BoyfriendTests
 		PlayerLoop.Run(5);
 		Xunit.Assert.False(bf.GetRelationshipStatus());
 		Xunit.Assert.Equal(21, PlayerStats.Instance.diamonds);
+	}
+
+	[Fact]
+	public void DatingTheLastCarsJobGivesTheCategoryRewardWithItsPopupAndTheRowShowsIt()
+	{
+		BFManager bf = StartOnTheStreet();
+		GiftPopUpUI gift = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/GiftPopUp", typeof(GiftPopUpUI)))).GetComponent<GiftPopUpUI>();	// the level's gift popup
+		BoyfriendRow row = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/BoyfriendRow", typeof(BoyfriendRow)))).GetComponent<BoyfriendRow>();
+		row.clothingItem.thumbnail = new GameObject("Thumbnail", typeof(MeshRenderer), typeof(ItemThumbnail)).GetComponent<ItemThumbnail>();
+		PlayerLoop.Run(1);
+		foreach (BFManager.Job job in new[] { BFManager.Job.Trucker, BFManager.Job.StuntRacer, BFManager.Job.Mechanic })
+			bf.StartRelationship(Boy(job, 120), false);
+
+		row.SetRowData(BFManager.JobCategory.Cars);
+		Xunit.Assert.Equal(new[] { 22, 24, 29, 44 }, new[] { row.boyfriendJob1.boyfriendCost, row.boyfriendJob2.boyfriendCost, row.boyfriendJob3.boyfriendCost, row.boyfriendJob4.boyfriendCost });	// cheapest first, less the level
+		Xunit.Assert.Equal(9006, row.clothingItem.itemID);
+		Xunit.Assert.Equal("GIFT_RACING_JACKET", row.txtClothing.Text);
+		Xunit.Assert.False(row.iconPurchased.enabled);
+
+		bf.StartRelationship(Boy(BFManager.Job.BusDriver, 120), false);
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(9006));
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal("Collection complete!", gift.txtTitle.Text);
+		Xunit.Assert.Equal("You dated every Cars boyfriend.", gift.txtMessage.Text);
+		row.UpdateRow();
+		Xunit.Assert.True(row.iconPurchased.enabled);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void FightingTheRivalTakesItsConfidenceAndLosingTheBattleEndsTheRelationship()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
+		bf.AddHappiness(-0.85f);
+		PlayerLoop.Run(3);	// the rival girl's warning is up
+		int cost = StyleBattle.Instance.styleBattleFlirtingCost;
+		PlayerStats.Instance.AddConfidence(-1000);
+		PlayerStats.Instance.AddConfidence(cost - 1);
+
+		// The warning's Fight button: not enough confidence, so no battle.
+		bf.SendMessage("OnClickFightForBoyfriend");
+		Xunit.Assert.Equal(cost - 1, PlayerStats.Instance.confidence);
+		Xunit.Assert.Equal(StyleBattle.MiniGameType.None, StyleBattle.Instance.GetCurrentMiniGameType());
+
+		PlayerStats.Instance.AddConfidence(1);
+		bf.SendMessage("OnClickFightForBoyfriend");
+		Xunit.Assert.Equal(0, PlayerStats.Instance.confidence);
+		Xunit.Assert.Equal(StyleBattle.MiniGameType.Battle, StyleBattle.Instance.GetCurrentMiniGameType());
+		StyleBattle.Instance.EndMiniGame(false);	// the lost battle's results are closed
+		Xunit.Assert.False(bf.GetRelationshipStatus());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheCollectionMenuListsARowPerJobCategoryAndBackReturnsToThePurse()
+	{
+		BFManager bf = StartOnTheStreet();
+		// The menu prefab: its sliding window (in from y=-2000) and the scrolling grid, one category row a cell.
+		GameObject prefab = Part(null, "BoyfriendCollection", typeof(BoyfriendCollectionController), typeof(UISlidingWindow));
+		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
+		window.activeState = 1;
+		window.inactivePos = new Vector3(0, -2000, 0);
+		GridOfBoyfriends grid = Part(prefab, "Grid", typeof(GridOfBoyfriends)).GetComponent<GridOfBoyfriends>();
+		grid.enabled = false;	// it runs only while the menu is shown
+		grid.prefab = Part(null, "BoyfriendRow", typeof(BoyfriendRow));
+		grid.prefab.GetComponent<BoyfriendRow>().iconPurchased = Part(grid.prefab, "Purchased", typeof(UISprite)).GetComponent<UISprite>();
+		PlayerLoop.RegisterResource("Tests/BoyfriendRow", grid.prefab);
+		grid.maxColumns = 1;
+		grid.maxRows = 100;
+		grid.cellSize = new Vector2(600, 150);
+		grid.slidingWindow = window;
+		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
+		PlayerLoop.RegisterResource("GUI/BoyfriendCollection", prefab);
+		// Dating the four Cars jobs gives the category's reward (through the menu, made here from the prefab above).
+		foreach (BFManager.Job job in BFManager.GetJobs(BFManager.JobCategory.Cars))
+			bf.StartRelationship(Boy(job, 120), false);
+
+		BoyfriendCollectionController menu = BoyfriendCollectionController.Instance;
+		PlayerLoop.Run(2);
+		menu.Show();
+		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<BoyfriendRow>().Length > 0, 300), "no rows");
+		BoyfriendRow[] rows = menu.GetComponentsInChildren<BoyfriendRow>();
+		Xunit.Assert.Equal(8, rows.Length);
+		Xunit.Assert.True(Array.Find(rows, r => r.name == "0 4").iconPurchased.enabled);	// Cars, the fifth category: its reward is owned
+		Xunit.Assert.False(Array.Find(rows, r => r.name == "0 0").iconPurchased.enabled);	// Movies
+
+		menu.OnClickBack();
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(menu.IsActive());
+		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
+		Xunit.Assert.Empty(menu.GetComponentsInChildren<BoyfriendRow>(true));
+	}
+
+	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		foreach (Type t in components) go.AddComponent(t);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
 	}
 }
