@@ -8,11 +8,7 @@ public class AchievementTests
 	// A created character past the tutorial, so that the profile is kept across a restart.
 	static void StartCreated()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 	}
 
 	static T Get<T>() where T : Achievement

@@ -11,12 +11,7 @@ public class BlogTests
 	/// <summary>A created, named character on the street past the tutorial.</summary>
 	static void StartCreated()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Ann");
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 	}
 
 	static GameObject Child(GameObject parent, string name, params Type[] components)

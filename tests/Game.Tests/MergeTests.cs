@@ -9,11 +9,7 @@ public class MergeTests
 	// A created character past the tutorial, so that the profile is kept across a restart.
 	static void StartCreated()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 	}
 
 	/// <summary>The merge board: the controller on its sliding window, the recipe grid under it with its scroll camera and card prefab.</summary>

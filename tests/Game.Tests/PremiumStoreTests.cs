@@ -43,13 +43,8 @@ public class PremiumStoreTests : IDisposable
 	// A created player past the tutorials, in the street, after the game's own start.
 	static PlayerStats Begin(int coins = 500, int diamonds = 50)
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Zoe");
+		TestGame.StartCreated();
 		PlayerStats stats = PlayerStats.Instance;
-		stats.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		stats.coins = coins;
 		stats.diamonds = diamonds;
 		return stats;

@@ -8,11 +8,7 @@ public class QuestScreenTests
 	// A created character past the tutorial.
 	static PlayerQuests StartCreated()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 		return PlayerQuests.Instance;
 	}
 

@@ -10,13 +10,8 @@ public class ShopsTests
 	// A created player past the tutorials, after the game's own start, in the given scene.
 	static PlayerStats Begin(int coins = 500, int diamonds = 50, string scene = "Int_BEO")
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Zoe");
+		TestGame.StartCreated(scene);
 		PlayerStats stats = PlayerStats.Instance;
-		stats.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load(scene);
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		stats.coins = coins;
 		stats.diamonds = diamonds;
 		stats.energy = 10;

@@ -17,12 +17,7 @@ public class SocialTests
 	/// <summary>Starts with a created, named character on the street, so that the profile is kept by the next start (the level load saves it).</summary>
 	static void StartCreated()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Ann");
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 	}
 
 	/// <summary>What the server holds under the key for the game's login, asked every second until it holds what is wanted.</summary>

@@ -40,12 +40,7 @@ public class StatsTests
 	/// <summary>A player past the name screen and the tutorial, on the street, so that a restart reads her back.</summary>
 	internal static PlayerStats StartNamedPlayer()
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		Profile.Instance.Set("Name", "Zoe");
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load("LatinQuarter");
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated();
 		return PlayerStats.Instance;
 	}
 

@@ -17,6 +17,18 @@ public static class TestGame
 		Start();
 	}
 
+	/// <summary>Starts fresh with a created, named character past the tutorial, on the given level: the level load saves
+	/// the profile, so a restart keeps her.</summary>
+	public static void StartCreated(string level = "LatinQuarter")
+	{
+		StartFresh();
+		Profile.Instance.Set("IsCharacterCreated", 1);
+		Profile.Instance.Set("Name", "Ann");
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		LoadingScreen.Load(level);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded(), "the level did not load");
+	}
+
 	/// <summary>Quits the way Unity does (so the profile saves), then starts again on the same save folder.</summary>
 	public static void Restart()
 	{

@@ -78,11 +78,7 @@ public class WardrobeTests
 	// A created character past the tutorial, in the given level (a profile whose character was never finished starts over).
 	static void Created(string level = "LatinQuarter")
 	{
-		TestGame.StartFresh();
-		Profile.Instance.Set("IsCharacterCreated", 1);
-		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
-		LoadingScreen.Load(level);
-		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		TestGame.StartCreated(level);
 	}
 
 	static void NoErrors()
