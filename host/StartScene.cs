@@ -27,6 +27,8 @@ namespace Host
 			GameObject player = new GameObject("Player", typeof(Player), typeof(PlayerStats), typeof(RegeneratePlayerStats), typeof(PlayerClothes),
 				typeof(PlayerQuests), typeof(ClickToMove), typeof(Movement));
 			Child(player, "Model", typeof(Animation), typeof(Clothing), typeof(CharacterAnimation), typeof(BoxCollider));
+			// Blank clips for the girl's animations (the model's art is not written), so that her sequences can queue them.
+			foreach (string clip in System.Enum.GetNames(typeof(CharacterAnimation.Girl))) player.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), clip);
 			new GameObject("_GUICamera", typeof(Camera), typeof(GUICamera));
 
 			Child(persistent, "GlobalAudioListener", typeof(AudioListener), typeof(GlobalAudioListener));

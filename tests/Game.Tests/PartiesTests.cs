@@ -252,6 +252,33 @@ public class PartiesTests
 	}
 
 	[Fact]
+	public void TheListingsOpenedOnTheRunwayShowTheRunwayPanelAndAPartyTabBringsTheListBack()
+	{
+		StartOn("LatinQuarter");
+		new GameObject("New Menu");
+		// The listings prefab: its root slides in, and the tab buttons are its radio buttons.
+		EventListingsController prefab = Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController)).GetComponent<EventListingsController>();
+		prefab.slideWindow = prefab.gameObject.AddComponent<UISlidingWindow>();
+		prefab.slideWindow.activeState = UISlidingWindow.State.Opened;
+		prefab.radiobuttons = new UIRadioButton[] { prefab.quartierLatinButton, prefab.runwayButton };
+		prefab.quartierLatinButton.selected = true;
+		prefab.runwayButton.tab = EventListingsController.EventListTab.Runway;
+
+		EventListingsController listings = EventListingsController.Instance;
+		listings.DisplayRunway();
+		PlayerLoop.Run(30);
+		Xunit.Assert.Equal(EventListingsController.EventListTab.Runway, listings.tab);
+		Xunit.Assert.Equal(new[] { false, true }, new[] { listings.quartierLatinButton.selected, listings.runwayButton.selected });
+		Xunit.Assert.Equal(new[] { true, false }, new[] { listings.runwayPanel.active, listings.scrollList.active });
+		Xunit.Assert.Equal(6, EventsManager.Instance.Events_QuartierLatin.Count);
+
+		listings.quartierLatinButton.OnClick();
+		PlayerLoop.Run(30);
+		Xunit.Assert.Equal(new[] { false, true }, new[] { listings.runwayPanel.active, listings.scrollList.active });
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AFriendsShowdownWonPaysTheBattleRewardsAndALostOnePaysNothing()
 	{
 		StartPastTutorial();
@@ -375,6 +402,7 @@ public class PartiesTests
 		Xunit.Assert.False(StyleBattle.Instance.StyleBattleModeActive());
 		Xunit.Assert.Equal(new[] { coins + StyleBattle.cashReward, xp + StyleBattle.xpReward, diamonds + StyleBattle.diamondReward }, new[] { stats.coins, stats.currentXP, stats.diamonds });
 		Xunit.Assert.False(npc);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
@@ -406,5 +434,165 @@ public class PartiesTests
 		Xunit.Assert.Equal(0.1f, PlayerStats.Instance.BFJobXPBonus);
 		Xunit.Assert.Equal(NPCClick.NPCType.Boyfriend, boy.GetComponent<NPCClick>().npcType);
 		Xunit.Assert.False(StyleBattle.Instance.StyleBattleModeActive());
+	}
+
+	/// <summary>Taps the NPC, picks the popup's battle action and waits for the player's first turn.</summary>
+	static StyleBattle StartBattle(GameObject npc)
+	{
+		npc.SendMessage("EmulatedOnMouseTap");
+		NPCPopUp.Instance.SendMessage("ActionButton");
+		Xunit.Assert.True(PlayersTurn());
+		return StyleBattle.Instance;
+	}
+
+	static bool PlayersTurn()
+	{
+		return PlayerLoop.Run(() => StyleBattle.Instance.GetCurrentBattleState() == StyleBattle.BattleGameState.PlayerTurn, 500);
+	}
+
+	/// <summary>The number a damage icon floats over a battler: negative for a hit, positive for a heal.</summary>
+	static int Floated(GameObject icon)
+	{
+		return int.Parse(icon.GetComponent<SpriteText>().Text);
+	}
+
+	[Fact]
+	public void TheSpecialMovesHitByTheirPowerUseTheirStockOrOfferToBuyIt()
+	{
+		StartPastTutorial();
+		GameObject npc = BattleStreet(NPCClick.NPCType.StyleBattler);
+		PlayerStats stats = PlayerStats.Instance;
+		stats.nastyGossip = 1;
+		stats.motivation = 1;
+		stats.badHairDay = 0;
+		stats.coins = 100;
+		// Her level and outfit style against the NPC's: a ratio from 1 to 1.5, so that no single move but the last knocks the NPC out.
+		float player = stats.level + PlayerClothes.Instance.CalculateStyleScore();
+		int npcPower = (int)Math.Ceiling(player / 1.5f);
+		npc.GetComponent<NPCClick>().stats = new NPCClick.NPCData { level = 1, style = npcPower - 1, confidence = 50 };
+		float ratio = player / npcPower;
+		StyleBattle battle = StartBattle(npc);
+		StyleBattleUIController ui = StyleBattleUIController.Instance;
+		Func<float, int[]> hit = power => new[] { -(int)(12.5f * ratio * power), -(int)(7.5f * ratio * power) };
+
+		// A fashion tip does nothing but spends the turn; the NPC hits back.
+		ui.SendMessage("Button4");
+		Xunit.Assert.Equal(StyleBattle.BattleGameState.Animating, battle.GetCurrentBattleState());
+		Xunit.Assert.Equal("", ui.rightDamageIconRoot.GetComponent<SpriteText>().Text);
+		Xunit.Assert.True(PlayersTurn());
+		int taken = -Floated(ui.leftDamageIconRoot);
+		Xunit.Assert.InRange(taken, (int)(7.5f / ratio), (int)(12.5f / ratio));
+		// Boyfriend motivation heals her back to full.
+		ui.SendMessage("Button5");
+		Xunit.Assert.Equal(new[] { 0, taken }, new[] { stats.motivation, Floated(ui.leftDamageIconRoot) });
+		Xunit.Assert.True(PlayersTurn());
+
+		// Without a bad hair day in stock the move offers to buy one (45 coins at level 1) and keeps her turn; buying uses it at once.
+		ui.SendMessage("Button3");
+		Xunit.Assert.Equal(StyleBattle.BattleGameState.PlayerTurn, battle.GetCurrentBattleState());
+		Xunit.Assert.Equal(100, stats.coins);
+		WarningPopUp.Instance.SendMessage("OnClickBtn2");	// Yes: its action runs on the next frame
+		PlayerLoop.Run(1);
+		Xunit.Assert.Equal(new[] { 55, 0 }, new[] { stats.coins, stats.badHairDay });
+		Xunit.Assert.InRange(Floated(ui.rightDamageIconRoot), hit(1.5f)[0], hit(1.5f)[1]);
+		Xunit.Assert.True(PlayersTurn());
+
+		// Nasty gossip hits three times as hard as a pose and knocks her out.
+		ui.SendMessage("Button2");
+		Xunit.Assert.Equal(0, stats.nastyGossip);
+		Xunit.Assert.InRange(Floated(ui.rightDamageIconRoot), hit(3)[0], hit(3)[1]);
+		Xunit.Assert.True(PlayerLoop.Run(() => battle.GetCurrentBattleState() == StyleBattle.BattleGameState.Results, 500));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ALostBattleCanBeRematchedForConfidenceAndAutoWinCostsADiamond()
+	{
+		StartPastTutorial();
+		GameObject npc = BattleStreet(NPCClick.NPCType.StyleBattler);
+		npc.GetComponent<NPCClick>().stats.level = 1000;	// one pose of hers knocks the player out
+		PlayerStats stats = PlayerStats.Instance;
+		stats.diamonds = 0;
+		StyleBattle battle = StartBattle(npc);
+		StyleBattleUIController ui = StyleBattleUIController.Instance;
+
+		ui.ButtonAutoWin();	// no diamond: refused
+		Xunit.Assert.Equal(StyleBattle.BattleGameState.PlayerTurn, battle.GetCurrentBattleState());
+		ui.SendMessage("Button1");
+		Xunit.Assert.True(PlayerLoop.Run(() => battle.GetCurrentBattleState() == StyleBattle.BattleGameState.Results, 500));
+		Xunit.Assert.True(ui.tryAgainButton.active);
+
+		// Too little confidence: the rematch is refused and the results stay.
+		stats.SpendConfidence(stats.confidence - 10);
+		ui.Rematch();
+		Xunit.Assert.Equal(StyleBattle.BattleGameState.Results, battle.GetCurrentBattleState());
+		stats.AddConfidence(30);
+		int coins = stats.coins, xp = stats.currentXP;
+		ui.Rematch();
+		Xunit.Assert.Equal(10, stats.confidence);
+		Xunit.Assert.True(PlayersTurn());
+
+		stats.AddDiamonds(1);
+		ui.ButtonAutoWin();
+		Xunit.Assert.Equal(StyleBattle.BattleGameState.Results, battle.GetCurrentBattleState());
+		Xunit.Assert.Equal(0, stats.diamonds);
+		PlayerLoop.Run(30);
+		ui.SendMessage("OnClickExitResults");
+		Xunit.Assert.Equal(new[] { coins + StyleBattle.cashReward, xp + StyleBattle.xpReward, StyleBattle.diamondReward }, new[] { stats.coins, stats.currentXP, stats.diamonds });
+		Xunit.Assert.False(npc);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GetDressedOpensTheClosetOnTheDressCodeWhichItsBoxShowsAndTheInvitationComesBack()
+	{
+		EventsManager em = StartPastTutorial();
+		// The GUI root that the invitation waits under while she dresses: the HUD's, which the level loads spare.
+		GameObject playerUI = new GameObject("PlayerUI");
+		playerUI.transform.parent = new GameObject("HUD").transform;
+		new GameObject("EZScreenCenter").transform.parent = playerUI.transform;
+		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
+		// What the closet level holds: the dress-code box with its three style icons and the number, and the shop button.
+		PreEventRequirementsBox box = null;
+		GameObject grid = Host.Quests.Screen("GUI/TestClothesGrid", typeof(GridOfClothes));
+		grid.GetComponent<GridOfClothes>().prefab = Host.Quests.Screen("GUI/TestClothingIcon", typeof(UIItem));
+		PlayerLoop.RegisterScene("Customization", () =>
+		{
+			new GameObject("Customization", typeof(SceneRoot));
+			box = new GameObject("PreEventRequirements", typeof(PreEventRequirementsBox), typeof(SpriteText)).GetComponent<PreEventRequirementsBox>();
+			box.casual = new GameObject("Casual", typeof(UISprite)).GetComponent<UISprite>();
+			box.nightlife = new GameObject("Nightlife", typeof(UISprite)).GetComponent<UISprite>();
+			box.formal = new GameObject("Formal", typeof(UISprite)).GetComponent<UISprite>();
+			box.txtRequiredStyle = box.GetComponent<SpriteText>();
+			UnityEngine.Object.Instantiate(grid);
+			new GameObject("GoShopping", typeof(GetDressedShopBtn));
+		});
+		EventsManager.SocialEvent party = em.Events_AvenueMontaigne[0];
+		party.casual = true;
+		party.formal = party.night = false;
+		party.style = PlayerClothes.Instance.clothing.casual;	// what her casual clothes reach
+		GetDressed.Instance.DisplayEvent(party);
+		GetDressed.Instance.SendMessage("OnClickGetDressed");
+		Xunit.Assert.False(GetDressed.Instance.IsPushed());
+		RunUntilLoaded("Customization");
+
+		Xunit.Assert.Equal(new[] { true, false, false }, new[] { GridOfClothes.includeCasual, GridOfClothes.includeFormal, GridOfClothes.includeNightlife });
+		Xunit.Assert.True(box.gameObject.active);
+		Xunit.Assert.Equal(new[] { true, false, false }, new[] { box.casual.enabled, box.formal.enabled, box.nightlife.enabled });
+		Xunit.Assert.Equal(party.style.ToString(), box.txtRequiredStyle.Text);
+		// Going shopping turns the closet grid into the premium store, every style shown.
+		GameObject.Find("GoShopping").SendMessage("OnClickGoShopping");
+		Xunit.Assert.Equal(UISlidingTab.Tab.PremiumStore, UISlidingTab.activeTab);
+		Xunit.Assert.Equal(new object[] { UIItem.Price.Diamonds, true, true, true }, new object[] { GridOfClothes.price, GridOfClothes.includeCasual, GridOfClothes.includeFormal, GridOfClothes.includeNightlife });
+		PlayerLoop.Run(3);
+		UIItem[] tiles = GridOfClothes.Instance.GetComponentsInChildren<UIItem>();
+		Xunit.Assert.NotEmpty(tiles);
+		Xunit.Assert.All(tiles, t => Xunit.Assert.Equal(UIItem.Price.Diamonds, t.price));
+
+		LoadingScreen.LoadPrevious();
+		RunUntilLoaded("LatinQuarter");
+		Xunit.Assert.True(GetDressed.Instance.IsPushed());
+		Xunit.Assert.Same(party, GetDressed.Instance.CurrentEvent());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
