@@ -6,10 +6,8 @@ public class TriggerTutorialAction : UnityEngine.MonoBehaviour {
         // Acts only while the picture-taking tutorial is on its first stage; a missing manager
         // instance skips everything.
         if (TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.TakingPictures && TutorialManager.Instance.stageIndex == 0) {
-            LoadingScreen.Load("Closet");
-            // Advance the stage before executing it, so the stage after the tap runs.
-            TutorialManager.Instance.NextTutorialStage();
-            TutorialManager.Instance.ExecuteTutorialStage();
+            // The next stage runs once the closet is ready, so the level cleanup does not take its hint away.
+            LoadingScreen.Load("Closet", new TutorialManager.ExecuteNextTutorialStageAfterLoadingScene());
         }
     }
 }

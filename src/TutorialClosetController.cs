@@ -128,6 +128,7 @@ public class TutorialClosetController : MonoBehaviour {
 				mCloset.transform.localPosition = mClosetPos;
 				SpriteText[] sprites = mCloset.GetComponentsInChildren<SpriteText>();
 				mPopOut = mCloset.GetComponentInChildren<EZFake>();
+				mBtn = mCloset; // the OK button's UISendMessage is found below
 				if(mBtn != null)
 				{
 					UISendMessage mOkay = mBtn.GetComponentInChildren<UISendMessage>();
