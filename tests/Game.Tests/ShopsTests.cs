@@ -328,7 +328,7 @@ public class ShopsTests
 	}
 
 	// The shop list screen as its prefab holds it (two rows and a cell prefab), under the HUD's "New Menu".
-	static ShopListingController ShopList()
+	static ShopListingController ShopList(bool phoneGrid = false)
 	{
 		GameObject cell = new GameObject("ShopCell", typeof(ShopListItem));
 		ShopListItem item = cell.GetComponent<ShopListItem>();
@@ -342,6 +342,7 @@ public class ShopsTests
 		list.shopItemsRow1 = Child(screen, "Row1");
 		list.shopItemsRow2 = Child(screen, "Row2");
 		list.mCellSpacing = 100;
+		if (phoneGrid) (list.grid = Child(screen, "ScrollList", typeof(GridOfStores)).GetComponent<GridOfStores>()).prefab = cell;
 		PlayerLoop.RegisterResource("GUI/NEW_ShopListings", screen);
 		new GameObject("New Menu");
 		list = ShopListingController.Instance;
@@ -389,5 +390,22 @@ public class ShopsTests
 
 		Cell(list, "STORE_NAME_AMOUR").OnClickGo();
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Amour", 300));
+	}
+	[Fact]
+	public void OnTheStandInsTabletWideScreenTheListFillsItsRowsAndNeverStartsThePhoneScrollGrid()
+	{
+		Begin(scene: "LatinQuarter");
+		ShopListingController list = ShopList(phoneGrid: true); // the screen is 1024 wide, over the phones' 960
+		Xunit.Assert.False(list.grid.enabled);
+		Xunit.Assert.True(list.grid.isEmpty);
+		Xunit.Assert.False(list.grid.refresh);
+		Xunit.Assert.Same(list.shopItemsRow1.transform, Cells(list)[0].transform.parent);
+		list.Hide();
+		list.Show();
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(list.grid.enabled);
+		Xunit.Assert.True(list.grid.isEmpty);
+		Xunit.Assert.Contains("STORE_NAME_BEO", Cells(list).Select(c => c.storeName.Text));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

@@ -476,4 +476,69 @@ public class TutorialTests
 		TestGame.Restart();
 		Xunit.Assert.True(TutorialManager.Instance.wasEventTerminated);
 	}
+	[Fact]
+	public void TheBoyfriendSwitchRemovesTheBoyNPCsAndAfterTheTutorialShowsTheDownloadMessageUntilAButtonClosesIt()
+	{
+		Start(PlayerStats.TutorialStage.Completed); // before PicUp2, which this version's flow never reaches
+		GameObject boy = new GameObject("Boy", typeof(NPCClick));
+		new GameObject("Hair").transform.parent = boy.transform;
+		GameObject message = new GameObject("DownloadMessage");
+		foreach (string name in new[] { "btn", "btn2" }) new GameObject(name, typeof(UIButton)).transform.parent = message.transform;
+		BoyfriendNPCSwitch npcSwitch = new GameObject("BoyfriendNPCSwitch").AddComponent<BoyfriendNPCSwitch>();
+		npcSwitch.boy = boy.GetComponent<NPCClick>();
+		npcSwitch.messagePrefab = message;
+		PlayerLoop.Run(3);
+		Xunit.Assert.False(boy);
+		Xunit.Assert.True(PlayerStats.Instance.showDoanloadMessage);
+		UIButton[] buttons = npcSwitch.GetComponentsInChildren<UIButton>();
+		Xunit.Assert.Equal(2, buttons.Length); // shown once, under the switch
+		Tap(buttons[1]);
+		Xunit.Assert.Empty(npcSwitch.GetComponentsInChildren<UIButton>());
+		Xunit.Assert.False(PlayerStats.Instance.showDoanloadMessage);
+		PlayerLoop.Run(2);
+		Xunit.Assert.Empty(npcSwitch.GetComponentsInChildren<UIButton>()); // not shown again
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BackFromTheTutorialStyleBattleTheStreetTutorialResumesOnlyOnceQuestOneIsComplete()
+	{
+		Start(PlayerStats.TutorialStage.Battle);
+		new GameObject("Resume", typeof(ResumeTutorialAfterStyleBattle));
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(LoadingScreen.Stage.Ready, LoadingScreen.Instance.stage); // quest 1 is not done: stays
+		PlayerQuests.Instance.questsCompleted.Add(1);
+		PlayerLoop.Run(3);
+		Xunit.Assert.Equal(LoadingScreen.Stage.Ready, LoadingScreen.Instance.stage); // it checked once only
+
+		new GameObject("Resume", typeof(ResumeTutorialAfterStyleBattle));
+		PlayerLoop.Run(1);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("StreetTutorial", LoadingScreen.currentLevel);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheRecapScreenNamesThePlayerAndSparklesItsDoneButtonUntilItCloses()
+	{
+		Start(PlayerStats.TutorialStage.Completed);
+		GameObject screen = new GameObject("Recap");
+		GameObject done = new GameObject("Button - Done");
+		done.transform.parent = screen.transform;
+		GameObject hit = new GameObject("Hit", typeof(BoxCollider));
+		hit.transform.parent = done.transform;
+		RecapScreen recap = screen.AddComponent<RecapScreen>();
+		recap.playerName = new GameObject("Name").AddComponent<SpriteText>();
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal(PlayerStats.Instance.name, recap.playerName.Text);
+		Xunit.Assert.NotNull(SparkleManager.Instance.FindSparkleInObject(hit)); // on the collider child
+		Object.Destroy(screen);
+		PlayerLoop.Run(2);
+		Xunit.Assert.Null(SparkleManager.Instance.FindSparkleInObject(hit));
+
+		TutorialManager.Instance.mAlternateStartIndex = 1; // the phone's casino button
+		new GameObject("Back", typeof(ResetAlternateTutorialIndex)).SendMessage("OnClick");
+		Xunit.Assert.Equal(-1, TutorialManager.Instance.mAlternateStartIndex);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
