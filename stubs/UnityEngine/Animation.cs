@@ -33,12 +33,6 @@ namespace UnityEngine
 
 		public float length { get { return m_Length; } }
 		public WrapMode wrapMode { get; set; }
-
-		// The clip is as long as its longest curve; the curve itself moves nothing here.
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			if (curve != null && curve.length > 0) m_Length = Math.Max(m_Length, curve[curve.length - 1].time);
-		}
 	}
 
 	public sealed class AnimationCurve
@@ -159,7 +153,6 @@ namespace UnityEngine
 		float m_LastTime = -1f;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }
 		public bool isPlaying { get { Advance(); foreach (AnimationState s in m_States) if (s.m_Enabled) return true; return false; } }
@@ -197,8 +190,6 @@ namespace UnityEngine
 			AnimationState s = Find(clipName);
 			if ((object)s != null) Remove(s);
 		}
-
-		public int GetClipCount() { Own(); return m_Clips.Count; }
 
 		public AnimationClip GetClip(string name)
 		{
@@ -279,15 +270,6 @@ namespace UnityEngine
 			Own();
 			foreach (AnimationState s in m_States.ToArray())
 				if (s.name == name || (s.m_IsQueuedClone && s.m_Clip == GetClip(name))) StopState(s);
-		}
-
-		public bool IsPlaying(string name)
-		{
-			Own();
-			Advance();
-			foreach (AnimationState s in m_States)
-				if (s.m_Enabled && (s.name == name || (s.m_IsQueuedClone && s.m_Clip == GetClip(name)))) return true;
-			return false;
 		}
 
 		public AnimationState PlayQueued(string animation) { return Queue(animation, QueueMode.CompleteOthers); }

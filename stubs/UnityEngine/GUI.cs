@@ -17,7 +17,6 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public int fontSize { get; set; }
 	}
 
 	public sealed class GUILayoutOption

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -30,7 +29,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
-		public static float dpi { get { return 132f; } }
 
 		public static Resolution currentResolution
 		{

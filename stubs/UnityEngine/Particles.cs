@@ -7,12 +7,10 @@ namespace UnityEngine
 		public bool emit { get; set; } = true;
 		public float minSize { get; set; } = 0.1f;
 		public float maxSize { get; set; } = 0.1f;
-		public float minEnergy { get; set; } = 3f;
 		public float maxEnergy { get; set; } = 3f;
 		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
 		public Vector3 localVelocity { get; set; }
-		public Vector3 worldVelocity { get; set; }
 		public int particleCount { get; private set; }
 
 		public void Emit() { particleCount += (int)Random.Range(minEmission, maxEmission); }
@@ -24,7 +22,6 @@ namespace UnityEngine
 	public sealed class ParticleAnimator : Component
 	{
 		public Vector3 force { get; set; }
-		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = new Color[] { Color.white, Color.white, Color.white, Color.white, Color.white };
 	}
 }

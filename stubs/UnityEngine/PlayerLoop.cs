@@ -182,14 +182,6 @@ namespace UnityEngine
 			return until();
 		}
 
-		/// <summary>Moves the clock on without running frames (WaitForSeconds and Invoke fall due on the next frame).</summary>
-		public static void AdvanceTime(float seconds)
-		{
-			Time.s_Time += seconds;
-			Time.s_RealTime += seconds;
-			Time.s_FixedTime += seconds;
-		}
-
 		/// <summary>Ends the game: OnApplicationPause(true) and OnApplicationQuit to every script.</summary>
 		public static void Quit()
 		{

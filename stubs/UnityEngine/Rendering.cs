@@ -159,8 +159,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int vertexCount { get { return m_Vertices.Length; } }
-
 		public Bounds bounds { get; set; }
 
 		public void RecalculateBounds()
@@ -503,8 +501,6 @@ namespace UnityEngine
 			get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); }
 			set { m_Aspect = value; }
 		}
-
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		// Nothing is drawn; a target texture counts as created.
 		public void Render()

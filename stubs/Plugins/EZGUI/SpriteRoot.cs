@@ -60,11 +60,6 @@ public class TextureAnim
 	public TextureAnim()
 	{
 	}
-
-	public TextureAnim(string name)
-	{
-		this.name = name;
-	}
 }
 
 /// <summary>

@@ -31,18 +31,6 @@ public class UIListItemContainer : MonoBehaviour, IUIContainer, IUIListObject
 		return uiObjs;
 	}
 
-	public void AddChild(GameObject go)
-	{
-		if (!Children().Contains(go))
-			uiObjs.Add(go);
-		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-		{
-			IUIObject obj = mb as IUIObject;
-			if (obj != null)
-				obj.RequestContainership(this);
-		}
-	}
-
 	/// <summary>
 	/// The object's controls leave this container; the object itself stays where it is.
 	/// </summary>

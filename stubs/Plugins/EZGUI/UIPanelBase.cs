@@ -218,12 +218,6 @@ public class UIBistateInteractivePanel : UIInteractivePanel
 			StartTransition(UIPanelManager.SHOW_MODE.DismissForward);
 	}
 
-	public void Reveal()
-	{
-		if (m_panelState == STATE.HIDDEN)
-			StartTransition(UIPanelManager.SHOW_MODE.BringInForward);
-	}
-
 	protected override void OnTransitionEnd(UIPanelManager.SHOW_MODE mode)
 	{
 	}

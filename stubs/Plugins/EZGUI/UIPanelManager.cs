@@ -13,11 +13,6 @@ public class UIPanelManager : MonoBehaviour
 
 	protected UIPanelBase curPanel;
 
-	public UIPanelBase CurrentPanel
-	{
-		get { return curPanel; }
-	}
-
 	/// <summary>
 	/// Dismisses the panel that is up and brings this one in.
 	/// </summary>

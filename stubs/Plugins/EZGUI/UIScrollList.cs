@@ -25,11 +25,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		set { scrollPos = Mathf.Clamp01(value); }
 	}
 
-	public void ScrollListTo(float pos)
-	{
-		ScrollPosition = pos;
-	}
-
 	/// <summary>
 	/// Instantiates the prefab under the list and adds it at the end. The prefab's root must hold
 	/// an IUIListObject (such as UIListItemContainer); otherwise the copy is destroyed and null is

@@ -20,15 +20,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 		get { return curStateIndex < 0 ? defaultState : curStateIndex; }
 	}
 
-	public string StateName
-	{
-		get
-		{
-			int s = StateNum;
-			return s >= 0 && s < states.Length ? states[s].name : null;
-		}
-	}
-
 	/// <summary>
 	/// The index of the state with the name, or -1.
 	/// </summary>
