@@ -210,6 +210,20 @@ public class LanguageTests
 	}
 
 	[Fact]
+	public void TheSettingsMenusCreditsHelpAndNotificationsButtonsOpenTheirScreens()
+	{
+		TestGame.StartFresh();
+		SettingsMenuController menu = SettingsMenu();
+		menu.SendMessage("LoadCredits");
+		Xunit.Assert.True(CreditsController.Instance.IsShowing());
+		menu.SendMessage("LoadHelp");
+		Xunit.Assert.Same(HelpMenuController.Instance, MenuController.currentMenu);
+		menu.SendMessage("LoadNotifications");
+		Xunit.Assert.Same(NotificationsController.Instance, MenuController.currentMenu);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ThePrivacyButtonOpensThePolicyPage()
 	{
 		TestGame.StartFresh();

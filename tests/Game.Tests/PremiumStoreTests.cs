@@ -187,6 +187,27 @@ public class PremiumStoreTests : IDisposable
 	}
 
 	[Fact]
+	public void APromoFromThePromoServerGivesItsWindowRebatePacksAndTextPerLanguage()
+	{
+		string langs = "";
+		foreach (Languages l in Enum.GetValues(typeof(Languages)))
+			langs += "<" + l.ToString().ToLower() + ">" + (l == Languages.FR ? "Soldes" : "<![CDATA[Sale " + l + "]]>") + "</" + l.ToString().ToLower() + ">";
+		string xml = "<iap_promos><server_time>2024-03-01 10:00:00</server_time><price_promos><promo><promo_id>7</promo_id><promo_descriptions>" + langs
+			+ "</promo_descriptions><promo_start>2024-03-01 00:00:00</promo_start><promo_end>2024-03-03 00:00:00</promo_end>"
+			+ "<reduction_percentage>30</reduction_percentage><items_list>diamondpack01,coinspack01</items_list></promo></price_promos></iap_promos>";
+
+		IAPPricingXMLParser.IAPInfo info = new IAPPricingXMLParser().ParseString(xml);
+		IAPPricingXMLParser.IAPPromoInfo promo = (IAPPricingXMLParser.IAPPromoInfo)info.m_promos["7"];
+		Xunit.Assert.Equal(new DateTime(2024, 3, 1, 10, 0, 0), info.m_serverTime);
+		Xunit.Assert.Equal(new DateTime(2024, 3, 3), promo.m_endDate);
+		Xunit.Assert.Equal(30, promo.m_rebate);
+		Xunit.Assert.Equal(new[] { "diamondpack01", "coinspack01" }, promo.m_items);
+		Xunit.Assert.Equal("Sale EN", promo.m_description[(int)Languages.EN]);
+		Xunit.Assert.Equal("", promo.m_description[(int)Languages.FR]);	// text outside CDATA is not read
+		Xunit.Assert.Null(new IAPPricingXMLParser().ParseString(xml.Replace("<promo_end>", "<promo_stop>")));
+	}
+
+	[Fact]
 	public void PackIdsComeFromTheEcommerceServerButUnpaidBillingSellsNothing()
 	{
 		PlayerStats stats = Begin(diamonds: 5);

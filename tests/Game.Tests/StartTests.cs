@@ -48,6 +48,13 @@ public class StartTests
 		button.SendMessage("OnClick");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Casino", Application.loadedLevelName);
+
+		new GameObject("Start", typeof(UIStartGame)).SendMessage("OnClick");
+		PlayerLoop.Run(1);
+		Xunit.Assert.Equal("_Start", Application.loadedLevelName);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("WelcomeScreen", Application.loadedLevelName);	// "_Start" again leads a new profile back to its first screen
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]

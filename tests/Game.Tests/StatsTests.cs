@@ -142,6 +142,30 @@ public class StatsTests
 	}
 
 	[Fact]
+	public void TheHUDLabelsFollowTheWalletTheExperienceAndTheOutfitsStyle()
+	{
+		PlayerStats ps = StartNamedPlayer();
+		SpriteText coins = new GameObject("Coins", typeof(SpriteText), typeof(UIPlayerCoins)).GetComponent<SpriteText>();
+		SpriteText diamonds = new GameObject("Diamonds", typeof(SpriteText), typeof(UIPlayerDiamonds)).GetComponent<SpriteText>();
+		SpriteText xp = new GameObject("XP", typeof(SpriteText), typeof(UIPlayerExp)).GetComponent<SpriteText>();
+		GameObject formal = new GameObject("Formal", typeof(SpriteText));
+		formal.AddComponent<UIEffectiveStyle>().style = UIEffectiveStyle.Style.Formal;
+		ps.AddCoins(25);
+		ps.AddDiamonds(4);
+		ps.AddExperience(7);
+		PlayerClothes.Instance.clothing.Equip(1002);	// the blazer: formal 20
+		PlayerLoop.Run(2);
+
+		Xunit.Assert.Equal(ps.coins.ToString(), coins.Text);
+		Xunit.Assert.Equal(ps.diamonds.ToString(), diamonds.Text);
+		Xunit.Assert.Equal("7", xp.Text);
+		Xunit.Assert.NotEqual(0, PlayerClothes.Instance.clothing.formal);
+		Xunit.Assert.Equal(PlayerClothes.Instance.clothing.formal.ToString(), formal.GetComponent<SpriteText>().Text);
+		Xunit.Assert.Equal(Color.black, formal.GetComponent<SpriteText>().color);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void LevellingUpRefillsPaysThroughThePopupAndIsReadBackAfterARestart()
 	{
 		PlayerStats ps = StartNamedPlayer();
