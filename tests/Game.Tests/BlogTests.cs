@@ -299,4 +299,18 @@ public class BlogTests
 		Xunit.Assert.False(avatars.IsBusy());
 		Xunit.Assert.NotNull(avatars.FindAvatar(SocialPlugin.SNS.FACEBOOK, "f1"));
 	}
+
+	[Fact]
+	public void APhotoWhileSignedOutAsksToConnectFacebookAndOpensTheSocialScreen()
+	{
+		StartCreated();
+		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
+		Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		GameObject photo = new GameObject("FacebookPhoto");
+		photo.active = false;
+		photo.AddComponent<FacebookPhotoGuiController>().Show(); // the camera button
+		Xunit.Assert.Equal(LocalizationText.GetText("EVO_CONNECT_TO_FACEBOOK"), WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.True(SocialUI.Instance.socialPanel.gameObject.active);
+		Xunit.Assert.False(photo.active); // no photo is taken
+	}
 }

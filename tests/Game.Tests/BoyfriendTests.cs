@@ -168,16 +168,24 @@ public class BoyfriendTests
 		phone.SendMessage("Kiss");
 		Xunit.Assert.Equal(0.4f, bf.GetHappiness(), 3);
 		Xunit.Assert.False(bf.CanKiss());
-		phone.SendMessage("SendGift");
+		Confirm(phone, "ShowGiftWarning"); // the gift button asks first; Yes sends
 		Xunit.Assert.Equal(coins - 300, PlayerStats.Instance.coins);
 		Xunit.Assert.Equal(0.9f, bf.GetHappiness(), 3);
 		Xunit.Assert.False(bf.CanGiveCheapGift());
-		phone.SendMessage("SendBigGift");
+		Confirm(phone, "ShowBigGiftWarning");
 		Xunit.Assert.Equal(diamonds - 5, PlayerStats.Instance.diamonds);
 		Xunit.Assert.Equal(1f, bf.GetHappiness());
 
-		phone.SendMessage("BreakUp");
+		Confirm(phone, "ShowWarning"); // the break-up button
 		Xunit.Assert.False(bf.GetRelationshipStatus());
+	}
+
+	/// <summary>Presses a phone button that asks first, then the question's Yes.</summary>
+	static void Confirm(GameObject phone, string button)
+	{
+		phone.SendMessage(button);
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");
+		PlayerLoop.Run(3);
 	}
 
 	[Fact]

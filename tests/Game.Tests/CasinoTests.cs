@@ -140,6 +140,22 @@ public class CasinoTests
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void TheHighBidButtonSpendsTwentyDiamondsAndPaysFromTheHighWheel()
+	{
+		StartAfterTheCasinoTutorial();
+		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime()); // today's free spin is used
+		Casino casino = NewCasino(Wheel(0, Coins(50)), Wheel(5, Coins(60)), Wheel(20, Coins(500)));
+		casino.minimumSpeed = float.MaxValue; // the wheel waits for a flick while the bid buttons work
+		PlayerLoop.Run(2);
+		casino.SendMessage("SetBidHigh");
+		casino.minimumSpeed = 0; // let go
+		SpinUntilTheResultShows(casino);
+		Xunit.Assert.Equal(10, PlayerStats.Instance.diamonds);
+		casino.HandleQuit();
+		Xunit.Assert.Equal(600, PlayerStats.Instance.coins);
+	}
+
 	/// <summary>The "GUI/Daily Lotto Root" prefab: the lotto popup with its wheel button and its winner popup, and the prizes around the wheel.</summary>
 	static void RegisterDailyLottoPrefab(params Prize[] prizes)
 	{

@@ -595,4 +595,28 @@ public class PartiesTests
 		Xunit.Assert.Same(party, GetDressed.Instance.CurrentEvent());
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void AnInvitationNeedingMoreFollowersWarnsAboutThemAndOffersTheSocialScreen()
+	{
+		EventsManager em = StartPastTutorial();
+		new GameObject("EZScreenCenter").transform.parent = new GameObject("PlayerUI").transform;
+		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
+		EventsManager.SocialEvent party = em.Events_AvenueMontaigne[0];
+		party.exclusiveType = BFManager.JobCategory.None;
+		party.following = 100000;
+		GetDressed popup = GetDressed.Instance;
+		popup.DisplayEvent(party);
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(popup.btnGoToParty.active);
+
+		popup.SendMessage("OnClickWarning"); // the "not enough" button
+		Xunit.Assert.Equal(LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_FOLLOWERS"), WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.Equal(LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_FOLLOWERS_OPTION_GET"), WarningPopUp.Instance.btn2.GetComponentInChildren<SpriteText>().Text);
+		new GameObject("RS_GradientBox").transform.parent = Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)).transform;
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");
+		PlayerLoop.Run(3);
+		Xunit.Assert.True(SocialUI.Instance.socialPanel.gameObject.active); // the invitation gives way to the social screen
+		Xunit.Assert.False(popup.IsPushed());
+	}
 }

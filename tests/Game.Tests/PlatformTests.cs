@@ -242,6 +242,24 @@ public class PlatformTests
 		Xunit.Assert.Equal(before, tracker.queuedEvents.Count);
 	}
 
+	[Fact]
+	public void AnEventTriggerQueuesACopyOfItsEventEachTimeItIsSent()
+	{
+		TestGame.StartFresh();
+		FashionistaEventTracker tracker = FashionistaEventTracker.Instance;
+		GameEventTrigger trigger = new GameObject("Rate button", typeof(GameEventTrigger)).GetComponent<GameEventTrigger>();
+		trigger.gameEvent = new GameEvent(tracker.templates["Rate the Game"], 16229, 3);
+		PlayerLoop.Step(); // Start assembles the event
+		int before = tracker.queuedEvents.Count;
+		trigger.Send();
+		trigger.Send();
+		Xunit.Assert.Equal(before + 2, tracker.queuedEvents.Count);
+		GameEvent sent = tracker.queuedEvents[tracker.queuedEvents.Count - 1];
+		Xunit.Assert.NotSame(trigger.gameEvent, sent);
+		Xunit.Assert.Equal("Rate the Game", sent.template.name);
+		Xunit.Assert.Equal(new object[] { 16229, 3 }, sent.details.Select(d => d.value));
+	}
+
 	// ---- Review, credits, help ----
 
 	[Fact]

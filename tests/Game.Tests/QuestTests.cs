@@ -129,4 +129,54 @@ public class QuestTests
 		row.SendMessage("OnClickDoJob"); // no energy: nothing is paid
 		Xunit.Assert.Equal(1, item.GetXpEarned());
 	}
+
+	/// <summary>Random quests of the group until one of this type comes up; the others are completed.</summary>
+	static Quest RandomQuestOf(PlayerQuests quests, Task.TaskType type)
+	{
+		for (int i = 0; i < 80; i++)
+		{
+			Quest q = quests.GetRandomizedQuests()[0];
+			if (q.task.taskType == type) return q;
+			quests.CompleteQuest(q.ID);
+		}
+		return null;
+	}
+
+	[Fact]
+	public void ARandomBuyQuestCountsOnlyItemsOfItsStyleAndPaysOnTheLastOne()
+	{
+		PlayerQuests quests = StartCreated();
+		quests.enableMonetizationRandomQuests = true;
+		Quest buy = RandomQuestOf(quests, Task.TaskType.BuyXItems);
+		Xunit.Assert.NotNull(buy);
+		BuyXItems task = (BuyXItems)buy.task;
+		Item tee = Database.Instance.GetItem(1000), underwear = Database.Instance.GetItem(2000);
+		task.casual = tee.effectiveCasual; task.formal = task.nightlife = 0; // a casual quest the tee just meets
+		Xunit.Assert.True(tee.effectiveCasual > underwear.effectiveCasual);
+
+		int left = task.quantity;
+		quests.UpdateItemBought(underwear, "Shop A");
+		Xunit.Assert.Equal(left, task.quantity);
+		int coins = PlayerStats.Instance.coins;
+		for (int i = 0; i < left; i++) quests.UpdateItemBought(tee, "Shop A");
+		Xunit.Assert.True(quests.IsQuestCompleted(buy.ID));
+		Xunit.Assert.True(PlayerStats.Instance.coins > coins);
+		Xunit.Assert.False(quests.activeMonetizationRandomQuest);
+	}
+
+	[Fact]
+	public void ARandomFollowersQuestCountsOnlyNewFollowersAndCompletesOnTheLastOne()
+	{
+		PlayerQuests quests = StartCreated();
+		quests.enableViralizationRandomQuests = true;
+		Quest followers = RandomQuestOf(quests, Task.TaskType.IncreaseFollowersByX);
+		Xunit.Assert.NotNull(followers);
+		int left = followers.task.quantity;
+		quests.UpdateEnteredRunwayCompetition(); // another social task's notifier
+		quests.UpdateFollowerBlogVisited();
+		Xunit.Assert.Equal(left, followers.task.quantity);
+		for (int i = 0; i < left; i++) quests.UpdateFollowerAdded();
+		Xunit.Assert.True(quests.IsQuestCompleted(followers.ID));
+		Xunit.Assert.False(quests.activeViralizationRandomQuest);
+	}
 }

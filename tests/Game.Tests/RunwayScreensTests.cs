@@ -63,7 +63,8 @@ public class RunwayScreensTests : IDisposable
 		HUDController hud = StatsTests.NewHUD();
 		UnityEngine.Object.DontDestroyOnLoad(hud.gameObject);
 		string level = Application.loadedLevelName;
-		JudgeUI.Load();
+		// The runway panel's Judge button checks the contest, then loads the judge screen.
+		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickJudge();
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("JudgeUI", Application.loadedLevelName);
 		Xunit.Assert.True(hud.isInJudgeScreen());

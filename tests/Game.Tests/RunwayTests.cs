@@ -80,6 +80,26 @@ public class RunwayTests : IDisposable
 	}
 
 	[Fact]
+	public void ChangeOutfitGoesToTheFittingRoomAndTheEntryScreenComesBackOnReturn()
+	{
+		StartOnline();
+		Host.StartScene.Prefab("GUI/EnterContestUI", typeof(EnterContestUI));
+		string level = Application.loadedLevelName;
+		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance != null && EnterContestUI.Instance.mIsShown, 300), "no entry screen");
+
+		EnterContestUI.Instance.OnClickChange();
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Customization", Application.loadedLevelName);
+		PlayerLoop.Run(10);
+		Xunit.Assert.False(EnterContestUI.Instance.mIsShown); // not while dressing
+		LoadingScreen.LoadPrevious(); // leaving the fitting room
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal(level, Application.loadedLevelName);
+		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance.mIsShown, 300), "the entry screen did not come back");
+	}
+
+	[Fact]
 	public void EnteringSendsTheOutfitAndChargesTheFeeOnce()
 	{
 		StartOnline();

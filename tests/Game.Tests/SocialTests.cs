@@ -191,4 +191,35 @@ public class SocialTests
 		Xunit.Assert.True(invited);
 		Xunit.Assert.Null(shared);
 	}
+
+	[Fact]
+	public void SendingAGiftBackWhileSignedOutShowsTheErrorPaysNothingAndClosesThePopUp()
+	{
+		TestGame.StartFresh();
+		PlayerLoop.Run(200);
+		SocialGiftUI prefab = PopUpPrefab<SocialGiftUI>();
+		foreach (string part in new[] { "Main", "Reward", "Internal", "OK", "SendBack", "External", "Busy" })
+			new GameObject(part).transform.parent = prefab.transform;
+		prefab.mainPanel = prefab.transform.Find("Main").gameObject;
+		prefab.rewardPanel = prefab.transform.Find("Reward").gameObject;
+		prefab.internalGiftControls = prefab.transform.Find("Internal").gameObject;
+		prefab.internalOKButton = prefab.transform.Find("OK").gameObject;
+		prefab.internalSendGiftButton = prefab.transform.Find("SendBack").gameObject;
+		prefab.externalGiftControls = prefab.transform.Find("External").gameObject;
+		prefab.busyIndicator = prefab.transform.Find("Busy").gameObject.AddComponent<BusyIndicator>();
+		PopUpManager.Instance.socialGiftUIPrefab = prefab;
+		GiftManager.Instance.ApplyGifts(SocialPlugin.SNS.FACEBOOK, false, "", new List<string> { "f1" }, new List<string> { "Ann" }, 1, 0, 0, 0);
+		PlayerLoop.Run(5);
+		SocialGiftUI shown = PopUpManager.Instance.GetComponentsInChildren<SocialGiftUI>(true).Single();
+		int coins = PlayerStats.Instance.coins;
+
+		shown.OnClickSendAGiftBack(); // the send-back button
+		Xunit.Assert.True(shown.busyIndicator.isBusy); // waiting for the server
+		// The server refuses a gift from an account that never signed in: the error shows and the popup closes.
+		Xunit.Assert.True(PlayerLoop.Run(() => WarningPopUp.Instance != null, 300), "no error popup");
+		Xunit.Assert.Equal(LocalizationText.GetText("GIFT_SEND_ERROR_MSG"), WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
+		Xunit.Assert.False(shown.busyIndicator.isBusy);
+		Xunit.Assert.False(shown != null && shown.IsPushed());
+	}
 }

@@ -62,6 +62,67 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void ATapGestureIsRoutedToTheObjectHitAndReportedToTheMouseEventManager()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(5);
+		GameObject surface = null;
+		MouseClickEmulator emulator = null;
+		PlayerLoop.Build(() =>
+		{
+			Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>().walkableArea = new Rect(-4, -3, 8, 6);
+			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+			surface.GetComponent<BoxCollider>().size = new Vector3(8, 6, 0.1f);
+			emulator = cam.gameObject.AddComponent<MouseClickEmulator>();
+		});
+		PlayerLoop.Run(2);
+		var clicked = new List<GameObject>();
+		MouseEventManager.Instance.OnMouseClick += clicked.Add;
+		var tap = new TapGestureRecognizer();
+		tap.AddGestureDelegate(emulator.OnTapGesture); // as the camera's GestureManager holds it
+		Player.Instance.transform.position = new Vector3(-3, 0, 0);
+		Vector3 target = new Vector3(3, 1, 0);
+		POINTER_INFO at(Vector3 p) => new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, devicePos = cam.WorldToScreenPoint(p) };
+
+		tap.Update(new List<GestureManager.Touch> { new GestureManager.Touch { ptr = at(new Vector3(4.5f, 0, 0)) } }); // off the floor
+		Xunit.Assert.Empty(clicked);
+		tap.Update(new List<GestureManager.Touch> { new GestureManager.Touch { ptr = at(target) } });
+		Xunit.Assert.Equal(new[] { surface }, clicked);
+		PlayerLoop.Run(600);
+		Xunit.Assert.True(Vector2.Distance(Player.Instance.transform.position, target) < 0.05f); // within a screen pixel of the tap
+	}
+
+	[Fact]
+	public void AUniquePrefabIsSpawnedOnceOnTheSpawnersLayerAndASecondSpawnerMovesItToItsSpot()
+	{
+		TestGame.StartFresh();
+		Door.targetSpawnPoint = string.Empty;
+		GameObject prefab = Part(null, "Fountain");
+		Part(prefab, "Basin");
+		InstantiatePrefab Spawner(string name, Vector3 at)
+		{
+			GameObject spot = Part(null, name);
+			spot.active = false; // as the scene holds it: the inspector fields are set before Awake
+			spot.layer = 9;
+			spot.transform.position = at;
+			InstantiatePrefab spawner = spot.AddComponent<InstantiatePrefab>();
+			spawner.prefab = prefab;
+			spawner.unique = true;
+			spot.active = true;
+			return spawner;
+		}
+		InstantiatePrefab first = Spawner("Spawn A", new Vector3(1, 2, 0));
+		Transform fountain = first.transform.GetChild(0);
+		Xunit.Assert.Equal(new Vector3(1, 2, 0), fountain.position);
+		Xunit.Assert.All(fountain.GetComponentsInChildren<Transform>(true), t => Xunit.Assert.Equal(9, t.gameObject.layer));
+
+		InstantiatePrefab second = Spawner("Spawn B", new Vector3(-3, 0, 0));
+		Xunit.Assert.True(second == null); // the second spawner removes itself
+		Xunit.Assert.Equal(1, first.transform.childCount);
+		Xunit.Assert.Equal(new Vector3(-3, 0, 0), first.transform.position); // the one instance moved to the new spot
+	}
+
+	[Fact]
 	public void ATapOnABlockedSpotDoesNotMoveThePlayer()
 	{
 		TestGame.StartFresh();
@@ -414,5 +475,34 @@ public class WorldTests
 		Xunit.Assert.True(spin.transform.localRotation.eulerAngles.z > 0f);
 		PlayerLoop.Run(10);
 		Xunit.Assert.False(icon);
+	}
+
+	[Fact]
+	public void SwayFacingAndToggleColourEffectsLeaveTheStateTheySet()
+	{
+		TestGame.StartFresh();
+		Camera cam = LevelCamera(5);
+		GameObject sway = null, badge = null, label = null;
+		PlayerLoop.Build(() =>
+		{
+			sway = Part(null, "Sway", typeof(SineMovement));
+			sway.transform.localPosition = new Vector3(0, 1, 0);
+			sway.GetComponent<SineMovement>().movement = new Vector3(0, 0.5f, 0);
+			GameObject npc = Part(null, "NPC");
+			npc.transform.position = new Vector3(2, 0, 0);
+			badge = Part(npc, "Badge", typeof(FaceCamera));
+			badge.transform.localPosition = new Vector3(0, 1.5f, 0);
+			label = Part(null, "Label", typeof(UISprite), typeof(UIToggleColor));
+			label.GetComponent<UIToggleColor>().activeColor = Color.red;
+			label.GetComponent<UIToggleColor>().activeState = 1;
+		});
+		label.SendMessage("OnState", 1);
+		PlayerLoop.Run(60);
+		Xunit.Assert.InRange(sway.transform.localPosition.y, 0.5f, 1.5f);
+		Xunit.Assert.NotEqual(1f, sway.transform.localPosition.y);
+		Xunit.Assert.Equal(new Vector3(2, 1.5f, 0), badge.transform.position); // kept above its parent
+		Xunit.Assert.Equal((cam.transform.rotation * Quaternion.Euler(0f, 180f, 0f)).eulerAngles, badge.transform.rotation.eulerAngles);
+		Color c = label.GetComponent<UISprite>().color;
+		Xunit.Assert.True(c.r > 0.99f && c.g < 0.01f, "colour " + c.r + "," + c.g);
 	}
 }
