@@ -27,11 +27,10 @@ namespace UnityEngine
 
 	public sealed class AnimationClip : Object
 	{
-		float m_Length;
-
 		public AnimationClip() { }
 
-		public float length { get { return m_Length; } }
+		// A clip here holds no curves, so it lasts no time.
+		public float length { get { return 0f; } }
 		public WrapMode wrapMode { get; set; }
 	}
 
