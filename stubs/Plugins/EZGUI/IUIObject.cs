@@ -136,3 +136,80 @@ internal static class EZTools
 		}
 	}
 }
+
+/// <summary>
+/// What the non-sprite EZ GUI objects (list items, panels, scroll lists) share as IUIObjects: enabled flag,
+/// container, and the input and value-changed delegates.
+/// </summary>
+public abstract class EZObjectBase : MonoBehaviour, IUIObject
+{
+	protected bool m_controlIsEnabled = true;
+	protected IUIContainer container;
+	protected EZInputDelegate inputDelegate;
+	protected EZValueChangedDelegate changeDelegate;
+
+	public bool controlIsEnabled
+	{
+		get { return m_controlIsEnabled; }
+		set { m_controlIsEnabled = value; }
+	}
+
+	public bool DetargetOnDisable { get; set; }
+
+	public IUIContainer Container
+	{
+		get { return container; }
+		set { container = value; }
+	}
+
+	public bool RequestContainership(IUIContainer cont)
+	{
+		return EZTools.TakeContainer(this, ref container, cont);
+	}
+
+	public bool GotFocus()
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// Input from the object's controls reaches the input delegates and then the outer container.
+	/// </summary>
+	public virtual void OnEZInput(POINTER_INFO ptr)
+	{
+		if (inputDelegate != null)
+			inputDelegate(ref ptr);
+		if (container != null)
+			container.OnEZInput(ptr);
+	}
+
+	public void SetInputDelegate(EZInputDelegate del)
+	{
+		inputDelegate = del;
+	}
+
+	public void AddInputDelegate(EZInputDelegate del)
+	{
+		inputDelegate += del;
+	}
+
+	public void RemoveInputDelegate(EZInputDelegate del)
+	{
+		inputDelegate -= del;
+	}
+
+	public void SetValueChangedDelegate(EZValueChangedDelegate del)
+	{
+		changeDelegate = del;
+	}
+
+	public void AddValueChangedDelegate(EZValueChangedDelegate del)
+	{
+		changeDelegate += del;
+	}
+
+	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
+	{
+		changeDelegate -= del;
+	}
+}

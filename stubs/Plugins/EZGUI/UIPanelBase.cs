@@ -23,7 +23,7 @@ public class EZTransition
 	}
 }
 
-public abstract class UIPanelBase : MonoBehaviour, IUIContainer
+public abstract class UIPanelBase : EZObjectBase, IUIContainer
 {
 	public delegate void TransitionCompleteDelegate(UIPanelBase panel, EZTransition transition);
 
@@ -39,10 +39,6 @@ public abstract class UIPanelBase : MonoBehaviour, IUIContainer
 	protected EZTransition prevTransition;
 	protected UIPanelManager.SHOW_MODE prevMode;
 	protected List<TransitionCompleteDelegate> tempTransCompleteDel = new List<TransitionCompleteDelegate>();
-	protected bool m_controlIsEnabled = true;
-	protected IUIContainer container;
-	protected EZInputDelegate inputDelegate;
-	protected EZValueChangedDelegate changeDelegate;
 
 	public EZTransition GetTransition(UIPanelManager.SHOW_MODE mode)
 	{
@@ -100,71 +96,6 @@ public abstract class UIPanelBase : MonoBehaviour, IUIContainer
 	protected virtual void Start()
 	{
 		EZTools.ClaimChildren(this);
-	}
-
-	public bool controlIsEnabled
-	{
-		get { return m_controlIsEnabled; }
-		set { m_controlIsEnabled = value; }
-	}
-
-	public bool DetargetOnDisable { get; set; }
-
-	public IUIContainer Container
-	{
-		get { return container; }
-		set { container = value; }
-	}
-
-	public bool RequestContainership(IUIContainer cont)
-	{
-		return EZTools.TakeContainer(this, ref container, cont);
-	}
-
-	public bool GotFocus()
-	{
-		return false;
-	}
-
-	/// <summary>
-	/// Input from the panel's controls reaches the input delegates and then the outer container.
-	/// </summary>
-	public virtual void OnEZInput(POINTER_INFO ptr)
-	{
-		if (inputDelegate != null)
-			inputDelegate(ref ptr);
-		if (container != null)
-			container.OnEZInput(ptr);
-	}
-
-	public void SetInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate = del;
-	}
-
-	public void AddInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate += del;
-	}
-
-	public void RemoveInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate -= del;
-	}
-
-	public void SetValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate = del;
-	}
-
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
 	}
 }
 

@@ -2,14 +2,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIScrollList : MonoBehaviour, IUIObject
+public class UIScrollList : EZObjectBase
 {
 	protected List<IUIListObject> items = new List<IUIListObject>();
 	protected float scrollPos;
-	protected bool m_controlIsEnabled = true;
-	protected IUIContainer container;
-	protected EZInputDelegate inputDelegate;
-	protected EZValueChangedDelegate changeDelegate;
 
 	public int Count
 	{
@@ -80,63 +76,12 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		scrollPos = 0f;
 	}
 
-	public bool controlIsEnabled
-	{
-		get { return m_controlIsEnabled; }
-		set { m_controlIsEnabled = value; }
-	}
-
-	public bool DetargetOnDisable { get; set; }
-
-	public IUIContainer Container
-	{
-		get { return container; }
-		set { container = value; }
-	}
-
-	public bool RequestContainership(IUIContainer cont)
-	{
-		return EZTools.TakeContainer(this, ref container, cont);
-	}
-
-	public bool GotFocus()
-	{
-		return false;
-	}
-
-	public void OnEZInput(POINTER_INFO ptr)
+	/// <summary>
+	/// Input reaches the list's input delegates only.
+	/// </summary>
+	public override void OnEZInput(POINTER_INFO ptr)
 	{
 		if (inputDelegate != null)
 			inputDelegate(ref ptr);
-	}
-
-	public void SetInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate = del;
-	}
-
-	public void AddInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate += del;
-	}
-
-	public void RemoveInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate -= del;
-	}
-
-	public void SetValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate = del;
-	}
-
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
 	}
 }
