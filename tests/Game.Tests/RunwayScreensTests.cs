@@ -6,39 +6,9 @@ using Xunit;
 
 public class RunwayScreensTests : IDisposable
 {
-	static int sWeeksAhead = 50;
-
-	/// <summary>A fresh save, authorized on the federation server, in a contest week of its own (the server lives as long as the process).</summary>
-	static void StartOnline()
-	{
-		TestGame.StartFresh();
-		ServerTime.addHours = 24 * 7 * ++sWeeksAhead;
-		Xunit.Assert.True(PlayerLoop.Run(() => GameObject.Find("_FederationManager") != null && FederationPlugin.IsAuthorized(FederationPlugin.Account.iPhone, FederationPlugin.Service.Leaderboard), 3000), "not authorized");
-		PlayerLoop.Run(10);
-	}
-
 	public void Dispose()
 	{
 		ServerTime.addHours = 0;
-	}
-
-	static string CurrentContest()
-	{
-		bool? done = null;
-		ContestManager.Instance.votingContest.Check(ok => done = ok);
-		Xunit.Assert.True(PlayerLoop.Run(() => done != null, 300));
-		return ContestManager.Instance.votingContest.contestName;
-	}
-
-	/// <summary>Another player's entry, as her game puts it on the board.</summary>
-	static void PutOtherEntry(string contest, string name, int score, params int[] items)
-	{
-		var entry = new ContestManager.ContestEntry(name, SocialPlugin.SNS.NONE, name, new Clothing.ClothingDescription(0, 0, 0, Color.black, new System.Collections.Generic.List<int>(items)), "", "", 3);
-		string data = "";
-		Blog.BlogSerializer.SerializeToString(ref data, entry);
-		bool done = false;
-		FederationPlugin.PutLeaderboard(FederationPlugin.Account.iPhone, contest, name, score, FederationPlugin.REPLACE_SCORE_CONDITION.REPLACE_SCORE_UNCONDITIONALLY, data, name, entry.credential, r => done = r.succeeded);
-		Xunit.Assert.True(PlayerLoop.Run(() => done, 300));
 	}
 
 	static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -56,10 +26,10 @@ public class RunwayScreensTests : IDisposable
 	[Fact]
 	public void TheJudgeScreenShowsTwoEntriesSendsEachVoteAndPaysAfterTheLastOne()
 	{
-		StartOnline();
-		string contest = CurrentContest();
-		PutOtherEntry(contest, "Ann", 4, 1000, 3000);
-		PutOtherEntry(contest, "Bea", 2, 6000);
+		RunwayTests.StartOnline();
+		string contest = RunwayTests.CurrentContest();
+		RunwayTests.PutOtherEntry(contest, "Ann", 4, 1000, 3000);
+		RunwayTests.PutOtherEntry(contest, "Bea", 2, 6000);
 		HUDController hud = StatsTests.NewHUD();
 		UnityEngine.Object.DontDestroyOnLoad(hud.gameObject);
 		string level = Application.loadedLevelName;
@@ -152,13 +122,13 @@ public class RunwayScreensTests : IDisposable
 	[Fact]
 	public void TheLeaderboardPagesThroughAllEntriesAndShowsThePlayersOwnRow()
 	{
-		StartOnline();
-		string contest = CurrentContest();
+		RunwayTests.StartOnline();
+		string contest = RunwayTests.CurrentContest();
 		bool? entered = null;
 		ContestManager.Instance.enteredContest.Enter(ok => entered = ok);
 		Xunit.Assert.True(PlayerLoop.Run(() => entered != null, 300) && entered.Value);
 		for (int i = 1; i <= 6; i++)
-			PutOtherEntry(contest, "P" + i, i * 10, 1000);
+			RunwayTests.PutOtherEntry(contest, "P" + i, i * 10, 1000);
 		LeaderboardPrefab(5);
 		LeaderboardUI.Display();
 		LeaderboardUI board = Shown<LeaderboardUI>();
@@ -192,7 +162,7 @@ public class RunwayScreensTests : IDisposable
 	[Fact]
 	public void TheFriendsBoardWhileSignedOutWarnsAndSendsThePlayerToTheSocialScreen()
 	{
-		StartOnline();
+		RunwayTests.StartOnline();
 		// The social screen goes under the player UI's screen centre.
 		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");

@@ -14,7 +14,7 @@ public class RunwayTests : IDisposable
 	/// (the first time the services are located after 30 s). The server lives as long as the process, so each test
 	/// plays its own contest: the server's clock is set that many weeks ahead.
 	/// </summary>
-	static void StartOnline()
+	internal static void StartOnline()
 	{
 		TestGame.StartFresh();
 		ServerTime.addHours = 24 * 7 * ++sWeeksAhead;
@@ -28,7 +28,7 @@ public class RunwayTests : IDisposable
 	}
 
 	/// <summary>The contest now running, as the game names it from the server's clock.</summary>
-	static string CurrentContest()
+	internal static string CurrentContest()
 	{
 		bool? done = null;
 		ContestManager.Instance.votingContest.Check(ok => done = ok);
@@ -60,7 +60,7 @@ public class RunwayTests : IDisposable
 	}
 
 	/// <summary>Another player's entry, as her game puts it on the board.</summary>
-	static void PutOtherEntry(string contest, string name, int score, params int[] items)
+	internal static void PutOtherEntry(string contest, string name, int score, params int[] items)
 	{
 		var entry = new ContestManager.ContestEntry(name, SocialPlugin.SNS.NONE, name, new Clothing.ClothingDescription(0, 0, 0, Color.black, new List<int>(items)), "", "", 3);
 		string data = "";
