@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class BlogTests
 {
@@ -12,13 +13,6 @@ public class BlogTests
 	static void StartCreated()
 	{
 		TestGame.StartCreated();
-	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	static GameObject ListItem(string name, params string[] parts)

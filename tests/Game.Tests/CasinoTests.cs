@@ -4,21 +4,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class CasinoTests
 {
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	static GameObject Part(GameObject parent, string name)
-	{
-		return Part<Transform>(parent, name).gameObject;
-	}
-
 	static Prize Coins(int amount) { return new Prize { type = Prize.Type.Coins, amount = amount, itemID = 0 }; }
 
 	static Casino.Wheel Wheel(int bid, Prize prize)
@@ -43,60 +32,60 @@ public class CasinoTests
 			definitions.AddComponent<CasinoWheelDefinitions>().wheels = wheels;
 			PlayerLoop.RegisterResource("Casino/WheelDefinitions", definitions);
 			casino.wheelDataPrefab = definitions;
-			casino.wheelCamera = Part<Camera>(root, "WheelCamera");
-			casino.wheelObject = Part(root, "Wheel").transform;
+			casino.wheelCamera = Child<Camera>(root, "WheelCamera");
+			casino.wheelObject = Child(root, "Wheel").transform;
 			for (int i = 0; i < 8; i++)
 			{
-				CasinoWedge wedge = Part<CasinoWedge>(casino.wheelObject.gameObject, "Wedge" + i);
-				wedge.amount = Part<SpriteText>(wedge.gameObject, "Amount");
-				wedge.mergeIcon = Part<UISprite>(wedge.gameObject, "Merge");
-				wedge.box = Part<UISprite>(wedge.gameObject, "Box");
-				wedge.xpIcon = Part<UISprite>(wedge.gameObject, "XP");
-				wedge.coinIcon = Part<UISprite>(wedge.gameObject, "Coin");
-				wedge.poseIcon = Part<UISprite>(wedge.gameObject, "Pose");
-				wedge.consumableIcon = Part<UISprite>(wedge.gameObject, "Consumable");
-				wedge.wedge = Part<UISprite>(wedge.gameObject, "Wedge");
-				wedge.lossIcon = Part<UISprite>(wedge.gameObject, "Loss");
+				CasinoWedge wedge = Child<CasinoWedge>(casino.wheelObject.gameObject, "Wedge" + i);
+				wedge.amount = Child<SpriteText>(wedge.gameObject, "Amount");
+				wedge.mergeIcon = Child<UISprite>(wedge.gameObject, "Merge");
+				wedge.box = Child<UISprite>(wedge.gameObject, "Box");
+				wedge.xpIcon = Child<UISprite>(wedge.gameObject, "XP");
+				wedge.coinIcon = Child<UISprite>(wedge.gameObject, "Coin");
+				wedge.poseIcon = Child<UISprite>(wedge.gameObject, "Pose");
+				wedge.consumableIcon = Child<UISprite>(wedge.gameObject, "Consumable");
+				wedge.wedge = Child<UISprite>(wedge.gameObject, "Wedge");
+				wedge.lossIcon = Child<UISprite>(wedge.gameObject, "Loss");
 			}
-			casino.casinoAvatar = Part(root, "Avatar");
-			Part<Clothing>(casino.casinoAvatar, "Model");
-			casino.animationDummyBase = Part(root, "Dummy");
-			casino.leaveButton = Part(root, "Leave");
-			casino.lowBidButton = Part(root, "Bid Low");
-			casino.midBidButton = Part(root, "Bid Mid");
-			casino.highBidButton = Part(root, "Bid High");
-			casino.mActiveIcon = Part(root, "Free");
-			casino.biddingTimer = Part<SpriteText>(root, "Timer");
-			casino.availableSpinText = Part<SpriteText>(root, "Available");
-			casino.evoSprite = Part<UISprite>(root, "Evo");
-			casino.origSprite = Part<UISprite>(root, "Orig");
-			casino.topPrizeDisplayArea = Part(root, "Top Prize");
-			casino.topPrizeDisplayName = Part<SpriteText>(casino.topPrizeDisplayArea, "Name");
-			casino.topPrizeInfo = Part<UIItem>(casino.topPrizeDisplayArea, "Info");
-			casino.topPrizeMerge = Part<UISprite>(casino.topPrizeDisplayArea, "Merge");
-			casino.rewardDialog = Part(root, "Reward");
-			casino.titleText = Part<SpriteText>(casino.rewardDialog, "Title");
-			casino.instructionText = Part<SpriteText>(casino.rewardDialog, "Instruction");
+			casino.casinoAvatar = Child(root, "Avatar");
+			Child<Clothing>(casino.casinoAvatar, "Model");
+			casino.animationDummyBase = Child(root, "Dummy");
+			casino.leaveButton = Child(root, "Leave");
+			casino.lowBidButton = Child(root, "Bid Low");
+			casino.midBidButton = Child(root, "Bid Mid");
+			casino.highBidButton = Child(root, "Bid High");
+			casino.mActiveIcon = Child(root, "Free");
+			casino.biddingTimer = Child<SpriteText>(root, "Timer");
+			casino.availableSpinText = Child<SpriteText>(root, "Available");
+			casino.evoSprite = Child<UISprite>(root, "Evo");
+			casino.origSprite = Child<UISprite>(root, "Orig");
+			casino.topPrizeDisplayArea = Child(root, "Top Prize");
+			casino.topPrizeDisplayName = Child<SpriteText>(casino.topPrizeDisplayArea, "Name");
+			casino.topPrizeInfo = Child<UIItem>(casino.topPrizeDisplayArea, "Info");
+			casino.topPrizeMerge = Child<UISprite>(casino.topPrizeDisplayArea, "Merge");
+			casino.rewardDialog = Child(root, "Reward");
+			casino.titleText = Child<SpriteText>(casino.rewardDialog, "Title");
+			casino.instructionText = Child<SpriteText>(casino.rewardDialog, "Instruction");
 			Casino.ItemDisplayArea item = casino.middleItem = new Casino.ItemDisplayArea();
-			item.root = Part(casino.rewardDialog, "Item");
-			item.nameText = Part<SpriteText>(item.root, "Name");
-			item.messageText = Part<SpriteText>(item.root, "Message");
-			item.coinIcon = Part(item.root, "Coin");
-			item.xpIcon = Part(item.root, "XP");
-			item.diamondIcon = Part(item.root, "Diamond");
-			item.consumableIcon = Part(item.root, "Consumable");
-			item.consumableIconSprite = Part<UISprite>(item.consumableIcon, "Sprite");
-			item.mergeIcon = Part(item.root, "Merge");
-			item.mergeIconSprite = Part<UISprite>(item.mergeIcon, "Sprite");
-			item.styleParent = Part(item.root, "Styles");
-			item.casualStyleSprite = Part(item.styleParent, "Casual");
-			item.formalStyleSprite = Part(item.styleParent, "Formal");
-			item.nightStyleSprite = Part(item.styleParent, "Night");
-			item.topStylePosition = Part(item.root, "Top");
-			item.midStylePosition = Part(item.root, "Mid");
-			item.botStylePosition = Part(item.root, "Bot");
-			item.clothingThumbnailObj = Part(item.root, "Thumbnail");
-			item.clothingUI = Part<UIItem>(item.clothingThumbnailObj, "UI");
+			item.root = Child(casino.rewardDialog, "Item");
+			item.nameText = Child<SpriteText>(item.root, "Name");
+			item.messageText = Child<SpriteText>(item.root, "Message");
+			item.coinIcon = Child(item.root, "Coin");
+			item.xpIcon = Child(item.root, "XP");
+			item.diamondIcon = Child(item.root, "Diamond");
+			item.consumableIcon = Child(item.root, "Consumable");
+			item.consumableIconSprite = Child<UISprite>(item.consumableIcon, "Sprite");
+			item.mergeIcon = Child(item.root, "Merge");
+			item.mergeIconSprite = Child<UISprite>(item.mergeIcon, "Sprite");
+			item.styleParent = Child(item.root, "Styles");
+			item.casualStyleSprite = Child(item.styleParent, "Casual");
+			item.formalStyleSprite = Child(item.styleParent, "Formal");
+			item.nightStyleSprite = Child(item.styleParent, "Night");
+			item.topStylePosition = Child(item.root, "Top");
+			item.midStylePosition = Child(item.root, "Mid");
+			item.botStylePosition = Child(item.root, "Bot");
+			item.clothingThumbnailObj = Child(item.root, "Thumbnail");
+			item.clothingUI = Child<UIItem>(item.clothingThumbnailObj, "UI");
 			casino.AnimationClassToSlotMapping = new List<Casino.ListContainer>();
 		});
 		return casino;
@@ -160,18 +149,18 @@ public class CasinoTests
 	static void RegisterDailyLottoPrefab(params Prize[] prizes)
 	{
 		GameObject prefab = new GameObject("Daily Lotto Root");
-		DailyLotto lotto = Part<DailyLotto>(prefab, "Daily Lotto");
-		lotto.root = Part(lotto.gameObject, "Root");
-		lotto.wheel = Part<UIButton>(lotto.root, "Wheel");
-		lotto.exitButtonRoot = Part(lotto.root, "Exit");
+		DailyLotto lotto = Child<DailyLotto>(prefab, "Daily Lotto");
+		lotto.root = Child(lotto.gameObject, "Root");
+		lotto.wheel = Child<UIButton>(lotto.root, "Wheel");
+		lotto.exitButtonRoot = Child(lotto.root, "Exit");
 		lotto.minimumSpeed = 10;
 		lotto.prizes = prizes;
 		lotto.RandomItems = new int[0];
-		DailyLottoWinnerUI winner = lotto.winnerPopUp = Part<DailyLottoWinnerUI>(prefab, "Winner");
-		winner.root = Part(winner.gameObject, "Root");
+		DailyLottoWinnerUI winner = lotto.winnerPopUp = Child<DailyLottoWinnerUI>(prefab, "Winner");
+		winner.root = Child(winner.gameObject, "Root");
 		winner.root.AddComponent<UISlidingWindow>().activeState = 1;
-		winner.txtReward = Part<SpriteText>(winner.root, "Reward");
-		winner.icons = new List<UISprite> { Part<UISprite>(winner.root, "Coins"), Part<UISprite>(winner.root, "Diamonds") };
+		winner.txtReward = Child<SpriteText>(winner.root, "Reward");
+		winner.icons = new List<UISprite> { Child<UISprite>(winner.root, "Coins"), Child<UISprite>(winner.root, "Diamonds") };
 		PlayerLoop.RegisterResource("GUI/Daily Lotto Root", prefab);
 	}
 

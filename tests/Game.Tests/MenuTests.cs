@@ -1,24 +1,18 @@
 // The phone (lifestyle) menu, the purse and stats screens, the one-menu-at-a-time rule and the pause and resume tidy-up, through the game's own classes.
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class MenuTests
 {
-	static GameObject Part(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
 	/// <summary>The HUD scene's phone: the lifestyle menu it looks for and the phone controller.</summary>
 	static SmartphoneUIController Phone()
 	{
 		SmartphoneUIController phone = null;
 		PlayerLoop.Build(() =>
 		{
-			Part(null, "LifestyleMenu(Clone)");
-			phone = Part(null, "Smartphone", typeof(SmartphoneUIController)).GetComponent<SmartphoneUIController>();
+			Child(null, "LifestyleMenu(Clone)");
+			phone = Child(null, "Smartphone", typeof(SmartphoneUIController)).GetComponent<SmartphoneUIController>();
 		});
 		PlayerLoop.Run(1);
 		return phone;
@@ -101,8 +95,8 @@ public class MenuTests
 		PlayerStats ps = StatsTests.StartNamedPlayer();
 		ps.StartCoinsBonus(Tools.GetCurrentTime());
 		MyStatsController stats = MyStatsController.Instance;
-		BonusIcon coins = Part(stats.bonusIconsRoot, "Coin Bonus", typeof(BonusIcon)).GetComponent<BonusIcon>();
-		coins.countdownText = Part(coins.gameObject, "Countdown", typeof(SpriteText)).GetComponent<SpriteText>();
+		BonusIcon coins = Child(stats.bonusIconsRoot, "Coin Bonus", typeof(BonusIcon)).GetComponent<BonusIcon>();
+		coins.countdownText = Child(coins.gameObject, "Countdown", typeof(SpriteText)).GetComponent<SpriteText>();
 
 		PurseMenuController.Instance.Show();
 		PurseMenuController.Instance.SendMessage("OnClickStats");
@@ -115,7 +109,7 @@ public class MenuTests
 	public void PausingStopsGameTimeAndOKResumesIt()
 	{
 		TestGame.StartFresh();
-		GameObject menu = Part(null, "PauseMenu", typeof(PauseMenu));
+		GameObject menu = Child(null, "PauseMenu", typeof(PauseMenu));
 		PauseMenu.paused = true;
 		Xunit.Assert.Equal(0f, Time.timeScale);
 		menu.SendMessage("OnClickOK");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PlatformTests
 {
@@ -69,13 +70,13 @@ public class PlatformTests
 	public void TheNotificationsMenuToggleTurnsTheDailyAlertOffAndBackSavesAndReturnsToSettings()
 	{
 		TestGame.StartFresh();
-		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
+		PlayerLoop.Build(() => Child(null, "SettingsMenu", typeof(SettingsMenuController)));
 		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddHours(-2));
 		NotificationsController menu = NotificationsController.Instance;
 		GameObject toggle = null;
 		PlayerLoop.Build(() =>
 		{
-			toggle = Part(menu.gameObject, "Daily alert", typeof(UIToggleState), typeof(UISetting));
+			toggle = Child(menu.gameObject, "Daily alert", typeof(UIToggleState), typeof(UISetting));
 			toggle.GetComponent<UISetting>().option = Settings.Options.AlertDaily;
 		});
 		menu.Show();
@@ -145,28 +146,21 @@ public class PlatformTests
 
 	// ---- Ads ----
 
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
 	/// <summary>The HUD's menus that the ad server consults, as the HUD scene holds them: settings, phone, level-up popup and premium store.</summary>
 	static void HudMenus()
 	{
 		PlayerLoop.Build(() =>
 		{
-			Part(null, "SettingsMenu", typeof(SettingsMenuController));
-			Part(null, "LifestyleMenu(Clone)");
-			Part(null, "Smartphone", typeof(SmartphoneUIController));
+			Child(null, "SettingsMenu", typeof(SettingsMenuController));
+			Child(null, "LifestyleMenu(Clone)");
+			Child(null, "Smartphone", typeof(SmartphoneUIController));
 			UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/LevelUpUI", typeof(LevelUpUI)));
 			GameObject store = (GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/PremiumStore", typeof(PremiumStoreScript)));
-			Part(store, "PSBackground", typeof(UIBorderedSprite), typeof(BoxCollider));
-			Part(store, "PSBanner", typeof(UIBorderedSprite));
-			Part(store, "PSTitle", typeof(SpriteText), typeof(MeshRenderer));
+			Child(store, "PSBackground", typeof(UIBorderedSprite), typeof(BoxCollider));
+			Child(store, "PSBanner", typeof(UIBorderedSprite));
+			Child(store, "PSTitle", typeof(SpriteText), typeof(MeshRenderer));
 			foreach (string name in new[] { "PSCloseButton", "PSViewAllButton", "Button - FreeCash", "IAPDisableOverlay", "LoadingItemsWheel" })
-				Part(store, name);
+				Child(store, name);
 		});
 		PlayerLoop.Run(2);
 	}
@@ -176,11 +170,11 @@ public class PlatformTests
 	{
 		TestGame.StartFresh();
 		HudMenus();
-		ShowAds street = Part(null, "Street ads", typeof(ShowAds)).GetComponent<ShowAds>();
+		ShowAds street = Child(null, "Street ads", typeof(ShowAds)).GetComponent<ShowAds>();
 		PlayerLoop.Run(2);
 		Xunit.Assert.True(SocialPlugin.adsStarted);
 
-		HideAds purse = Part(null, "Purse no ads", typeof(HideAds)).GetComponent<HideAds>();
+		HideAds purse = Child(null, "Purse no ads", typeof(HideAds)).GetComponent<HideAds>();
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(SocialPlugin.adsStarted);
 
@@ -266,7 +260,7 @@ public class PlatformTests
 	public void TheReviewPromptsRateButtonStopsTheQuestionAndRunsTheCallback()
 	{
 		TestGame.StartFresh();
-		FiveStarReview review = Part(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		FiveStarReview review = Child(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
 		PlayerLoop.Run(1);
 		PlayerStats.Instance.askForReview = true;
 		int done = 0;
@@ -289,7 +283,7 @@ public class PlatformTests
 	public void NotNowAtTheReviewPromptAsksAgainLater()
 	{
 		TestGame.StartFresh();
-		FiveStarReview review = Part(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		FiveStarReview review = Child(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
 		PlayerLoop.Run(1);
 		PlayerStats.Instance.askForReview = true;
 		review.CheckForFiveStartReview(3, null);
@@ -304,7 +298,7 @@ public class PlatformTests
 	public void TheCreditsShowTheVersionAndBackReturnsToTheSettings()
 	{
 		TestGame.StartFresh();
-		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
+		PlayerLoop.Build(() => Child(null, "SettingsMenu", typeof(SettingsMenuController)));
 		PlayerLoop.Run(1);
 		CreditsController credits = CreditsController.Instance;
 		credits.Show();
@@ -321,7 +315,7 @@ public class PlatformTests
 	public void HelpBackReturnsToTheSettingsMenu()
 	{
 		TestGame.StartFresh();
-		PlayerLoop.Build(() => Part(null, "SettingsMenu", typeof(SettingsMenuController)));
+		PlayerLoop.Build(() => Child(null, "SettingsMenu", typeof(SettingsMenuController)));
 		PlayerLoop.Run(1);
 		HelpMenuController.Instance.Show();
 		Xunit.Assert.Same(HelpMenuController.Instance, MenuController.currentMenu);
@@ -337,7 +331,7 @@ public class PlatformTests
 	public void TheBackKeyMessageIsLatchedUntilReadOnceAndUnknownMessagesAreIgnored()
 	{
 		TestGame.StartFresh();
-		message_reciver_h receiver = Part(null, "message_reciver_h", typeof(message_reciver_h)).GetComponent<message_reciver_h>();
+		message_reciver_h receiver = Child(null, "message_reciver_h", typeof(message_reciver_h)).GetComponent<message_reciver_h>();
 		receiver.SendMessage("JavaMessage", "KEYCODE_BACK");
 		receiver.SendMessage("JavaMessage", "KEYCODE_VOLUME");
 		Xunit.Assert.True(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK));
@@ -362,7 +356,7 @@ public class PlatformTests
 		UIIPhoneIPadLayoutData layout = null;
 		PlayerLoop.Build(() =>
 		{
-			layout = Part(null, "Button", typeof(UIIPhoneIPadLayoutData)).GetComponent<UIIPhoneIPadLayoutData>();
+			layout = Child(null, "Button", typeof(UIIPhoneIPadLayoutData)).GetComponent<UIIPhoneIPadLayoutData>();
 			layout.hasIphoneSettings = true;
 			layout.iphonePosition = new Vector3(1, 0, 0);
 			layout.iphoneScale = Vector3.one * 0.5f;

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PremiumStoreTests : IDisposable
 {
@@ -32,13 +33,6 @@ public class PremiumStoreTests : IDisposable
 
 	[DllImport("androidcore")]
 	static extern void androidcore_test_set_purchase_state(string transactionID, string pendingTransaction, string receipt, int sktPurchasePending);
-
-	static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
 
 	// A created player past the tutorials, in the street, after the game's own start.
 	static PlayerStats Begin(int coins = 500, int diamonds = 50)

@@ -2,6 +2,7 @@
 // the mission screen, the quest screen (GUI/QuestUI) with its buttons, completion, rewards and the blog headline.
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class QuestScreenTests
 {
@@ -10,13 +11,6 @@ public class QuestScreenTests
 	{
 		TestGame.StartCreated();
 		return PlayerQuests.Instance;
-	}
-
-	static GameObject Child(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	/// <summary>

@@ -3,19 +3,13 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RunwayScreensTests : IDisposable
 {
 	public void Dispose()
 	{
 		ServerTime.addHours = 0;
-	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	static T Shown<T>() where T : PopUp

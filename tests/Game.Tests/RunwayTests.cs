@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RunwayTests : IDisposable
 {
@@ -34,13 +35,6 @@ public class RunwayTests : IDisposable
 		ContestManager.Instance.votingContest.Check(ok => done = ok);
 		Xunit.Assert.True(PlayerLoop.Run(() => done != null, 300));
 		return ContestManager.Instance.votingContest.contestName;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	/// <summary>A popup prefab as the popup manager's inspector would hold it; one that shows only its inner root keeps its own object active.</summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ShopsTests
 {
@@ -16,13 +17,6 @@ public class ShopsTests
 		stats.diamonds = diamonds;
 		stats.energy = 10;
 		return stats;
-	}
-
-	static GameObject Child(GameObject parent, string name, params System.Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
 	}
 
 	static StoreID StoreOf(string scene)

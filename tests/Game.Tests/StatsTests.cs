@@ -3,36 +3,25 @@ using System;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class StatsTests
 {
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	static GameObject Part(GameObject parent, string name)
-	{
-		return Part<Transform>(parent, name).gameObject;
-	}
-
 	/// <summary>The level-up popup as its prefab holds it: a root, the star and rank texts, and the row of reward icons.</summary>
 	internal static LevelUpUI NewLevelUpUI()
 	{
 		GameObject go = new GameObject("LevelUpUI");
 		LevelUpUI ui = go.AddComponent<LevelUpUI>();
-		ui.root = Part(go, "Root");
-		ui.txtStarLevel = Part<SpriteText>(ui.root, "Star");
-		ui.txtStarLevelOutline = Part<SpriteText>(ui.root, "StarOutline");
-		ui.txtLevelRank = Part<SpriteText>(ui.root, "Rank");
-		ui.txtCoinsGained = Part<SpriteText>(ui.root, "Coins Gained");
-		ui.iconsRoot = Part(ui.root, "Icons");
-		ui.iconCoinsIncreased = Part<UISprite>(ui.iconsRoot, "Coins").gameObject;
-		ui.iconDiamondsIncreased = Part<UISprite>(ui.iconsRoot, "Diamonds").gameObject;
-		ui.iconConfidenceIncreased = Part<UISprite>(ui.iconsRoot, "Confidence").gameObject;
-		ui.iconEnergyIncreased = Part<UISprite>(ui.iconsRoot, "Energy").gameObject;
+		ui.root = Child(go, "Root");
+		ui.txtStarLevel = Child<SpriteText>(ui.root, "Star");
+		ui.txtStarLevelOutline = Child<SpriteText>(ui.root, "StarOutline");
+		ui.txtLevelRank = Child<SpriteText>(ui.root, "Rank");
+		ui.txtCoinsGained = Child<SpriteText>(ui.root, "Coins Gained");
+		ui.iconsRoot = Child(ui.root, "Icons");
+		ui.iconCoinsIncreased = Child<UISprite>(ui.iconsRoot, "Coins").gameObject;
+		ui.iconDiamondsIncreased = Child<UISprite>(ui.iconsRoot, "Diamonds").gameObject;
+		ui.iconConfidenceIncreased = Child<UISprite>(ui.iconsRoot, "Confidence").gameObject;
+		ui.iconEnergyIncreased = Child<UISprite>(ui.iconsRoot, "Energy").gameObject;
 		PlayerLoop.Run(2);
 		return ui;
 	}
@@ -47,12 +36,12 @@ public class StatsTests
 	/// <summary>A HUD bar as the "PlayerUI" prefab holds it: its icon, its text or bordered progress bar, its sparkle and its tool tip.</summary>
 	static GameObject Bar(GameObject parent, string name, bool counter, out UISprite icon)
 	{
-		GameObject bar = Part(parent, name);
-		if (counter) Part<SpriteText>(bar, "Text");
-		else Part<UIBorderedProgressBar>(bar, "Progress");
-		icon = Part<UISprite>(bar, "Icon");
-		Part<ButtonFX>(bar, "FX");
-		if (!counter) Part<SpriteText>(Part<ToolTip>(bar, "ToolTip").gameObject, "Text");
+		GameObject bar = Child(parent, name);
+		if (counter) Child<SpriteText>(bar, "Text");
+		else Child<UIBorderedProgressBar>(bar, "Progress");
+		icon = Child<UISprite>(bar, "Icon");
+		Child<ButtonFX>(bar, "FX");
+		if (!counter) Child<SpriteText>(Child<ToolTip>(bar, "ToolTip").gameObject, "Text");
 		return bar;
 	}
 
@@ -63,23 +52,23 @@ public class StatsTests
 		{
 			GameObject go = new GameObject("HUD");
 			hud = go.AddComponent<HUDController>();
-			hud.rootMainHUD = Part(go, "Main");
-			hud.hudBackgroundParent = Part(hud.rootMainHUD, "Background");
+			hud.rootMainHUD = Child(go, "Main");
+			hud.hudBackgroundParent = Child(hud.rootMainHUD, "Background");
 			hud.coinsBar = Bar(hud.rootMainHUD, "Coins", true, out hud.coinIcon);
 			hud.diamondsBar = Bar(hud.rootMainHUD, "Diamonds", true, out hud.diamondIcon);
 			hud.xpProgressBar = Bar(hud.rootMainHUD, "XP", false, out hud.xpIcon);
 			hud.confidenceProgressBar = Bar(hud.rootMainHUD, "Confidence", false, out hud.confidenceIcon);
 			hud.energyProgressBar = Bar(hud.rootMainHUD, "Energy", false, out hud.energyIcon);
-			hud.confidenceRefillTimer = Part<SpriteText>(hud.confidenceProgressBar, "Timer");
-			hud.energyRefillTimer = Part<SpriteText>(hud.energyProgressBar, "Timer");
-			hud.btnMyLife = Part<UISprite>(hud.rootMainHUD, "My Life").gameObject;
-			hud.btnMyBoyfriend = Part<UISprite>(hud.rootMainHUD, "My Boyfriend").gameObject;
-			hud.btnFreeSpin = Part<UISprite>(hud.rootMainHUD, "Free Spin").gameObject;
-			hud.btnNewShopItems = Part<UISprite>(hud.rootMainHUD, "New Items").gameObject;
-			hud.TopTempPosition = Part(hud.rootMainHUD, "Top").transform;
-			hud.BottomTempPosition = Part(hud.rootMainHUD, "Bottom").transform;
-			hud.diamondPromoIcon = Part(hud.rootMainHUD, "Diamond Promo");
-			hud.coinPromoIcon = Part(hud.rootMainHUD, "Coin Promo");
+			hud.confidenceRefillTimer = Child<SpriteText>(hud.confidenceProgressBar, "Timer");
+			hud.energyRefillTimer = Child<SpriteText>(hud.energyProgressBar, "Timer");
+			hud.btnMyLife = Child<UISprite>(hud.rootMainHUD, "My Life").gameObject;
+			hud.btnMyBoyfriend = Child<UISprite>(hud.rootMainHUD, "My Boyfriend").gameObject;
+			hud.btnFreeSpin = Child<UISprite>(hud.rootMainHUD, "Free Spin").gameObject;
+			hud.btnNewShopItems = Child<UISprite>(hud.rootMainHUD, "New Items").gameObject;
+			hud.TopTempPosition = Child(hud.rootMainHUD, "Top").transform;
+			hud.BottomTempPosition = Child(hud.rootMainHUD, "Bottom").transform;
+			hud.diamondPromoIcon = Child(hud.rootMainHUD, "Diamond Promo");
+			hud.coinPromoIcon = Child(hud.rootMainHUD, "Coin Promo");
 			hud.freemiumBtns = new GameObject[0];
 		});
 		PlayerLoop.Run(2);
@@ -105,11 +94,11 @@ public class StatsTests
 			h.transform.parent = root.transform;
 			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/PremiumStore", typeof(PremiumStoreScript)));
 			go.transform.parent = root.transform;
-			Part<UIBorderedSprite>(go, "PSBackground").gameObject.AddComponent<BoxCollider>();
-			Part<UIBorderedSprite>(go, "PSBanner");
-			Part<SpriteText>(go, "PSTitle").gameObject.AddComponent<MeshRenderer>();
+			Child<UIBorderedSprite>(go, "PSBackground").gameObject.AddComponent<BoxCollider>();
+			Child<UIBorderedSprite>(go, "PSBanner");
+			Child<SpriteText>(go, "PSTitle").gameObject.AddComponent<MeshRenderer>();
 			foreach (string name in new[] { "PSCloseButton", "PSViewAllButton", "Button - FreeCash", "IAPDisableOverlay", "LoadingItemsWheel" })
-				Part(go, name);
+				Child(go, name);
 			store = go.GetComponent<PremiumStoreScript>();
 			store.gridOfPremiumItems.storeScript = store;
 		});
@@ -297,9 +286,9 @@ public class StatsTests
 			PlayerStats ps = StartNamedPlayer();
 			GameObject go = new GameObject("Coin Bonus");
 			BonusIcon icon = go.AddComponent<BonusIcon>();
-			icon.countdownText = Part<SpriteText>(go, "Countdown");
-			icon.iconRoot = Part<UISprite>(go, "Icon").gameObject;
-			BoxCollider button = Part<BoxCollider>(go, "Button");
+			icon.countdownText = Child<SpriteText>(go, "Countdown");
+			icon.iconRoot = Child<UISprite>(go, "Icon").gameObject;
+			BoxCollider button = Child<BoxCollider>(go, "Button");
 			ps.StartCoinsBonus(Tools.GetCurrentTime());
 			PlayerLoop.Run(1);
 			Xunit.Assert.StartsWith("23:59:", icon.countdownText.Text);
@@ -332,7 +321,7 @@ public class StatsTests
 	{
 		PlayerStats ps = StartNamedPlayer();
 		GameObject button = new GameObject("Button - FreeCash");
-		GameObject label = Part(button, "Label");
+		GameObject label = Child(button, "Label");
 		button.AddComponent<UIFreeCashButton>();
 		Xunit.Assert.False(label.active);   // the native layer's game id is not the one the offer wall runs for
 
@@ -351,7 +340,7 @@ public class StatsTests
 		StartNamedPlayer();
 		PremiumStoreScript store = NewStoreBesideHUD(servers, out _);
 		BonusIcon icon = new GameObject("Energy Bonus").AddComponent<BonusIcon>();
-		icon.countdownText = Part<SpriteText>(icon.gameObject, "Countdown");
+		icon.countdownText = Child<SpriteText>(icon.gameObject, "Countdown");
 		icon.bonusType = BonusIcon.BonusType.Energy;
 
 		icon.SendMessage("OnClickIcon");

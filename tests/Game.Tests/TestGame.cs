@@ -45,6 +45,22 @@ public static class TestGame
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded(), "the first level did not load");
 	}
 
+	/// <summary>A new object holding the components, put under the parent (none: a root), as a scene or prefab holds it.</summary>
+	public static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A new object under the parent, given the component once it is there.</summary>
+	public static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
 	/// <summary>Gives the game's static fields the values a new process starts with.</summary>
 	static void ResetGameStatics()
 	{

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class WardrobeTests
 {
@@ -417,13 +418,6 @@ public class WardrobeTests
 		Avatar.Equip(6000);
 		Xunit.Assert.Equal("EXTRA_TEXT_043", Shown("EXTRA_TEXT_043"));
 		NoErrors();
-	}
-
-	static GameObject Child(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	// A fitting-room list screen as its prefab holds it: the top and left tab rows, the list with its row prefab, the style totals.

@@ -4,20 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class WorldTests
 {
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
 	/// <summary>An orthographic camera looking at the level from in front, as the levels hold it.</summary>
 	static Camera LevelCamera(float size)
 	{
-		Camera cam = Part(null, "Level Camera", typeof(Camera)).GetComponent<Camera>();
+		Camera cam = Child(null, "Level Camera", typeof(Camera)).GetComponent<Camera>();
 		cam.gameObject.tag = "MainCamera";
 		cam.orthographic = true;
 		cam.orthographicSize = size;
@@ -36,10 +30,10 @@ public class WorldTests
 		GameObject surface = null;
 		PlayerLoop.Build(() =>
 		{
-			ground = Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
+			ground = Child(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
 			ground.walkableArea = new Rect(-4, -3, 8, 6);
 			ground.blockedAreas = new[] { new Rect(-1.5f, -3, 1, 3.5f), new Rect(0.5f, -0.5f, 1, 3.5f) };
-			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+			surface = Child(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
 		});
 		PlayerLoop.Run(2);
 		Transform player = Player.Instance.transform;
@@ -70,8 +64,8 @@ public class WorldTests
 		MouseClickEmulator emulator = null;
 		PlayerLoop.Build(() =>
 		{
-			Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>().walkableArea = new Rect(-4, -3, 8, 6);
-			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+			Child(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>().walkableArea = new Rect(-4, -3, 8, 6);
+			surface = Child(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
 			surface.GetComponent<BoxCollider>().size = new Vector3(8, 6, 0.1f);
 			emulator = cam.gameObject.AddComponent<MouseClickEmulator>();
 		});
@@ -97,11 +91,11 @@ public class WorldTests
 	{
 		TestGame.StartFresh();
 		Door.targetSpawnPoint = string.Empty;
-		GameObject prefab = Part(null, "Fountain");
-		Part(prefab, "Basin");
+		GameObject prefab = Child(null, "Fountain");
+		Child(prefab, "Basin");
 		InstantiatePrefab Spawner(string name, Vector3 at)
 		{
-			GameObject spot = Part(null, name);
+			GameObject spot = Child(null, name);
 			spot.active = false; // as the scene holds it: the inspector fields are set before Awake
 			spot.layer = 9;
 			spot.transform.position = at;
@@ -130,9 +124,9 @@ public class WorldTests
 		GameObject surface = null;
 		PlayerLoop.Build(() =>
 		{
-			PathFinding ground = Part(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
+			PathFinding ground = Child(null, "Ground", typeof(PathFinding)).GetComponent<PathFinding>();
 			ground.blockedAreas = new[] { new Rect(1, -1, 2, 2) };
-			surface = Part(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
+			surface = Child(null, "Floor", typeof(BoxCollider), typeof(ClickToMoveSurface));
 		});
 		PlayerLoop.Run(2);
 		Transform player = Player.Instance.transform;
@@ -150,7 +144,7 @@ public class WorldTests
 		CameraBounds bounds = null;
 		PlayerLoop.Build(() =>
 		{
-			bounds = Part(null, "Bounds", typeof(CameraBounds)).GetComponent<CameraBounds>();
+			bounds = Child(null, "Bounds", typeof(CameraBounds)).GetComponent<CameraBounds>();
 			bounds.lowerBounds = new[] { new Vector2(-10, -1), new Vector2(10, -1) };
 			bounds.upperBounds = new[] { new Vector2(-10, 6), new Vector2(10, 6) };
 		});
@@ -172,7 +166,7 @@ public class WorldTests
 		PanCamera pan = null;
 		PlayerLoop.Build(() =>
 		{
-			GameObject background = Part(null, "Background", typeof(MeshFilter), typeof(MeshRenderer));
+			GameObject background = Child(null, "Background", typeof(MeshFilter), typeof(MeshRenderer));
 			Mesh mesh = new Mesh();
 			mesh.vertices = new[] { new Vector3(-10, -10, 0), new Vector3(10, -10, 0), new Vector3(-10, 10, 0), new Vector3(10, 10, 0) };
 			mesh.triangles = new[] { 0, 2, 1, 1, 2, 3 };
@@ -232,19 +226,19 @@ public class WorldTests
 		UISlider slider = null;
 		PlayerLoop.Build(() =>
 		{
-			listCam = Part(null, "List Camera", typeof(Camera)).GetComponent<Camera>();
+			listCam = Child(null, "List Camera", typeof(Camera)).GetComponent<Camera>();
 			listCam.orthographic = true;
 			listCam.orthographicSize = 1;
 			listCam.transform.position = new Vector3(0, 0, -10);
-			GameObject rows = Part(null, "Rows");
+			GameObject rows = Child(null, "Rows");
 			foreach (float y in new[] { 0f, -5f, -10f })
-				Part(rows, "Row", typeof(BoxCollider)).transform.position = new Vector3(0, y, 0);
-			slider = Part(null, "Slider", typeof(UISlider)).GetComponent<UISlider>();
-			slider.thumb = Part(slider.gameObject, "Thumb").transform;
-			slider.max = Part(slider.gameObject, "Top").transform;
-			slider.min = Part(slider.gameObject, "Bottom").transform;
+				Child(rows, "Row", typeof(BoxCollider)).transform.position = new Vector3(0, y, 0);
+			slider = Child(null, "Slider", typeof(UISlider)).GetComponent<UISlider>();
+			slider.thumb = Child(slider.gameObject, "Thumb").transform;
+			slider.max = Child(slider.gameObject, "Top").transform;
+			slider.min = Child(slider.gameObject, "Bottom").transform;
 			slider.min.position = new Vector3(5, -4, 0);
-			drag = Part(null, "Drag area", typeof(UIDrag)).GetComponent<UIDrag>();
+			drag = Child(null, "Drag area", typeof(UIDrag)).GetComponent<UIDrag>();
 			drag.target = listCam.transform;
 			drag.rootForBounds = rows.transform;
 			drag.verticalSlider = slider.gameObject;
@@ -273,7 +267,7 @@ public class WorldTests
 	public void AWarningPopUpsButtonCallsTheMethodItNamesAndClosesIt()
 	{
 		TestGame.StartFresh();
-		Asker asker = Part(null, "Asker", typeof(Asker)).GetComponent<Asker>();
+		Asker asker = Child(null, "Asker", typeof(Asker)).GetComponent<Asker>();
 		WarningPopUp.ShowTwoButton("Sell it?", "Shop", "No", "Yes", asker, "OnNo", "OnYes", false);
 		WarningPopUp popUp = WarningPopUp.Instance;
 		Xunit.Assert.Equal("Sell it?", popUp.txtMessage.Text);
@@ -290,7 +284,7 @@ public class WorldTests
 	public void ASecondPopUpStacksInFrontAndClosingItShowsTheFirstAgain()
 	{
 		TestGame.StartFresh();
-		Asker asker = Part(null, "Asker", typeof(Asker)).GetComponent<Asker>();
+		Asker asker = Child(null, "Asker", typeof(Asker)).GetComponent<Asker>();
 		WarningPopUp.ShowTwoButton("First", "One", "No", "Yes", asker, "OnNo", "OnYes", false);
 		WarningPopUp first = WarningPopUp.Instance;
 		LouisePopUpUI.Show("Second", "Yes", () => asker.answers.Add("louise"), null, null, null, null);
@@ -309,7 +303,7 @@ public class WorldTests
 	public void TheMasteryPopUpShowsTheRewardWhenMaxedEvenAfterAnIncreaseHidIt()
 	{
 		TestGame.StartFresh();
-		Part(Part(null, "PlayerUI"), "EZScreenCenter");
+		Child(Child(null, "PlayerUI"), "EZScreenCenter");
 		MasteryNotification mastery = MasteryNotification.Instance;
 		mastery.DisplayMastery("Chef", false, 0);
 		Xunit.Assert.True(mastery.IsPushed());
@@ -347,7 +341,7 @@ public class WorldTests
 	{
 		TestGame.StartFresh();
 		LevelCamera(5);
-		GameObject loader = Part(null, "Cheats", typeof(LoadCheatMenu));
+		GameObject loader = Child(null, "Cheats", typeof(LoadCheatMenu));
 		PlayerLoop.Run(2);
 		Xunit.Assert.NotNull(loader.GetComponent<CheatMenu>());
 		Xunit.Assert.NotNull(loader.GetComponent<BoxCollider>());
@@ -357,7 +351,7 @@ public class WorldTests
 
 	static MeshRenderer Quad(GameObject parent, string name, Material mat, float x)
 	{
-		GameObject go = Part(parent, name, typeof(MeshFilter), typeof(MeshRenderer));
+		GameObject go = Child(parent, name, typeof(MeshFilter), typeof(MeshRenderer));
 		go.transform.localPosition = new Vector3(x, 0, 0);
 		Mesh mesh = new Mesh();
 		mesh.vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(1, 1, 0) };
@@ -375,7 +369,7 @@ public class WorldTests
 		TestGame.StartFresh();
 		Material wood = new Material(Shader.Find("Diffuse")) { name = "wood" };
 		Material glass = new Material(Shader.Find("Diffuse")) { name = "glass" };
-		GameObject root = Part(null, "Shop front");
+		GameObject root = Child(null, "Shop front");
 		Quad(root, "w1", wood, 0); Quad(root, "w2", wood, 2);
 		Quad(root, "g1", glass, 4); Quad(root, "g2", glass, 6);
 		MergeAllMeshes merge = root.AddComponent<MergeAllMeshes>();
@@ -395,8 +389,8 @@ public class WorldTests
 		SmartphoneUIController phone = null;
 		PlayerLoop.Build(() =>
 		{
-			Part(null, "LifestyleMenu(Clone)");
-			phone = Part(null, "Smartphone", typeof(SmartphoneUIController)).GetComponent<SmartphoneUIController>();
+			Child(null, "LifestyleMenu(Clone)");
+			phone = Child(null, "Smartphone", typeof(SmartphoneUIController)).GetComponent<SmartphoneUIController>();
 		});
 		PlayerLoop.Run(1);
 		phone.OnClickExitGame();
@@ -452,14 +446,14 @@ public class WorldTests
 		Spin spin = null;
 		PlayerLoop.Build(() =>
 		{
-			sorted = Part(null, "Sorted", typeof(SetZDepthByHeight));
+			sorted = Child(null, "Sorted", typeof(SetZDepthByHeight));
 			sorted.transform.position = new Vector3(1, 2, 0);
-			spin = Part(null, "Spinner", typeof(Spin)).GetComponent<Spin>();
+			spin = Child(null, "Spinner", typeof(Spin)).GetComponent<Spin>();
 			spin.rpm = new Vector3(0, 0, 1);
-			icon = Part(null, "Click Icon", typeof(ClickIcon));
+			icon = Child(null, "Click Icon", typeof(ClickIcon));
 			ClickIcon click = icon.GetComponent<ClickIcon>();
-			click.dot = Part(icon, "Dot", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-			click.ring = Part(icon, "Ring", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			click.dot = Child(icon, "Dot", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			click.ring = Child(icon, "Ring", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			click.dot.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 			click.ring.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 		});
@@ -485,14 +479,14 @@ public class WorldTests
 		GameObject sway = null, badge = null, label = null;
 		PlayerLoop.Build(() =>
 		{
-			sway = Part(null, "Sway", typeof(SineMovement));
+			sway = Child(null, "Sway", typeof(SineMovement));
 			sway.transform.localPosition = new Vector3(0, 1, 0);
 			sway.GetComponent<SineMovement>().movement = new Vector3(0, 0.5f, 0);
-			GameObject npc = Part(null, "NPC");
+			GameObject npc = Child(null, "NPC");
 			npc.transform.position = new Vector3(2, 0, 0);
-			badge = Part(npc, "Badge", typeof(FaceCamera));
+			badge = Child(npc, "Badge", typeof(FaceCamera));
 			badge.transform.localPosition = new Vector3(0, 1.5f, 0);
-			label = Part(null, "Label", typeof(UISprite), typeof(UIToggleColor));
+			label = Child(null, "Label", typeof(UISprite), typeof(UIToggleColor));
 			label.GetComponent<UIToggleColor>().activeColor = Color.red;
 			label.GetComponent<UIToggleColor>().activeState = 1;
 		});
