@@ -37,7 +37,7 @@ public class BoyfriendGiftPN : LocalPushNotification
                         0);
                     // Stores the scheduled time under the type's name, in the same format Profile
                     // uses for dates.
-                    profile.Set(this.type.ToString(), ((DateTime)time).ToString("dd/MM/yyyy HH:mm:ss"));
+                    profile.Set(this.type.ToString(), ((DateTime)time).ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 }
             }            
         }

@@ -66,7 +66,7 @@ public class BoyfriendHappinessPN : LocalPushNotification
                             prompt.action.text,
                             this.type.ToString(),
                             0);
-                        profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss"));
+                        profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }

@@ -52,7 +52,7 @@ public class ConfidenceRechargePN : LocalPushNotification
                 DateTime time = DateTime.Now.AddMinutes( (double)minutes );
                 
                 this.QueueNotification(notifications, time, prompt.body.text, prompt.action.text, this.type.ToString(), 0);
-                profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss"));
+                profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         else

@@ -24,7 +24,7 @@ public class ContestOverPN : LocalPushNotification
         {
             DateTime time = ContestManager.Instance.enteredContest.contestFinish.estimatedLocalTime;
             this.QueueNotification(notifications, time, prompt.body.text, prompt.action.text, this.type.ToString(), 0);
-            profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss"));
+            profile.Set(this.type.ToString(), time.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
     }    
     

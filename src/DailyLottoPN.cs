@@ -26,7 +26,7 @@ public class DailyLottoPN : LocalPushNotification
                 // The reminder falls exactly one day after the last free spin.
                 time = ((DateTime)time).AddDays(1.0);
                 this.QueueNotification(notifications, (DateTime)time, prompt.body.text, prompt.action.text, this.type.ToString(), 0);
-				profile.Set(this.type.ToString(), ((DateTime)time).ToString("dd/MM/yyyy HH:mm:ss"));
+				profile.Set(this.type.ToString(), ((DateTime)time).ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }    

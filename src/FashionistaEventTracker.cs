@@ -173,12 +173,12 @@ public class FashionistaEventTracker : GameEventTracker
 					if(span.TotalHours < 0 || span.TotalHours > 24)
 					{
 						userDeviceEventMustBeSended = true;
-						profileXXX.Set("UsersDeviceEventSended", currDate.ToString("dd/MM/yyyy HH:mm:ss"));
+						profileXXX.Set("UsersDeviceEventSended", currDate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 					}
 				}
 				else
 				{
-					profileXXX.Set("UsersDeviceEventSended", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"));
+					profileXXX.Set("UsersDeviceEventSended", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 					userDeviceEventMustBeSended = true;
 				}
 				

@@ -895,7 +895,7 @@ public class Store : MonoBehaviour
     {
         // This format string must stay identical to the ParseExact pattern in LoadStoreData, or
         // every load falls back to "restock just happened".
-        string dateTime = lastRestock.ToString("dd/MM/yyyy HH:mm:ss");
+        string dateTime = lastRestock.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 
         // Example: "05/03/2024 14:30:00 False*6 101 205". Here the flag and rack count are joined
         // by '*' into a single space-free token. This keeps it at index 2 after splitting on

@@ -90,7 +90,7 @@ public class MagazineRackManager : MonoBehaviour
 	void Save(Profile pro)
 	{
 		string dataString = ((int)whichRegionsTurn) + " " +
-							mNextRestockTime.ToString("dd/MM/yyyy");
+							mNextRestockTime.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 		
 		foreach(bool stock in stocked)
 			dataString += " " + stock.ToString();

@@ -314,7 +314,7 @@ public class Profile : MonoBehaviour
 					if (val.Contains("."))
 					{
 						float floatVal = 0f;
-						if (float.TryParse(val, out floatVal))
+						if (float.TryParse(val, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out floatVal))
 						{
 							Set(key, floatVal);
 							continue;
@@ -398,7 +398,7 @@ public class Profile : MonoBehaviour
 				// Writes "tag=value;" for each entry. Only values are escaped, so tags must
 				// already avoid ';' and '='.
 				sb.Append(ent.tag).Append(cSeparator1[0])
-					.Append(StringEscapeUtils.EscapeString(ent.val.ToString())).Append(cSeparator0[0]);
+					.Append(StringEscapeUtils.EscapeString(Convert.ToString(ent.val, System.Globalization.CultureInfo.InvariantCulture))).Append(cSeparator0[0]);
 			}
 		}
 
