@@ -126,6 +126,16 @@ public class GridOfRecipes : GridOfIcons
 			
 			MergeItem.buffValue = pro.GetInt("buffValue");
 			MergeItem.buffGemType = (MergeItem.TypesOfGems)pro.GetInt("buffType");
+			// The boost goes back on the player's clothing, on the styles DoMerge gives the gem.
+			if(Clothing.buffedBattlesLeft > 0)
+			{
+				Clothing clothes = PlayerClothes.Instance.clothing;
+				Clothing.StyleType first = MergeItem.GetFirstStyleForGem(MergeItem.buffGemType);
+				Clothing.StyleType second = MergeItem.GetSecondStyleForGem(MergeItem.buffGemType);
+				clothes.buffCasual = (first == Clothing.StyleType.Casual || second == Clothing.StyleType.Casual) ? MergeItem.buffValue : 0;
+				clothes.buffNightlife = (first == Clothing.StyleType.Nightlife || second == Clothing.StyleType.Nightlife) ? MergeItem.buffValue : 0;
+				clothes.buffFormal = (first == Clothing.StyleType.Formal || second == Clothing.StyleType.Formal) ? MergeItem.buffValue : 0;
+			}
 		}
 	}
 	
