@@ -390,7 +390,7 @@ public class ClothingInfo
             // at least 1 so they never become free.
             bool isPremiumMin0 = diamondCost > 0;
             
-            if (OfflinePricingManager.Instance.IsDataLoaded && !stats[(int)DataField.FIELD_ECOMM_ID].Contains("NULL") && OfflinePricingManager.Instance.OfflineInfo.m_items.ContainsKey(stats[(int)DataField.FIELD_ECOMM_ID].Trim()))
+            if (OfflinePricingManager.Instance.IsDataLoaded && OfflinePricingManager.Instance.OfflineInfo.m_items != null && !stats[(int)DataField.FIELD_ECOMM_ID].Contains("NULL") && OfflinePricingManager.Instance.OfflineInfo.m_items.ContainsKey(stats[(int)DataField.FIELD_ECOMM_ID].Trim()))
             {
                 OfflinePricingXMLParser.OfflineItemInfo itemInfo = OfflinePricingManager.Instance.OfflineInfo.m_items[stats[(int)DataField.FIELD_ECOMM_ID].Trim()];
                 if (itemInfo.m_currencyType == OfflinePricingXMLParser.OfflineCurrencyType.Coin)
