@@ -191,10 +191,10 @@ public class Item
 
 		if ((isPremium || priceType == UIItem.Price.Diamonds))
 		{
-			return (int)((1 - ((float)diamonds / (float)previousDiamondCost)) * 100);
+			return (int)((previousDiamondCost - diamonds) * 100f / previousDiamondCost);
 		}
 
-		return (int)((1 - ((float)cost / (float)previousCost)) * 100);
+		return (int)((previousCost - cost) * 100f / previousCost);
 	}
 
 	/// <summary>
