@@ -409,7 +409,9 @@ public class BlogUIController : MonoBehaviour
 	}
 	
 	public IEnumerator CheckBadWords(string text) {
-		 yield break;
+		StartBusyIndicator();
+		yield return StartCoroutine(BannedWords.ContainsBannedWord(text));
+		StopBusyIndicator();
 	}
 	private string m_PreviousText = string.Empty;	
 	/// <summary>
@@ -423,9 +425,14 @@ public class BlogUIController : MonoBehaviour
 			
 			yield return StartCoroutine (CheckBadWords(text));
 			
+			// A banned word puts the old status back in the box and saves nothing.
+			if (BannedWords.badWordFound)
+			{
+				mTxtStatus.text = mDisplayedBlogStatus;
+			}
 			// Saving is skipped when the text is unchanged, which also avoids a repeat quest
 			// update.
-			if (mDisplayedBlogStatus != text)
+			else if (mDisplayedBlogStatus != text)
 			{
 				mDisplayedBlogStatus = text;
 				PlayerBlog.Instance.status = text;
