@@ -81,8 +81,17 @@ public class PlayerStats : CharacterStats
 		FlirtingCompleted,
 		DeletedTutorialStage,
 		Completed,
-		// Stages named by scripts from other versions; this version's flow never reaches them.
-		AttributeCheck, Intro2, ChatMouse, Wardrobe, ChooseItems, Closet, DressingIn3Slots, EarnedOneCoin, RegularHairAnim, PicUp2, RuDemoEvent, Seven, Level3, NormalEvents, Celebrity, celebrity_battle3, IntroLouisePartyQuest, ShopTutorialComplete1, ShopTutorialComplete2, Top10Shop,
+		// Stages named by scripts from other versions. Each stands for the point of this version's
+		// tutorial where its checks put that step, or for Completed where this flow has no such
+		// step, so a finished player is past all of them. AttributeCheck is only matched exactly
+		// and has no step here, so it stands for the stage this flow never sets.
+		AttributeCheck = DeletedTutorialStage,
+		Intro2 = Shopping,
+		IntroLouisePartyQuest = AssignBattleQuest, ShopTutorialComplete1 = AssignBattleQuest, ShopTutorialComplete2 = AssignBattleQuest,
+		Closet = AddBattleEvent,
+		ChatMouse = Battle, Wardrobe = Battle, DressingIn3Slots = Battle, RuDemoEvent = Battle,
+		ChooseItems = Flirting, PicUp2 = Flirting, NormalEvents = Flirting,
+		EarnedOneCoin = Completed, RegularHairAnim = Completed, Seven = Completed, Level3 = Completed, Celebrity = Completed, celebrity_battle3 = Completed, Top10Shop = Completed,
 	}
 
 	private TutorialStage mTutorialStage = TutorialStage.CharacterCreation;
