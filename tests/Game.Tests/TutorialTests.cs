@@ -479,7 +479,7 @@ public class TutorialTests
 	[Fact]
 	public void TheBoyfriendSwitchRemovesTheBoyNPCsAndAfterTheTutorialShowsTheDownloadMessageUntilAButtonClosesIt()
 	{
-		Start(PlayerStats.TutorialStage.Completed); // before PicUp2, which this version's flow never reaches
+		Start(PlayerStats.TutorialStage.Battle); // before PicUp2, the flirting stage
 		GameObject boy = new GameObject("Boy", typeof(NPCClick));
 		new GameObject("Hair").transform.parent = boy.transform;
 		GameObject message = new GameObject("DownloadMessage");
@@ -489,6 +489,8 @@ public class TutorialTests
 		npcSwitch.messagePrefab = message;
 		PlayerLoop.Run(3);
 		Xunit.Assert.False(boy);
+		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
+		PlayerLoop.Run(1);
 		Xunit.Assert.True(PlayerStats.Instance.showDoanloadMessage);
 		UIButton[] buttons = npcSwitch.GetComponentsInChildren<UIButton>();
 		Xunit.Assert.Equal(2, buttons.Length); // shown once, under the switch
