@@ -71,7 +71,7 @@ public class LanguageTests
 			UISetLanguage confirm = new GameObject("Confirm").AddComponent<UISetLanguage>();
 			confirm.confirmLanguage = true;
 			PlayerLoop.Run(1);
-			Xunit.Assert.Equal("Name", title.Text);
+			Xunit.Assert.Equal("Warning", title.Text);
 
 			french.SendMessage("OnClick");
 			Xunit.Assert.Equal(Languages.EN, LocalizationText.Language);
