@@ -380,7 +380,7 @@ public class ShopsTests
 		tab.GetComponent<ShopListTabBtn>().OnClick();
 		PlayerLoop.Run(2);
 		names = Cells(list).Select(c => c.storeName.Text).ToArray();
-		Xunit.Assert.Equal(new[] { "EXTRA_TEXT_015", "STORE_NAME_AMOUR", "STORE_NAME_BEF" }, names);
+		Xunit.Assert.Equal(new[] { "Premium store", "STORE_NAME_AMOUR", "STORE_NAME_BEF" }, names);
 
 		Cell(list, "STORE_NAME_AMOUR").OnClickGo();
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Amour", 300));
