@@ -78,7 +78,7 @@ public class LanguageTests
 			confirm.SendMessage("OnClick");
 			Xunit.Assert.True(settings.IsShowing());
 			PlayerLoop.Run(1);
-			Xunit.Assert.Equal("Nom", title.Text);
+			Xunit.Assert.Equal("Attention", title.Text);
 			Xunit.Assert.Equal((int)Languages.FR, PlayerPrefs.GetInt("Language"));
 			Xunit.Assert.Empty(PlayerLoop.Exceptions);
 		}
