@@ -71,14 +71,14 @@ public class LanguageTests
 			UISetLanguage confirm = new GameObject("Confirm").AddComponent<UISetLanguage>();
 			confirm.confirmLanguage = true;
 			PlayerLoop.Run(1);
-			Xunit.Assert.Equal("Name", title.Text);
+			Xunit.Assert.Equal("Warning", title.Text);
 
 			french.SendMessage("OnClick");
 			Xunit.Assert.Equal(Languages.EN, LocalizationText.Language);
 			confirm.SendMessage("OnClick");
 			Xunit.Assert.True(settings.IsShowing());
 			PlayerLoop.Run(1);
-			Xunit.Assert.Equal("Nom", title.Text);
+			Xunit.Assert.Equal("Attention", title.Text);
 			Xunit.Assert.Equal((int)Languages.FR, PlayerPrefs.GetInt("Language"));
 			Xunit.Assert.Empty(PlayerLoop.Exceptions);
 		}
