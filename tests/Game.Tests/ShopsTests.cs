@@ -362,27 +362,27 @@ public class ShopsTests
 		ShopListingController list = ShopList();
 
 		string[] names = Cells(list).Select(c => c.storeName.Text).ToArray();
-		Xunit.Assert.Contains("STORE_NAME_BEO", names);
-		Xunit.Assert.DoesNotContain("STORE_NAME_AMOUR", names);
+		Xunit.Assert.Contains("Beo", names);
+		Xunit.Assert.DoesNotContain("Amour", names);
 		Xunit.Assert.True(Cells(list).Single(c => c.isPremiumStore) != null && Cells(list).Single(c => c.isSalon) != null && Cells(list).Single(c => c.isCafe) != null);
-		Xunit.Assert.True(Cell(list, "STORE_NAME_VIBRANTE").lockedRoot.active);
-		Xunit.Assert.False(Cell(list, "STORE_NAME_BEO").lockedRoot.active);
+		Xunit.Assert.True(Cell(list, "Vibrante").lockedRoot.active);
+		Xunit.Assert.False(Cell(list, "Beo").lockedRoot.active);
 
-		Cell(list, "STORE_NAME_VIBRANTE").OnClickUnlock();
+		Cell(list, "Vibrante").OnClickUnlock();
 		Xunit.Assert.Equal("20", WarningPopUp.Instance.diamondCost.Text);
 		ClickYes();
 		Xunit.Assert.Equal(30, stats.diamonds);
 		Xunit.Assert.True(StoreOf("Int_Vibrante").unlocked);
-		Xunit.Assert.False(Cell(list, "STORE_NAME_VIBRANTE").lockedRoot.active);
+		Xunit.Assert.False(Cell(list, "Vibrante").lockedRoot.active);
 
 		GameObject tab = new GameObject("Montaigne", typeof(ShopListTabBtn));
 		tab.GetComponent<ShopListTabBtn>().tab = ShopListingController.ShopListTab.AvenueMontaigne;
 		tab.GetComponent<ShopListTabBtn>().OnClick();
 		PlayerLoop.Run(2);
 		names = Cells(list).Select(c => c.storeName.Text).ToArray();
-		Xunit.Assert.Equal(new[] { "Premium store", "STORE_NAME_AMOUR", "STORE_NAME_BEF" }, names);
+		Xunit.Assert.Equal(new[] { "Premium store", "Amour", "Bef" }, names);
 
-		Cell(list, "STORE_NAME_AMOUR").OnClickGo();
+		Cell(list, "Amour").OnClickGo();
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Amour", 300));
 	}
 	[Fact]
@@ -399,7 +399,7 @@ public class ShopsTests
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(list.grid.enabled);
 		Xunit.Assert.True(list.grid.isEmpty);
-		Xunit.Assert.Contains("STORE_NAME_BEO", Cells(list).Select(c => c.storeName.Text));
+		Xunit.Assert.Contains("Beo", Cells(list).Select(c => c.storeName.Text));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
