@@ -1,4 +1,4 @@
-// What the "GameData/EventTracker" prefab's inspector holds, built in code since prefabs are not written: sending and saving on, and the templates of the events the platform jobs send.
+// What the "GameData/EventTracker" prefab's inspector holds, built in code since prefabs are not written: sending and saving on, the analytics server, and the templates of the events the game registers.
 using System;
 using UnityEngine;
 
@@ -8,8 +8,7 @@ namespace Host
 	{
 		/// <summary>
 		/// Turns sending and saving on and gives the tracker its event templates (name, id, details in the order the
-		/// callers pass them). The server address is the tracker's `server` setting, left empty here: point it at the
-		/// analytics server to send.
+		/// callers pass them). The server address is the tracker's `server` setting: the analytics stand-in that the start brings up.
 		/// </summary>
 		public static void Configure(GameObject prefab)
 		{
@@ -17,6 +16,7 @@ namespace Host
 			tracker.sendEvents = true;
 			tracker.saveEvents = true;
 			tracker.maxBatchSize = 50;
+			tracker.server = Program.AnalyticsServer.Url;
 			Template(tracker, "Launch Game (Fashionista)", 1, "diamonds", "coins", "confidence", "energy", "level", "time_spent_last_session", "followers", "minutes_since_last_session", "loading_time", "language:s");
 			Template(tracker, "User's Device", 2, "device:s", "firmware:s", "jailbroken", "language:s");
 			Template(tracker, "Local PN Status", 3, "pn_type", "status", "location");

@@ -1,10 +1,13 @@
-// Stand-in for the DLC servers FederationManagerUnity and DLCDownloader ask: the config server (which names the locator), the locator (which names the asset host) and the asset host (the pack list, its hash and the packs).
+// Stand-in for the DLC servers FederationManagerUnity and DLCDownloader ask: the config server (which names the locator), the locator (which names the asset host) and the asset host (the pack list, its hash and the packs), holding the packs it is given or that its data file (DlcServer.json) lists.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 
 namespace Servers
 {
@@ -17,6 +20,25 @@ namespace Servers
 	public sealed class DlcServer : LocalServer
 	{
 		readonly Dictionary<string, byte[]> m_Packs = new Dictionary<string, byte[]>();
+
+		public DlcServer()
+		{
+		}
+
+		/// <summary>Starts with the packs of a data file: {"packs": {"&lt;name&gt;": {"&lt;file in the zip&gt;": "&lt;its text&gt;", ...}, ...}}, each zipped as the asset host keeps it.</summary>
+		public DlcServer(string dataFile)
+		{
+			var data = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, Dictionary<string, string>>>>(File.ReadAllText(dataFile));
+			foreach (var pack in data["packs"])
+			{
+				var bytes = new MemoryStream();
+				using (var zip = new ZipArchive(bytes, ZipArchiveMode.Create, true))
+					foreach (var file in pack.Value)
+						using (var writer = new StreamWriter(zip.CreateEntry(file.Key).Open()))
+							writer.Write(file.Value);
+				m_Packs[pack.Key] = bytes.ToArray();
+			}
+		}
 
 		/// <summary>Puts a pack (a zip) on the asset host under its name, or replaces it.</summary>
 		public void AddPack(string name, byte[] zip)

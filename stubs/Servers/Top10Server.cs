@@ -1,9 +1,11 @@
-// Stand-in for the top-10 best-sellers e-commerce server that Top10Manager asks (GenericXPlayer_v1.php): keeps the best-seller list posted to it and answers the game's query from it.
+// Stand-in for the top-10 best-sellers e-commerce server that Top10Manager asks (GenericXPlayer_v1.php): keeps the best-seller list posted to it, or that its data file (Top10Server.json) holds, and answers the game's query from it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 
 namespace Servers
 {
@@ -18,6 +20,16 @@ namespace Servers
 
 		int[] m_BestSellers;
 		readonly List<string> m_Queries = new List<string>();
+
+		public Top10Server()
+		{
+		}
+
+		/// <summary>Starts with the best-seller list of a data file: {"bestSellers": [e-commerce item ids]}.</summary>
+		public Top10Server(string dataFile)
+		{
+			m_BestSellers = JsonSerializer.Deserialize<Dictionary<string, int[]>>(File.ReadAllText(dataFile))["bestSellers"];
+		}
 
 		/// <summary>The decoded blobs of the queries received, oldest first.</summary>
 		public string[] Queries
