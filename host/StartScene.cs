@@ -22,6 +22,8 @@ namespace Host
 				PlayerLoop.RegisterResource("Sounds/" + clip, AudioClip.Create(clip.Substring(clip.IndexOf('/') + 1), 44100, 1, 44100, false, false));
 
 			GameObject persistent = new GameObject("_Persistent Objects", typeof(MakePersistent));
+			// Before the player, so that the popups PlayerStats shows when it starts find the manager's instance.
+			PopUps.Build(Child(persistent, "PopUpManager", typeof(PopUpManager)));
 
 			// The player: the level cleanup spares PlayerStats' object, so it lives from here on.
 			GameObject player = new GameObject("Player", typeof(Player), typeof(PlayerStats), typeof(RegeneratePlayerStats), typeof(PlayerClothes),
@@ -45,7 +47,6 @@ namespace Host
 			Child(persistent, "PopUpSounds", typeof(PopUpSounds));
 			Child(persistent, "MouseEventManager", typeof(MouseEventManager));
 			Tutorials.Build(Child(persistent, "TutorialManager", typeof(TutorialManager)));
-			PopUps.Build(Child(persistent, "PopUpManager", typeof(PopUpManager)));
 			Menus.Register();
 			Child(persistent, "DLCDownloader", typeof(DLCDownloader));
 			Child(persistent, "SparkleManager", typeof(SparkleManager));
