@@ -57,7 +57,8 @@ namespace Host
 
 		/// <summary>
 		/// A GUI prefab stand-in, registered under its Resources path: the controller, with one child object (named after the
-		/// field) for each GameObject, Transform or component that its inspector fields name.
+		/// field) for each GameObject, Transform or component that its inspector fields name; a field of an abstract widget type
+		/// (UIWidget) gets a blank UISprite.
 		/// </summary>
 		public static GameObject Screen(string path, System.Type controller)
 		{
@@ -70,6 +71,7 @@ namespace Host
 				if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(go, f.Name));
 				else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(go, f.Name).transform);
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Child(go, f.Name).AddComponent(f.FieldType));
+				else if (f.FieldType.IsAbstract && f.FieldType.IsAssignableFrom(typeof(UISprite))) f.SetValue(c, Child(go, f.Name).AddComponent<UISprite>());
 			}
 			PlayerLoop.RegisterResource(path, go);
 			return go;
