@@ -1,4 +1,4 @@
-// What the consumable database object holds (replaces the Consumable children set in the editor): one child per pack, drink, battle item or bonus, read from Resources/Stores/Consumables.
+// What the consumable database object holds (replaces the Consumable children set in the editor): one child per pack, drink, battle item or bonus, read from Resources/Stores/Consumables, each with a blank icon.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text.Json;
@@ -10,7 +10,7 @@ namespace Host
 {
 	public static class Consumables
 	{
-		/// <summary>Puts one Consumable child under the database object per row; each row names the Consumable fields it sets.</summary>
+		/// <summary>Puts one Consumable child, with a blank icon, under the database object per row; each row names the Consumable fields it sets.</summary>
 		public static GameObject Build(GameObject database)
 		{
 			var options = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
@@ -25,6 +25,10 @@ namespace Host
 					FieldInfo f = typeof(Consumable).GetField(field.Key);
 					f.SetValue(consumable, field.Value.Deserialize(f.FieldType, options));
 				}
+				// A blank icon (the atlas art is not written), which the store and the casino copy.
+				GameObject icon = new GameObject("Icon", typeof(UISprite));
+				icon.transform.parent = go.transform;
+				consumable.icon = icon.GetComponent<UISprite>();
 			}
 			return database;
 		}
