@@ -13,16 +13,13 @@ public class PremiumStoreTests : IDisposable
 {
 	readonly Servers.StoreServer mServers = new Servers.StoreServer();
 
-	// The game's config, e-commerce and pricing servers, pointed at the stand-in: two packs, and item 1000 on sale
-	// for 60 coins (was 100).
+	// A second store stand-in for the store screen beside the HUD (StatsTests.NewStoreBesideHUD points the servers'
+	// names at it): two packs, and item 1000 on sale for 60 coins (was 100).
 	public PremiumStoreTests()
 	{
 		mServers.Packs.Add("diamondpack01,pack01.png,40|50,0.99");
 		mServers.Packs.Add("coinspack01,pack02.png,500|500,0.99");
 		mServers.Prices.Add("1000,coin,60,100");
-		string address = new Uri(mServers.Url).Authority;
-		foreach (string host in new[] { "eve.example", "eve.config.example", "iap.example", "confirmation.pricing.example" })
-			PlayerLoop.MapHost(host, address);
 	}
 
 	public void Dispose()
@@ -57,9 +54,10 @@ public class PremiumStoreTests : IDisposable
 		Xunit.Assert.True(PlayerLoop.Run(() => { Thread.Sleep(5); return OfflinePricingManager.Instance.IsDataLoaded; }, 1000));
 		PlayerLoop.Run(2);
 
-		Item item = Database.Instance.GetItem(1000);
+		// The start's store stand-in, from its shipped data, puts item 5002 on sale for 60 coins (was 80).
+		Item item = Database.Instance.GetItem(5002);
 		Xunit.Assert.Equal(60, item.GetAfterSaleCost());
-		Xunit.Assert.Equal(100, item.GetBeforeCost());
+		Xunit.Assert.Equal(80, item.GetBeforeCost());
 		Xunit.Assert.True(item.IsOnSale());
 		Xunit.Assert.False(Database.Instance.GetItem(3000).IsOnSale());
 	}
