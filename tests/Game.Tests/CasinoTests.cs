@@ -10,7 +10,7 @@ public class CasinoTests
 {
 	static Prize Coins(int amount) { return new Prize { type = Prize.Type.Coins, amount = amount, itemID = 0 }; }
 
-	static Casino.Wheel Wheel(int bid, Prize prize)
+	internal static Casino.Wheel Wheel(int bid, Prize prize)
 	{
 		Casino.Wheel wheel = new Casino.Wheel { requiredBid = bid, results = new List<Casino.CasinoResult> { new Casino.CasinoResult { chance = 1, prize = prize } } };
 		for (int i = 0; i < 8; i++)
@@ -19,7 +19,7 @@ public class CasinoTests
 	}
 
 	/// <summary>The "Casino" scene's root as the scene holds it: the wheel with its eight wedges, the wheel definitions prefab, the bid buttons and the result dialog.</summary>
-	static Casino NewCasino(params Casino.Wheel[] wheels)
+	internal static Casino NewCasino(params Casino.Wheel[] wheels)
 	{
 		Casino casino = null;
 		PlayerLoop.Build(() =>
@@ -91,12 +91,12 @@ public class CasinoTests
 		return casino;
 	}
 
-	static void SpinUntilTheResultShows(Casino casino)
+	internal static void SpinUntilTheResultShows(Casino casino)
 	{
 		Xunit.Assert.True(PlayerLoop.Run(() => casino.isRewardShowing(), 3000), "the wheel did not stop");
 	}
 
-	static void StartAfterTheCasinoTutorial()
+	internal static void StartAfterTheCasinoTutorial()
 	{
 		TestGame.StartFresh();
 		TutorialManager.Instance.CasinoTutorialCompleted = true;
