@@ -10,7 +10,7 @@ using static TestGame;
 
 public class RulesTests
 {
-	// The game's config, e-commerce and pricing servers pointed at the stand-in, which prices the given items.
+	// After the start, the game's config, e-commerce and pricing servers pointed at a stand-in that prices the given items alone.
 	static Servers.StoreServer PricingServer(params string[] prices)
 	{
 		Servers.StoreServer servers = new Servers.StoreServer();
@@ -46,8 +46,9 @@ public class RulesTests
 	[Fact]
 	public void APricingAnswerWithNoItemsLeavesThePricesAndFinishesTheClothesUpdate()
 	{
+		StartFresh();
 		using Servers.StoreServer servers = PricingServer();
-		StartCreated();
+		Create();
 		WaitForPricing();
 		Item item = Database.Instance.GetItem(1000);
 		Xunit.Assert.Equal(100, item.cost);
@@ -58,8 +59,9 @@ public class RulesTests
 	[Fact]
 	public void FifteenDiamondsAgainstTwentyFiveShowFortyPercentOff()
 	{
+		StartFresh();
 		using Servers.StoreServer servers = PricingServer("1000,cash,15,25");
-		StartCreated();
+		Create();
 		WaitForPricing();
 		Xunit.Assert.Equal(40, Database.Instance.GetItem(1000).GetRebate(UIItem.Price.Diamonds));
 	}

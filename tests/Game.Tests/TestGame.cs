@@ -22,6 +22,12 @@ public static class TestGame
 	public static void StartCreated(string level = "LatinQuarter")
 	{
 		StartFresh();
+		Create(level);
+	}
+
+	/// <summary>Makes the started player a created, named character past the tutorial, and loads the level.</summary>
+	public static void Create(string level = "LatinQuarter")
+	{
 		Profile.Instance.Set("IsCharacterCreated", 1);
 		Profile.Instance.Set("Name", "Ann");
 		PlayerStats.Instance.SetTutorialStage(PlayerStats.TutorialStage.Completed);
