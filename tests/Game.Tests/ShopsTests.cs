@@ -25,7 +25,7 @@ public class ShopsTests
 	}
 
 	// A shop interior as its scene holds it: the store, its racks (each with a stand point), the shop menu and the search bar.
-	static Store BuildShop(string scene, int[] items, params string[] racks)
+	internal static Store BuildShop(string scene, int[] items, params string[] racks)
 	{
 		StoreID id = StoreOf(scene);
 		PlayerLoop.Build(() =>
@@ -55,13 +55,13 @@ public class ShopsTests
 		return Store.Instance;
 	}
 
-	static ClothingRackClick Rack(string rackID)
+	internal static ClothingRackClick Rack(string rackID)
 	{
 		return GameObject.Find(rackID).GetComponent<ClothingRackClick>();
 	}
 
 	// The tap the mouse emulator sends, then the walk and the search bar.
-	static void Tap(Component target)
+	internal static void Tap(Component target)
 	{
 		target.gameObject.SendMessage("EmulatedOnMouseTap", Vector2.zero);
 		PlayerLoop.Run(150);

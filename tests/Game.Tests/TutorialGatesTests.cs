@@ -127,6 +127,11 @@ public class TutorialGatesTests
 		amour.SendMessage("EmulatedOnMouseTap", Vector2.zero);
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Int_Amour", LoadingScreen.currentLevel);
+		PlayerStats.Instance.coins = 500;
+		ShopsTests.BuildShop("Int_Amour", new[] { 1002 }, "AMOUR_rack1");
+		ShopsTests.Tap(ShopsTests.Rack("AMOUR_rack1"));
+		ShopGUIController.Instance.BuyClothing();
+		Xunit.Assert.Equal(1, Store.Instance.PreferredItemsBoughtCount()); // counts towards the store's prize
 
 		Door("INT_FASHION_WEEK").SendMessage("EmulatedOnMouseTap", Vector2.zero);
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
