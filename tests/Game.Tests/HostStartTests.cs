@@ -74,7 +74,7 @@ public class HostStartTests
 	}
 
 	[Fact]
-	public void AConsumableCasinoPrizeShowsItsIcon()
+	public void AConsumableCasinoPrizeShowsItsIconAndName()
 	{
 		CasinoTests.StartAfterTheCasinoTutorial();
 		Casino.SetLastFreeSpinDate(Tools.GetCurrentTime().AddDays(-1).AddMinutes(-1));
@@ -85,6 +85,7 @@ public class HostStartTests
 
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 		Xunit.Assert.True(((Behaviour)casino.middleItem.consumableIconSprite).enabled);
+		Xunit.Assert.Equal("Handful of diamonds", casino.middleItem.nameText.Text);
 	}
 
 	[Fact]
