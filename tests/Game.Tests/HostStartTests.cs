@@ -24,11 +24,15 @@ public class HostStartTests
 	public void TheStartAsksTheServerStandInsAndARestartSendsTheLastSessionsEventsToTheAnalyticsStandIn()
 	{
 		TestGame.StartCreated();
-		Xunit.Assert.True(Wait(() => OfflinePricingManager.Instance.IsDataLoaded && Top10Manager.Instance.IsDataLoaded));
-		Xunit.Assert.Equal(new[] { 6000, 3001, 1001, 5000, 4001, 1002, 3000, 6002, 5002, 4000 }, Top10Manager.Instance.ItemIDs);
 		int sent = Host.Program.AnalyticsServer.Events.Length;
 
-		TestGame.Restart();
+		TestGame.Restart(); // the saved, named player: the first load of the game leaves the top 10 to the next level
+		Xunit.Assert.True(Wait(() => OfflinePricingManager.Instance.IsDataLoaded));
+		LoadingScreen.Load("LatinQuarter");
+		Xunit.Assert.True(Wait(() => Top10Manager.Instance.IsDataLoaded));
+		Xunit.Assert.Equal(new[] { 6000, 3001, 1001, 5000, 4001, 1002, 3000, 6002, 5002, 4000 }, Top10Manager.Instance.ItemIDs);
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal(60, Database.Instance.GetItem(5002).GetAfterSaleCost()); // the price that the data file holds
 		Xunit.Assert.True(Wait(() => Host.Program.AnalyticsServer.Events.Skip(sent).Any(e => e["type"] == "1"))); // Launch Game
 	}
 
