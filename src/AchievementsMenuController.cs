@@ -55,7 +55,7 @@ public class AchievementsMenuController : MenuController
 	}
 	
 	
-	void Start()
+	void Awake()
 	{
 		mGrid = GetComponentInChildren<GridOfAchievements>();
 			

@@ -141,9 +141,9 @@ public class AchievementTests
 		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
 		PlayerLoop.RegisterResource("GUI/AchievementsMenu", prefab);
 
+		PurseMenuController.Instance.Show();
+		PurseMenuController.Instance.SendMessage("OnClickAchievements");
 		AchievementsMenuController menu = AchievementsMenuController.Instance;
-		PlayerLoop.Run(2);
-		menu.Show();
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<AchievementMenuItem>().Length > 0, 300), "no rows");
 		AchievementMenuItem[] rows = menu.GetComponentsInChildren<AchievementMenuItem>();
 		Xunit.Assert.Equal(8, rows.Length);	// of 27: only the rows less than 1200 below the view are built

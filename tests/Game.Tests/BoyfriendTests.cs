@@ -291,9 +291,9 @@ public class BoyfriendTests
 		foreach (BFManager.Job job in BFManager.GetJobs(BFManager.JobCategory.Cars))
 			bf.StartRelationship(Boy(job, 120), false);
 
+		PurseMenuController.Instance.Show();
+		PurseMenuController.Instance.SendMessage("OnClickBoyfriends");
 		BoyfriendCollectionController menu = BoyfriendCollectionController.Instance;
-		PlayerLoop.Run(2);
-		menu.Show();
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<BoyfriendRow>().Length > 0, 300), "no rows");
 		BoyfriendRow[] rows = menu.GetComponentsInChildren<BoyfriendRow>();
 		Xunit.Assert.Equal(8, rows.Length);
