@@ -28,6 +28,12 @@ public class CelebrityCollectionsController : MenuController
 		}
 	}
 	
+	void Awake()
+	{
+		// The grid is filled once the window has slid in, as the other collection grids are.
+		GetComponent<UISlidingWindow>().OnFinishShowWindow += GetComponentInChildren<GridOfCelebrities>().Refresh;
+	}
+	
 	public override void Show()
 	{
 		base.Show();		
