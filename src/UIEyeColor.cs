@@ -71,8 +71,7 @@ public class UIEyeColor : MonoBehaviour
 
 	void OnClick ()
 	{
-		// Clicks are ignored while the icon list is reloading, so a second colour cannot start a
-		// reload mid-way.
+		// Clicks are ignored while the icon list is reloading.
 		if (ListOfIcons.isReloading) return;
 		
 		// Update the colors of the guy
@@ -86,7 +85,6 @@ public class UIEyeColor : MonoBehaviour
 				if (isSelected){ 
 					ListOfIcons.ignoreRefresh = true; // HACK: I don't need to relaod the icon. this just causes it to blink
 				}else{
-					ListOfIcons.isReloading = true;
 					cl.eyeColor = GetColor(index);
 					cl.RemergeNextFrame();
 				}

@@ -81,7 +81,6 @@ public class UIHairColor : MonoBehaviour
 				if(cl.hairColorID == index){
 					ListOfIcons.ignoreRefresh = true; // HACK: I don't need to relaod the icon. this just causes it to blink
 				}else{
-					ListOfIcons.isReloading = true;
 					cl.hairColorID = index;
 					cl.RemergeNextFrame(); // resets chache and remerges the guy
 				}

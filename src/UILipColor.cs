@@ -70,7 +70,7 @@ public class UILipColor : MonoBehaviour
 
     void OnClick ()
     {
-        // Further clicks are ignored until isReloading is cleared.
+        // Ignored while the icon list reloads.
         if (ListOfIcons.isReloading) return;
 
 		if (PlayerClothes.Instance != null)
@@ -80,14 +80,13 @@ public class UILipColor : MonoBehaviour
 	        if (cl != null)
 	        {
 				// Clicking the colour already worn only sets ignoreRefresh. A different colour
-				// sets isReloading and remerges the clothing on the next frame.
+				// remerges the clothing on the next frame.
 				if (cl.lipColorID == index)
 				{
 					ListOfIcons.ignoreRefresh = true;
 				}
 				else
 				{
-					ListOfIcons.isReloading = true;
 					cl.lipColorID = index;
 					cl.RemergeNextFrame();
 				}

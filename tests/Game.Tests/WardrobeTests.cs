@@ -192,21 +192,19 @@ public class WardrobeTests
 		lips.GetComponent<UILipColor>().index = 1;
 		GameObject eyes = Screen("Eyes", typeof(UISprite), typeof(UIEyeColor));
 		eyes.GetComponent<UIEyeColor>().index = 2;
+		GameObject hair2 = Screen("Hair 2", typeof(UISprite), typeof(UIHairColor));
+		hair2.GetComponent<UIHairColor>().index = 1;
 		PlayerLoop.Run(1);
 
+		// Swatches tapped in a row each take
 		hair.SendMessage("OnClick");
 		Xunit.Assert.Equal(2, Avatar.hairColorID);
-		// While the grid reloads its icons, a second swatch does nothing
 		lips.SendMessage("OnClick");
-		Xunit.Assert.Equal(0, Avatar.lipColorID);
-
-		ListOfIcons.isReloading = false;
-		lips.SendMessage("OnClick");
-		ListOfIcons.isReloading = false;
 		eyes.SendMessage("OnClick");
+		hair2.SendMessage("OnClick");
 		Xunit.Assert.Equal(1, Avatar.lipColorID);
 		Xunit.Assert.Equal(Tools.ColorToInt(EyeColors.instance.list[2]), Tools.ColorToInt(Avatar.eyeColor));
-		ListOfIcons.isReloading = false;
+		Xunit.Assert.Equal(1, Avatar.hairColorID);
 
 		// Skin tile -11 is tone 1
 		UIItem tile = Tile(-11, UIItem.Price.None);
