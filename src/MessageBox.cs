@@ -318,7 +318,7 @@ public class MessageBox : PopUp
 		// entered regardless of the consumable menu.
 		if(ConsumableMenuController.Instance && ConsumableMenuController.Instance.IsActive() || HUDController.Instance)
 		{
-			if(WarningPopUp.Instance && !WarningPopUp.Instance.txtTitle.text.Equals(LocalizationText.GetText("EXTRA_TEXT_020")) && !WarningPopUp.Instance.txtTitle.text.Equals(LocalizationText.GetText("NEWFEATURES_TEXT_10")) && !WarningPopUp.Instance.mBtn3.txtLabel.Equals(LocalizationText.GetText("EXTRA_TEXT_068")))
+			if(WarningPopUp.Instance && !WarningPopUp.Instance.txtTitle.text.Equals(LocalizationText.GetText("EXTRA_TEXT_020")) && !WarningPopUp.Instance.txtTitle.text.Equals(LocalizationText.GetText("NEWFEATURES_TEXT_10")) && !WarningPopUp.Instance.mBtn3.txtLabel.Text.Equals(LocalizationText.GetText("EXTRA_TEXT_068")))
 			{
 				WarningPopUp.Instance.Close();
 				closedWarning = true;

@@ -1,4 +1,4 @@
-// Screens reached from their buttons on a named player past the tutorial: the purse's celebrity collection.
+// Screens reached from their buttons on a named player past the tutorial: the purse's celebrity collection and a warning's third button.
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +29,21 @@ public class ScreensTests
 		CelebrityListItem[] rows = menu.GetComponentsInChildren<CelebrityListItem>();
 		Xunit.Assert.Equal(new[] { "FamousFaces", "PaparazziMagnets", "SparklingSuperstars" }, System.Array.ConvertAll(rows, r => r.categoryTxt.Text));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void WithAHUDUpAWarningsThirdButtonLabelledToStayOpenRunsItsMethod()
+	{
+		StatsTests.StartNamedPlayer();
+		StatsTests.NewHUD();
+		FiveStarReview review = TestGame.Child(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		PlayerLoop.Run(1);
+		// EXTRA_TEXT_068 does not ship, so the label is empty: only the comparison of the label's text can match it.
+		WarningPopUp.Show(LocalizationText.GetText("REVIEW_REQUEST"), LocalizationText.GetText("REVIEW_REQUEST_TITLE"), null, null, LocalizationText.GetText("EXTRA_TEXT_068"),
+			MessageBox.IconType.None, false, review, null, null, "OnClickNotRightNow", null);
+		WarningPopUp.Instance.SendMessage("OnClickBtn3");
+		PlayerLoop.Run(2);
+		Xunit.Assert.Contains(FashionistaEventTracker.Instance.queuedEvents, e => e.template.name == "Rate the Game" && (int)e.details[0].value == 16229);
 	}
 
 	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
