@@ -366,7 +366,10 @@ public class EnvironmentClick : SearchableClick
 	//-------------------------------------------------------------------------
 	private void OnGoToEvent()
 	{
-		Debug.Log("this is not implemented yet");
+		if( EventListingsController.Instance != null )
+		{
+			EventListingsController.Instance.Show();
+		}
 	}
 	
 	//-------------------------------------------------------------------------

@@ -1,4 +1,4 @@
-// Screens reached from their buttons on a named player past the tutorial: the purse's celebrity collection and a warning's third button.
+// Screens reached from their buttons on a named player past the tutorial: the purse's celebrity collection, a warning's third button and a poster's invitation.
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +44,32 @@ public class ScreensTests
 		WarningPopUp.Instance.SendMessage("OnClickBtn3");
 		PlayerLoop.Run(2);
 		Xunit.Assert.Contains(FashionistaEventTracker.Instance.queuedEvents, e => e.template.name == "Rate the Game" && (int)e.details[0].value == 16229);
+	}
+
+	[Fact]
+	public void APostersSpecialInvitationOkOpensTheEventListings()
+	{
+		TestGame.StartCreated();
+		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
+		// A poster of the street scene with its stand point, and the search bar.
+		EnvironmentClick poster = null;
+		PlayerLoop.Build(() =>
+		{
+			poster = TestGame.Child(null, "Poster", typeof(EnvironmentClick)).GetComponent<EnvironmentClick>();
+			poster.type = EnvironmentClick.EnvironmentType.Poster;
+			TestGame.Child(poster.gameObject, "StandPoint").transform.position = new Vector3(1, 0, 0);
+			GameObject bar = TestGame.Child(null, "SearchBar", typeof(SearchBarUI));
+			bar.GetComponent<SearchBarUI>().searchBarRoot = TestGame.Child(bar, "Root");
+		});
+		PlayerLoop.Run(2);
+
+		poster.SendMessage("EmulatedOnMouseTap", Vector2.zero);
+		PlayerLoop.Run(150);	// the walk and the search bar
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// OK
+		PlayerLoop.Run(2);
+		Xunit.Assert.Same(EventListingsController.Instance, MenuController.currentMenu);
+		Xunit.Assert.True(EventListingsController.Instance.IsActive());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
