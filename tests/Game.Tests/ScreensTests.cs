@@ -1,0 +1,84 @@
+// Screens reached from their buttons on a named player past the tutorial: the purse's celebrity collection, a warning's third button and a poster's invitation.
+using UnityEngine;
+using Xunit;
+
+public class ScreensTests
+{
+	[Fact]
+	public void ThePursesCelebritiesButtonListsARowPerCategoryOnTheFirstTap()
+	{
+		TestGame.StartCreated();
+		// The menu prefab: its sliding window (in from y=-2000) and the grid, one category row a cell, one icon a row.
+		GameObject prefab = Part(null, "CelebrityCollection", typeof(CelebrityCollectionsController), typeof(UISlidingWindow));
+		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
+		window.activeState = 1;
+		window.inactivePos = new Vector3(0, -2000, 0);
+		GridOfCelebrities grid = Part(prefab, "Grid", typeof(GridOfCelebrities)).GetComponent<GridOfCelebrities>();
+		grid.prefab = Part(null, "CelebrityRow", typeof(CelebrityListItem));
+		grid.prefab.GetComponent<CelebrityListItem>().categoryTxt = Part(grid.prefab, "Category", typeof(SpriteText)).GetComponent<SpriteText>();
+		Part(grid.prefab, "Icon", typeof(CelebrityIcon)).GetComponent<CelebrityIcon>().npcName = Part(grid.prefab, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
+		PlayerLoop.RegisterResource("Tests/CelebrityRow", grid.prefab);
+		grid.maxColumns = 1;
+		grid.maxRows = 100;
+		PlayerLoop.RegisterResource("GUI/CelebrityCollection", prefab);
+
+		PurseMenuController.Instance.Show();
+		PurseMenuController.Instance.SendMessage("OnClickCelebrities");
+		CelebrityCollectionsController menu = CelebrityCollectionsController.Instance;
+		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<CelebrityListItem>().Length > 0, 300), "no rows");
+		CelebrityListItem[] rows = menu.GetComponentsInChildren<CelebrityListItem>();
+		Xunit.Assert.Equal(new[] { "FamousFaces", "PaparazziMagnets", "SparklingSuperstars" }, System.Array.ConvertAll(rows, r => r.categoryTxt.Text));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void WithAHUDUpAWarningsThirdButtonLabelledToStayOpenRunsItsMethod()
+	{
+		StatsTests.StartNamedPlayer();
+		StatsTests.NewHUD();
+		FiveStarReview review = TestGame.Child(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
+		PlayerLoop.Run(1);
+		// EXTRA_TEXT_068 does not ship, so the label is empty: only the comparison of the label's text can match it.
+		WarningPopUp.Show(LocalizationText.GetText("REVIEW_REQUEST"), LocalizationText.GetText("REVIEW_REQUEST_TITLE"), null, null, LocalizationText.GetText("EXTRA_TEXT_068"),
+			MessageBox.IconType.None, false, review, null, null, "OnClickNotRightNow", null);
+		WarningPopUp.Instance.SendMessage("OnClickBtn3");
+		PlayerLoop.Run(2);
+		Xunit.Assert.Contains(FashionistaEventTracker.Instance.queuedEvents, e => e.template.name == "Rate the Game" && (int)e.details[0].value == 16229);
+	}
+
+	[Fact]
+	public void APostersSpecialInvitationOkOpensTheEventListings()
+	{
+		TestGame.StartCreated();
+		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
+		// A poster of the street scene with its stand point, and the search bar.
+		EnvironmentClick poster = null;
+		PlayerLoop.Build(() =>
+		{
+			poster = TestGame.Child(null, "Poster", typeof(EnvironmentClick)).GetComponent<EnvironmentClick>();
+			poster.type = EnvironmentClick.EnvironmentType.Poster;
+			TestGame.Child(poster.gameObject, "StandPoint").transform.position = new Vector3(1, 0, 0);
+			GameObject bar = TestGame.Child(null, "SearchBar", typeof(SearchBarUI));
+			bar.GetComponent<SearchBarUI>().searchBarRoot = TestGame.Child(bar, "Root");
+		});
+		PlayerLoop.Run(2);
+
+		poster.SendMessage("EmulatedOnMouseTap", Vector2.zero);
+		PlayerLoop.Run(150);	// the walk and the search bar
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// OK
+		PlayerLoop.Run(2);
+		Xunit.Assert.Same(EventListingsController.Instance, MenuController.currentMenu);
+		Xunit.Assert.True(EventListingsController.Instance.IsActive());
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
+	static GameObject Part(GameObject parent, string name, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		foreach (System.Type t in components) go.AddComponent(t);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+}
