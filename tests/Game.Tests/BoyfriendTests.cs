@@ -229,7 +229,7 @@ public class BoyfriendTests
 		row.SetRowData(BFManager.JobCategory.Cars);
 		Xunit.Assert.Equal(new[] { 22, 24, 29, 44 }, new[] { row.boyfriendJob1.boyfriendCost, row.boyfriendJob2.boyfriendCost, row.boyfriendJob3.boyfriendCost, row.boyfriendJob4.boyfriendCost });	// cheapest first, less the level
 		Xunit.Assert.Equal(9006, row.clothingItem.itemID);
-		Xunit.Assert.Equal("GIFT_RACING_JACKET", row.txtClothing.Text);
+		Xunit.Assert.Equal("Racing jacket", row.txtClothing.Text);
 		Xunit.Assert.False(row.iconPurchased.enabled);
 
 		bf.StartRelationship(Boy(BFManager.Job.BusDriver, 120), false);
