@@ -38,7 +38,7 @@ public class ScreensTests
 		StatsTests.NewHUD();
 		FiveStarReview review = TestGame.Child(null, "Review", typeof(FiveStarReview)).GetComponent<FiveStarReview>();
 		PlayerLoop.Run(1);
-		// EXTRA_TEXT_068 does not ship, so the label is empty: only the comparison of the label's text can match it.
+		// A third button labelled EXTRA_TEXT_068 keeps the warning open: only the comparison of the label's text can match it.
 		WarningPopUp.Show(LocalizationText.GetText("REVIEW_REQUEST"), LocalizationText.GetText("REVIEW_REQUEST_TITLE"), null, null, LocalizationText.GetText("EXTRA_TEXT_068"),
 			MessageBox.IconType.None, false, review, null, null, "OnClickNotRightNow", null);
 		WarningPopUp.Instance.SendMessage("OnClickBtn3");
