@@ -173,7 +173,7 @@ public class AchievementTests
 	}
 
 	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
-	static GameObject Part(GameObject parent, string name, params System.Type[] components)
+	internal static GameObject Part(GameObject parent, string name, params System.Type[] components)
 	{
 		GameObject go = new GameObject(name);
 		go.active = false;

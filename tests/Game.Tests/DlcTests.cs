@@ -7,22 +7,10 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DlcTests : IDisposable
 {
-	/// <summary>Runs frames until the condition holds, for up to ten seconds of real time (a server answers on its own thread).</summary>
-	static bool Wait(Func<bool> until)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!until())
-		{
-			if (clock.Elapsed.TotalSeconds > 10) return false;
-			PlayerLoop.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-		return true;
-	}
-
 	readonly Servers.DlcServer server = new Servers.DlcServer();
 
 	/// <summary>A pack as the asset host keeps it: a zip of the bundle and its "_content" index (one "name|type" a line).</summary>

@@ -4,22 +4,10 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class HostStartTests
 {
-	/// <summary>Runs frames until the condition holds, for up to ten seconds of real time (a server answers on its own thread).</summary>
-	static bool Wait(Func<bool> until)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!until())
-		{
-			if (clock.Elapsed.TotalSeconds > 10) return false;
-			PlayerLoop.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-		return true;
-	}
-
 	[Fact]
 	public void TheStartAsksTheServerStandInsAndARestartSendsTheLastSessionsEventsToTheAnalyticsStandIn()
 	{

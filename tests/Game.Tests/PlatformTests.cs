@@ -9,19 +9,6 @@ using static TestGame;
 
 public class PlatformTests
 {
-	/// <summary>Runs frames until the condition holds, for up to ten seconds of real time (a server answers on its own thread).</summary>
-	static bool Wait(Func<bool> until)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!until())
-		{
-			if (clock.Elapsed.TotalSeconds > 10) return false;
-			PlayerLoop.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-		return true;
-	}
-
 	[DllImport("androidcore")]
 	static extern string androidcore_test_list_local_notifications();
 

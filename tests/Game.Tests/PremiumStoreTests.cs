@@ -63,7 +63,7 @@ public class PremiumStoreTests : IDisposable
 	}
 
 	// A pack or drink cell of the premium store, as GridOfPremiumItems makes it from its prefab, with its buy button.
-	static PremiumStoreBuyBtn StoreCell(int consumableID)
+	internal static PremiumStoreBuyBtn StoreCell(int consumableID)
 	{
 		PremiumStoreBuyBtn buy = null;
 		PlayerLoop.Build(() =>

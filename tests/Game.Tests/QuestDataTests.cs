@@ -80,16 +80,7 @@ public class QuestDataTests
 		Xunit.Assert.Equal(Consumable.CostType.Coins, drink.costType);
 		Xunit.Assert.True(drink.GetPrice() > small.GetPrice());
 
-		// The drink's cell in the premium store, as GridOfPremiumItems makes it from its prefab, with its buy button.
-		PremiumStoreBuyBtn buy = null;
-		PlayerLoop.Build(() =>
-		{
-			GameObject cell = Child(null, "PremiumStoreItem", typeof(PremiumStoreItem));
-			foreach (string part in new[] { "PSBuyButton - Pressed", "PSItemDescription", "PSItemPrice", "PSItemTitle", "PSItemCoinIcon", "PSItemDiamondIcon", "PSItemIcon", "PSItemSecondaryIcon" })
-				Child(cell, part);
-			buy = Child(cell, "PSBuyButton", typeof(PremiumStoreBuyBtn)).GetComponent<PremiumStoreBuyBtn>();
-			cell.GetComponent<PremiumStoreItem>().item = drink;
-		});
+		PremiumStoreBuyBtn buy = PremiumStoreTests.StoreCell(drink.itemID);
 		PlayerLoop.Run(1);
 		stats.coins = 2;
 		buy.OnClick();

@@ -9,14 +9,14 @@ public class ScreensTests
 	{
 		TestGame.StartCreated();
 		// The menu prefab: its sliding window (in from y=-2000) and the grid, one category row a cell, one icon a row.
-		GameObject prefab = Part(null, "CelebrityCollection", typeof(CelebrityCollectionsController), typeof(UISlidingWindow));
+		GameObject prefab = AchievementTests.Part(null, "CelebrityCollection", typeof(CelebrityCollectionsController), typeof(UISlidingWindow));
 		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
 		window.activeState = 1;
 		window.inactivePos = new Vector3(0, -2000, 0);
-		GridOfCelebrities grid = Part(prefab, "Grid", typeof(GridOfCelebrities)).GetComponent<GridOfCelebrities>();
-		grid.prefab = Part(null, "CelebrityRow", typeof(CelebrityListItem));
-		grid.prefab.GetComponent<CelebrityListItem>().categoryTxt = Part(grid.prefab, "Category", typeof(SpriteText)).GetComponent<SpriteText>();
-		Part(grid.prefab, "Icon", typeof(CelebrityIcon)).GetComponent<CelebrityIcon>().npcName = Part(grid.prefab, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
+		GridOfCelebrities grid = AchievementTests.Part(prefab, "Grid", typeof(GridOfCelebrities)).GetComponent<GridOfCelebrities>();
+		grid.prefab = AchievementTests.Part(null, "CelebrityRow", typeof(CelebrityListItem));
+		grid.prefab.GetComponent<CelebrityListItem>().categoryTxt = AchievementTests.Part(grid.prefab, "Category", typeof(SpriteText)).GetComponent<SpriteText>();
+		AchievementTests.Part(grid.prefab, "Icon", typeof(CelebrityIcon)).GetComponent<CelebrityIcon>().npcName = AchievementTests.Part(grid.prefab, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
 		PlayerLoop.RegisterResource("Tests/CelebrityRow", grid.prefab);
 		grid.maxColumns = 1;
 		grid.maxRows = 100;
@@ -70,15 +70,5 @@ public class ScreensTests
 		Xunit.Assert.Same(EventListingsController.Instance, MenuController.currentMenu);
 		Xunit.Assert.True(EventListingsController.Instance.IsActive());
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
-	static GameObject Part(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		foreach (System.Type t in components) go.AddComponent(t);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
 	}
 }

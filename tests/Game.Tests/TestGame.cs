@@ -51,6 +51,19 @@ public static class TestGame
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded(), "the first level did not load");
 	}
 
+	/// <summary>Runs frames until the condition holds, for up to ten seconds of real time (a server answers on its own thread).</summary>
+	public static bool Wait(Func<bool> until)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!until())
+		{
+			if (clock.Elapsed.TotalSeconds > 10) return false;
+			PlayerLoop.Step();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
+
 	/// <summary>A new object holding the components, put under the parent (none: a root), as a scene or prefab holds it.</summary>
 	public static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
