@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -398,10 +399,10 @@ public class EventsManager : MonoBehaviour
 				se.hostLipColorID		= int.Parse(evDatum[19]);
 				se.hostHairColorID		= int.Parse(evDatum[20]);
 				se.hostSkinToneID		= int.Parse(evDatum[21]);
-				se.hostEyeColor			= new Color(float.Parse(evDatum[22]),
-				                               		float.Parse(evDatum[23]),
-				                               		float.Parse(evDatum[24]),
-				                               		float.Parse(evDatum[25]));
+				se.hostEyeColor			= new Color(float.Parse(evDatum[22], CultureInfo.InvariantCulture),
+				                               		float.Parse(evDatum[23], CultureInfo.InvariantCulture),
+				                               		float.Parse(evDatum[24], CultureInfo.InvariantCulture),
+				                               		float.Parse(evDatum[25], CultureInfo.InvariantCulture));
 				se.eventNameKey			= evDatum[26];
 				se.hostNameKey			= evDatum[27];
 				// Goes through the property setter, so the time already played is restored before
@@ -709,10 +710,10 @@ public class EventsManager : MonoBehaviour
 							mActiveEvent.hostLipColorID.ToString()+","+
 							mActiveEvent.hostHairColorID.ToString()+","+
 							mActiveEvent.hostSkinToneID.ToString()+","+
-							mActiveEvent.hostEyeColor.r.ToString()+","+
-							mActiveEvent.hostEyeColor.g.ToString()+","+
-							mActiveEvent.hostEyeColor.b.ToString()+","+
-							mActiveEvent.hostEyeColor.a.ToString()+","+
+							mActiveEvent.hostEyeColor.r.ToString(CultureInfo.InvariantCulture)+","+
+							mActiveEvent.hostEyeColor.g.ToString(CultureInfo.InvariantCulture)+","+
+							mActiveEvent.hostEyeColor.b.ToString(CultureInfo.InvariantCulture)+","+
+							mActiveEvent.hostEyeColor.a.ToString(CultureInfo.InvariantCulture)+","+
 							mActiveEvent.eventNameKey+","+
 							mActiveEvent.hostNameKey+","+
 							mActiveEvent.secondsPassedSinceStarted.ToString();
@@ -770,9 +771,9 @@ public class EventsManager : MonoBehaviour
 											npc.level.ToString() + "," + npc.style.ToString() + "," + npc.happiness.ToString() + "," + 
 											npc.manliness.ToString() + "," +npc.job.ToString() + "," + npcIsSuperBattler.ToString() + "," + 
 											npc.hairColorID.ToString() + "," + npc.lipColorID.ToString() + "," + 
-											npc.skinToneID.ToString() + "," + npc.eyeColor.r.ToString() + "," + 
-											npc.eyeColor.g.ToString() + "," + npc.eyeColor.b.ToString() + "," + 
-											npc.eyeColor.a.ToString() + "," + npc.defeated.ToString();
+											npc.skinToneID.ToString() + "," + npc.eyeColor.r.ToString(CultureInfo.InvariantCulture) + "," + 
+											npc.eyeColor.g.ToString(CultureInfo.InvariantCulture) + "," + npc.eyeColor.b.ToString(CultureInfo.InvariantCulture) + "," + 
+											npc.eyeColor.a.ToString(CultureInfo.InvariantCulture) + "," + npc.defeated.ToString();
 				}
 			}
 			
@@ -829,10 +830,10 @@ public class EventsManager : MonoBehaviour
 							se.hostLipColorID.ToString()+","+
 							se.hostHairColorID.ToString()+","+
 							se.hostSkinToneID.ToString()+","+
-							se.hostEyeColor.r.ToString()+","+
-							se.hostEyeColor.g.ToString()+","+
-							se.hostEyeColor.b.ToString()+","+
-							se.hostEyeColor.a.ToString()+","+
+							se.hostEyeColor.r.ToString(CultureInfo.InvariantCulture)+","+
+							se.hostEyeColor.g.ToString(CultureInfo.InvariantCulture)+","+
+							se.hostEyeColor.b.ToString(CultureInfo.InvariantCulture)+","+
+							se.hostEyeColor.a.ToString(CultureInfo.InvariantCulture)+","+
 							se.eventNameKey+","+
 							se.hostNameKey+","+
 							se.secondsPassedSinceStarted.ToString();
@@ -1023,10 +1024,10 @@ public class EventsManager : MonoBehaviour
 						npc.hairColorID		= int.Parse(adData[index++]);
 						npc.lipColorID		= int.Parse(adData[index++]);
 						npc.skinToneID		= int.Parse(adData[index++]);
-						npc.eyeColor		= new Color( float.Parse(adData[index++]),
-					                        float.Parse(adData[index++]),
-					                        float.Parse(adData[index++]),
-					                        float.Parse(adData[index++]));
+						npc.eyeColor		= new Color( float.Parse(adData[index++], CultureInfo.InvariantCulture),
+					                        float.Parse(adData[index++], CultureInfo.InvariantCulture),
+					                        float.Parse(adData[index++], CultureInfo.InvariantCulture),
+					                        float.Parse(adData[index++], CultureInfo.InvariantCulture));
 					}
 					npc.defeated 		= bool.Parse(adData[index++]); 
 					

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -343,7 +344,7 @@ public class Quest
             hairColorID = Int32.Parse(stringList[1]);
             lipColorID = Int32.Parse(stringList[2]);
             // Alpha is not stored, so the Color constructor sets it to 1.
-            eyeColor = new Color(float.Parse(stringList[3]), float.Parse(stringList[4]), float.Parse(stringList[5]));
+            eyeColor = new Color(float.Parse(stringList[3], CultureInfo.InvariantCulture), float.Parse(stringList[4], CultureInfo.InvariantCulture), float.Parse(stringList[5], CultureInfo.InvariantCulture));
             for (int i = 6; i < stringList.Length; i++)
             {
                 questGiverClothes.Add(Int32.Parse(stringList[i]));
@@ -457,9 +458,9 @@ public class Quest
     /// </summary>
     public void SaveNPCClothes()
     {
-        // Floats use the current culture's ToString, so a decimal comma would split the eye values
-        // into extra entries.
-        string dataString = skinToneID.ToString() + ',' + hairColorID.ToString() + ',' + lipColorID.ToString() + ',' + eyeColor.r.ToString() + ',' + eyeColor.g.ToString() + ',' + eyeColor.b.ToString() + ',' ;
+        // Floats are written in the invariant culture, as GetNPCClothes reads them, so a decimal
+        // comma never splits the eye values into extra entries.
+        string dataString = skinToneID.ToString() + ',' + hairColorID.ToString() + ',' + lipColorID.ToString() + ',' + eyeColor.r.ToString(CultureInfo.InvariantCulture) + ',' + eyeColor.g.ToString(CultureInfo.InvariantCulture) + ',' + eyeColor.b.ToString(CultureInfo.InvariantCulture) + ',' ;
         
         foreach(int i in questGiverClothes)
         {

@@ -94,7 +94,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void UnderACommaDecimalCultureTheVolumeTrackerDateRestockAndRacksComeBackAfterARestart()
+	public void UnderACommaDecimalCultureTheVolumeTrackerDateRestockRacksAndAQuestGiversLooksComeBackAfterARestart()
 	{
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		try
@@ -108,6 +108,8 @@ public class RulesTests
 			Shop().AllRacksSearched = true;
 			MagazineRackManager.Instance.RackSearched(MagazineRackManager.Region.Cafe);
 			string sent = Profile.Instance.GetString("UsersDeviceEventSended");
+			PlayerQuests.Instance.enableMonetizationRandomQuests = true;
+			Quest random = PlayerQuests.Instance.GetRandomizedQuests()[0]; // its giver's looks are saved with her eye colour
 
 			TestGame.Restart(); // the tracker reads its date back in LoadingScreen.Update
 			Xunit.Assert.Empty(PlayerLoop.Exceptions);
@@ -115,6 +117,9 @@ public class RulesTests
 			Xunit.Assert.Equal(0.75f, SettingsMenu().musicVolume.currentVal, 3);
 			Xunit.Assert.True(Shop().AllRacksSearched);
 			Xunit.Assert.False(MagazineRackManager.Instance.GetStockData(MagazineRackManager.Region.Cafe));
+			Quest loaded = PlayerQuests.Instance.quests.Find(q => q.ID == random.ID);
+			Xunit.Assert.Equal(random.eyeColor, loaded.eyeColor);
+			Xunit.Assert.Equal(random.questGiverClothes, loaded.questGiverClothes);
 		}
 		finally { CultureInfo.CurrentCulture = culture; Music.volume = 1f; }
 	}
