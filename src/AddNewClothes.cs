@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 
 public class AddNewClothes : MonoBehaviour {
@@ -66,10 +67,10 @@ public class AddNewClothes : MonoBehaviour {
 		newItem.textureName = itemStringSplit[index++]; //string
 		newItem.useMaskShader = bool.Parse(itemStringSplit[index++]); //bool
 		// Each colour takes four floats in R, G, B, A order, for example 0.992,0.957,0.902,1.000.
-		// float.Parse follows the current culture, so comma-decimal locales break these values.
-		newItem.color0 = new Color(float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]));
-		newItem.color1 = new Color(float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]));
-		newItem.color2 = new Color(float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]), float.Parse(itemStringSplit[index++]));
+		// They are read in the invariant culture, as the data writes them, whatever the machine's culture.
+		newItem.color0 = new Color(float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture));
+		newItem.color1 = new Color(float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture));
+		newItem.color2 = new Color(float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture), float.Parse(itemStringSplit[index++], CultureInfo.InvariantCulture));
 		//,-1,-1)";
 		newItem.bi_tracking_ID = int.Parse(itemStringSplit[index++]);
 		newItem.e_commerce_ID = int.Parse(itemStringSplit[index++]);
