@@ -241,6 +241,7 @@ public class Quest
             case Task.TaskType.MergeItems:
             case Task.TaskType.SocialNPC:
             case Task.TaskType.FriendsLeaderboard:
+            case Task.TaskType.BuyXConsumables:
             {
                 outputShortDescription = LocalizationText.GetText(shortDescriptionKey);
                 break;

@@ -65,6 +65,7 @@ public class QuestDataTests
 		Xunit.Assert.True(quests.enableMonetizationRandomQuests);
 
 		Xunit.Assert.Equal(Task.TaskType.BuyXConsumables, quests.GetQuest(8).task.taskType);
+		Xunit.Assert.Equal("Buy a drink", quests.GetQuest(8).shortDescriptionText); // the quest bar's text
 		quests.CompleteQuest(8);
 		Xunit.Assert.True(quests.IsQuestCompleted(8));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
