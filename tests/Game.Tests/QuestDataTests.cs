@@ -25,8 +25,8 @@ public class QuestDataTests
 		PlayerLoop.Run(2);
 		Xunit.Assert.Same(quests.GetQuest(1), QuestUIController.mCurrentQuest);
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
-		// every shipped quest has an intro for its first tap
-		Xunit.Assert.All(QuestDatabase.Instance.quests, q => Xunit.Assert.NotEmpty(q.introDescriptionText));
+		// every shipped quest has an intro for its first tap, and the headlines that its completion offers to blog
+		Xunit.Assert.All(QuestDatabase.Instance.quests, q => Xunit.Assert.DoesNotContain("", new[] { q.introDescriptionText, q.blogStatus1Text, q.blogStatus2Text, q.blogStatus3Text }));
 	}
 
 	[Fact]
