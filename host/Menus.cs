@@ -11,7 +11,6 @@ namespace Host
 			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController));
 			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController));
 			Quests.Screen("GUI/MyStats", typeof(MyStatsController));
-			Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
 			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
 			Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController));
 			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));

@@ -49,10 +49,9 @@ namespace Host
 			// The quest screen's prefab and the GUI root it is put under (kept across levels with the root).
 			Child(Child(root, "QuestUI"), "EZScreenCenter");
 			Screen("GUI/QuestUI", typeof(QuestUIController));
-			// The collection menus and the scene root they are put under.
+			// The collection menus, the listings and the lotto, and the scene root the menus are put under.
 			new GameObject("New Menu", typeof(MakePersistent));
-			Screen("GUI/BoyfriendCollection", typeof(BoyfriendCollectionController));
-			Screen("GUI/AchievementsMenu", typeof(AchievementsMenuController));
+			Collections.Register();
 		}
 
 		/// <summary>
