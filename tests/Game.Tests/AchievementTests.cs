@@ -125,23 +125,7 @@ public class AchievementTests
 	{
 		StartCreated();
 		Achievement.Advance<ACBoyCrazy>(1);
-		// The menu prefab: its sliding window (in from y=-2000) and the scrolling grid of rows, one cell a row.
-		GameObject prefab = Part(null, "AchievementsMenu", typeof(AchievementsMenuController), typeof(UISlidingWindow));
-		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
-		window.activeState = 1;
-		window.inactivePos = new Vector3(0, -2000, 0);
-		GridOfAchievements grid = Part(Part(prefab, "ScrollList"), "Grid", typeof(GridOfAchievements)).GetComponent<GridOfAchievements>();
-		prefab.GetComponent<AchievementsMenuController>().scrollList = grid.transform.parent.gameObject;
-		grid.enabled = false;	// it runs only while the menu is shown
-		grid.prefab = AchievementRow();
-		grid.maxColumns = 1;
-		grid.maxRows = 100;
-		grid.cellSize = new Vector2(600, 150);
-		grid.slidingWindow = window;
-		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
-		PlayerLoop.RegisterResource("GUI/AchievementsMenu", prefab);
-
-		PurseMenuController.Instance.Show();
+		PurseMenuController.Instance.Show();	// the host's menu prefab: its grid makes the rows as the view scrolls
 		PurseMenuController.Instance.SendMessage("OnClickAchievements");
 		AchievementsMenuController menu = AchievementsMenuController.Instance;
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<AchievementMenuItem>().Length > 0, 300), "no rows");
@@ -158,27 +142,9 @@ public class AchievementTests
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<AchievementMenuItem>(true));
 	}
 
-	/// <summary>The menu row's prefab: title, description, the ribbons and the progress bar.</summary>
-	static GameObject AchievementRow()
+	/// <summary>The menu row's prefab, as the host's menu prefab holds it for its grid.</summary>
+	internal static GameObject AchievementRow()
 	{
-		GameObject row = Part(null, "AchievementItem", typeof(AchievementMenuItem));
-		AchievementMenuItem item = row.GetComponent<AchievementMenuItem>();
-		item.achievementTitle = Part(row, "Title", typeof(SpriteText)).GetComponent<SpriteText>();
-		item.achievementDescription = Part(row, "Description", typeof(SpriteText)).GetComponent<SpriteText>();
-		item.ribbon1 = Part(row, "Ribbon1", typeof(UISprite));
-		item.ribbon2 = Part(row, "Ribbon2", typeof(UISprite));
-		Part(row, "Bar", typeof(UISprite), typeof(UISpriteProgressBar));
-		PlayerLoop.RegisterResource("Tests/AchievementItem", row);
-		return row;
-	}
-
-	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
-	internal static GameObject Part(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		foreach (System.Type t in components) go.AddComponent(t);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
+		return ((GameObject)Resources.Load("GUI/AchievementsMenu")).GetComponentInChildren<GridOfAchievements>().prefab;
 	}
 }

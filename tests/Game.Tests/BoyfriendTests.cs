@@ -271,23 +271,7 @@ public class BoyfriendTests
 	public void TheCollectionMenuListsARowPerJobCategoryAndBackReturnsToThePurse()
 	{
 		BFManager bf = StartOnTheStreet();
-		// The menu prefab: its sliding window (in from y=-2000) and the scrolling grid, one category row a cell.
-		GameObject prefab = Part(null, "BoyfriendCollection", typeof(BoyfriendCollectionController), typeof(UISlidingWindow));
-		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
-		window.activeState = 1;
-		window.inactivePos = new Vector3(0, -2000, 0);
-		GridOfBoyfriends grid = Part(prefab, "Grid", typeof(GridOfBoyfriends)).GetComponent<GridOfBoyfriends>();
-		grid.enabled = false;	// it runs only while the menu is shown
-		grid.prefab = Part(null, "BoyfriendRow", typeof(BoyfriendRow));
-		grid.prefab.GetComponent<BoyfriendRow>().iconPurchased = Part(grid.prefab, "Purchased", typeof(UISprite)).GetComponent<UISprite>();
-		PlayerLoop.RegisterResource("Tests/BoyfriendRow", grid.prefab);
-		grid.maxColumns = 1;
-		grid.maxRows = 100;
-		grid.cellSize = new Vector2(600, 150);
-		grid.slidingWindow = window;
-		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
-		PlayerLoop.RegisterResource("GUI/BoyfriendCollection", prefab);
-		// Dating the four Cars jobs gives the category's reward (through the menu, made here from the prefab above).
+		// Dating the four Cars jobs gives the category's reward (through the menu, made from the host's prefab).
 		foreach (BFManager.Job job in BFManager.GetJobs(BFManager.JobCategory.Cars))
 			bf.StartRelationship(Boy(job, 120), false);
 
@@ -305,15 +289,5 @@ public class BoyfriendTests
 		Xunit.Assert.False(menu.IsActive());
 		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<BoyfriendRow>(true));
-	}
-
-	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		foreach (Type t in components) go.AddComponent(t);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
 	}
 }

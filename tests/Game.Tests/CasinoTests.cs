@@ -145,31 +145,10 @@ public class CasinoTests
 		Xunit.Assert.Equal(600, PlayerStats.Instance.coins);
 	}
 
-	/// <summary>The "GUI/Daily Lotto Root" prefab: the lotto popup with its wheel button and its winner popup, and the prizes around the wheel.</summary>
-	static void RegisterDailyLottoPrefab(params Prize[] prizes)
-	{
-		GameObject prefab = new GameObject("Daily Lotto Root");
-		DailyLotto lotto = Child<DailyLotto>(prefab, "Daily Lotto");
-		lotto.root = Child(lotto.gameObject, "Root");
-		lotto.wheel = Child<UIButton>(lotto.root, "Wheel");
-		lotto.exitButtonRoot = Child(lotto.root, "Exit");
-		lotto.minimumSpeed = 10;
-		lotto.prizes = prizes;
-		lotto.RandomItems = new int[0];
-		DailyLottoWinnerUI winner = lotto.winnerPopUp = Child<DailyLottoWinnerUI>(prefab, "Winner");
-		winner.root = Child(winner.gameObject, "Root");
-		winner.root.AddComponent<UISlidingWindow>().activeState = 1;
-		winner.txtReward = Child<SpriteText>(winner.root, "Reward");
-		winner.icons = new List<UISprite> { Child<UISprite>(winner.root, "Coins"), Child<UISprite>(winner.root, "Diamonds") };
-		PlayerLoop.RegisterResource("GUI/Daily Lotto Root", prefab);
-	}
-
 	/// <summary>A player on the street with the lotto's scene pieces, one day after her last login: the lotto pops up.</summary>
 	static DailyLotto StartOnANewDay()
 	{
 		StatsTests.StartNamedPlayer();
-		RegisterDailyLottoPrefab(new Prize { type = Prize.Type.Coins, amount = 20, startAngle = -180, endAngle = 0 },
-			new Prize { type = Prize.Type.Coins, amount = 20, startAngle = 0, endAngle = 180 });
 		// What the street scene holds: the HUD, the level-up popup, the lotto's parent and its check.
 		StatsTests.NewHUD();
 		StatsTests.NewLevelUpUI();
@@ -185,11 +164,17 @@ public class CasinoTests
 		return DailyLotto.Instance;
 	}
 
-	static void FlickTheWheel(DailyLotto lotto)
+	/// <summary>Spins the wheel until the winner popup shows, and returns the coins won: one of the shipped prizes, as the popup says.</summary>
+	static int FlickTheWheel(DailyLotto lotto)
 	{
+		int coins = PlayerStats.Instance.coins;
 		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS });
 		Xunit.Assert.True(PlayerLoop.Run(() => lotto.winnerPopUp.IsPushed(), 3000), "the wheel did not stop");
 		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE });
+		int won = PlayerStats.Instance.coins - coins;
+		Xunit.Assert.Contains(lotto.prizes, p => p.type == Prize.Type.Coins && p.amount == won);
+		Xunit.Assert.Equal(won + " coins", lotto.winnerPopUp.txtReward.Text);
+		return won;
 	}
 
 	[Fact]
@@ -199,13 +184,11 @@ public class CasinoTests
 		{
 			DailyLotto lotto = StartOnANewDay();
 			FlickTheWheel(lotto);
-			Xunit.Assert.Equal(120, PlayerStats.Instance.coins);
-			Xunit.Assert.Equal("20 coins", lotto.winnerPopUp.txtReward.Text);
-
+			int coins = PlayerStats.Instance.coins;
 			lotto.winnerPopUp.OnClickOkay();
 			PlayerLoop.Run(30);
 			Xunit.Assert.False(PopUpManager.Instance.Active());
-			Xunit.Assert.Equal(120, PlayerStats.Instance.coins);
+			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 		}
 		finally { Tools.hoursAdded = 0; }
 	}
@@ -220,13 +203,13 @@ public class CasinoTests
 			lotto.winnerPopUp.OnClickSpinAgain();
 			Xunit.Assert.Equal(1, PlayerStats.Instance.diamonds);
 			Xunit.Assert.False(lotto.winnerPopUp.IsPushed());
-			FlickTheWheel(lotto);
-			Xunit.Assert.Equal(140, PlayerStats.Instance.coins);
+			FlickTheWheel(lotto);	// pays again
 
 			PlayerStats.Instance.SpendDiamonds(1);
+			int coins = PlayerStats.Instance.coins;
 			lotto.winnerPopUp.OnClickSpinAgain();
 			Xunit.Assert.True(lotto.winnerPopUp.IsPushed());
-			Xunit.Assert.Equal(140, PlayerStats.Instance.coins);
+			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 		}
 		finally { Tools.hoursAdded = 0; }
 	}

@@ -225,11 +225,10 @@ public class PartiesTests
 	public void TheListingsShowTheDistrictsPartiesAndARowOpensItsInvitation()
 	{
 		StartOn("LatinQuarter");
-		// What the level and the prefabs hold: the menu and GUI roots, the listings and the invitation popup.
+		// What the level and the prefabs hold: the menu and GUI roots and the invitation popup.
 		new GameObject("New Menu");
 		GameObject ui = new GameObject("PlayerUI");
 		new GameObject("EZScreenCenter").transform.parent = ui.transform;
-		Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
 		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
 		EventsManager em = EventsManager.Instance;
 		Xunit.Assert.Empty(em.Events_LeMarais);
@@ -237,14 +236,13 @@ public class PartiesTests
 		EventListingsController listings = EventListingsController.Instance;
 		listings.Show();
 		Xunit.Assert.Equal(6, em.Events_LeMarais.Count);
-		EventListTabBtn tab = new GameObject("LeMaraisTab", typeof(EventListTabBtn)).GetComponent<EventListTabBtn>();
-		tab.tab = EventListingsController.EventListTab.LeMarais;
+		EventListTabBtn tab = (EventListTabBtn)listings.radiobuttons[(int)EventListingsController.EventListTab.LeMarais];
 		tab.OnClick();
 		Xunit.Assert.Equal(EventListingsController.EventListTab.LeMarais, listings.tab);
 		Xunit.Assert.Same(tab, listings.selectedRadioBtn);
 
-		// A listing row as the grid's icon prefab holds it: the row with a child per widget.
-		EventItem row = (UnityEngine.Object.Instantiate(Host.Quests.Screen("GUI/TestEventItem", typeof(EventItem))) as GameObject).GetComponent<EventItem>();
+		// A listing row made from the grid's row prefab.
+		EventItem row = (UnityEngine.Object.Instantiate(listings.grid.prefab) as GameObject).GetComponent<EventItem>();
 		row.SetEventData(em.Events_LeMarais[2]);
 		row.SendMessage("OnClickAction");
 		Xunit.Assert.Same(em.Events_LeMarais[2], GetDressed.Instance.CurrentEvent());
@@ -256,14 +254,6 @@ public class PartiesTests
 	{
 		StartOn("LatinQuarter");
 		new GameObject("New Menu");
-		// The listings prefab: its root slides in, and the tab buttons are its radio buttons.
-		EventListingsController prefab = Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController)).GetComponent<EventListingsController>();
-		prefab.slideWindow = prefab.gameObject.AddComponent<UISlidingWindow>();
-		prefab.slideWindow.activeState = UISlidingWindow.State.Opened;
-		prefab.radiobuttons = new UIRadioButton[] { prefab.quartierLatinButton, prefab.runwayButton };
-		prefab.quartierLatinButton.selected = true;
-		prefab.runwayButton.tab = EventListingsController.EventListTab.Runway;
-
 		EventListingsController listings = EventListingsController.Instance;
 		listings.DisplayRunway();
 		PlayerLoop.Run(30);
@@ -275,6 +265,7 @@ public class PartiesTests
 		listings.quartierLatinButton.OnClick();
 		PlayerLoop.Run(30);
 		Xunit.Assert.Equal(new[] { false, true }, new[] { listings.runwayPanel.active, listings.scrollList.active });
+		Xunit.Assert.Equal(6, listings.scrollList.GetComponentsInChildren<EventItem>().Length);	// a row per party
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 

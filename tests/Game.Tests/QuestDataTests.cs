@@ -35,10 +35,9 @@ public class QuestDataTests
 		StartCreated();
 		PlayerQuests quests = PlayerQuests.Instance;
 		EventsManager em = EventsManager.Instance;
-		// What the level and the prefabs hold: the menu and GUI roots and the party listings.
+		// What the level holds: the menu and GUI roots.
 		new GameObject("New Menu");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
 
 		quests.AddQuest(3, false); // Josiane's flirt, the tutorial's last quest
 		quests.CompleteQuest(3);

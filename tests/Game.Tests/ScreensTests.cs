@@ -8,26 +8,14 @@ public class ScreensTests
 	public void ThePursesCelebritiesButtonListsARowPerCategoryOnTheFirstTap()
 	{
 		TestGame.StartCreated();
-		// The menu prefab: its sliding window (in from y=-2000) and the grid, one category row a cell, one icon a row.
-		GameObject prefab = AchievementTests.Part(null, "CelebrityCollection", typeof(CelebrityCollectionsController), typeof(UISlidingWindow));
-		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
-		window.activeState = 1;
-		window.inactivePos = new Vector3(0, -2000, 0);
-		GridOfCelebrities grid = AchievementTests.Part(prefab, "Grid", typeof(GridOfCelebrities)).GetComponent<GridOfCelebrities>();
-		grid.prefab = AchievementTests.Part(null, "CelebrityRow", typeof(CelebrityListItem));
-		grid.prefab.GetComponent<CelebrityListItem>().categoryTxt = AchievementTests.Part(grid.prefab, "Category", typeof(SpriteText)).GetComponent<SpriteText>();
-		AchievementTests.Part(grid.prefab, "Icon", typeof(CelebrityIcon)).GetComponent<CelebrityIcon>().npcName = AchievementTests.Part(grid.prefab, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
-		PlayerLoop.RegisterResource("Tests/CelebrityRow", grid.prefab);
-		grid.maxColumns = 1;
-		grid.maxRows = 100;
-		PlayerLoop.RegisterResource("GUI/CelebrityCollection", prefab);
-
 		PurseMenuController.Instance.Show();
 		PurseMenuController.Instance.SendMessage("OnClickCelebrities");
 		CelebrityCollectionsController menu = CelebrityCollectionsController.Instance;
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<CelebrityListItem>().Length > 0, 300), "no rows");
 		CelebrityListItem[] rows = menu.GetComponentsInChildren<CelebrityListItem>();
 		Xunit.Assert.Equal(new[] { "FamousFaces", "PaparazziMagnets", "SparklingSuperstars" }, System.Array.ConvertAll(rows, r => r.categoryTxt.Text));
+		PlayerLoop.Run(2);	// the rows start and fill their icons
+		Xunit.Assert.Equal("?", rows[0].GetComponentInChildren<CelebrityIcon>().npcName.Text);	// Miss Gala, not met yet
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 

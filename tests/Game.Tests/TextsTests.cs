@@ -47,13 +47,7 @@ public class TextsTests
 		string rank = levelUp.txtLevelRank.Text;
 		levelUp.SendMessage("OnClickOkay");	// posts the level-up on her blog
 
-		GameObject achievementRow = TestGame.Child(null, "AchievementItem", typeof(AchievementMenuItem));
-		AchievementMenuItem achievement = achievementRow.GetComponent<AchievementMenuItem>();
-		achievement.achievementTitle = TestGame.Child<SpriteText>(achievementRow, "Title");
-		achievement.achievementDescription = TestGame.Child<SpriteText>(achievementRow, "Description");
-		achievement.ribbon1 = TestGame.Child(achievementRow, "Ribbon1", typeof(UISprite));
-		achievement.ribbon2 = TestGame.Child(achievementRow, "Ribbon2", typeof(UISprite));
-		TestGame.Child(achievementRow, "Bar", typeof(UISprite), typeof(UISpriteProgressBar));
+		AchievementMenuItem achievement = ((GameObject)Object.Instantiate(AchievementTests.AchievementRow())).GetComponent<AchievementMenuItem>();
 		achievement.SetData(Achievement.list.Find(a => a is ACQueenBee));
 
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
