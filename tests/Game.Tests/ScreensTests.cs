@@ -8,6 +8,7 @@ public class ScreensTests
 	public void ThePursesCelebritiesButtonListsARowPerCategoryOnTheFirstTap()
 	{
 		TestGame.StartCreated();
+		EventsManager.Instance.Celebrities[0].completed = true;	// Miss Gala's party won
 		PurseMenuController.Instance.Show();
 		PurseMenuController.Instance.SendMessage("OnClickCelebrities");
 		CelebrityCollectionsController menu = CelebrityCollectionsController.Instance;
@@ -15,7 +16,7 @@ public class ScreensTests
 		CelebrityListItem[] rows = menu.GetComponentsInChildren<CelebrityListItem>();
 		Xunit.Assert.Equal(new[] { "FamousFaces", "PaparazziMagnets", "SparklingSuperstars" }, System.Array.ConvertAll(rows, r => r.categoryTxt.Text));
 		PlayerLoop.Run(2);	// the rows start and fill their icons
-		Xunit.Assert.Equal("?", rows[0].GetComponentInChildren<CelebrityIcon>().npcName.Text);	// Miss Gala, not met yet
+		Xunit.Assert.Equal(new[] { "Miss Gala", "?" }, System.Array.ConvertAll(new[] { rows[0], rows[1] }, r => r.GetComponentInChildren<CelebrityIcon>().npcName.Text));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
