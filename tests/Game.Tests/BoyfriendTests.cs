@@ -281,7 +281,9 @@ public class BoyfriendTests
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<BoyfriendRow>().Length > 0, 300), "no rows");
 		BoyfriendRow[] rows = menu.GetComponentsInChildren<BoyfriendRow>();
 		Xunit.Assert.Equal(8, rows.Length);
-		Xunit.Assert.True(Array.Find(rows, r => r.name == "0 4").iconPurchased.enabled);	// Cars, the fifth category: its reward is owned
+		BoyfriendRow cars = Array.Find(rows, r => r.name == "0 4");	// the fifth category
+		Xunit.Assert.Equal("Cars", cars.txtTitle.Text);
+		Xunit.Assert.True(cars.iconPurchased.enabled);	// its reward is owned
 		Xunit.Assert.False(Array.Find(rows, r => r.name == "0 0").iconPurchased.enabled);	// Movies
 
 		menu.OnClickBack();

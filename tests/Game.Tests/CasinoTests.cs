@@ -183,6 +183,7 @@ public class CasinoTests
 		try
 		{
 			DailyLotto lotto = StartOnANewDay();
+			Xunit.Assert.Equal("Day 1", lotto.consecutiveDaysText.Text);	// the login streak
 			FlickTheWheel(lotto);
 			int coins = PlayerStats.Instance.coins;
 			lotto.winnerPopUp.OnClickOkay();
