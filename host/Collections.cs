@@ -41,7 +41,7 @@ namespace Host
 			PlayerLoop.RegisterResource("GUI/AchievementsMenu", menu);
 		}
 
-		/// <summary>The boyfriend collection: a scroll list whose grid makes a row per job category (its title, its four jobs, the reward's name and whether it is owned).</summary>
+		/// <summary>The boyfriend collection: a scroll list whose grid makes a row per job category (its title, its four jobs, the reward's tile and name, and whether it is owned).</summary>
 		static void BoyfriendCollection()
 		{
 			GameObject row = Part(null, "BoyfriendRow", typeof(BoyfriendRow));
@@ -57,6 +57,8 @@ namespace Host
 				job.txtCost = Part<SpriteText>(job.gameObject, "Cost");
 				typeof(BoyfriendRow).GetField("boyfriendJob" + i).SetValue(boyfriends, job);
 			}
+			boyfriends.clothingItem = Part<UIItem>(row, "Reward");
+			boyfriends.clothingItem.thumbnail = Part<ItemThumbnail>(boyfriends.clothingItem.gameObject, "Thumbnail");
 			boyfriends.txtClothing = Part<SpriteText>(row, "Clothing");
 			boyfriends.iconPurchased = Part<UISprite>(row, "Purchased");
 			PlayerLoop.RegisterResource("GUI/BoyfriendCollection/BoyfriendRow", row);

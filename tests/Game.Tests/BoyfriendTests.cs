@@ -220,8 +220,8 @@ public class BoyfriendTests
 	{
 		BFManager bf = StartOnTheStreet();
 		GiftPopUpUI gift = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/GiftPopUp", typeof(GiftPopUpUI)))).GetComponent<GiftPopUpUI>();	// the level's gift popup
-		BoyfriendRow row = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/BoyfriendRow", typeof(BoyfriendRow)))).GetComponent<BoyfriendRow>();
-		row.clothingItem.thumbnail = new GameObject("Thumbnail", typeof(MeshRenderer), typeof(ItemThumbnail)).GetComponent<ItemThumbnail>();
+		GameObject prefab = ((GameObject)Resources.Load("GUI/BoyfriendCollection")).GetComponentInChildren<GridOfBoyfriends>().prefab;	// the collection's row
+		BoyfriendRow row = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<BoyfriendRow>();
 		PlayerLoop.Run(1);
 		foreach (BFManager.Job job in new[] { BFManager.Job.Trucker, BFManager.Job.StuntRacer, BFManager.Job.Mechanic })
 			bf.StartRelationship(Boy(job, 120), false);
@@ -291,5 +291,6 @@ public class BoyfriendTests
 		Xunit.Assert.False(menu.IsActive());
 		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<BoyfriendRow>(true));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
