@@ -188,13 +188,20 @@ public class BoyfriendTests
 		PlayerLoop.Run(3);
 	}
 
+	/// <summary>A row of the collection menu, made from the host's menu prefab as its grid makes them.</summary>
+	static BoyfriendRow NewCollectionRow()
+	{
+		GameObject prefab = ((GameObject)Resources.Load("GUI/BoyfriendCollection")).GetComponentInChildren<GridOfBoyfriends>().prefab;
+		return ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<BoyfriendRow>();
+	}
+
 	[Fact]
 	public void BuyingABoyfriendJobSpendsItsPriceAndStartsTheRelationship()
 	{
 		BFManager bf = StartOnTheStreet();
 		PlayerStats.Instance.AddDiamonds(30);
 		int diamonds = PlayerStats.Instance.diamonds;
-		BoyfriendItem item = new GameObject("Trucker", typeof(BoyfriendItem)).GetComponent<BoyfriendItem>();
+		BoyfriendItem item = NewCollectionRow().boyfriendJob1;
 		item.SetData(BFManager.Job.Trucker, BFManager.JobCategory.Cars, true, 23);
 		Xunit.Assert.Equal(22, item.boyfriendCost);	// one diamond less per player level
 
@@ -220,8 +227,7 @@ public class BoyfriendTests
 	{
 		BFManager bf = StartOnTheStreet();
 		GiftPopUpUI gift = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/GiftPopUp", typeof(GiftPopUpUI)))).GetComponent<GiftPopUpUI>();	// the level's gift popup
-		GameObject prefab = ((GameObject)Resources.Load("GUI/BoyfriendCollection")).GetComponentInChildren<GridOfBoyfriends>().prefab;	// the collection's row
-		BoyfriendRow row = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<BoyfriendRow>();
+		BoyfriendRow row = NewCollectionRow();
 		PlayerLoop.Run(1);
 		foreach (BFManager.Job job in new[] { BFManager.Job.Trucker, BFManager.Job.StuntRacer, BFManager.Job.Mechanic })
 			bf.StartRelationship(Boy(job, 120), false);
