@@ -188,13 +188,20 @@ public class BoyfriendTests
 		PlayerLoop.Run(3);
 	}
 
+	/// <summary>A row of the collection menu, made from the host's menu prefab as its grid makes them.</summary>
+	static BoyfriendRow NewCollectionRow()
+	{
+		GameObject prefab = ((GameObject)Resources.Load("GUI/BoyfriendCollection")).GetComponentInChildren<GridOfBoyfriends>().prefab;
+		return ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<BoyfriendRow>();
+	}
+
 	[Fact]
 	public void BuyingABoyfriendJobSpendsItsPriceAndStartsTheRelationship()
 	{
 		BFManager bf = StartOnTheStreet();
 		PlayerStats.Instance.AddDiamonds(30);
 		int diamonds = PlayerStats.Instance.diamonds;
-		BoyfriendItem item = new GameObject("Trucker", typeof(BoyfriendItem)).GetComponent<BoyfriendItem>();
+		BoyfriendItem item = NewCollectionRow().boyfriendJob1;
 		item.SetData(BFManager.Job.Trucker, BFManager.JobCategory.Cars, true, 23);
 		Xunit.Assert.Equal(22, item.boyfriendCost);	// one diamond less per player level
 
@@ -220,8 +227,7 @@ public class BoyfriendTests
 	{
 		BFManager bf = StartOnTheStreet();
 		GiftPopUpUI gift = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/GiftPopUp", typeof(GiftPopUpUI)))).GetComponent<GiftPopUpUI>();	// the level's gift popup
-		BoyfriendRow row = ((GameObject)UnityEngine.Object.Instantiate(Host.Quests.Screen("Tests/BoyfriendRow", typeof(BoyfriendRow)))).GetComponent<BoyfriendRow>();
-		row.clothingItem.thumbnail = new GameObject("Thumbnail", typeof(MeshRenderer), typeof(ItemThumbnail)).GetComponent<ItemThumbnail>();
+		BoyfriendRow row = NewCollectionRow();
 		PlayerLoop.Run(1);
 		foreach (BFManager.Job job in new[] { BFManager.Job.Trucker, BFManager.Job.StuntRacer, BFManager.Job.Mechanic })
 			bf.StartRelationship(Boy(job, 120), false);
@@ -271,23 +277,7 @@ public class BoyfriendTests
 	public void TheCollectionMenuListsARowPerJobCategoryAndBackReturnsToThePurse()
 	{
 		BFManager bf = StartOnTheStreet();
-		// The menu prefab: its sliding window (in from y=-2000) and the scrolling grid, one category row a cell.
-		GameObject prefab = Part(null, "BoyfriendCollection", typeof(BoyfriendCollectionController), typeof(UISlidingWindow));
-		UISlidingWindow window = prefab.GetComponent<UISlidingWindow>();
-		window.activeState = 1;
-		window.inactivePos = new Vector3(0, -2000, 0);
-		GridOfBoyfriends grid = Part(prefab, "Grid", typeof(GridOfBoyfriends)).GetComponent<GridOfBoyfriends>();
-		grid.enabled = false;	// it runs only while the menu is shown
-		grid.prefab = Part(null, "BoyfriendRow", typeof(BoyfriendRow));
-		grid.prefab.GetComponent<BoyfriendRow>().iconPurchased = Part(grid.prefab, "Purchased", typeof(UISprite)).GetComponent<UISprite>();
-		PlayerLoop.RegisterResource("Tests/BoyfriendRow", grid.prefab);
-		grid.maxColumns = 1;
-		grid.maxRows = 100;
-		grid.cellSize = new Vector2(600, 150);
-		grid.slidingWindow = window;
-		grid.scrollViewCamera = Part(prefab, "ScrollCamera", typeof(Camera)).GetComponent<Camera>();
-		PlayerLoop.RegisterResource("GUI/BoyfriendCollection", prefab);
-		// Dating the four Cars jobs gives the category's reward (through the menu, made here from the prefab above).
+		// Dating the four Cars jobs gives the category's reward (through the menu, made from the host's prefab).
 		foreach (BFManager.Job job in BFManager.GetJobs(BFManager.JobCategory.Cars))
 			bf.StartRelationship(Boy(job, 120), false);
 
@@ -297,7 +287,9 @@ public class BoyfriendTests
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<BoyfriendRow>().Length > 0, 300), "no rows");
 		BoyfriendRow[] rows = menu.GetComponentsInChildren<BoyfriendRow>();
 		Xunit.Assert.Equal(8, rows.Length);
-		Xunit.Assert.True(Array.Find(rows, r => r.name == "0 4").iconPurchased.enabled);	// Cars, the fifth category: its reward is owned
+		BoyfriendRow cars = Array.Find(rows, r => r.name == "0 4");	// the fifth category
+		Xunit.Assert.Equal("Cars", cars.txtTitle.Text);
+		Xunit.Assert.True(cars.iconPurchased.enabled);	// its reward is owned
 		Xunit.Assert.False(Array.Find(rows, r => r.name == "0 0").iconPurchased.enabled);	// Movies
 
 		menu.OnClickBack();
@@ -305,15 +297,6 @@ public class BoyfriendTests
 		Xunit.Assert.False(menu.IsActive());
 		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<BoyfriendRow>(true));
-	}
-
-	/// <summary>A prefab part: built inactive so that nothing wakes before it is registered as an asset.</summary>
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		foreach (Type t in components) go.AddComponent(t);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
