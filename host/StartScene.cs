@@ -48,6 +48,7 @@ namespace Host
 			Child(persistent, "MouseEventManager", typeof(MouseEventManager));
 			Tutorials.Build(Child(persistent, "TutorialManager", typeof(TutorialManager)));
 			Menus.Register();
+			Screens.Register();
 			Child(persistent, "DLCDownloader", typeof(DLCDownloader));
 			Child(persistent, "SparkleManager", typeof(SparkleManager));
 			Quests.Build(persistent);

@@ -1,0 +1,138 @@
+// The GUI screens' prefabs that the shop, party, runway, social and sharing jobs load from Resources ("GUI/..."), built in
+// code since prefabs are not written: each controller with the parts that its code and its callers look up.
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Screens
+	{
+		/// <summary>
+		/// Registers each screen as its prefab holds it (see Quests.Screen), with what the inspector names only through other
+		/// objects: the widgets under a root, the texts found under an object, the row prefab, the buttons and their colliders.
+		/// </summary>
+		public static void Register()
+		{
+			EnterContestUI contest = Screen<EnterContestUI>("GUI/EnterContestUI");
+			Under(contest.root);
+			Button(Child(contest.root, "Enter"), contest, "OnClickEnter");
+			Button(Child(contest.root, "Change"), contest, "OnClickChange");
+			Button(Child(contest.root, "Back"), contest, "OnClickBack");
+			ShowDownResultUI result = Screen<ShowDownResultUI>("GUI/ShowDownResultUI");
+			Under(result.rootObject);
+			Button(Child(result.winButtons, "OK"), result, "OkButton");
+			Button(Child(result.loseButtons, "OK"), result, "OkButton");
+			Button(Child(result.loseButtons, "GetMoreStyle"), result, "GetMoreStyleButton");
+
+			// Sharing: the choice of network, the post to the LanvoNo wall and the LanvoNo sign-in.
+			ShareUI share = Screen<ShareUI>("GUI/ShareUI");
+			Button(Child(share.gameObject, "Facebook"), share, "OnClickFacebook");
+			Button(Child(share.gameObject, "LanvoNo"), share, "OnClickIxtarexLive");
+			LanvoNoPostToWallUI post = Screen<LanvoNoPostToWallUI>("GUI/LanvoNoPostToWall");
+			Button(Child(post.gameObject, "Share"), post, "OnClickShare");
+			Button(Child(post.gameObject, "Cancel"), post, "OnClickCancel");
+			LanvoNoLoginUI login = Screen<LanvoNoLoginUI>("GUI/LanvoNoLogin");
+			login.errorTitle = new LocalizationKey("LOGIN_ERROR");
+			Button(Child(login.gameObject, "Login"), login, "OnClickLogin");
+			Button(Child(login.gameObject, "Cancel"), login, "OnClickCancel");
+
+			// The social screen: its panels, the two lists (each a scroll list) and the gradient box its panels widen.
+			SocialUI social = Screen<SocialUI>("GUI/SocialUI");
+			Child(social.gameObject, "RS_GradientBox");
+			social.scrollListGrid.gameObject.AddComponent<UIScrollList>();
+			social.followersScrollListGrid.gameObject.AddComponent<UIScrollList>();
+			social.viewBlogErrorTitle = new LocalizationKey("LOGIN_ERROR");
+			social.viewBlogErrorMsgAuthorization = new LocalizationKey("SOCIAL_VIEWBLOG_ERROR_AUTHORIZATION");
+			social.viewBlogErrorMsgGet = new LocalizationKey("SOME_EXTRA_NETWORKING_TEXT_05");
+
+			GetDressed();
+			ShopListings();
+			// Registered again with the parts added since, which are parts of the prefab asset, not of the scene.
+			foreach (var screen in sPaths) PlayerLoop.RegisterResource(screen.Value, screen.Key.gameObject);
+			sPaths.Clear();
+		}
+
+		/// <summary>
+		/// The party's invitation: under its root, the follower counts' texts, a widget per boyfriend job under each job root
+		/// (shown by name), the buttons with their colliders (the tutorial sparkles them), and the tutorial's message prefab.
+		/// </summary>
+		static void GetDressed()
+		{
+			GetDressed popup = Screen<GetDressed>("GUI/GetDressed");
+			Under(popup.root);
+			Child(popup.requiredFollowers, "Count").AddComponent<SpriteText>();
+			Child(popup.playerFollowers, "Count").AddComponent<SpriteText>();
+			foreach (string job in System.Enum.GetNames(typeof(BFManager.JobCategory)))
+			{
+				Child(popup.requiredJobRoot, job).AddComponent<UISprite>();
+				Child(popup.playerJobRoot, job).AddComponent<UISprite>();
+			}
+			Button(popup.btnGoToParty, popup, "OnClickGoToParty");
+			Button(popup.btnNotEnough, popup, "OnClickWarning");
+			Button(popup.btnGetDressed, popup, "OnClickGetDressed");
+			Button(Child(popup.root, "Back"), popup, "OnClickBack");
+			Object.DestroyImmediate(popup.tutorialPrefab);
+			TutorialMessage message = Screen<TutorialMessage>("GUI/GetDressedTutorial");
+			message.arrows = new GameObject[0];
+			Button(message.btnOkay, message, "OnClickOK");
+			popup.tutorialPrefab = message.gameObject;
+		}
+
+		/// <summary>
+		/// The shop directory: two rows that its cells go in, the cell prefab (also the phone grid's), and the three district
+		/// tabs, which are its radio buttons and the tab colliders, the first one selected.
+		/// </summary>
+		static void ShopListings()
+		{
+			ShopListingController list = Screen<ShopListingController>("GUI/NEW_ShopListings");
+			Object.DestroyImmediate(list.shopItemPrefab);
+			list.grid.prefab = list.shopItemPrefab = Quests.Screen("GUI/ShopListItem", typeof(ShopListItem));
+			list.mCellSpacing = 100;
+			BoxCollider[] tabs = { list.quartierLatinBtn, list.avenueMontaigneBtn, list.leMaraisBtn };
+			list.radiobuttons = new UIRadioButton[tabs.Length];
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				ShopListTabBtn tab = tabs[i].gameObject.AddComponent<ShopListTabBtn>();
+				tab.tab = (ShopListingController.ShopListTab)i;
+				list.radiobuttons[i] = tab;
+			}
+			Object.DestroyImmediate(list.selectedRadioBtn.gameObject);
+			Object.DestroyImmediate(list.currentSelectedRadioBtn.gameObject);
+			list.selectedRadioBtn = list.currentSelectedRadioBtn = list.radiobuttons[0];
+			list.radiobuttons[0].selected = true;
+		}
+
+		static readonly System.Collections.Generic.Dictionary<Component, string> sPaths = new System.Collections.Generic.Dictionary<Component, string>();
+
+		/// <summary>A screen's prefab from Quests.Screen, kept to be registered again once its other parts are added.</summary>
+		static T Screen<T>(string path) where T : Component
+		{
+			T screen = Quests.Screen(path, typeof(T)).GetComponent<T>();
+			sPaths[screen] = path;
+			return screen;
+		}
+
+		/// <summary>Moves the screen's other parts under its root, which its Show and Hide turn on and off.</summary>
+		static void Under(GameObject root)
+		{
+			foreach (Transform part in root.transform.parent.Cast<Transform>().ToArray())
+				if (part != root.transform) part.parent = root.transform;
+		}
+
+		/// <summary>Makes the object a button: its collider, and an EZ GUI button that calls the method on the controller when tapped.</summary>
+		static void Button(GameObject go, MonoBehaviour controller, string method)
+		{
+			go.AddComponent<BoxCollider>();
+			UIButton button = go.AddComponent<UIButton>();
+			button.scriptWithMethodToInvoke = controller;
+			button.methodToInvoke = method;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+	}
+}
