@@ -116,7 +116,6 @@ public class BlogTests
 		Xunit.Assert.Equal(new Color(0, 0.1f, 0), title.GetComponent<SpriteText>().color);
 
 		// An entry's Share button: nobody is signed in, so the share screen asks for a network.
-		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
 		Row(blog, 1).GetComponentInChildren<BlogEntryController>().SendMessage("OnClickShare");
 		Xunit.Assert.True(ShareUI.Instance.IsActive() && ShareUI.Instance.gameObject.active);
 
@@ -171,7 +170,6 @@ public class BlogTests
 	public void AQuestPostOnTheBlogOffersToShareItAndSharingWhileSignedOutAsksForANetwork()
 	{
 		StartCreated();
-		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
 		NPC_UIController npc = new GameObject("NPC_UI", typeof(NPC_UIController)).GetComponent<NPC_UIController>();
 		npc.messagePopUp = NpcMessageBox();
 		PlayerLoop.Run(2);
@@ -193,25 +191,22 @@ public class BlogTests
 	public void SharingThroughLanvoNoAsksForTheLoginWhichIsRefusedAndTheTimelineIsNotPosted()
 	{
 		StartCreated();
-		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
-		LanvoNoLoginUI loginPrefab = Host.Quests.Screen("GUI/LanvoNoLogin", typeof(LanvoNoLoginUI)).GetComponent<LanvoNoLoginUI>();
-		loginPrefab.errorTitle = new LocalizationKey("GLOBAL_OK");
 		ShareUI.Instance.Share("My outfit", Blog.EntryType.Cash.ToString(), null, ShareUI.ShareLocations.MyBlog);
 		PlayerLoop.Run(3);
-		ShareUI.Instance.SendMessage("OnClickIxtarexLive");
+		TapButton(ShareUI.Instance, "LanvoNo");
 		LanvoNoLoginUI login = LanvoNoLoginUI.Instance;
 		Xunit.Assert.True(login.gameObject.active);
 		// A login without a name is refused by the dialog itself.
-		login.SendMessage("OnClickLogin");
+		TapButton(login, "Login");
 		Xunit.Assert.Equal("Please enter your user name.", WarningPopUp.Instance.txtMessage.Text);
 		WarningPopUp.Instance.Close();
 		PlayerLoop.Run(2);
 		// The native layer refuses the sign-in: the game says so and stays logged out.
 		login.username.text = "ann";
 		login.password.text = "secret";
-		login.SendMessage("OnClickLogin");
+		TapButton(login, "Login");
 		PlayerLoop.Run(30);
-		Xunit.Assert.Equal("No network connection.", WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.Equal(new[] { "No network connection.", "Error" }, new[] { WarningPopUp.Instance.txtMessage.Text, WarningPopUp.Instance.txtTitle.Text });
 		Xunit.Assert.False(LanvoNoNetwork.Instance.IsLoggedIn());
 
 		// The timeline post is only made for a Facebook session.
@@ -224,7 +219,6 @@ public class BlogTests
 	{
 		StartCreated();
 		// The social screen (under the player UI's screen centre) opens on its friends panel.
-		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
 		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
 		Xunit.Assert.True(SocialUI.Instance.friendsPanel.gameObject.active);
@@ -249,17 +243,14 @@ public class BlogTests
 	public void AFollowersBlogCannotBeOpenedWithoutTheirPermissionAndTheirCharacterIsNotLoaded()
 	{
 		StartCreated();
-		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		SocialUI.Instance.viewBlogErrorTitle = new LocalizationKey("GLOBAL_OK");
-		SocialUI.Instance.viewBlogErrorMsgAuthorization = new LocalizationKey("EXTRA_TEXT_180");
 		Follower follower = new Follower("friend-1", SocialPlugin.SNS.FACEBOOK, FacebookNetwork.Instance);
 		FollowerListItemController row = new GameObject("Follower", typeof(FollowerListItemController)).GetComponent<FollowerListItemController>();
 		row.Initialize(FacebookNetwork.Instance, follower);
 		row.SendMessage("OnClickViewBlog");
 		// The server refuses to let this login read the friend's data (the friend never gave it).
 		Xunit.Assert.True(PlayerLoop.Run(() => WarningPopUp.Instance != null, 300), "no error");
-		Xunit.Assert.Equal("Something went wrong. Please try again.", WarningPopUp.Instance.txtMessage.Text);
+		Xunit.Assert.Equal(new[] { "This blog can only be seen with its owner's permission.", "Error" }, new[] { WarningPopUp.Instance.txtMessage.Text, WarningPopUp.Instance.txtTitle.Text });
 		Xunit.Assert.Equal("LatinQuarter", Application.loadedLevelName);
 
 		// The loader goes through the followers in turn and keeps none whose character it cannot read.
@@ -298,7 +289,6 @@ public class BlogTests
 	public void APhotoWhileSignedOutAsksToConnectFacebookAndOpensTheSocialScreen()
 	{
 		StartCreated();
-		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
 		GameObject photo = new GameObject("FacebookPhoto");
 		photo.active = false;

@@ -6,7 +6,7 @@ using static TestGame;
 public class MenuTests
 {
 	/// <summary>The HUD scene's phone: the lifestyle menu it looks for and the phone controller.</summary>
-	static SmartphoneUIController Phone()
+	internal static SmartphoneUIController Phone()
 	{
 		SmartphoneUIController phone = null;
 		PlayerLoop.Build(() =>

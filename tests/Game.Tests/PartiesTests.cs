@@ -184,10 +184,9 @@ public class PartiesTests
 		em.StartEvent(current.ID);
 		RunUntilLoaded(SceneOf(current.location));
 		Quest currentQuest = em.mEventQuest;
-		// What the level and the popup prefab hold: the GUI root and the popup with a child per widget.
+		// What the level holds: the GUI root that the invitation goes under.
 		GameObject ui = new GameObject("PlayerUI");
 		new GameObject("EZScreenCenter").transform.parent = ui.transform;
-		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
 		Clothing outfit = PlayerClothes.Instance.clothing;
 		Xunit.Assert.True(outfit.casual > 0);
 
@@ -203,6 +202,11 @@ public class PartiesTests
 		PlayerLoop.Run(2);
 		Xunit.Assert.True(popup.btnGoToParty.active);
 		Xunit.Assert.False(popup.btnNotEnough.active);
+		// The box shows the party's name, what to do there, and the style asked and reached.
+		Xunit.Assert.NotEqual(party.eventNameKey, party.GetLocalizedEventName());
+		Xunit.Assert.Equal(new[] { party.GetLocalizedEventName(), "[#000000]" + party.style, party.style.ToString() },
+			new[] { popup.bannerText.Text, popup.txtPlayerStyle.Text, popup.txtRequiredStyle.Text });
+		Xunit.Assert.Equal("Win the style battles at the party", popup.objectiveText.Text); // a random party
 
 		party.style++;
 		popup.DisplayEvent(party);
@@ -213,7 +217,7 @@ public class PartiesTests
 		// Going asks first, and the warning's OK leaves the current party for this one.
 		party.style--;
 		popup.DisplayEvent(party);
-		popup.SendMessage("OnClickGoToParty");
+		TestGame.TapButton(popup, "btnGoToParty");
 		Xunit.Assert.Same(current, em.mActiveEvent);
 		em.SendMessage("OnClickLeaveEvent");
 		Xunit.Assert.Same(party, em.mActiveEvent);
@@ -230,7 +234,6 @@ public class PartiesTests
 		GameObject ui = new GameObject("PlayerUI");
 		new GameObject("EZScreenCenter").transform.parent = ui.transform;
 		Host.Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
-		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
 		EventsManager em = EventsManager.Instance;
 		Xunit.Assert.Empty(em.Events_LeMarais);
 
@@ -283,20 +286,22 @@ public class PartiesTests
 	{
 		StartPastTutorial();
 		new GameObject("StyleBattle", typeof(StyleBattle));	// the level's battle object
-		Host.Quests.Screen("GUI/ShowDownResultUI", typeof(ShowDownResultUI));
 		PlayerLoop.Run(2);
 		PlayerStats stats = PlayerStats.Instance;
 		int coins = stats.coins, diamonds = stats.diamonds, xp = stats.currentXP;
 
 		ShowDownResultUI.OnShowShowdownResult(true, "Zoe");
+		ShowDownResultUI ui = ShowDownResultUI.Instance;
 		Xunit.Assert.True(ShowDownResultUI.IsShown());
 		Xunit.Assert.Equal(new[] { coins + StyleBattle.cashReward, diamonds + StyleBattle.diamondReward, xp + StyleBattle.xpReward }, new[] { stats.coins, stats.diamonds, stats.currentXP });
-		ShowDownResultUI.Instance.OkButton();
+		Xunit.Assert.Equal(new[] { "You won the showdown!", "You beat Zoe!", StyleBattle.cashReward.ToString() }, new[] { ui.title1completed.Text, ui.completionTextCompleted.Text, ui.coinRewardCompleted.Text });
+		TestGame.TapButton(ui, "OK");
 		Xunit.Assert.False(ShowDownResultUI.IsShown());
 
 		ShowDownResultUI.OnShowShowdownResult(false, "Zoe");
 		Xunit.Assert.Equal(coins + StyleBattle.cashReward, stats.coins);
-		Xunit.Assert.False(ShowDownResultUI.Instance.winButtons.active);
+		Xunit.Assert.Equal("Zoe won this time.", ui.completionTextCompleted.Text);
+		Xunit.Assert.Equal(new[] { false, true }, new[] { ui.winButtons.active, ui.loseButtons.active });
 	}
 
 	[Fact]
@@ -551,7 +556,6 @@ public class PartiesTests
 		GameObject playerUI = new GameObject("PlayerUI");
 		playerUI.transform.parent = new GameObject("HUD").transform;
 		new GameObject("EZScreenCenter").transform.parent = playerUI.transform;
-		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
 		// What the closet level holds: the dress-code box with its three style icons and the number, and the shop button.
 		PreEventRequirementsBox box = null;
 		GameObject grid = Host.Quests.Screen("GUI/TestClothesGrid", typeof(GridOfClothes));
@@ -601,7 +605,6 @@ public class PartiesTests
 	{
 		EventsManager em = StartPastTutorial();
 		new GameObject("EZScreenCenter").transform.parent = new GameObject("PlayerUI").transform;
-		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed));
 		EventsManager.SocialEvent party = em.Events_AvenueMontaigne[0];
 		party.exclusiveType = BFManager.JobCategory.None;
 		party.following = 100000;
@@ -609,11 +612,11 @@ public class PartiesTests
 		popup.DisplayEvent(party);
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(popup.btnGoToParty.active);
+		Xunit.Assert.Equal(new[] { "100000", "0" }, new[] { popup.requiredFollowers, popup.playerFollowers }.Select(f => f.GetComponentInChildren<SpriteText>().Text));
 
-		popup.SendMessage("OnClickWarning"); // the "not enough" button
+		TestGame.TapButton(popup, "btnNotEnough");
 		Xunit.Assert.Equal(LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_FOLLOWERS"), WarningPopUp.Instance.txtMessage.Text);
 		Xunit.Assert.Equal(LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_FOLLOWERS_OPTION_GET"), WarningPopUp.Instance.btn2.GetComponentInChildren<SpriteText>().Text);
-		new GameObject("RS_GradientBox").transform.parent = Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)).transform;
 		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");
 		PlayerLoop.Run(3);
 		Xunit.Assert.True(SocialUI.Instance.socialPanel.gameObject.active); // the invitation gives way to the social screen

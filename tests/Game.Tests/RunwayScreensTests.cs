@@ -158,7 +158,6 @@ public class RunwayScreensTests : IDisposable
 	{
 		RunwayTests.StartOnline();
 		// The social screen goes under the player UI's screen centre.
-		Child(Host.Quests.Screen("GUI/SocialUI", typeof(SocialUI)), "RS_GradientBox");
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
 		LeaderboardPrefab(5);
 		LeaderboardUI.Display();

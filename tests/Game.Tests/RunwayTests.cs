@@ -77,12 +77,11 @@ public class RunwayTests : IDisposable
 	public void ChangeOutfitGoesToTheFittingRoomAndTheEntryScreenComesBackOnReturn()
 	{
 		StartOnline();
-		Host.StartScene.Prefab("GUI/EnterContestUI", typeof(EnterContestUI));
 		string level = Application.loadedLevelName;
 		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickEnterRunway();
 		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance != null && EnterContestUI.Instance.mIsShown, 300), "no entry screen");
 
-		EnterContestUI.Instance.OnClickChange();
+		TapButton(EnterContestUI.Instance, "Change");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Customization", Application.loadedLevelName);
 		PlayerLoop.Run(10);
@@ -97,12 +96,13 @@ public class RunwayTests : IDisposable
 	public void EnteringSendsTheOutfitAndChargesTheFeeOnce()
 	{
 		StartOnline();
-		Host.StartScene.Prefab("GUI/EnterContestUI", typeof(EnterContestUI));
 		int coins = PlayerStats.Instance.coins;
 		// The runway panel's Enter button checks the contest, then shows the entry screen.
 		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickEnterRunway();
 		Xunit.Assert.True(PlayerLoop.Run(() => PopUpManager.Instance.GetComponentsInChildren<EnterContestUI>(true).Any(ui => ui.mIsShown), 300), "no entry screen");
-		EnterContestUI.Instance.OnClickEnter();
+		Xunit.Assert.Equal(ContestManager.Instance.numCoinsToEnter.ToString(), EnterContestUI.Instance.numCoinsText.Text);
+		Xunit.Assert.StartsWith("Time left: ", EnterContestUI.Instance.timeRemaining.Text);
+		TapButton(EnterContestUI.Instance, "Enter");
 		Xunit.Assert.True(PlayerLoop.Run(() => PlayerStats.Instance.coins != coins, 300), "entering did not finish");
 
 		Xunit.Assert.Equal(coins - ContestManager.Instance.numCoinsToEnter, PlayerStats.Instance.coins);

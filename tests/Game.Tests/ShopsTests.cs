@@ -321,28 +321,12 @@ public class ShopsTests
 		Xunit.Assert.True(doorLock.lockedDoor.active);
 	}
 
-	// The shop list screen as its prefab holds it (two rows and a cell prefab), under the HUD's "New Menu".
-	static ShopListingController ShopList(bool phoneGrid = false)
+	// The shop list screen, opened from the phone's Shops button.
+	static ShopListingController ShopList()
 	{
-		GameObject cell = new GameObject("ShopCell", typeof(ShopListItem));
-		ShopListItem item = cell.GetComponent<ShopListItem>();
-		item.storeName = Child(cell, "Name", typeof(SpriteText)).GetComponent<SpriteText>();
-		item.lockedRoot = Child(cell, "Locked");
-		item.unlockedRoot = Child(cell, "Unlocked");
-		PlayerLoop.RegisterResource("Tests/ShopCell", cell);
-		GameObject screen = new GameObject("NEW_ShopListings", typeof(ShopListingController));
-		ShopListingController list = screen.GetComponent<ShopListingController>();
-		list.shopItemPrefab = cell;
-		list.shopItemsRow1 = Child(screen, "Row1");
-		list.shopItemsRow2 = Child(screen, "Row2");
-		list.mCellSpacing = 100;
-		if (phoneGrid) (list.grid = Child(screen, "ScrollList", typeof(GridOfStores)).GetComponent<GridOfStores>()).prefab = cell;
-		PlayerLoop.RegisterResource("GUI/NEW_ShopListings", screen);
-		new GameObject("New Menu");
-		list = ShopListingController.Instance;
-		list.Show();
+		MenuTests.Phone().SendMessage("OnClickShops");
 		PlayerLoop.Run(2);
-		return list;
+		return ShopListingController.Instance;
 	}
 
 	static ShopListItem[] Cells(ShopListingController list)
@@ -375,9 +359,7 @@ public class ShopsTests
 		Xunit.Assert.True(StoreOf("Int_Vibrante").unlocked);
 		Xunit.Assert.False(Cell(list, "Vibrante").lockedRoot.active);
 
-		GameObject tab = new GameObject("Montaigne", typeof(ShopListTabBtn));
-		tab.GetComponent<ShopListTabBtn>().tab = ShopListingController.ShopListTab.AvenueMontaigne;
-		tab.GetComponent<ShopListTabBtn>().OnClick();
+		list.avenueMontaigneBtn.SendMessage("OnClick"); // the district's tab
 		PlayerLoop.Run(2);
 		names = Cells(list).Select(c => c.storeName.Text).ToArray();
 		Xunit.Assert.Equal(new[] { "Premium store", "Amour", "Bef" }, names);
@@ -389,7 +371,7 @@ public class ShopsTests
 	public void OnTheStandInsTabletWideScreenTheListFillsItsRowsAndNeverStartsThePhoneScrollGrid()
 	{
 		Begin(scene: "LatinQuarter");
-		ShopListingController list = ShopList(phoneGrid: true); // the screen is 1024 wide, over the phones' 960
+		ShopListingController list = ShopList(); // the screen is 1024 wide, over the phones' 960
 		Xunit.Assert.False(list.grid.enabled);
 		Xunit.Assert.True(list.grid.isEmpty);
 		Xunit.Assert.False(list.grid.refresh);

@@ -165,13 +165,12 @@ public class SocialTests
 	{
 		TestGame.StartFresh();
 		PlayerLoop.Run(200);
-		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
 		bool exited = false;
 		ShareUI.Instance.Share("My outfit", Blog.EntryType.Cash.ToString(), () => exited = true, ShareUI.ShareLocations.MyBlog);
 		PlayerLoop.Run(5);
 		Xunit.Assert.True(ShareUI.Instance.IsActive());
 		Xunit.Assert.True(ShareUI.Instance.gameObject.active);
-		ShareUI.Instance.SendMessage("OnClickFacebook");
+		TestGame.TapButton(ShareUI.Instance, "Facebook");
 		PlayerLoop.Run(60);
 		Xunit.Assert.False(FacebookNetwork.Instance.IsLoggedIn());
 		Xunit.Assert.False(exited);

@@ -64,6 +64,13 @@ public static class TestGame
 		return true;
 	}
 
+	/// <summary>Taps the screen's shown EZ GUI button of that name, as a finger does: the button calls its method.</summary>
+	public static void TapButton(Component screen, string name)
+	{
+		System.Linq.Enumerable.Single(screen.GetComponentsInChildren<UIButton>(), b => b.name == name).OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
+		PlayerLoop.Run(2);
+	}
+
 	/// <summary>A new object holding the components, put under the parent (none: a root), as a scene or prefab holds it.</summary>
 	public static GameObject Child(GameObject parent, string name, params Type[] components)
 	{

@@ -231,11 +231,10 @@ public class TutorialTests
 		return view;
 	}
 
-	/// <summary>The dress-up popup's prefab and the level's GUI root it is put under.</summary>
+	/// <summary>The level's GUI root that the dress-up popup is put under.</summary>
 	static void GetDressedScreen()
 	{
 		new GameObject("EZScreenCenter").transform.parent = new GameObject("PlayerUI").transform;
-		Host.Quests.Screen("GUI/GetDressed", typeof(GetDressed)).GetComponent<GetDressed>().btnGoToParty.AddComponent<BoxCollider>();
 	}
 
 	/// <summary>The text of the tutorial message on screen.</summary>
