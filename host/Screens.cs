@@ -36,11 +36,29 @@ namespace Host
 			Button(Child(login.gameObject, "Login"), login, "OnClickLogin");
 			Button(Child(login.gameObject, "Cancel"), login, "OnClickCancel");
 
-			// The social screen: its panels, the two lists (each a scroll list) and the gradient box its panels widen.
+			// The social screen: its panels, the gradient box its panels widen, and the two lists, each a scroll list with its
+			// rows (one friend or follower in each), the followers' first row with the invite button, and the paging footer.
 			SocialUI social = Screen<SocialUI>("GUI/SocialUI");
 			Child(social.gameObject, "RS_GradientBox");
-			social.scrollListGrid.gameObject.AddComponent<UIScrollList>();
-			social.followersScrollListGrid.gameObject.AddComponent<UIScrollList>();
+			GameObject inviteRow = Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
+			GameObject invite = Child(inviteRow, "Invite");
+			Button(invite, invite.AddComponent<InviteFriendsButton>(), "OnClickInviteFriends");
+			GameObject footer = Prefab("GUI/SocialPagingFooter", typeof(UIListItemContainer), typeof(PagingController));
+			foreach (string part in new[] { "btnNextPage", "btnPreviousPage", "btnFirstPage", "btnLastPage", "txtPageIndex" })
+			{
+				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				field.SetValue(footer.GetComponent<PagingController>(), Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
+			}
+			GameObject friendRow = ListRow<FriendListItemController>("GUI/SocialFriendRow");
+			GameObject followerRow = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
+			foreach (FriendScrollListGrid grid in new[] { social.scrollListGrid, social.followersScrollListGrid })
+			{
+				grid.gameObject.AddComponent<UIScrollList>();
+				grid.friendRowPrefab = friendRow;
+				grid.followerRowPrefab = followerRow;
+				grid.followerFirstRowPrefab = inviteRow;
+				grid.footerPrefab = footer;
+			}
 			social.viewBlogErrorTitle = new LocalizationKey("LOGIN_ERROR");
 			social.viewBlogErrorMsgAuthorization = new LocalizationKey("SOCIAL_VIEWBLOG_ERROR_AUTHORIZATION");
 			social.viewBlogErrorMsgGet = new LocalizationKey("SOME_EXTRA_NETWORKING_TEXT_05");
@@ -110,6 +128,24 @@ namespace Host
 			T screen = Quests.Screen(path, typeof(T)).GetComponent<T>();
 			sPaths[screen] = path;
 			return screen;
+		}
+
+		/// <summary>An object that stands for a prefab (see StartScene.Prefab), kept to be registered again once its parts are added.</summary>
+		static GameObject Prefab(string path, params System.Type[] components)
+		{
+			GameObject go = StartScene.Prefab(path, components);
+			sPaths[go.transform] = path;
+			return go;
+		}
+
+		/// <summary>A scroll list's row prefab holding one friend: the list item, its row, and the item (see Quests.Screen), whose avatar has a blank material.</summary>
+		static GameObject ListRow<T>(string path) where T : BaseFriendListItemController
+		{
+			GameObject row = Screen<T>(path).gameObject;
+			row.GetComponent<T>().thumbnailRenderer.material = new Material(Shader.Find("Unlit/Transparent"));
+			row.AddComponent<UIListItemContainer>();
+			row.AddComponent<ScrollListRow>();
+			return row;
 		}
 
 		/// <summary>Moves the screen's other parts under its root, which its Show and Hide turn on and off.</summary>

@@ -192,6 +192,24 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void TheCheatsTestNetworkFillsTheSocialScreensFriendRowsAndItsFollowersAfterTheInviteRow()
+	{
+		TestGame.StartCreated();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		SocialUI social = SocialUI.Instance;
+		social.UseTestSocialNetwork(3); // the cheat menu's Use Test Social Network
+		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
+		Xunit.Assert.True(TestGame.Wait(() => social.scrollListGrid.numItems == 3), "no rows");
+		Xunit.Assert.Equal(new[] { "Fake Friend 0", "Fake Friend 1", "Fake Friend 2" }, social.scrollListGrid.GetComponentsInChildren<FriendListItemController>().Select(r => r.userName.Text));
+
+		social.SendMessage("OnClickFriendsPanelBack");
+		Xunit.Assert.True(TestGame.Wait(() => social.followersScrollListGrid.numItems == 3), "no follower rows");
+		Xunit.Assert.Equal("Invite", social.followersScrollListGrid.GetComponentInChildren<UIButton>().name);
+		Xunit.Assert.Equal(3, social.followersScrollListGrid.GetComponentsInChildren<FollowerListItemController>().Length);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void SendingAGiftBackWhileSignedOutShowsTheErrorPaysNothingAndClosesThePopUp()
 	{
 		TestGame.StartFresh();
