@@ -31,7 +31,13 @@ namespace Host
 			LanvoNoPostToWallUI post = Screen<LanvoNoPostToWallUI>("GUI/LanvoNoPostToWall");
 			Button(Child(post.gameObject, "Share"), post, "OnClickShare");
 			Button(Child(post.gameObject, "Cancel"), post, "OnClickCancel");
-			LanvoNoLoginUI login = Screen<LanvoNoLoginUI>("GUI/LanvoNoLogin");
+			// The sign-in is built by hand: its check box needs its widget before it (Quests.Screen would add it bare).
+			LanvoNoLoginUI login = Prefab("GUI/LanvoNoLogin", typeof(LanvoNoLoginUI)).GetComponent<LanvoNoLoginUI>();
+			login.username = Child(login.gameObject, "username").AddComponent<UIEZInput>();
+			login.password = Child(login.gameObject, "password").AddComponent<UIEZInput>();
+			GameObject remember = Child(login.gameObject, "remember");
+			remember.AddComponent<UISprite>();
+			login.remember = remember.AddComponent<UICheckBox>();
 			login.errorTitle = new LocalizationKey("LOGIN_ERROR");
 			Button(Child(login.gameObject, "Login"), login, "OnClickLogin");
 			Button(Child(login.gameObject, "Cancel"), login, "OnClickCancel");
