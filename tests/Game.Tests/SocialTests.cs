@@ -165,13 +165,12 @@ public class SocialTests
 	{
 		TestGame.StartFresh();
 		PlayerLoop.Run(200);
-		Host.StartScene.Prefab("GUI/ShareUI", typeof(ShareUI));
 		bool exited = false;
 		ShareUI.Instance.Share("My outfit", Blog.EntryType.Cash.ToString(), () => exited = true, ShareUI.ShareLocations.MyBlog);
 		PlayerLoop.Run(5);
 		Xunit.Assert.True(ShareUI.Instance.IsActive());
 		Xunit.Assert.True(ShareUI.Instance.gameObject.active);
-		ShareUI.Instance.SendMessage("OnClickFacebook");
+		TestGame.TapButton(ShareUI.Instance, "Facebook");
 		PlayerLoop.Run(60);
 		Xunit.Assert.False(FacebookNetwork.Instance.IsLoggedIn());
 		Xunit.Assert.False(exited);
@@ -190,6 +189,24 @@ public class SocialTests
 		Xunit.Assert.True(loggedIn);
 		Xunit.Assert.True(invited);
 		Xunit.Assert.Null(shared);
+	}
+
+	[Fact]
+	public void TheCheatsTestNetworkFillsTheSocialScreensFriendRowsAndItsFollowersAfterTheInviteRow()
+	{
+		TestGame.StartCreated();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		SocialUI social = SocialUI.Instance;
+		social.UseTestSocialNetwork(3); // the cheat menu's Use Test Social Network
+		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
+		Xunit.Assert.True(TestGame.Wait(() => social.scrollListGrid.numItems == 3), "no rows");
+		Xunit.Assert.Equal(new[] { "Fake Friend 0", "Fake Friend 1", "Fake Friend 2" }, social.scrollListGrid.GetComponentsInChildren<FriendListItemController>().Select(r => r.userName.Text));
+
+		social.SendMessage("OnClickFriendsPanelBack");
+		Xunit.Assert.True(TestGame.Wait(() => social.followersScrollListGrid.numItems == 3), "no follower rows");
+		Xunit.Assert.Equal("Invite", social.followersScrollListGrid.GetComponentInChildren<UIButton>().name);
+		Xunit.Assert.Equal(3, social.followersScrollListGrid.GetComponentsInChildren<FollowerListItemController>().Length);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
