@@ -27,7 +27,9 @@ public class ShopsTests
 	// A shop interior as its scene holds it: the store, its racks (each with a stand point), the shop menu and the search bar.
 	internal static Store BuildShop(string scene, int[] items, params string[] racks)
 	{
-		StoreID id = StoreOf(scene);
+		// A shop that the directory does not list (Fashion Week) holds its own store ID.
+		StoreID id = StoreIDs.Instance.storeIDs.FirstOrDefault(s => s.sceneName == scene) ?? Child(null, scene, typeof(StoreID)).GetComponent<StoreID>();
+		id.sceneName = scene;
 		PlayerLoop.Build(() =>
 		{
 			Store store = Child(null, "Store", typeof(Store)).GetComponent<Store>();
