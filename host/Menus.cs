@@ -1,4 +1,6 @@
 // The menu and popup screens' prefabs that the platform, menu and popup jobs load from Resources ("GUI/..."), built in code since prefabs are not written.
+using UnityEngine;
+
 namespace Host
 {
 	public static class Menus
@@ -15,6 +17,18 @@ namespace Host
 			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
 			Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController));
 			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));
+			ShopList();
+		}
+
+		/// <summary>The shop list's prefab (GUI/NEW_ShopListings): its two rows, 100 apart, and its cell prefab (ShopListItem with its parts).</summary>
+		static void ShopList()
+		{
+			ShopListingController list = StartScene.Prefab("GUI/NEW_ShopListings", typeof(ShopListingController)).GetComponent<ShopListingController>();
+			list.shopItemPrefab = Quests.Screen("GUI/ShopListItem", typeof(ShopListItem));
+			list.shopItemsRow1 = new GameObject("Row1");
+			list.shopItemsRow2 = new GameObject("Row2");
+			list.shopItemsRow1.transform.parent = list.shopItemsRow2.transform.parent = list.transform;
+			list.mCellSpacing = 100;
 		}
 	}
 }
