@@ -34,4 +34,61 @@ public class FashionWeekQuestTests
 		Xunit.Assert.True(quests.IsQuestActive(73));
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	/// <summary>The Fashion Week shop as its level holds it: the gown's rack, the rack menu and the try-on popup with their prices.</summary>
+	static void FashionWeekShop()
+	{
+		ShopsTests.BuildShop("INT_FASHION_WEEK", new[] { 6001 }, "FW_rack1");
+		ShopGUIController.Instance.txtPrice = Child<SpriteText>(ShopGUIController.Instance.shopMenuRoot, "Price");
+		Child<TryOnPopUp>(new GameObject("TryOn"), "Popup").txtPrice = Child<SpriteText>(new GameObject("TryOnRoot"), "Price");
+		PlayerLoop.Run(2);
+	}
+
+	/// <summary>The street's Fashion Week door, which lands in Fashion Week at the tutorial's rack stage.</summary>
+	static void EnterFashionWeekAtTheRack()
+	{
+		Door door = new GameObject("FashionWeekDoor").AddComponent<Door>();
+		door.shopName = "INT_FASHION_WEEK";
+		door.SendMessage("EmulatedOnMouseTap", Vector2.zero);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("INT_FASHION_WEEK", LoadingScreen.currentLevel);
+		Xunit.Assert.Equal("Klick on rack", TutorialManager.Instance.CurrentTutorialStage());
+	}
+
+	[Fact]
+	public void WhileTheGownQuestIsOnTheFashionWeekDoorStartsItsTutorial()
+	{
+		StartCreated();
+		TutorialTests.MainCamera();
+		PlayerQuests.Instance.AddQuest(73, false);
+		EnterFashionWeekAtTheRack();
+		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.FashionWeek, TutorialManager.Instance.ActiveTutorial);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheGownQuestsGoNowRunsTheFashionWeekTutorialToItsFreeGownWhichTheQuestKeeps()
+	{
+		StartCreated();
+		TutorialTests.MainCamera();
+		PlayerQuests quests = PlayerQuests.Instance;
+		TutorialManager tutorial = TutorialManager.Instance;
+		GoNow(quests.AddQuest(73, false));
+		Xunit.Assert.Equal("Go to Fashion Week Store", tutorial.CurrentTutorialStage());
+		EnterFashionWeekAtTheRack();
+
+		FashionWeekShop();
+		ShopsTests.Tap(ShopsTests.Rack("FW_rack1"));
+		Xunit.Assert.Equal("Buy item", tutorial.CurrentTutorialStage());
+		int coins = PlayerStats.Instance.coins, diamonds = PlayerStats.Instance.diamonds;
+		ShopGUIController.Instance.BuyClothing();
+		Xunit.Assert.True(tutorial.FashionWeekTutorialCompleted);
+		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
+		Xunit.Assert.True(PlayerClothes.Instance.HasUnlocked(6001));
+		Xunit.Assert.Equal(diamonds, PlayerStats.Instance.diamonds); // a gift
+		Xunit.Assert.True(quests.IsQuestCompleted(73));
+		Xunit.Assert.True(quests.IsQuestActive(74));
+		Xunit.Assert.Equal(6001, Profile.Instance.GetInt("FashionWeekTutorialItem"));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
 }

@@ -148,7 +148,7 @@ public class TutorialTests
 	}
 
 	// The level's main camera (levels are not written), named so that the cleanup before a load spares it.
-	static void MainCamera()
+	internal static void MainCamera()
 	{
 		GameObject camera = new GameObject("_Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
