@@ -13,7 +13,7 @@ namespace Host
 			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController));
 			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController));
 			Quests.Screen("GUI/MyStats", typeof(MyStatsController));
-			Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController));
+			Quests.Screen("GUI/NEW_EventsListings", typeof(EventListingsController)).GetComponent<EventListingsController>().runwayPanel.AddComponent<RunwayPanelController>();
 			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
 			Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController));
 			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));
