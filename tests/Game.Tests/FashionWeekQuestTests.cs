@@ -28,7 +28,7 @@ public class FashionWeekQuestTests
 		GoNow(quests.GetQuest(77));
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("INT_FASHION_WEEK", LoadingScreen.currentLevel);
-		ShopsTests.BuildShop("INT_FASHION_WEEK", new[] { 6001 }, "FW_rack1");
+		FashionWeekShop();
 		ShopsTests.Tap(ShopsTests.Rack("FW_rack1"));
 		Xunit.Assert.True(quests.IsQuestCompleted(77));
 		Xunit.Assert.True(quests.IsQuestActive(73));
@@ -40,7 +40,8 @@ public class FashionWeekQuestTests
 	{
 		ShopsTests.BuildShop("INT_FASHION_WEEK", new[] { 6001 }, "FW_rack1");
 		ShopGUIController.Instance.txtPrice = Child<SpriteText>(ShopGUIController.Instance.shopMenuRoot, "Price");
-		Child<TryOnPopUp>(new GameObject("TryOn"), "Popup").txtPrice = Child<SpriteText>(new GameObject("TryOnRoot"), "Price");
+		TryOnPopUp tryOn = new GameObject("TryOn").AddComponent<TryOnPopUp>();
+		tryOn.txtPrice = Child<SpriteText>(tryOn.gameObject, "Price");
 		PlayerLoop.Run(2);
 	}
 
@@ -80,7 +81,7 @@ public class FashionWeekQuestTests
 		FashionWeekShop();
 		ShopsTests.Tap(ShopsTests.Rack("FW_rack1"));
 		Xunit.Assert.Equal("Buy item", tutorial.CurrentTutorialStage());
-		int coins = PlayerStats.Instance.coins, diamonds = PlayerStats.Instance.diamonds;
+		int diamonds = PlayerStats.Instance.diamonds;
 		ShopGUIController.Instance.BuyClothing();
 		Xunit.Assert.True(tutorial.FashionWeekTutorialCompleted);
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
@@ -89,6 +90,47 @@ public class FashionWeekQuestTests
 		Xunit.Assert.True(quests.IsQuestCompleted(73));
 		Xunit.Assert.True(quests.IsQuestActive(74));
 		Xunit.Assert.Equal(6001, Profile.Instance.GetInt("FashionWeekTutorialItem"));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheRunwayQuestsGoNowRunsTheRunwayTutorialInTheGownAndItsEntryTurnsOnTheFashionWeekPrizes()
+	{
+		StartCreated();
+		TutorialTests.MainCamera();
+		PlayerQuests quests = PlayerQuests.Instance;
+		TutorialManager tutorial = TutorialManager.Instance;
+		quests.AddQuest(73, false);
+		quests.UpdateItemBought(Database.Instance.GetItem(6001), ""); // the gown, as the shop reports it
+		PlayerClothes.Instance.Unlock(6001);
+		QuestUIController.Instance.SendMessage("Close"); // its completion screen
+		GoNow(quests.GetQuest(74));
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
+		Xunit.Assert.Equal("Enter in flitting room", tutorial.CurrentTutorialStage());
+		Xunit.Assert.Equal(LocalizationText.GetText("FW_Runway_1"), ((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage))).txtMessage.Text);
+
+		Door door = new GameObject("FittingRoomDoor").AddComponent<Door>();
+		door.shopName = "Fitting Room";
+		door.SendMessage("EmulatedOnMouseTap", Vector2.zero);
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Wear fw item", tutorial.CurrentTutorialStage());
+		UILoadPreviousScene back = new GameObject("Back", typeof(UILoadPreviousScene)).GetComponent<UILoadPreviousScene>();
+		back.SendMessage("OnClick");
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal("Customization", LoadingScreen.currentLevel); // the fitting room: not left without the gown
+		PlayerClothes.Instance.clothing.Equip(6001);
+		back.SendMessage("OnClick");
+		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
+		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
+		Xunit.Assert.Equal("Login in LanvoNo", tutorial.CurrentTutorialStage());
+
+		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		Xunit.Assert.True(tutorial.FashionWeekRunawayTutorialCompleted);
+		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
+		quests.UpdateEnteredRunwayCompetition(); // the entry is recorded, as the entry screen reports it
+		Xunit.Assert.True(quests.IsQuestCompleted(74));
+		Xunit.Assert.True(ContestManager.Instance.useFWSpecialPrizes);
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
