@@ -1,4 +1,4 @@
-// The menu and popup screens' prefabs that the platform, menu and popup jobs load from Resources ("GUI/..."), built in code since prefabs are not written.
+// The menu and popup screens' prefabs that the platform, menu, shop and popup jobs load from Resources ("GUI/..."), built in code since prefabs are not written.
 using UnityEngine;
 
 namespace Host

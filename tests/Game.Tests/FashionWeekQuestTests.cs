@@ -14,6 +14,12 @@ public class FashionWeekQuestTests
 		PlayerLoop.Run(2);
 	}
 
+	/// <summary>The text of the tutorial's message on screen.</summary>
+	static string Message()
+	{
+		return ((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage))).txtMessage.Text;
+	}
+
 	[Fact]
 	public void AfterQuestThreeTheRackQuestComesAndASearchInsideFashionWeekGivesTheGownQuest()
 	{
@@ -81,6 +87,7 @@ public class FashionWeekQuestTests
 		FashionWeekShop();
 		ShopsTests.Tap(ShopsTests.Rack("FW_rack1"));
 		Xunit.Assert.Equal("Buy item", tutorial.CurrentTutorialStage());
+		Xunit.Assert.Equal(LocalizationText.GetText("FW_Quest_Gift"), Message());
 		int diamonds = PlayerStats.Instance.diamonds;
 		ShopGUIController.Instance.BuyClothing();
 		Xunit.Assert.True(tutorial.FashionWeekTutorialCompleted);
@@ -108,7 +115,7 @@ public class FashionWeekQuestTests
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Enter in flitting room", tutorial.CurrentTutorialStage());
-		Xunit.Assert.Equal(LocalizationText.GetText("FW_Runway_1"), ((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage))).txtMessage.Text);
+		Xunit.Assert.Equal(LocalizationText.GetText("FW_Runway_1"), Message());
 
 		Door door = new GameObject("FittingRoomDoor").AddComponent<Door>();
 		door.shopName = "Fitting Room";
