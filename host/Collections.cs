@@ -106,7 +106,7 @@ namespace Host
 			listings.grid.scrollViewCamera = listings.scrollListCamera = Part<Camera>(menu, "ScrollCamera");
 			listings.dragAreaCollider = Part<BoxCollider>(menu, "DragArea");
 			listings.scrollBarObject = Part(menu, "ScrollBar");
-			listings.runwayPanel = Part(menu, "RunwayPanel");
+			listings.runwayPanel = Part(menu, "RunwayPanel", typeof(RunwayPanelController));
 			listings.radiobuttons = new UIRadioButton[4];
 			foreach (EventListingsController.EventListTab tab in System.Enum.GetValues(typeof(EventListingsController.EventListTab)))
 			{
