@@ -46,7 +46,7 @@ public class CelebrityListItem : MonoBehaviour
 		{
 			if(npcs[i].category == mCategory)
 			{
-				icons[startHere].npcName.Text = npcs[i].Name;
+				icons[startHere].npcName.Text = LocalizationText.GetText(npcs[i].Name);
 				
                 if (npcs[i].completed)
                 {
