@@ -24,7 +24,7 @@ public class HostStartTests
 		Xunit.Assert.True(Wait(() => Host.Program.AnalyticsServer.Events.Skip(sent).Any(e => e["type"] == "1"))); // Launch Game
 	}
 
-	// A promo of 20% on item 7001 (50 coins) and item 6002 on sale in a window around now.
+	// A promo of 20% on item 7001 (50 coins) and item 6004 on sale in a window around now.
 	[Fact]
 	public void ThePromoAndTheTimeLimitedItemOfTheStoreStandInReachTheGame()
 	{
@@ -33,7 +33,8 @@ public class HostStartTests
 		PlayerLoop.Run(2);
 		Xunit.Assert.Equal(40, Database.Instance.GetItem(7001).GetAfterSaleCost());
 		Xunit.Assert.Equal("Summer sale", GridOfClothes.currentPromoString);
-		Xunit.Assert.Contains(6002, ClothingInfo.m_DateTimeItemListIncoming);
+		Xunit.Assert.Contains(6004, ClothingInfo.m_DateTimeItemListIncoming);
+		Xunit.Assert.True(Database.Instance.GetItem(6004).m_IsItemNeedShowInShop); // the wardrobe's time-limited dress, in the shop while its window is open
 
 		LoadingScreen.Load("LatinQuarter");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
