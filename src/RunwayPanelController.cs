@@ -351,6 +351,10 @@ public class RunwayPanelController : MonoBehaviour
             return;
         }
 
+        // The friends leaderboard tutorial moves on to its "Enter Friends Leaderboard" stage.
+        if (TutorialManager.Instance != null && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.FriendsLeaderboard)
+            TutorialManager.Instance.ExecuteNextTutorialStage();
+
         EventListingsController eventsMenu = EventListingsController.Instance;
         eventsMenu.Close();
 
