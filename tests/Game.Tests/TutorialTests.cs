@@ -122,7 +122,7 @@ public class TutorialTests
 		GameObject camera = new GameObject("_Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
 		Object.DontDestroyOnLoad(camera);
-		ui.ShowQuest(quests.AddQuest(72, false)); // "create an item"
+		ui.ShowQuest(quests.GetQuest(72)); // "create an item", which the photo quest leads to
 		Press(ui, "OnClickGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
