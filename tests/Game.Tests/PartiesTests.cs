@@ -17,7 +17,7 @@ public class PartiesTests
 		RunUntilLoaded(street);
 	}
 
-	static EventsManager StartPastTutorial()
+	internal static EventsManager StartPastTutorial()
 	{
 		StartOn("LatinQuarter");
 		EventsManager.Instance.PopulateEvents();
@@ -54,7 +54,7 @@ public class PartiesTests
 		return location == EventsManager.EventLocation.NightClub ? "Club" : location.ToString();
 	}
 
-	static void RunUntilLoaded(string scene)
+	internal static void RunUntilLoaded(string scene)
 	{
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == scene && LoadingScreen.Instance.GetLoadingStage() == (int)LoadingScreen.Stage.Ready, 5000), "did not reach " + scene);
 		PlayerLoop.Run(3);
@@ -334,7 +334,7 @@ public class PartiesTests
 
 	/// <summary>What a street level holds for a style battle (scenes are not written): its environment and battle spot art,
 	/// path finding, the main camera, the battle object, the battle screen, the NPC popup and one NPC standing there.</summary>
-	static GameObject BattleStreet(NPCClick.NPCType type)
+	internal static GameObject BattleStreet(NPCClick.NPCType type)
 	{
 		Host.StartScene.Prefab("Environments/LatinQuarter/BattleBackground");
 		Host.StartScene.Prefab("Environments/LatinQuarter/Environment");
@@ -437,7 +437,7 @@ public class PartiesTests
 	}
 
 	/// <summary>Taps the NPC, picks the popup's battle action and waits for the player's first turn.</summary>
-	static StyleBattle StartBattle(GameObject npc)
+	internal static StyleBattle StartBattle(GameObject npc)
 	{
 		npc.SendMessage("EmulatedOnMouseTap");
 		NPCPopUp.Instance.SendMessage("ActionButton");
@@ -445,7 +445,7 @@ public class PartiesTests
 		return StyleBattle.Instance;
 	}
 
-	static bool PlayersTurn()
+	internal static bool PlayersTurn()
 	{
 		return PlayerLoop.Run(() => StyleBattle.Instance.GetCurrentBattleState() == StyleBattle.BattleGameState.PlayerTurn, 500);
 	}

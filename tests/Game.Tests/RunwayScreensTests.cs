@@ -86,7 +86,7 @@ public class RunwayScreensTests : IDisposable
 	}
 
 	/// <summary>The leaderboard popup as its prefab holds it: rows of five texts, an avatar, and a network icon each; page buttons and headers.</summary>
-	static LeaderboardUI LeaderboardPrefab(int rows)
+	internal static LeaderboardUI LeaderboardPrefab(int rows)
 	{
 		LeaderboardUI board = Host.Quests.Screen("Tests/LeaderboardUI", typeof(LeaderboardUI)).GetComponent<LeaderboardUI>();
 		board.listEntries = new GameObject[rows];
