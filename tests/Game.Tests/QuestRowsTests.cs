@@ -53,6 +53,7 @@ public class QuestRowsTests
 		TestGame.StartCreated();
 		PlayerStats stats = PlayerStats.Instance;
 		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
+		// A food table as a level holds it, with its stand point, and the search bar; a search finds one of four drinks.
 		EnvironmentClick table = null;
 		PlayerLoop.Build(() =>
 		{
