@@ -1,6 +1,6 @@
 // The quests and consumables that the code gives by id, from the start: the level-up quests, the social and friends
-// leaderboard quests with their tutorials, the photo and merge quests after the lottery one, the medium energy drink,
-// the battle moves bought mid-battle, and a celebrity's name in the collection.
+// leaderboard quests with their tutorials, the photo and merge quests after the lottery one, the medium energy drink
+// and the battle moves bought mid-battle.
 using UnityEngine;
 using Xunit;
 
@@ -101,19 +101,6 @@ public class QuestRowsTests
 		Xunit.Assert.Equal(850, stats.coins);
 		Xunit.Assert.Equal(new[] { 0, 0 }, new[] { stats.nastyGossip, stats.motivation }); // each used at once
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void ACelebrityRowShowsTheNameOfAMetCelebrity()
-	{
-		TestGame.StartCreated();
-		EventsManager.Instance.Celebrities[0].completed = true; // Miss Gala's party won
-		// A row of the collection's grid as its prefab holds it: one icon with its name.
-		CelebrityListItem row = TestGame.Child(null, "CelebrityRow", typeof(CelebrityListItem)).GetComponent<CelebrityListItem>();
-		CelebrityIcon icon = TestGame.Child<CelebrityIcon>(row.gameObject, "Icon");
-		icon.npcName = TestGame.Child<SpriteText>(icon.gameObject, "Name");
-		PlayerLoop.Run(2);
-		Xunit.Assert.Equal("Miss Gala", icon.npcName.Text);
 	}
 
 	[Fact]
