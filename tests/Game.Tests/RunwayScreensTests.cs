@@ -28,7 +28,7 @@ public class RunwayScreensTests : IDisposable
 		UnityEngine.Object.DontDestroyOnLoad(hud.gameObject);
 		string level = Application.loadedLevelName;
 		// The runway panel's Judge button checks the contest, then loads the judge screen.
-		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickJudge();
+		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickJudge();
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("JudgeUI", Application.loadedLevelName);
 		Xunit.Assert.True(hud.isInJudgeScreen());

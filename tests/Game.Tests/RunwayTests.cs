@@ -78,7 +78,7 @@ public class RunwayTests : IDisposable
 	{
 		StartOnline();
 		string level = Application.loadedLevelName;
-		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
 		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance != null && EnterContestUI.Instance.mIsShown, 300), "no entry screen");
 
 		TapButton(EnterContestUI.Instance, "Change");
@@ -98,7 +98,7 @@ public class RunwayTests : IDisposable
 		StartOnline();
 		int coins = PlayerStats.Instance.coins;
 		// The runway panel's Enter button checks the contest, then shows the entry screen.
-		new GameObject("RunwayPanel", typeof(RunwayPanelController)).GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
 		Xunit.Assert.True(PlayerLoop.Run(() => PopUpManager.Instance.GetComponentsInChildren<EnterContestUI>(true).Any(ui => ui.mIsShown), 300), "no entry screen");
 		Xunit.Assert.Equal(ContestManager.Instance.numCoinsToEnter.ToString(), EnterContestUI.Instance.numCoinsText.Text);
 		Xunit.Assert.StartsWith("Time left: ", EnterContestUI.Instance.timeRemaining.Text);
