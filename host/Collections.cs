@@ -57,7 +57,7 @@ namespace Host
 				job.txtCost = Part<SpriteText>(job.gameObject, "Cost");
 				typeof(BoyfriendRow).GetField("boyfriendJob" + i).SetValue(boyfriends, job);
 			}
-			boyfriends.clothingItem = Part<UIItem>(row, "Reward");
+			boyfriends.clothingItem = Part(row, "Reward", typeof(UISprite), typeof(UIItem)).GetComponent<UIItem>();
 			boyfriends.clothingItem.thumbnail = Part<ItemThumbnail>(boyfriends.clothingItem.gameObject, "Thumbnail");
 			boyfriends.txtClothing = Part<SpriteText>(row, "Clothing");
 			boyfriends.iconPurchased = Part<UISprite>(row, "Purchased");
