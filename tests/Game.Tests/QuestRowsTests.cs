@@ -52,18 +52,8 @@ public class QuestRowsTests
 	{
 		TestGame.StartCreated();
 		PlayerStats stats = PlayerStats.Instance;
-		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
-		// A food table as a level holds it, with its stand point, and the search bar; a search finds one of four drinks.
-		EnvironmentClick table = null;
-		PlayerLoop.Build(() =>
-		{
-			table = TestGame.Child(null, "FoodTable", typeof(EnvironmentClick)).GetComponent<EnvironmentClick>();
-			table.type = EnvironmentClick.EnvironmentType.FoodTable;
-			TestGame.Child(table.gameObject, "StandPoint").transform.position = new Vector3(1, 0, 0);
-			GameObject bar = TestGame.Child(null, "SearchBar", typeof(SearchBarUI));
-			bar.GetComponent<SearchBarUI>().searchBarRoot = TestGame.Child(bar, "Root");
-		});
-		PlayerLoop.Run(2);
+		// A food table as a level holds it; a search finds one of four drinks.
+		EnvironmentClick table = ScreensTests.Scenery(EnvironmentClick.EnvironmentType.FoodTable);
 		Consumable drink = ConsumableDatabase.Instance.GetConsumable(4001);
 		for (int i = 0; i < 100 && drink.ownedAmount == 0; i++)
 		{

@@ -39,19 +39,7 @@ public class ScreensTests
 	public void APostersSpecialInvitationOkOpensTheEventListings()
 	{
 		TestGame.StartCreated();
-		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
-		// A poster of the street scene with its stand point, and the search bar.
-		EnvironmentClick poster = null;
-		PlayerLoop.Build(() =>
-		{
-			poster = TestGame.Child(null, "Poster", typeof(EnvironmentClick)).GetComponent<EnvironmentClick>();
-			poster.type = EnvironmentClick.EnvironmentType.Poster;
-			TestGame.Child(poster.gameObject, "StandPoint").transform.position = new Vector3(1, 0, 0);
-			GameObject bar = TestGame.Child(null, "SearchBar", typeof(SearchBarUI));
-			bar.GetComponent<SearchBarUI>().searchBarRoot = TestGame.Child(bar, "Root");
-		});
-		PlayerLoop.Run(2);
-
+		EnvironmentClick poster = Scenery(EnvironmentClick.EnvironmentType.Poster);
 		poster.SendMessage("EmulatedOnMouseTap", Vector2.zero);
 		PlayerLoop.Run(150);	// the walk and the search bar
 		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// OK
@@ -59,5 +47,22 @@ public class ScreensTests
 		Xunit.Assert.Same(EventListingsController.Instance, MenuController.currentMenu);
 		Xunit.Assert.True(EventListingsController.Instance.IsActive());
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>A scenery object of the street scene with its stand point, and the search bar, with scenery searches open.</summary>
+	internal static EnvironmentClick Scenery(EnvironmentClick.EnvironmentType type)
+	{
+		PlayerQuests.Instance.questsCompleted.Add(9);	// scenery searches open
+		EnvironmentClick target = null;
+		PlayerLoop.Build(() =>
+		{
+			target = TestGame.Child(null, type.ToString(), typeof(EnvironmentClick)).GetComponent<EnvironmentClick>();
+			target.type = type;
+			TestGame.Child(target.gameObject, "StandPoint").transform.position = new Vector3(1, 0, 0);
+			GameObject bar = TestGame.Child(null, "SearchBar", typeof(SearchBarUI));
+			bar.GetComponent<SearchBarUI>().searchBarRoot = TestGame.Child(bar, "Root");
+		});
+		PlayerLoop.Run(2);
+		return target;
 	}
 }
