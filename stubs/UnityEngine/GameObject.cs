@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal bool m_Active = true;
 		internal bool m_KeepOnLoad;
 		internal bool m_Registered;
+		internal bool m_IsAsset;	// part of a prefab asset: its components never go live
 		Transform m_Transform;
 		string m_Tag = "Untagged";
 		int m_Layer;
@@ -103,7 +104,7 @@ namespace UnityEngine
 				foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
 			Component c = CreateComponent(componentType);
-			if (m_Active) PlayerLoop.ComponentWentLive(c);
+			if (m_Active && !m_IsAsset) PlayerLoop.ComponentWentLive(c);
 			return c;
 		}
 
@@ -112,7 +113,7 @@ namespace UnityEngine
 			Component c = (Component)RuntimeHelpers.GetUninitializedObject(type);
 			c.m_GameObject = this;
 			m_Components.Add(c);
-			if (c is MonoBehaviour mb) PlayerLoop.AddBehaviour(mb);
+			if (c is MonoBehaviour mb && !m_IsAsset) PlayerLoop.AddBehaviour(mb);
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			try
 			{

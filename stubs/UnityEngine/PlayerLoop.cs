@@ -68,8 +68,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Takes a GameObject tree out of the scene, as a prefab asset is: no lifecycle, not found, kept across loads; its copies come alive.</summary>
-		static void MakeAsset(GameObject go)
+		internal static void MakeAsset(GameObject go)
 		{
+			go.m_IsAsset = true;
 			s_Objects.Remove(go);
 			foreach (Component c in go.GetComponents<Component>())
 			{

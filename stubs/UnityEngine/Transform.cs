@@ -46,6 +46,8 @@ namespace UnityEngine
 			if (m_Parent != null) m_Parent.m_Children.Remove(this);
 			m_Parent = newParent;
 			if (newParent != null) newParent.m_Children.Add(this);
+			// A part put under a prefab asset belongs to the asset, as the editor builds a prefab.
+			if (newParent != null && newParent.gameObject.m_IsAsset && !gameObject.m_IsAsset) PlayerLoop.MakeAsset(gameObject);
 			if (worldPositionStays && !m_Destroyed)
 			{
 				position = pos;
