@@ -32,7 +32,7 @@ namespace Host
 			Button(Child(post.gameObject, "Share"), post, "OnClickShare");
 			Button(Child(post.gameObject, "Cancel"), post, "OnClickCancel");
 			// The sign-in is built by hand: its check box needs its widget before it (Quests.Screen would add it bare).
-			LanvoNoLoginUI login = Prefab("GUI/LanvoNoLogin", typeof(LanvoNoLoginUI)).GetComponent<LanvoNoLoginUI>();
+			LanvoNoLoginUI login = StartScene.Prefab("GUI/LanvoNoLogin", typeof(LanvoNoLoginUI)).GetComponent<LanvoNoLoginUI>();
 			login.username = Child(login.gameObject, "username").AddComponent<UIEZInput>();
 			login.password = Child(login.gameObject, "password").AddComponent<UIEZInput>();
 			GameObject remember = Child(login.gameObject, "remember");
@@ -46,10 +46,10 @@ namespace Host
 			// rows (one friend or follower in each), the followers' first row with the invite button, and the paging footer.
 			SocialUI social = Screen<SocialUI>("GUI/SocialUI");
 			Child(social.gameObject, "RS_GradientBox");
-			GameObject inviteRow = Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
+			GameObject inviteRow = StartScene.Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
 			GameObject invite = Child(inviteRow, "Invite");
 			Button(invite, invite.AddComponent<InviteFriendsButton>(), "OnClickInviteFriends");
-			GameObject footer = Prefab("GUI/SocialPagingFooter", typeof(UIListItemContainer), typeof(PagingController));
+			GameObject footer = StartScene.Prefab("GUI/SocialPagingFooter", typeof(UIListItemContainer), typeof(PagingController));
 			foreach (string part in new[] { "btnNextPage", "btnPreviousPage", "btnFirstPage", "btnLastPage", "txtPageIndex" })
 			{
 				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -71,9 +71,6 @@ namespace Host
 
 			GetDressed();
 			ShopListings();
-			// Registered again with the parts added since, which are parts of the prefab asset, not of the scene.
-			foreach (var screen in sPaths) PlayerLoop.RegisterResource(screen.Value, screen.Key.gameObject);
-			sPaths.Clear();
 		}
 
 		/// <summary>
@@ -126,22 +123,10 @@ namespace Host
 			list.radiobuttons[0].selected = true;
 		}
 
-		static readonly System.Collections.Generic.Dictionary<Component, string> sPaths = new System.Collections.Generic.Dictionary<Component, string>();
-
-		/// <summary>A screen's prefab from Quests.Screen, kept to be registered again once its other parts are added.</summary>
+		/// <summary>A screen's prefab from Quests.Screen; the parts put under it later belong to the prefab too.</summary>
 		static T Screen<T>(string path) where T : Component
 		{
-			T screen = Quests.Screen(path, typeof(T)).GetComponent<T>();
-			sPaths[screen] = path;
-			return screen;
-		}
-
-		/// <summary>An object that stands for a prefab (see StartScene.Prefab), kept to be registered again once its parts are added.</summary>
-		static GameObject Prefab(string path, params System.Type[] components)
-		{
-			GameObject go = StartScene.Prefab(path, components);
-			sPaths[go.transform] = path;
-			return go;
+			return Quests.Screen(path, typeof(T)).GetComponent<T>();
 		}
 
 		/// <summary>A scroll list's row prefab holding one friend: the list item, its row, and the item (see Quests.Screen), whose avatar has a blank material.</summary>
