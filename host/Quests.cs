@@ -76,7 +76,8 @@ namespace Host
 			return go;
 		}
 
-		static GameObject Child(GameObject parent, string name)
+		/// <summary>A new object put under the parent.</summary>
+		internal static GameObject Child(GameObject parent, string name)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent.transform;

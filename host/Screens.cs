@@ -15,45 +15,45 @@ namespace Host
 		{
 			EnterContestUI contest = Screen<EnterContestUI>("GUI/EnterContestUI");
 			Under(contest.root);
-			Button(Child(contest.root, "Enter"), contest, "OnClickEnter");
-			Button(Child(contest.root, "Change"), contest, "OnClickChange");
-			Button(Child(contest.root, "Back"), contest, "OnClickBack");
+			Button(Quests.Child(contest.root, "Enter"), contest, "OnClickEnter");
+			Button(Quests.Child(contest.root, "Change"), contest, "OnClickChange");
+			Button(Quests.Child(contest.root, "Back"), contest, "OnClickBack");
 			ShowDownResultUI result = Screen<ShowDownResultUI>("GUI/ShowDownResultUI");
 			Under(result.rootObject);
-			Button(Child(result.winButtons, "OK"), result, "OkButton");
-			Button(Child(result.loseButtons, "OK"), result, "OkButton");
-			Button(Child(result.loseButtons, "GetMoreStyle"), result, "GetMoreStyleButton");
+			Button(Quests.Child(result.winButtons, "OK"), result, "OkButton");
+			Button(Quests.Child(result.loseButtons, "OK"), result, "OkButton");
+			Button(Quests.Child(result.loseButtons, "GetMoreStyle"), result, "GetMoreStyleButton");
 
 			// Sharing: the choice of network, the post to the LanvoNo wall and the LanvoNo sign-in.
 			ShareUI share = Screen<ShareUI>("GUI/ShareUI");
-			Button(Child(share.gameObject, "Facebook"), share, "OnClickFacebook");
-			Button(Child(share.gameObject, "LanvoNo"), share, "OnClickIxtarexLive");
+			Button(Quests.Child(share.gameObject, "Facebook"), share, "OnClickFacebook");
+			Button(Quests.Child(share.gameObject, "LanvoNo"), share, "OnClickIxtarexLive");
 			LanvoNoPostToWallUI post = Screen<LanvoNoPostToWallUI>("GUI/LanvoNoPostToWall");
-			Button(Child(post.gameObject, "Share"), post, "OnClickShare");
-			Button(Child(post.gameObject, "Cancel"), post, "OnClickCancel");
+			Button(Quests.Child(post.gameObject, "Share"), post, "OnClickShare");
+			Button(Quests.Child(post.gameObject, "Cancel"), post, "OnClickCancel");
 			// The sign-in is built by hand: its check box needs its widget before it (Quests.Screen would add it bare).
 			LanvoNoLoginUI login = StartScene.Prefab("GUI/LanvoNoLogin", typeof(LanvoNoLoginUI)).GetComponent<LanvoNoLoginUI>();
-			login.username = Child(login.gameObject, "username").AddComponent<UIEZInput>();
-			login.password = Child(login.gameObject, "password").AddComponent<UIEZInput>();
-			GameObject remember = Child(login.gameObject, "remember");
+			login.username = Quests.Child(login.gameObject, "username").AddComponent<UIEZInput>();
+			login.password = Quests.Child(login.gameObject, "password").AddComponent<UIEZInput>();
+			GameObject remember = Quests.Child(login.gameObject, "remember");
 			remember.AddComponent<UISprite>();
 			login.remember = remember.AddComponent<UICheckBox>();
 			login.errorTitle = new LocalizationKey("LOGIN_ERROR");
-			Button(Child(login.gameObject, "Login"), login, "OnClickLogin");
-			Button(Child(login.gameObject, "Cancel"), login, "OnClickCancel");
+			Button(Quests.Child(login.gameObject, "Login"), login, "OnClickLogin");
+			Button(Quests.Child(login.gameObject, "Cancel"), login, "OnClickCancel");
 
 			// The social screen: its panels, the gradient box its panels widen, and the two lists, each a scroll list with its
 			// rows (one friend or follower in each), the followers' first row with the invite button, and the paging footer.
 			SocialUI social = Screen<SocialUI>("GUI/SocialUI");
-			Child(social.gameObject, "RS_GradientBox");
+			Quests.Child(social.gameObject, "RS_GradientBox");
 			GameObject inviteRow = StartScene.Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
-			GameObject invite = Child(inviteRow, "Invite");
+			GameObject invite = Quests.Child(inviteRow, "Invite");
 			Button(invite, invite.AddComponent<InviteFriendsButton>(), "OnClickInviteFriends");
 			GameObject footer = StartScene.Prefab("GUI/SocialPagingFooter", typeof(UIListItemContainer), typeof(PagingController));
 			foreach (string part in new[] { "btnNextPage", "btnPreviousPage", "btnFirstPage", "btnLastPage", "txtPageIndex" })
 			{
 				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-				field.SetValue(footer.GetComponent<PagingController>(), Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
+				field.SetValue(footer.GetComponent<PagingController>(), Quests.Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
 			}
 			GameObject friendRow = ListRow<FriendListItemController>("GUI/SocialFriendRow");
 			GameObject followerRow = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
@@ -81,17 +81,17 @@ namespace Host
 		{
 			GetDressed popup = Screen<GetDressed>("GUI/GetDressed");
 			Under(popup.root);
-			Child(popup.requiredFollowers, "Count").AddComponent<SpriteText>();
-			Child(popup.playerFollowers, "Count").AddComponent<SpriteText>();
+			Quests.Child(popup.requiredFollowers, "Count").AddComponent<SpriteText>();
+			Quests.Child(popup.playerFollowers, "Count").AddComponent<SpriteText>();
 			foreach (string job in System.Enum.GetNames(typeof(BFManager.JobCategory)))
 			{
-				Child(popup.requiredJobRoot, job).AddComponent<UISprite>();
-				Child(popup.playerJobRoot, job).AddComponent<UISprite>();
+				Quests.Child(popup.requiredJobRoot, job).AddComponent<UISprite>();
+				Quests.Child(popup.playerJobRoot, job).AddComponent<UISprite>();
 			}
 			Button(popup.btnGoToParty, popup, "OnClickGoToParty");
 			Button(popup.btnNotEnough, popup, "OnClickWarning");
 			Button(popup.btnGetDressed, popup, "OnClickGetDressed");
-			Button(Child(popup.root, "Back"), popup, "OnClickBack");
+			Button(Quests.Child(popup.root, "Back"), popup, "OnClickBack");
 			Object.DestroyImmediate(popup.tutorialPrefab);
 			TutorialMessage message = Screen<TutorialMessage>("GUI/GetDressedTutorial");
 			message.arrows = new GameObject[0];
@@ -153,13 +153,6 @@ namespace Host
 			UIButton button = go.AddComponent<UIButton>();
 			button.scriptWithMethodToInvoke = controller;
 			button.methodToInvoke = method;
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
 		}
 	}
 }
