@@ -833,7 +833,7 @@ public class DailyLotto : PopUp
 		}
 		else
 		{
-			prizeText = prizeToClaim.ItemDescription();
+			prizeText = prizeToClaim.ToString(multiplier);
 		}
 		
 		DailyLottoWinnerUI.IconType icon = DailyLottoWinnerUI.IconType.None;

@@ -158,6 +158,16 @@ using UnityEngine;
 		return string.Format( "{0} {1} {2} {3} {4} {5}", (int) type, amount, itemID, isMergeBase.ToString(), (int) baseType, (int) gemType );
 	}
 	
+	/// <summary>ItemDescription with coins and experience multiplied, as the daily lotto's streak credits them.</summary>
+	public string ToString(int multiplier)
+	{
+		int baseAmount = amount;
+		if (type == Type.Coins || type == Type.Experience) amount *= multiplier;
+		string description = ItemDescription();
+		amount = baseAmount;
+		return description;
+	}
+	
 	public string ItemDescription()
 	{
 		string returnString = string.Empty;

@@ -145,10 +145,15 @@ public class CasinoTests
 		Xunit.Assert.Equal(600, PlayerStats.Instance.coins);
 	}
 
-	/// <summary>A player on the street with the lotto's scene pieces, one day after her last login: the lotto pops up.</summary>
-	static DailyLotto StartOnANewDay()
+	/// <summary>A player on the street with the lotto's scene pieces, one day after her last login: the lotto pops up, on the given day of her streak.</summary>
+	static DailyLotto StartOnANewDay(int streakDay = 1)
 	{
 		StatsTests.StartNamedPlayer();
+		if (streakDay > 1)	// she spun yesterday
+		{
+			Profile.Instance.Set("NextBonusTime", DateTime.Now.ToString());
+			Profile.Instance.Set("ConsecutiveDays", streakDay);
+		}
 		// What the street scene holds: the HUD, the level-up popup, the lotto's parent and its check.
 		StatsTests.NewHUD();
 		StatsTests.NewLevelUpUI();
@@ -164,15 +169,15 @@ public class CasinoTests
 		return DailyLotto.Instance;
 	}
 
-	/// <summary>Spins the wheel until the winner popup shows, and returns the coins won: one of the shipped prizes, as the popup says.</summary>
-	static int FlickTheWheel(DailyLotto lotto)
+	/// <summary>Spins the wheel until the winner popup shows, and returns the coins won: one of the shipped prizes times the streak's day, as the popup says.</summary>
+	static int FlickTheWheel(DailyLotto lotto, int streakDay = 1)
 	{
 		int coins = PlayerStats.Instance.coins;
 		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS });
 		Xunit.Assert.True(PlayerLoop.Run(() => lotto.winnerPopUp.IsPushed(), 3000), "the wheel did not stop");
 		lotto.wheel.OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE });
 		int won = PlayerStats.Instance.coins - coins;
-		Xunit.Assert.Contains(lotto.prizes, p => p.type == Prize.Type.Coins && p.amount == won);
+		Xunit.Assert.Contains(lotto.prizes, p => p.type == Prize.Type.Coins && p.amount * streakDay == won);
 		Xunit.Assert.Equal(won + " coins", lotto.winnerPopUp.txtReward.Text);
 		return won;
 	}
@@ -190,6 +195,18 @@ public class CasinoTests
 			PlayerLoop.Run(30);
 			Xunit.Assert.False(PopUpManager.Instance.Active());
 			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void OnTheSecondDayOfAStreakTheLottoPaysAndShowsTwiceThePrize()
+	{
+		try
+		{
+			DailyLotto lotto = StartOnANewDay(2);
+			Xunit.Assert.Equal("Day 2", lotto.consecutiveDaysText.Text);
+			FlickTheWheel(lotto, 2);
 		}
 		finally { Tools.hoursAdded = 0; }
 	}
