@@ -57,9 +57,9 @@ namespace Host
 		/// <summary>
 		/// A GUI prefab stand-in, registered under its Resources path: the controller, with one child object (named after the
 		/// field) for each GameObject, Transform or component that its inspector fields name; a field of an abstract widget type
-		/// (UIWidget) gets a blank UISprite.
+		/// (UIWidget) gets a blank UISprite; and a button, named after it, for each tap handler given.
 		/// </summary>
-		public static GameObject Screen(string path, System.Type controller)
+		public static GameObject Screen(string path, System.Type controller, params string[] handlers)
 		{
 			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 			go.active = false;
@@ -72,8 +72,18 @@ namespace Host
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Child(go, f.Name).AddComponent(f.FieldType));
 				else if (f.FieldType.IsAbstract && f.FieldType.IsAssignableFrom(typeof(UISprite))) f.SetValue(c, Child(go, f.Name).AddComponent<UISprite>());
 			}
+			foreach (string handler in handlers) Button(Child(go, handler), (MonoBehaviour)c, handler);
 			PlayerLoop.RegisterResource(path, go);
 			return go;
+		}
+
+		/// <summary>Makes the object a button: its collider, and an EZ GUI button that calls the method on the controller when tapped.</summary>
+		internal static void Button(GameObject go, MonoBehaviour controller, string method)
+		{
+			go.AddComponent<BoxCollider>();
+			UIButton button = go.AddComponent<UIButton>();
+			button.scriptWithMethodToInvoke = controller;
+			button.methodToInvoke = method;
 		}
 
 		/// <summary>A new object put under the parent.</summary>

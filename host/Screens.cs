@@ -2,6 +2,7 @@
 // code since prefabs are not written: each controller with the parts that its code and its callers look up.
 using System.Linq;
 using UnityEngine;
+using static Host.Quests;
 
 namespace Host
 {
@@ -144,15 +145,6 @@ namespace Host
 		{
 			foreach (Transform part in root.transform.parent.Cast<Transform>().ToArray())
 				if (part != root.transform) part.parent = root.transform;
-		}
-
-		/// <summary>Makes the object a button: its collider, and an EZ GUI button that calls the method on the controller when tapped.</summary>
-		static void Button(GameObject go, MonoBehaviour controller, string method)
-		{
-			go.AddComponent<BoxCollider>();
-			UIButton button = go.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = controller;
-			button.methodToInvoke = method;
 		}
 	}
 }
