@@ -51,6 +51,7 @@ namespace Host
 			{
 				BoyfriendItem job = Part<BoyfriendItem>(row, "Job" + i);
 				job.lockedRoot = Part(job.gameObject, "Locked", typeof(UISprite));
+				Quests.Button(Part(job.lockedRoot, "OnClickUnlock"), job, "OnClickUnlock");	// the locked job's unlock button
 				job.unlockedRoot = Part(job.gameObject, "Unlocked", typeof(UISprite));
 				job.iconJob = Part<UISprite>(job.gameObject, "Icon");
 				job.txtJobTitle = Part<SpriteText>(job.gameObject, "Title");
@@ -97,6 +98,7 @@ namespace Host
 		static void EventListings()
 		{
 			GameObject row = Quests.Screen("GUI/NEW_EventsListings/EventItem", typeof(EventItem));
+			Quests.Button(row.GetComponent<EventItem>().actionButton.gameObject, row.GetComponent<EventItem>(), "OnClickAction");
 			GameObject menu = Menu("NEW_EventsListings", typeof(EventListingsController));
 			EventListingsController listings = menu.GetComponent<EventListingsController>();
 			listings.slideWindow = menu.GetComponent<UISlidingWindow>();
@@ -122,8 +124,8 @@ namespace Host
 
 		/// <summary>
 		/// The daily lotto: the popup, whose root holds the wheel, the streak's text and five arrows, the exit button and the girl's
-		/// place, with the prizes around the wheel (four quarters of coins); and the winner popup sliding in with the reward and an
-		/// icon per reward type.
+		/// place, with the prizes around the wheel (four quarters of coins); and the winner popup sliding in with the reward, an
+		/// icon per reward type and its back, okay and spin-again buttons.
 		/// </summary>
 		static void Lotto()
 		{
@@ -134,7 +136,8 @@ namespace Host
 			lotto.consecutiveDaysText = Part<SpriteText>(lotto.root, "Days");
 			for (int i = 1; i <= 5; i++)
 				typeof(DailyLotto).GetField("progressArrow" + i).SetValue(lotto, Part<UISprite>(lotto.root, "Arrow" + i));
-			lotto.exitButtonRoot = Part(lotto.root, "Exit", typeof(UIButton), typeof(BoxCollider));
+			lotto.exitButtonRoot = Part(lotto.root, "Exit");
+			Quests.Button(lotto.exitButtonRoot, lotto, "OnClickBack");	// asks whether to leave
 			lotto.playerLocation = Part(lotto.root, "PlayerLocation");
 			lotto.minimumSpeed = 10;
 			lotto.RandomItems = new int[0];
@@ -150,16 +153,19 @@ namespace Host
 			winner.icons = new System.Collections.Generic.List<UISprite>();
 			foreach (DailyLottoWinnerUI.IconType type in new[] { DailyLottoWinnerUI.IconType.Diamonds, DailyLottoWinnerUI.IconType.Coins, DailyLottoWinnerUI.IconType.XP })
 				winner.icons.Add(Part<UISprite>(winner.root, type.ToString()));
+			foreach (string handler in new[] { "OnClickBack", "OnClickOkay", "OnClickSpinAgain" })
+				Quests.Button(Part(winner.root, handler), winner, handler);
 			PlayerLoop.RegisterResource("GUI/Daily Lotto Root", prefab);
 		}
 
-		/// <summary>A menu's root: the controller on a sliding window that comes in from y = -2000, where the menu is placed.</summary>
+		/// <summary>A menu's root: the controller on a sliding window that comes in from y = -2000, where the menu is placed, and its back button.</summary>
 		static GameObject Menu(string name, System.Type controller)
 		{
 			GameObject menu = Part(null, name, controller, typeof(UISlidingWindow));
 			UISlidingWindow window = menu.GetComponent<UISlidingWindow>();
 			window.activeState = UISlidingWindow.State.Opened;
 			window.inactivePos = new Vector3(0, -2000, 0);
+			Quests.Button(Part(menu, "OnClickBack"), (MonoBehaviour)menu.GetComponent(controller), "OnClickBack");
 			return menu;
 		}
 

@@ -135,8 +135,7 @@ public class AchievementTests
 		Xunit.Assert.Equal("Boy Crazy", third.achievementTitle.Text);	// id 3
 		Xunit.Assert.True(third.ribbon1.GetComponent<UISprite>().enabled);
 
-		menu.OnClickBack();
-		PlayerLoop.Run(2);
+		TestGame.TapButton(menu, "OnClickBack");
 		Xunit.Assert.False(menu.IsActive());
 		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<AchievementMenuItem>(true));

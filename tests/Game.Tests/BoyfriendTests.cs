@@ -205,7 +205,8 @@ public class BoyfriendTests
 		item.SetData(BFManager.Job.Trucker, BFManager.JobCategory.Cars, true, 23);
 		Xunit.Assert.Equal(22, item.boyfriendCost);	// one diamond less per player level
 
-		item.SendMessage("BuyBoyfriend");	// the confirmation's Yes
+		TestGame.TapButton(item, "OnClickUnlock");
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// the confirmation's Yes
 		Xunit.Assert.True(PlayerLoop.Run(() => bf.GetRelationshipStatus(), 30));
 		Xunit.Assert.Equal(diamonds - 22, PlayerStats.Instance.diamonds);
 		Xunit.Assert.Equal(BFManager.JobCategory.Cars, bf.GetBFJobType());
@@ -292,8 +293,7 @@ public class BoyfriendTests
 		Xunit.Assert.True(cars.iconPurchased.enabled);	// its reward is owned
 		Xunit.Assert.False(Array.Find(rows, r => r.name == "0 0").iconPurchased.enabled);	// Movies
 
-		menu.OnClickBack();
-		PlayerLoop.Run(2);
+		TestGame.TapButton(menu, "OnClickBack");
 		Xunit.Assert.False(menu.IsActive());
 		Xunit.Assert.True(PurseMenuController.Instance.IsActive());
 		Xunit.Assert.Empty(menu.GetComponentsInChildren<BoyfriendRow>(true));

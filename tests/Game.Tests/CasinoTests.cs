@@ -179,6 +179,7 @@ public class CasinoTests
 		int won = PlayerStats.Instance.coins - coins;
 		Xunit.Assert.Contains(lotto.prizes, p => p.type == Prize.Type.Coins && p.amount * streakDay == won);
 		Xunit.Assert.Equal(won + " coins", lotto.winnerPopUp.txtReward.Text);
+		PlayerLoop.Run(1);	// the winner's window shows its parts as it slides in
 		return won;
 	}
 
@@ -191,7 +192,7 @@ public class CasinoTests
 			Xunit.Assert.Equal("Day 1", lotto.consecutiveDaysText.Text);	// the login streak
 			FlickTheWheel(lotto);
 			int coins = PlayerStats.Instance.coins;
-			lotto.winnerPopUp.OnClickOkay();
+			TestGame.TapButton(lotto.winnerPopUp, "OnClickOkay");
 			PlayerLoop.Run(30);
 			Xunit.Assert.False(PopUpManager.Instance.Active());
 			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
@@ -207,6 +208,21 @@ public class CasinoTests
 			DailyLotto lotto = StartOnANewDay(2);
 			Xunit.Assert.Equal("Day 2", lotto.consecutiveDaysText.Text);
 			FlickTheWheel(lotto, 2);
+			TestGame.TapButton(lotto.winnerPopUp, "OnClickBack");	// the back key claims it as Okay does
+			Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
+		}
+		finally { Tools.hoursAdded = 0; }
+	}
+
+	[Fact]
+	public void TheLottosExitAsksFirstAndLeavesWithoutASpin()
+	{
+		try
+		{
+			DailyLotto lotto = StartOnANewDay();
+			TestGame.TapButton(lotto, "Exit");
+			WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// Yes
+			Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
 		}
 		finally { Tools.hoursAdded = 0; }
 	}
@@ -218,14 +234,14 @@ public class CasinoTests
 		{
 			DailyLotto lotto = StartOnANewDay();
 			FlickTheWheel(lotto);
-			lotto.winnerPopUp.OnClickSpinAgain();
+			TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
 			Xunit.Assert.Equal(1, PlayerStats.Instance.diamonds);
 			Xunit.Assert.False(lotto.winnerPopUp.IsPushed());
 			FlickTheWheel(lotto);	// pays again
 
 			PlayerStats.Instance.SpendDiamonds(1);
 			int coins = PlayerStats.Instance.coins;
-			lotto.winnerPopUp.OnClickSpinAgain();
+			TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
 			Xunit.Assert.True(lotto.winnerPopUp.IsPushed());
 			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 		}

@@ -247,7 +247,7 @@ public class PartiesTests
 		// A listing row made from the grid's row prefab.
 		EventItem row = (UnityEngine.Object.Instantiate(listings.grid.prefab) as GameObject).GetComponent<EventItem>();
 		row.SetEventData(em.Events_LeMarais[2]);
-		row.SendMessage("OnClickAction");
+		TestGame.TapButton(row, "actionButton");
 		Xunit.Assert.Same(em.Events_LeMarais[2], GetDressed.Instance.CurrentEvent());
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
