@@ -77,10 +77,10 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>Makes the object a button: its collider, and an EZ GUI button that calls the method on the controller when tapped.</summary>
+		/// <summary>Makes the object a button: its collider (unless it has one), and an EZ GUI button that calls the method on the controller when tapped.</summary>
 		internal static void Button(GameObject go, MonoBehaviour controller, string method)
 		{
-			go.AddComponent<BoxCollider>();
+			if (go.GetComponent<BoxCollider>() == null) go.AddComponent<BoxCollider>();
 			UIButton button = go.AddComponent<UIButton>();
 			button.scriptWithMethodToInvoke = controller;
 			button.methodToInvoke = method;
