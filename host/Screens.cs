@@ -14,11 +14,10 @@ namespace Host
 		/// </summary>
 		public static void Register()
 		{
-			EnterContestUI contest = Screen<EnterContestUI>("GUI/EnterContestUI");
+			EnterContestUI contest = Screen<EnterContestUI>("GUI/EnterContestUI", "OnClickExit");
 			Under(contest.root);
 			Button(Quests.Child(contest.root, "Enter"), contest, "OnClickEnter");
 			Button(Quests.Child(contest.root, "Change"), contest, "OnClickChange");
-			Button(Quests.Child(contest.root, "Back"), contest, "OnClickBack");
 			ShowDownResultUI result = Screen<ShowDownResultUI>("GUI/ShowDownResultUI");
 			Under(result.rootObject);
 			Button(Quests.Child(result.winButtons, "OK"), result, "OkButton");
@@ -26,10 +25,10 @@ namespace Host
 			Button(Quests.Child(result.loseButtons, "GetMoreStyle"), result, "GetMoreStyleButton");
 
 			// Sharing: the choice of network, the post to the LanvoNo wall and the LanvoNo sign-in.
-			ShareUI share = Screen<ShareUI>("GUI/ShareUI");
+			ShareUI share = Screen<ShareUI>("GUI/ShareUI", "OnClickExit");
 			Button(Quests.Child(share.gameObject, "Facebook"), share, "OnClickFacebook");
 			Button(Quests.Child(share.gameObject, "LanvoNo"), share, "OnClickIxtarexLive");
-			LanvoNoPostToWallUI post = Screen<LanvoNoPostToWallUI>("GUI/LanvoNoPostToWall");
+			LanvoNoPostToWallUI post = Screen<LanvoNoPostToWallUI>("GUI/LanvoNoPostToWall", "OnClickExit");
 			Button(Quests.Child(post.gameObject, "Share"), post, "OnClickShare");
 			Button(Quests.Child(post.gameObject, "Cancel"), post, "OnClickCancel");
 			// The sign-in is built by hand: its check box needs its widget before it (Quests.Screen would add it bare).
@@ -42,10 +41,13 @@ namespace Host
 			login.errorTitle = new LocalizationKey("LOGIN_ERROR");
 			Button(Quests.Child(login.gameObject, "Login"), login, "OnClickLogin");
 			Button(Quests.Child(login.gameObject, "Cancel"), login, "OnClickCancel");
+			foreach (string handler in new[] { "OnClickBack", "OnClickCreateAccount", "OnClickForgotPassword" })
+				Button(Quests.Child(login.gameObject, handler), login, handler);
 
 			// The social screen: its panels, the gradient box its panels widen, and the two lists, each a scroll list with its
-			// rows (one friend or follower in each), the followers' first row with the invite button, and the paging footer.
-			SocialUI social = Screen<SocialUI>("GUI/SocialUI");
+			// rows (one friend or follower in each, with its buttons), the followers' first row with the invite button, and the paging footer.
+			SocialUI social = Screen<SocialUI>("GUI/SocialUI", "OnClickLogout", "OnClickSMS", "OnClickFacebook", "OnClickIxtarexLive", "OnClickFacebookFriends",
+				"OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack", "OnClickFollowersPanelBack", "OnClickSocialPanelBack", "OnClickExit");
 			Quests.Child(social.gameObject, "RS_GradientBox");
 			GameObject inviteRow = StartScene.Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
 			GameObject invite = Quests.Child(inviteRow, "Invite");
@@ -56,13 +58,16 @@ namespace Host
 				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 				field.SetValue(footer.GetComponent<PagingController>(), Quests.Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
 			}
-			GameObject friendRow = ListRow<FriendListItemController>("GUI/SocialFriendRow");
-			GameObject followerRow = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
+			FriendListItemController friend = ListRow<FriendListItemController>("GUI/SocialFriendRow");
+			Button(friend.inviteButton, friend, "OnClickInvite");
+			FollowerListItemController follower = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
+			Button(follower.viewBlogButton, follower, "OnClickViewBlog");
+			Button(follower.sendGiftButton, follower, "OnClickSendGift");
 			foreach (FriendScrollListGrid grid in new[] { social.scrollListGrid, social.followersScrollListGrid })
 			{
 				grid.gameObject.AddComponent<UIScrollList>();
-				grid.friendRowPrefab = friendRow;
-				grid.followerRowPrefab = followerRow;
+				grid.friendRowPrefab = friend.gameObject;
+				grid.followerRowPrefab = follower.gameObject;
 				grid.followerFirstRowPrefab = inviteRow;
 				grid.footerPrefab = footer;
 			}
@@ -124,19 +129,19 @@ namespace Host
 			list.radiobuttons[0].selected = true;
 		}
 
-		/// <summary>A screen's prefab from Quests.Screen; the parts put under it later belong to the prefab too.</summary>
-		static T Screen<T>(string path) where T : Component
+		/// <summary>A screen's prefab from Quests.Screen, with a button for each tap handler given; the parts put under it later belong to the prefab too.</summary>
+		static T Screen<T>(string path, params string[] handlers) where T : Component
 		{
-			return Quests.Screen(path, typeof(T)).GetComponent<T>();
+			return Quests.Screen(path, typeof(T), handlers).GetComponent<T>();
 		}
 
 		/// <summary>A scroll list's row prefab holding one friend: the list item, its row, and the item (see Quests.Screen), whose avatar has a blank material.</summary>
-		static GameObject ListRow<T>(string path) where T : BaseFriendListItemController
+		static T ListRow<T>(string path) where T : BaseFriendListItemController
 		{
-			GameObject row = Screen<T>(path).gameObject;
-			row.GetComponent<T>().thumbnailRenderer.material = new Material(Shader.Find("Unlit/Transparent"));
-			row.AddComponent<UIListItemContainer>();
-			row.AddComponent<ScrollListRow>();
+			T row = Screen<T>(path);
+			row.thumbnailRenderer.material = new Material(Shader.Find("Unlit/Transparent"));
+			row.gameObject.AddComponent<UIListItemContainer>();
+			row.gameObject.AddComponent<ScrollListRow>();
 			return row;
 		}
 

@@ -224,14 +224,10 @@ public class BlogTests
 		Xunit.Assert.True(SocialUI.Instance.friendsPanel.gameObject.active);
 		Xunit.Assert.False(SocialUI.Instance.followersPanel.gameObject.active);
 
-		GameObject go = new GameObject("Friend");
-		go.active = false;
-		FriendListItemController row = go.AddComponent<FriendListItemController>();
-		row.inviteButton = Child(go, "Invite");
-		row.inviteText = Child(go, "Invited", typeof(SpriteText)).GetComponent<SpriteText>();
-		go.active = true;
+		FriendListItemController row = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("GUI/SocialFriendRow"))).GetComponent<FriendListItemController>();
+		row.visible = true; // as its list shows it
 		row.Initialize(FacebookNetwork.Instance, new Friend("friend-1", SocialPlugin.SNS.FACEBOOK, FacebookNetwork.Instance));
-		row.SendMessage("OnClickInvite");
+		TapButton(row, "inviteButton");
 		Xunit.Assert.True(PlayerLoop.Run(() => WarningPopUp.Instance != null, 300), "no error");
 		Xunit.Assert.Equal("Something went wrong. Please try again.", WarningPopUp.Instance.txtMessage.Text);
 		PlayerLoop.Run(2);

@@ -202,7 +202,7 @@ public class SocialTests
 		Xunit.Assert.True(TestGame.Wait(() => social.scrollListGrid.numItems == 3), "no rows");
 		Xunit.Assert.Equal(new[] { "Fake Friend 0", "Fake Friend 1", "Fake Friend 2" }, social.scrollListGrid.GetComponentsInChildren<FriendListItemController>().Select(r => r.userName.Text));
 
-		social.SendMessage("OnClickFriendsPanelBack");
+		TestGame.TapButton(social, "OnClickFriendsPanelBack");
 		Xunit.Assert.True(TestGame.Wait(() => social.followersScrollListGrid.numItems == 3), "no follower rows");
 		Xunit.Assert.Equal("Invite", social.followersScrollListGrid.GetComponentInChildren<UIButton>().name);
 		Xunit.Assert.Equal(3, social.followersScrollListGrid.GetComponentsInChildren<FollowerListItemController>().Length);
