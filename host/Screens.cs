@@ -111,9 +111,12 @@ namespace Host
 		/// </summary>
 		static void ShopListings()
 		{
-			ShopListingController list = Screen<ShopListingController>("GUI/NEW_ShopListings");
+			ShopListingController list = Screen<ShopListingController>("GUI/NEW_ShopListings", "OnClickBack");
 			Object.DestroyImmediate(list.shopItemPrefab);
-			list.grid.prefab = list.shopItemPrefab = Quests.Screen("GUI/ShopListItem", typeof(ShopListItem));
+			ShopListItem cell = Screen<ShopListItem>("GUI/ShopListItem");
+			Button(cell.actionButton.gameObject, cell, "OnClickGo");
+			Button(Quests.Child(cell.lockedRoot, "OnClickUnlock"), cell, "OnClickUnlock");
+			list.grid.prefab = list.shopItemPrefab = cell.gameObject;
 			list.mCellSpacing = 100;
 			BoxCollider[] tabs = { list.quartierLatinBtn, list.avenueMontaigneBtn, list.leMaraisBtn };
 			list.radiobuttons = new UIRadioButton[tabs.Length];

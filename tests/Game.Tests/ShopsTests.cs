@@ -354,7 +354,7 @@ public class ShopsTests
 		Xunit.Assert.True(Cell(list, "Vibrante").lockedRoot.active);
 		Xunit.Assert.False(Cell(list, "Beo").lockedRoot.active);
 
-		Cell(list, "Vibrante").OnClickUnlock();
+		TapButton(Cell(list, "Vibrante"), "OnClickUnlock");
 		Xunit.Assert.Equal("20", WarningPopUp.Instance.diamondCost.Text);
 		ClickYes();
 		Xunit.Assert.Equal(30, stats.diamonds);
@@ -366,7 +366,7 @@ public class ShopsTests
 		names = Cells(list).Select(c => c.storeName.Text).ToArray();
 		Xunit.Assert.Equal(new[] { "Premium store", "Amour", "Bef" }, names);
 
-		Cell(list, "Amour").OnClickGo();
+		TapButton(Cell(list, "Amour"), "actionButton");
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Amour", 300));
 	}
 	[Fact]
