@@ -1,4 +1,6 @@
 // The menu and popup screens' prefabs that the platform, menu and popup jobs load from Resources ("GUI/..."), built in code since prefabs are not written.
+using UnityEngine;
+
 namespace Host
 {
 	public static class Menus
@@ -12,8 +14,21 @@ namespace Host
 			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController));
 			Quests.Screen("GUI/MyStats", typeof(MyStatsController));
 			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
-			Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController));
 			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));
+
+			// The inventory: its back button, and a slot (its count, its buy-more icon and its button) per energy, confidence and battle-item consumable.
+			ConsumableMenuController inventory = Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController)).GetComponent<ConsumableMenuController>();
+			Quests.Button(inventory.backButton, inventory, "OnClickBack");
+			foreach (Consumable consumable in GameObject.Find("ConsumableDatabase").GetComponentsInChildren<Consumable>())
+			{
+				if (consumable.type != Consumable.Type.Energy && consumable.type != Consumable.Type.Confidence && consumable.type != Consumable.Type.BattleItems) continue;
+				ConsumableItem slot = Quests.Child(inventory.gameObject, consumable.consumableName).AddComponent<ConsumableItem>();
+				slot.consumableItemID = consumable.itemID;
+				Quests.Child(slot.gameObject, "Count").AddComponent<SpriteText>();
+				slot.iconPremium = Quests.Child(slot.gameObject, "iconPremium");
+				slot.iconPremium.AddComponent<UISprite>();
+				Quests.Button(Quests.Child(slot.gameObject, "OnClickIcon"), slot, "OnClickIcon");
+			}
 		}
 	}
 }

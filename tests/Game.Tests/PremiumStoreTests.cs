@@ -113,18 +113,10 @@ public class PremiumStoreTests : IDisposable
 		Xunit.Assert.Equal(0, stats.badHairDay);
 	}
 
-	// An inventory slot of the consumables menu, as the "GUI/ConsumablesMenu" prefab holds it.
+	// The open inventory's own slot for the consumable.
 	static ConsumableItem InventorySlot(int consumableID)
 	{
-		ConsumableItem slot = null;
-		PlayerLoop.Build(() =>
-		{
-			slot = Child(null, "Slot", typeof(ConsumableItem)).GetComponent<ConsumableItem>();
-			slot.consumableItemID = consumableID;
-			Child(slot.gameObject, "Count", typeof(SpriteText));
-		});
-		PlayerLoop.Run(1);
-		return slot;
+		return ConsumableMenuController.Instance.GetComponentsInChildren<ConsumableItem>().Single(s => s.consumableItemID == consumableID);
 	}
 
 	[Fact]
@@ -133,9 +125,11 @@ public class PremiumStoreTests : IDisposable
 		PlayerStats stats = Begin();
 		stats.energy = 3;
 		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 2);
+		ConsumableMenuController.Instance.Show();
+		PlayerLoop.Run(1);
 		ConsumableItem slot = InventorySlot(4000);
 
-		slot.OnClickIcon();
+		TapButton(slot, "OnClickIcon");
 		ClickYes();
 
 		Xunit.Assert.Equal(8, stats.energy);
@@ -151,9 +145,11 @@ public class PremiumStoreTests : IDisposable
 		PlayerStats stats = Begin();
 		stats.energy = stats.maxEnergy;
 		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 1000);
+		ConsumableMenuController.Instance.Show();
+		PlayerLoop.Run(1);
 		ConsumableItem slot = InventorySlot(4000);
 
-		slot.OnClickIcon();
+		TapButton(slot, "OnClickIcon");
 		Xunit.Assert.Equal(LocalizationText.GetText("EXTRA_TEXT_070"), WarningPopUp.Instance.message);
 		Xunit.Assert.Equal(999, ConsumableDatabase.Instance.GetConsumable(4000).ownedAmount);
 	}
@@ -241,15 +237,6 @@ public class PremiumStoreTests : IDisposable
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// An inventory slot as the "GUI/ConsumablesMenu" prefab holds it under the menu: its count and its buy-more icon.
-	static SpriteText MenuSlot(ConsumableMenuController menu, int consumableID)
-	{
-		ConsumableItem slot = Child(menu.gameObject, "Slot " + consumableID, typeof(ConsumableItem)).GetComponent<ConsumableItem>();
-		slot.consumableItemID = consumableID;
-		slot.iconPremium = Child(slot.gameObject, "Premium", typeof(UISprite));
-		return Child(slot.gameObject, "Count", typeof(SpriteText)).GetComponent<SpriteText>();
-	}
-
 	[Fact]
 	public void MyStuffInThePurseCountsTheDrinksAndAnEmptySlotOpensItsStoreTab()
 	{
@@ -257,26 +244,24 @@ public class PremiumStoreTests : IDisposable
 		PremiumStoreScript store = StatsTests.NewStoreBesideHUD(mServers, out _);
 		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 2);
 		ConsumableMenuController menu = ConsumableMenuController.Instance;
-		SpriteText energy = MenuSlot(menu, 4000);
-		SpriteText confidence = MenuSlot(menu, 3000);
 		PurseMenuController.Instance.Show();
 
 		PurseMenuController.Instance.SendMessage("OnClickMyStuff");
 		PlayerLoop.Run(2);
 		Xunit.Assert.Same(menu, MenuController.currentMenu);
-		Xunit.Assert.Equal("2", energy.Text);
-		Xunit.Assert.Equal(string.Empty, confidence.Text);
-		Xunit.Assert.True(confidence.transform.parent.Find("Premium").GetComponent<UISprite>().enabled);
+		ConsumableItem energy = InventorySlot(4000), confidence = InventorySlot(3000);
+		Xunit.Assert.Equal("2", energy.GetComponentInChildren<SpriteText>().Text);
+		Xunit.Assert.Equal(string.Empty, confidence.GetComponentInChildren<SpriteText>().Text);
+		Xunit.Assert.True(confidence.iconPremium.GetComponent<UISprite>().enabled);
 
-		confidence.transform.parent.GetComponent<ConsumableItem>().OnClickIcon();
-		PlayerLoop.Run(2);
+		TapButton(confidence, "OnClickIcon");
 		Xunit.Assert.True(store.IsPushed());
 		Xunit.Assert.Equal((int)PremiumStoreScript.ScreenID.Confidence, store.MenuID);
 		Xunit.Assert.True(store.arrivedFromPurse);
 		Xunit.Assert.Contains(store.gridOfPremiumItems.listConsumables, c => c.itemID == 3000);
 
 		store.OnClickBack();
-		menu.OnClickBack();
+		TapButton(menu, "backButton");
 		Xunit.Assert.Same(PurseMenuController.Instance, MenuController.currentMenu);
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}

@@ -378,7 +378,7 @@ public class StatsTests
 		PlayerLoop.Run(2);
 
 		ConsumableDatabase.Instance.AddConsumable(ConsumableDatabase.ConsumableID.SmallEnergy, 1);
-		BoxCollider back = ConsumableMenuController.Instance.backButton.AddComponent<BoxCollider>();   // the inventory's back button, as its prefab holds it
+		BoxCollider back = ConsumableMenuController.Instance.backButton.GetComponent<BoxCollider>();   // the inventory's back button
 		ps.SpendEnergy(25);
 		Xunit.Assert.Equal(LocalizationText.GetText("EXTRA_TEXT_019"), WarningPopUp.Instance.txtMessageWithIcon.Text);
 		WarningPopUp.Instance.SendMessage("OnClickBtn2");   // to the inventory, without its back button
