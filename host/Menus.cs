@@ -5,16 +5,16 @@ namespace Host
 {
 	public static class Menus
 	{
-		/// <summary>Registers each screen as its prefab holds it: the controller and a child for each object its inspector names (see Quests.Screen).</summary>
+		/// <summary>Registers each screen as its prefab holds it: the controller, a child for each object its inspector names and a button for each tap handler (see Quests.Screen).</summary>
 		public static void Register()
 		{
-			Quests.Screen("GUI/CreditsMenu", typeof(CreditsController));
-			Quests.Screen("GUI/HelpMenu", typeof(HelpMenuController));
-			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController));
-			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController));
-			Quests.Screen("GUI/MyStats", typeof(MyStatsController));
-			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp));
-			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification));
+			Quests.Screen("GUI/CreditsMenu", typeof(CreditsController), "OnClickBack");
+			Quests.Screen("GUI/HelpMenu", typeof(HelpMenuController), "OnClickBack");
+			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController), "OnClickBack");
+			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController), "OnClickMyStuff", "OnClickStats", "OnClickAchievements", "OnClickBoyfriends", "OnClickCelebrities", "OnClickSettings", "OnClickBack");
+			Quests.Screen("GUI/MyStats", typeof(MyStatsController), "OnClickBack");
+			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp), "OkButton");
+			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification), "OnClickOkay");
 
 			// The inventory: its back button, and a slot (its count, its buy-more icon and its button) per energy, confidence and battle-item consumable.
 			ConsumableMenuController inventory = Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController)).GetComponent<ConsumableMenuController>();

@@ -48,7 +48,7 @@ namespace Host
 
 			// The quest screen's prefab and the GUI root it is put under (kept across levels with the root).
 			Child(Child(root, "QuestUI"), "EZScreenCenter");
-			Screen("GUI/QuestUI", typeof(QuestUIController));
+			Screen("GUI/QuestUI", typeof(QuestUIController), "OnClickGoNow", "OnClickOkay", "OnClickBack");
 			// The collection menus, the listings and the lotto, and the scene root the menus are put under.
 			new GameObject("New Menu", typeof(MakePersistent));
 			Collections.Register();

@@ -10,7 +10,9 @@ namespace Host
 		{
 			TutorialManager tutorials = manager.GetComponent<TutorialManager>();
 			tutorials.arrowPrefab = StartScene.Prefab("Tutorials/Arrow", typeof(UISprite), typeof(SineMovement));
-			tutorials.messagePopupPrefab = Quests.Screen("Tutorials/MessagePopup", typeof(TutorialMessage));
+			TutorialMessage message = Quests.Screen("Tutorials/MessagePopup", typeof(TutorialMessage)).GetComponent<TutorialMessage>();
+			Quests.Button(message.btnOkay, message, "OnClickOK");
+			tutorials.messagePopupPrefab = message.gameObject;
 			tutorials.genericBlockerPrefab = StartScene.Prefab("Tutorials/ClickBlocker", typeof(BoxCollider));
 		}
 	}

@@ -30,7 +30,7 @@ public class MenuTests
 		Xunit.Assert.Same(PurseMenuController.Instance, MenuController.currentMenu);
 		Xunit.Assert.False(phone.IsActive());
 
-		PurseMenuController.Instance.OnClickBack();
+		TapButton(PurseMenuController.Instance, "OnClickBack");
 		Xunit.Assert.Same(phone, MenuController.currentMenu);
 		phone.OnClickExit();
 		Xunit.Assert.False(MenuController.IsAnyMenuActive());
@@ -99,7 +99,7 @@ public class MenuTests
 		coins.countdownText = Child(coins.gameObject, "Countdown", typeof(SpriteText)).GetComponent<SpriteText>();
 
 		PurseMenuController.Instance.Show();
-		PurseMenuController.Instance.SendMessage("OnClickStats");
+		TapButton(PurseMenuController.Instance, "OnClickStats");
 		Xunit.Assert.Equal(ps.followers.ToString(), stats.txtFollowers.Text);
 		Xunit.Assert.Equal(PlayerClothes.Instance.CalculateClosetScore().ToString(), stats.txtClosetSize.Text);
 		Xunit.Assert.StartsWith("23:59:", coins.countdownText.Text);

@@ -72,7 +72,7 @@ public class PlatformTests
 		Xunit.Assert.False(Settings.GetOption(Settings.Options.AlertDaily));
 		Xunit.Assert.Equal(new[] { 9, 8 }, FashionistaEventTracker.Instance.queuedEvents.Where(e => e.template.name == "Local PN Status").Select(e => (int)e.details[0].value));
 
-		menu.OnClickBack();
+		TapButton(menu, "OnClickBack");
 		Xunit.Assert.Same(SettingsMenuController.Instance, MenuController.currentMenu);
 		Pause();
 		Xunit.Assert.DoesNotContain(Scheduled(), n => n[3] == "DailyLotto");
@@ -292,8 +292,7 @@ public class PlatformTests
 		Xunit.Assert.Equal("Version 1.0.3", credits.txtVersion.Text);
 		Xunit.Assert.True(credits.IsShowing());
 
-		credits.OnClickBack();
-		PlayerLoop.Run(1);
+		TapButton(credits, "OnClickBack");
 		Xunit.Assert.False(credits);
 		Xunit.Assert.True(SettingsMenuController.Instance.IsShowing());
 	}
@@ -307,7 +306,7 @@ public class PlatformTests
 		HelpMenuController.Instance.Show();
 		Xunit.Assert.Same(HelpMenuController.Instance, MenuController.currentMenu);
 
-		HelpMenuController.Instance.OnClickBack();
+		TapButton(HelpMenuController.Instance, "OnClickBack");
 		Xunit.Assert.Same(SettingsMenuController.Instance, MenuController.currentMenu);
 		Xunit.Assert.False(HelpMenuController.Instance.IsActive());
 	}

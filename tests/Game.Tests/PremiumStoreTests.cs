@@ -246,8 +246,7 @@ public class PremiumStoreTests : IDisposable
 		ConsumableMenuController menu = ConsumableMenuController.Instance;
 		PurseMenuController.Instance.Show();
 
-		PurseMenuController.Instance.SendMessage("OnClickMyStuff");
-		PlayerLoop.Run(2);
+		TapButton(PurseMenuController.Instance, "OnClickMyStuff");
 		Xunit.Assert.Same(menu, MenuController.currentMenu);
 		ConsumableItem energy = InventorySlot(4000), confidence = InventorySlot(3000);
 		Xunit.Assert.Equal("2", energy.GetComponentInChildren<SpriteText>().Text);

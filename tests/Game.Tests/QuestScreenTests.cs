@@ -74,8 +74,7 @@ public class QuestScreenTests
 		PlayerLoop.Run(2);
 		QuestUIController ui = QuestUIController.Instance;
 		Xunit.Assert.Same(quests.GetQuest(20), QuestUIController.mCurrentQuest);
-		ui.SendMessage("OnClickOkay");
-		PlayerLoop.Run(2);
+		TapButton(ui, "OnClickOkay");
 
 		quests.UpdateJobDone();
 		Xunit.Assert.Equal(LocalizationText.GetText("QUEST_HUD_PROGRESS"), Icon(bar, 20).bannerRoot.GetComponentInChildren<SpriteText>().Text);
@@ -116,14 +115,12 @@ public class QuestScreenTests
 		Icon(bar, 20).SendMessage("OnClickIcon");
 		mission.SendMessage("OnClickOkayButton");
 		PlayerLoop.Run(2);
-		QuestUIController.Instance.SendMessage("OnClickOkay");
-		PlayerLoop.Run(2);
+		TapButton(QuestUIController.Instance, "OnClickOkay");
 		Icon(bar, 20).SendMessage("OnClickIcon"); // the second time: the quest screen at once
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(mission.IsActive());
 		Xunit.Assert.Same(quests.GetQuest(20), QuestUIController.mCurrentQuest);
-		QuestUIController.Instance.SendMessage("OnClickOkay");
-		PlayerLoop.Run(2);
+		TapButton(QuestUIController.Instance, "OnClickOkay");
 
 		Icon(bar, random.ID).SendMessage("OnClickIcon");
 		PlayerLoop.Run(2);

@@ -34,7 +34,7 @@ public class TutorialTests
 		QuestBarUI bar = QuestScreenTests.Bar();
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(quests.AddQuest(1, false)); // Louise's first quest
-		Press(ui, "OnClickOkay");
+		TestGame.TapButton(ui, "OnClickOkay");
 		Xunit.Assert.Equal(PlayerStats.TutorialStage.AddBattleEvent, stats.tutorialStage);
 		Xunit.Assert.Equal(1, bar.GetNumQuests());
 
@@ -101,9 +101,11 @@ public class TutorialTests
 		Xunit.Assert.False(PopUpManager.Instance.Active());
 	}
 
+	// Taps the OK of the tutorial manager's message, a frame after its stage (the last stage's message goes at the frame's end).
 	static void OK()
 	{
-		((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage))).OnClickOK();
+		PlayerLoop.Run(1);
+		TestGame.TapButton((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage)), "btnOkay");
 	}
 
 	[Fact]
@@ -123,7 +125,7 @@ public class TutorialTests
 		camera.tag = "MainCamera";
 		Object.DontDestroyOnLoad(camera);
 		ui.ShowQuest(quests.GetQuest(72)); // "create an item", which the photo quest leads to
-		Press(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "OnClickGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Go to Merge Box", tutorial.CurrentTutorialStage());
@@ -164,7 +166,7 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		tutorial.mAlternateStartIndex = 1; // the phone's casino button
 		ui.ShowQuest(quests.AddQuest(70, false)); // "spin the wheel"
-		Press(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "OnClickGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Casino", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Given 5 Diamonds", tutorial.CurrentTutorialStage());
@@ -193,7 +195,7 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		MainCamera();
 		ui.ShowQuest(quests.AddQuest(71, false)); // "take a photo"
-		Press(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "OnClickGoNow");
 		Xunit.Assert.Equal(LocalizationText.GetText("EVO_CONNECT_TO_FACEBOOK"), WarningPopUp.Instance.txtMessage.Text); // not signed in
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
 		WarningPopUp.Instance.Close();
@@ -273,13 +275,13 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(PlayerQuests.Instance.GetQuest(1)); // the quest bar's icon opens it
 		first.Close();
-		Press(ui, "OnClickOkay");
+		TestGame.TapButton(ui, "OnClickOkay");
 		Xunit.Assert.Equal(PlayerStats.TutorialStage.AddBattleEvent, PlayerStats.Instance.tutorialStage);
 		Xunit.Assert.Equal(LocalizationText.GetText("EVO_TUTORIAL_ENTER_PARTY_MENU"), Message());
 		Xunit.Assert.False(Player.Instance.GetComponent<ClickToMove>().enabled);
 
 		Xunit.Assert.False(first.apartmentDoorEnabled);
-		OK();
+		((TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage))).OnClickOK(); // the first quest's own message (the scene's, built above)
 		Xunit.Assert.Equal(LocalizationText.GetText("EVO_TUTORIAL_ENTER_APARTMENT"), Message());
 		Xunit.Assert.True(first.apartmentDoorEnabled);
 		Door door = new GameObject("ApartmentDoor").AddComponent<Door>();
@@ -462,7 +464,7 @@ public class TutorialTests
 		TutorialManager tutorial = TutorialManager.Instance;
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(PlayerQuests.Instance.AddQuest(72, false)); // "create an item"
-		Press(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "OnClickGoNow");
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial); // asked first
 		WarningPopUp.Instance.SendMessage("OnClickBtn1"); // leave
 		PlayerLoop.Run(1);

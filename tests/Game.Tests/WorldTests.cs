@@ -309,7 +309,7 @@ public class WorldTests
 		Xunit.Assert.True(mastery.IsPushed());
 		Xunit.Assert.Equal("Chef", mastery.txtDialogJob.Text);
 		Xunit.Assert.False(mastery.txtReward.gameObject.active);
-		mastery.SendMessage("OnClickOkay");
+		TapButton(mastery, "OnClickOkay");
 		Xunit.Assert.False(mastery.IsPushed());
 
 		mastery.DisplayMastery("Chef", true, 5);
@@ -325,11 +325,11 @@ public class WorldTests
 		TestGame.StartFresh();
 		PurseMenuController purse = PurseMenuController.Instance;
 		purse.Show();
-		purse.SendMessage("OnClickStats");
+		TapButton(purse, "OnClickStats");
 		Xunit.Assert.True(MyStatsController.Instance.IsActive());
 		Xunit.Assert.Same(MyStatsController.Instance, MenuController.currentMenu);
 
-		MyStatsController.Instance.OnClickBack();
+		TapButton(MyStatsController.Instance, "OnClickBack");
 		Xunit.Assert.False(MyStatsController.Instance.IsActive());
 		Xunit.Assert.Same(purse, MenuController.currentMenu);
 	}
@@ -410,7 +410,7 @@ public class WorldTests
 		NewItemsInShopPopUp popUp = NewItemsInShopPopUp.Instance;
 		Xunit.Assert.True(popUp.rootObject.active);
 		Xunit.Assert.Equal("Ten new dresses", popUp.descText.Text);
-		popUp.OkButton();
+		TapButton(popUp, "OkButton");
 		Xunit.Assert.False(popUp.rootObject.active);
 	}
 
