@@ -126,7 +126,7 @@ public class AchievementTests
 		StartCreated();
 		Achievement.Advance<ACBoyCrazy>(1);
 		PurseMenuController.Instance.Show();	// the host's menu prefab: its grid makes the rows as the view scrolls
-		PurseMenuController.Instance.SendMessage("OnClickAchievements");
+		TestGame.TapButton(PurseMenuController.Instance, "OnClickAchievements");
 		AchievementsMenuController menu = AchievementsMenuController.Instance;
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<AchievementMenuItem>().Length > 0, 300), "no rows");
 		AchievementMenuItem[] rows = menu.GetComponentsInChildren<AchievementMenuItem>();

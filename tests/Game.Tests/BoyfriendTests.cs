@@ -283,7 +283,7 @@ public class BoyfriendTests
 			bf.StartRelationship(Boy(job, 120), false);
 
 		PurseMenuController.Instance.Show();
-		PurseMenuController.Instance.SendMessage("OnClickBoyfriends");
+		TestGame.TapButton(PurseMenuController.Instance, "OnClickBoyfriends");
 		BoyfriendCollectionController menu = BoyfriendCollectionController.Instance;
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<BoyfriendRow>().Length > 0, 300), "no rows");
 		BoyfriendRow[] rows = menu.GetComponentsInChildren<BoyfriendRow>();

@@ -10,7 +10,7 @@ public class ScreensTests
 		TestGame.StartCreated();
 		EventsManager.Instance.Celebrities[0].completed = true;	// Miss Gala's party won
 		PurseMenuController.Instance.Show();
-		PurseMenuController.Instance.SendMessage("OnClickCelebrities");
+		TestGame.TapButton(PurseMenuController.Instance, "OnClickCelebrities");
 		CelebrityCollectionsController menu = CelebrityCollectionsController.Instance;
 		Xunit.Assert.True(PlayerLoop.Run(() => menu.GetComponentsInChildren<CelebrityListItem>().Length > 0, 300), "no rows");
 		CelebrityListItem[] rows = menu.GetComponentsInChildren<CelebrityListItem>();

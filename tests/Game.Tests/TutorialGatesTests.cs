@@ -115,7 +115,7 @@ public class TutorialGatesTests
 
 		Door("LatinQuarter_Party", true).SendMessage("EmulatedOnMouseTap", Vector2.zero);
 		Xunit.Assert.True(EventListingsController.Instance.IsActive());
-		EventListingsController.Instance.OnClickBack();
+		TapButton(EventListingsController.Instance, "OnClickBack");
 
 		PlayerStats.Instance.AddDiamonds(5);
 		Door amour = Door("Int_Amour"); // above her level
