@@ -1,17 +1,107 @@
-// What the popup manager's inspector holds, built in code since prefabs are not written: the warning popup and the Louise popup.
+// What the popup manager's inspector holds, built in code since prefabs are not written: the warning popup and the Louise popup,
+// the gift popup, the full-screen busy indicator, and the runway contest's popups (leaderboard, status, reward, judge's reward,
+// about the contest, Fashion Week prizes).
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
 {
 	public static class PopUps
 	{
-		/// <summary>Gives the popup manager its two message-box prefabs: a root with the title, the message (plain and beside an icon) and three buttons plus an exit button, each button a clickable with its label.</summary>
+		/// <summary>
+		/// Gives the popup manager its two message-box prefabs: a root with the title, the message (plain and beside an icon) and three
+		/// buttons plus an exit button, each button a clickable with its label; and its other eight popups, each with the parts its
+		/// code looks up and a button per tap handler.
+		/// </summary>
 		public static void Build(GameObject manager)
 		{
 			PopUpManager popUps = manager.GetComponent<PopUpManager>();
 			popUps.warningPopUpPrefab = MessageBox<WarningPopUp>("PopUps/WarningPopUp");
 			popUps.warningPopUpPrefab.diamondCost = Child(popUps.warningPopUpPrefab.root, "Cost", typeof(SpriteText)).GetComponent<SpriteText>();
 			popUps.louisePopUpPrefab = MessageBox<LouisePopUpUI>("PopUps/LouisePopUp");
+
+			// The gift popup: its main panel (texts, icons and their layout slots, the busy indicator, the external controls and the
+			// internal ones with their OK and send-back buttons) and its reward panel (the amount and its OK).
+			SocialGiftUI gift = popUps.socialGiftUIPrefab = Screen<SocialGiftUI>("PopUps/SocialGiftUI", "OnClickRewardOK");
+			gift.titleSingular = gift.titlePlural = new LocalizationKey("GIFT_TITLE");
+			gift.message1Giver = gift.message2Givers = gift.message3Givers = gift.messageGreaterThan3Givers = new LocalizationKey("GIFT_FROMBOYFRIEND");
+			foreach (Transform[] layout in new[] { gift.layout1Icon, gift.layout2Icons, gift.layout3Icons })
+				for (int i = 0; i < layout.Length; i++) layout[i] = Quests.Child(gift.gameObject, "Layout" + layout.Length + "Icon" + i).transform;
+			Quests.Button(gift.internalOKButton, gift, "OnClickOK");
+			Quests.Button(gift.internalSendGiftButton, gift, "OnClickSendAGiftBack");
+			Under(gift.rewardPanel, "rewardAmount", "OnClickRewardOK");
+			Under(gift.internalGiftControls, "internalOKButton", "internalSendGiftButton");
+			Under(gift.mainPanel);
+			gift.rewardPanel.transform.parent = gift.transform;
+
+			// The busy indicator (private fields): the spinner, the connecting panel, the collider that blocks taps, the overlay.
+			FullScreenBusyIndicator busy = popUps.fullScreenBusyIndicator = Screen<FullScreenBusyIndicator>("PopUps/FullScreenBusyIndicator");
+			GameObject spinner = Quests.Child(busy.gameObject, "Spinner");
+			spinner.AddComponent<UISprite>();
+			Set(busy, "busyIndicator", spinner.AddComponent<BusyIndicator>());
+			Set(busy, "connectingPanel", Quests.Child(busy.gameObject, "Connecting"));
+			Set(busy, "backgroundCollider", Quests.Child(busy.gameObject, "Background").AddComponent<BoxCollider>());
+			Set(busy, "overlay", Quests.Child(busy.gameObject, "Overlay").AddComponent<UISprite>());
+
+			// The leaderboard: a row per entry button (its five texts, the avatar and the network icons), the page buttons, the tabs.
+			LeaderboardUI board = popUps.leaderboardUI = Screen<LeaderboardUI>("PopUps/LeaderboardUI", new[] { "OnClickExit", "OnClickAll", "OnClickFriends", "OnClickMe" }.Concat(Enumerable.Range(1, 6).Select(i => "OnClickEntry" + i)).ToArray());
+			Quests.Button(board.pageUpButton, board, "OnClickPageUp");
+			Quests.Button(board.pageDownButton, board, "OnClickPageDown");
+			board.listEntries = new GameObject[6];
+			board.avatarRenderer = new MeshRenderer[6];
+			board.facebookIcons = new GameObject[6];
+			board.gliveIcons = new GameObject[6];
+			for (int i = 0; i < 6; i++)
+			{
+				GameObject row = board.listEntries[i] = board.transform.Find("OnClickEntry" + (i + 1)).gameObject;
+				foreach (string text in new[] { "Text - Name", "Text - Rank", "Text - FriendRank", "Text - FriendLevel", "Text - Follower" })
+					Quests.Child(row, text).AddComponent<SpriteText>();
+				board.avatarRenderer[i] = Quests.Child(row, "Avatar").AddComponent<MeshRenderer>();
+				board.avatarRenderer[i].sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+				board.facebookIcons[i] = Quests.Child(row, "Facebook");
+				board.gliveIcons[i] = Quests.Child(row, "LanvoNo");
+			}
+			Quests.Child(board.gameObject, "Symbol");	// found by name when the friends tab opens
+
+			// The contest status: under its root, the question panel (the cost and its OK) and the result panel (the score and its OK).
+			ContestStatusUI status = popUps.contestStatusUI = Screen<ContestStatusUI>("PopUps/ContestStatusUI", "OnClickExit", "OnClickQuestionOK", "OnClickResultOK");
+			Under(status.questionPanel, "costText", "OnClickQuestionOK");
+			Under(status.resultPanel, "resultText", "OnClickResultOK");
+			Under(status.root);
+
+			popUps.contestRewardUI = Screen<ContestRewardUI>("PopUps/ContestRewardUI", "OnClickClaimNow", "OnClickShare");
+			popUps.judgeRewardUI = Screen<JudgeRewardUI>("PopUps/JudgeRewardUI", "OnClickOK");
+			// The prize tables: a text per rank prize of the contest (five), and per Fashion Week prize (seven).
+			popUps.aboutContestUI = Screen<AboutContestUI>("PopUps/AboutContestUI", "OnClickExit", "OnClickOK");
+			popUps.aboutContestUI.placementRewardAmounts = Texts(popUps.aboutContestUI, 5);
+			popUps.fwRewardsContestUI = Screen<FashionWeekRewardsContestUI>("PopUps/FashionWeekRewardsContestUI", "OnClickExit", "OnClickOK");
+			popUps.fwRewardsContestUI.placementRewardAmounts = Texts(popUps.fwRewardsContestUI, 7);
+		}
+
+		/// <summary>A popup's prefab from Quests.Screen (a part per inspector field, a button per handler given); parts put under it later belong to it too.</summary>
+		static T Screen<T>(string path, params string[] handlers) where T : Component
+		{
+			return Quests.Screen(path, typeof(T), handlers).GetComponent<T>();
+		}
+
+		/// <summary>Moves the popup's parts of those names (none named: all its other parts) under the panel, which the popup turns on and off.</summary>
+		static void Under(GameObject panel, params string[] parts)
+		{
+			foreach (Transform part in panel.transform.parent.Cast<Transform>().ToArray())
+				if (part != panel.transform && (parts.Length == 0 || parts.Contains(part.name))) part.parent = panel.transform;
+		}
+
+		/// <summary>Sets a private serialized field, as the inspector does.</summary>
+		static void Set(Component target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		/// <summary>A text per prize under the popup, in the order of its table.</summary>
+		static SpriteText[] Texts(Component popup, int count)
+		{
+			return Enumerable.Range(0, count).Select(i => Quests.Child(popup.gameObject, "Amount" + i).AddComponent<SpriteText>()).ToArray();
 		}
 
 		static T MessageBox<T>(string path) where T : MessageBox

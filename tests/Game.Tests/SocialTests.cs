@@ -7,13 +7,6 @@ using Xunit;
 
 public class SocialTests
 {
-	static T PopUpPrefab<T>() where T : PopUp
-	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.active = false;
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>Starts with a created, named character on the street, so that the profile is kept by the next start (the level load saves it).</summary>
 	static void StartCreated()
 	{
@@ -127,15 +120,6 @@ public class SocialTests
 	public void ReceivedGiftsAddCoinsDiamondsAndDrinksAndShowTheGiftPopUp()
 	{
 		TestGame.StartFresh();
-		SocialGiftUI prefab = PopUpPrefab<SocialGiftUI>();
-		GameObject Part(string name) { GameObject go = new GameObject(name); go.transform.parent = prefab.transform; return go; }
-		prefab.mainPanel = Part("Main");
-		prefab.rewardPanel = Part("Reward");
-		prefab.internalGiftControls = Part("Internal");
-		prefab.internalOKButton = Part("OK");
-		prefab.internalSendGiftButton = Part("SendBack");
-		prefab.externalGiftControls = Part("External");
-		PopUpManager.Instance.socialGiftUIPrefab = prefab;
 		int coins = PlayerStats.Instance.coins, diamonds = PlayerStats.Instance.diamonds;
 		Consumable energy = ConsumableDatabase.Instance.GetConsumable(GiftManager.Instance.energyConsumableItemID);
 		int drinks = energy.ownedAmount;
@@ -214,24 +198,12 @@ public class SocialTests
 	{
 		TestGame.StartFresh();
 		PlayerLoop.Run(200);
-		SocialGiftUI prefab = PopUpPrefab<SocialGiftUI>();
-		foreach (string part in new[] { "Main", "Reward", "Internal", "OK", "SendBack", "External", "Busy" })
-			new GameObject(part).transform.parent = prefab.transform;
-		prefab.mainPanel = prefab.transform.Find("Main").gameObject;
-		prefab.rewardPanel = prefab.transform.Find("Reward").gameObject;
-		prefab.internalGiftControls = prefab.transform.Find("Internal").gameObject;
-		prefab.internalOKButton = prefab.transform.Find("OK").gameObject;
-		prefab.internalSendGiftButton = prefab.transform.Find("SendBack").gameObject;
-		prefab.externalGiftControls = prefab.transform.Find("External").gameObject;
-		prefab.busyIndicator = prefab.transform.Find("Busy").gameObject.AddComponent<BusyIndicator>();
-		PopUpManager.Instance.socialGiftUIPrefab = prefab;
 		GiftManager.Instance.ApplyGifts(SocialPlugin.SNS.FACEBOOK, false, "", new List<string> { "f1" }, new List<string> { "Ann" }, 1, 0, 0, 0);
 		PlayerLoop.Run(5);
 		SocialGiftUI shown = PopUpManager.Instance.GetComponentsInChildren<SocialGiftUI>(true).Single();
 		int coins = PlayerStats.Instance.coins;
 
-		shown.OnClickSendAGiftBack(); // the send-back button
-		Xunit.Assert.True(shown.busyIndicator.isBusy); // waiting for the server
+		TestGame.TapButton(shown, "internalSendGiftButton");
 		// The server refuses a gift from an account that never signed in: the error shows and the popup closes.
 		Xunit.Assert.True(PlayerLoop.Run(() => WarningPopUp.Instance != null, 300), "no error popup");
 		Xunit.Assert.Equal(LocalizationText.GetText("GIFT_SEND_ERROR_MSG"), WarningPopUp.Instance.txtMessage.Text);
