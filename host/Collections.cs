@@ -107,6 +107,24 @@ namespace Host
 			listings.dragAreaCollider = Part<BoxCollider>(menu, "DragArea");
 			listings.scrollBarObject = Part(menu, "ScrollBar");
 			listings.runwayPanel = Part(menu, "RunwayPanel", typeof(RunwayPanelController));
+			// The runway panel's private fields: the judge button (the "Enabled" state of its toggle, whose "Disabled" state warns), the
+			// wait's text, and the enter, status and leaderboard buttons; with the about and Fashion Week banner buttons.
+			RunwayPanelController runway = listings.runwayPanel.GetComponent<RunwayPanelController>();
+			System.Reflection.BindingFlags field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			UIStateToggle judge = Part<UIStateToggle>(listings.runwayPanel, "judgeButtonStates");
+			GameObject[] states = { Part(judge.gameObject, "Enabled"), Part(judge.gameObject, "Disabled") };
+			typeof(UIStateToggle).GetField("states", field).SetValue(judge, states);
+			typeof(RunwayPanelController).GetField("judgeButtonStates", field).SetValue(runway, judge);
+			typeof(RunwayPanelController).GetField("judgeButton", field).SetValue(runway, states[0]);
+			typeof(RunwayPanelController).GetField("judgeTimeToWait", field).SetValue(runway, Part<SpriteText>(listings.runwayPanel, "judgeTimeToWait"));
+			Quests.Button(states[0], runway, "OnClickJudge");
+			Quests.Button(states[1], runway, "OnClickJudgeDisabled");
+			foreach (var (part, handler) in new[] { ("enterButton", "OnClickEnterRunway"), ("statusButton", "OnClickStatus"), ("leaderboardButton", "OnClickLeaderboards"), ("OnClickAboutRunway", "OnClickAboutRunway"), ("OnClickFWBanner", "OnClickFWBanner") })
+			{
+				GameObject button = Part(listings.runwayPanel, part);
+				Quests.Button(button, runway, handler);
+				typeof(RunwayPanelController).GetField(part, field)?.SetValue(runway, button);
+			}
 			listings.radiobuttons = new UIRadioButton[4];
 			foreach (EventListingsController.EventListTab tab in System.Enum.GetValues(typeof(EventListingsController.EventListTab)))
 			{

@@ -132,7 +132,7 @@ public class FashionWeekQuestTests
 		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Login in LanvoNo", tutorial.CurrentTutorialStage());
 
-		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		TapButton(RunwayTests.RunwayPanel(), "enterButton");
 		Xunit.Assert.True(tutorial.FashionWeekRunawayTutorialCompleted);
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
 		quests.UpdateEnteredRunwayCompetition(); // the entry is recorded, as the entry screen reports it

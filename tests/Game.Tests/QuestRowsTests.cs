@@ -135,6 +135,7 @@ public class QuestRowsTests
 	{
 		RunwayTests.StartOnline();
 		TestGame.Create();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter"); // the social screen goes under it
 		PlayerQuests quests = PlayerQuests.Instance;
 		// A follower's runway row, as the followers' loader keeps it; the loader then gives the quest.
 		lock (CharacterLoadController.FollowerLeaderboardLock)
@@ -146,12 +147,11 @@ public class QuestRowsTests
 		Xunit.Assert.Equal("Runway Menu", tutorial.CurrentTutorialStage());
 		Xunit.Assert.Equal(EventListingsController.EventListTab.Runway, EventListingsController.Instance.tab);
 
-		RunwayScreensTests.LeaderboardPrefab(5);
-		new GameObject("RunwayPanel", typeof(RunwayPanelController)).SendMessage("OnClickLeaderboards");
+		TestGame.TapButton(EventListingsController.Instance.runwayPanel.transform, "leaderboardButton");
 		Xunit.Assert.Equal("Enter Friends Leaderboard", tutorial.CurrentTutorialStage());
 		LeaderboardUI board = PopUpManager.Instance.GetComponentInChildren<LeaderboardUI>();
 		Xunit.Assert.True(PlayerLoop.Run(() => ContestManager.Instance.leaderboardFriends != null, 300));
-		board.OnClickFriends();
+		TestGame.TapButton(board, "OnClickFriends");
 		Xunit.Assert.True(TestGame.Wait(() => tutorial.FriendsLeaderboardTutorialCompleted));
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
 		Xunit.Assert.True(quests.IsQuestCompleted(76));

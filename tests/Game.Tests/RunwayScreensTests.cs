@@ -1,4 +1,4 @@
-// The runway contest's screens (judging, leaderboards, the prize table) built as their prefabs would be, on the federation game server's stand-in.
+// The runway contest's screens (judging, leaderboards, the prize table), reached through the runway panel and the popup manager as the host builds them, on the federation game server's stand-in.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -28,7 +28,7 @@ public class RunwayScreensTests : IDisposable
 		UnityEngine.Object.DontDestroyOnLoad(hud.gameObject);
 		string level = Application.loadedLevelName;
 		// The runway panel's Judge button checks the contest, then loads the judge screen.
-		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickJudge();
+		TapButton(RunwayTests.RunwayPanel(), "Enabled");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("JudgeUI", Application.loadedLevelName);
 		Xunit.Assert.True(hud.isInJudgeScreen());
@@ -40,7 +40,6 @@ public class RunwayScreensTests : IDisposable
 		screen.rightNPC.dummyNPC = Child(screen.rightNPC.gameObject, "Dummy", typeof(Clothing));
 		JudgeUI judge = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<JudgeUI>();
 		judge.gameObject.active = true;
-		PopUpManager.Instance.judgeRewardUI = Host.Quests.Screen("Tests/JudgeRewardUI", typeof(JudgeRewardUI)).GetComponent<JudgeRewardUI>();
 		int coins = PlayerStats.Instance.coins, playerVotes = 0;
 
 		for (int vote = 1; vote <= ContestManager.NumVotesPerPeriod; vote++)
@@ -78,34 +77,11 @@ public class RunwayScreensTests : IDisposable
 		JudgeRewardUI reward = Shown<JudgeRewardUI>();
 		Xunit.Assert.NotNull(reward);
 		Xunit.Assert.Equal("You judged 15 contestants!", reward.youJudgedText.Text);
-		reward.OnClickOK();
+		TapButton(reward, "OnClickOK");
 		Xunit.Assert.Equal(coins + ContestManager.Instance.judgeCoinsReward, PlayerStats.Instance.coins);
 		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName != "JudgeUI", 300) && Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal(level, Application.loadedLevelName);
 		Xunit.Assert.False(hud.isInJudgeScreen());
-	}
-
-	/// <summary>The leaderboard popup as its prefab holds it: rows of five texts, an avatar, and a network icon each; page buttons and headers.</summary>
-	internal static LeaderboardUI LeaderboardPrefab(int rows)
-	{
-		LeaderboardUI board = Host.Quests.Screen("Tests/LeaderboardUI", typeof(LeaderboardUI)).GetComponent<LeaderboardUI>();
-		board.listEntries = new GameObject[rows];
-		board.avatarRenderer = new MeshRenderer[rows];
-		board.facebookIcons = new GameObject[rows];
-		board.gliveIcons = new GameObject[rows];
-		for (int i = 0; i < rows; i++)
-		{
-			board.listEntries[i] = Child(board.gameObject, "Entry" + i);
-			foreach (string text in new[] { "Text - Name", "Text - Rank", "Text - FriendRank", "Text - FriendLevel", "Text - Follower" })
-				Child(board.listEntries[i], text, typeof(SpriteText));
-			board.avatarRenderer[i] = Child(board.listEntries[i], "Avatar", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-			board.avatarRenderer[i].sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-			board.facebookIcons[i] = Child(board.listEntries[i], "Facebook");
-			board.gliveIcons[i] = Child(board.listEntries[i], "LanvoNo");
-		}
-		Child(board.gameObject, "Symbol");
-		PopUpManager.Instance.leaderboardUI = board;
-		return board;
 	}
 
 	static string[] Column(LeaderboardUI board, string text)
@@ -121,36 +97,35 @@ public class RunwayScreensTests : IDisposable
 		bool? entered = null;
 		ContestManager.Instance.enteredContest.Enter(ok => entered = ok);
 		Xunit.Assert.True(PlayerLoop.Run(() => entered != null, 300) && entered.Value);
-		for (int i = 1; i <= 6; i++)
+		for (int i = 1; i <= 7; i++)
 			RunwayTests.PutOtherEntry(contest, "P" + i, i * 10, 1000);
-		LeaderboardPrefab(5);
 		LeaderboardUI.Display();
 		LeaderboardUI board = Shown<LeaderboardUI>();
 		// The board asks the contest's name first, then loads the first page of everyone.
-		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300), "no rows");
-		Xunit.Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Column(board, "Text - Rank"));
-		Xunit.Assert.Equal(new[] { "P6", "P5", "P4", "P3", "P2" }, Column(board, "Text - Name"));
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 6, 300), "no rows");
+		Xunit.Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, Column(board, "Text - Rank"));
+		Xunit.Assert.Equal(new[] { "P7", "P6", "P5", "P4", "P3", "P2" }, Column(board, "Text - Name"));
 		Xunit.Assert.True(board.commonHeader.active);
 		Xunit.Assert.False(board.pageUpButton.active);
 		Xunit.Assert.True(board.pageDownButton.active);
 
-		board.SendMessage("OnClickPageDown");
+		TapButton(board, "pageDownButton");
 		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 2, 300));
 		Xunit.Assert.Equal(new[] { "P1", PlayerStats.Instance.name }, Column(board, "Text - Name"));
 		// Paging down stops only at the last entry, so it is still offered.
 		Xunit.Assert.True(board.pageUpButton.active && board.pageDownButton.active);
-		board.SendMessage("OnClickPageUp");
-		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300));
-		Xunit.Assert.Equal("P6", Column(board, "Text - Name")[0]);
+		TapButton(board, "pageUpButton");
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 6, 300));
+		Xunit.Assert.Equal("P7", Column(board, "Text - Name")[0]);
 
 		// "Me" starts the board at the player's own entry, selected, with no paging.
-		board.OnClickMe();
+		TapButton(board, "OnClickMe");
 		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 1, 300));
-		Xunit.Assert.Equal(new[] { "7" }, Column(board, "Text - Rank"));
+		Xunit.Assert.Equal(new[] { "8" }, Column(board, "Text - Rank"));
 		Xunit.Assert.Equal(0, board.currentEntry.selection);
 		Xunit.Assert.False(board.pageUpButton.active || board.pageDownButton.active);
-		board.OnClickAll();
-		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 5, 300));
+		TapButton(board, "OnClickAll");
+		Xunit.Assert.True(PlayerLoop.Run(() => Column(board, "Text - Rank").Length == 6, 300));
 	}
 
 	[Fact]
@@ -159,11 +134,10 @@ public class RunwayScreensTests : IDisposable
 		RunwayTests.StartOnline();
 		// The social screen goes under the player UI's screen centre.
 		Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		LeaderboardPrefab(5);
 		LeaderboardUI.Display();
 		LeaderboardUI board = Shown<LeaderboardUI>();
 		Xunit.Assert.True(PlayerLoop.Run(() => ContestManager.Instance.leaderboardFriends != null, 300));
-		board.OnClickFriends();
+		TapButton(board, "OnClickFriends");
 		Xunit.Assert.True(board.followerHeader.active);
 		// The friends board waits up to ten seconds of the clock for the followers' rows, then asks.
 		for (int i = 0; i < 1500 && WarningPopUp.Instance == null; i++)
@@ -181,17 +155,12 @@ public class RunwayScreensTests : IDisposable
 	public void AboutTheContestListsTheRankPrizesAndCloses()
 	{
 		TestGame.StartFresh();
-		AboutContestUI prefab = Host.Quests.Screen("Tests/AboutContestUI", typeof(AboutContestUI)).GetComponent<AboutContestUI>();
-		prefab.placementRewardAmounts = Enumerable.Range(0, 6).Select(i => Child(prefab.gameObject, "Place" + i, typeof(SpriteText)).GetComponent<SpriteText>()).ToArray();
-		PopUpManager.Instance.aboutContestUI = prefab;
-		AboutContestUI.Display();
+		TapButton(RunwayTests.RunwayPanel(), "OnClickAboutRunway");
 		AboutContestUI about = Shown<AboutContestUI>();
 		Xunit.Assert.True(about.gameObject.active);
-		// Five prizes in the table: the sixth label keeps its own text.
-		Xunit.Assert.Equal(new[] { "50", "30", "20", "10", "10", "" }, about.placementRewardAmounts.Select(t => t.Text));
+		Xunit.Assert.Equal(new[] { "50", "30", "20", "10", "10" }, about.placementRewardAmounts.Select(t => t.Text));
 		Xunit.Assert.Equal("5", about.top1PercentRewardAmount.Text);
-		about.OnClickOK();
-		PlayerLoop.Run(2);
+		TapButton(about, "OnClickOK");
 		Xunit.Assert.Null(Shown<AboutContestUI>());
 	}
 }

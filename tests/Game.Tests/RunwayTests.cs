@@ -37,12 +37,12 @@ public class RunwayTests : IDisposable
 		return ContestManager.Instance.votingContest.contestName;
 	}
 
-	/// <summary>A popup prefab as the popup manager's inspector would hold it; one that shows only its inner root keeps its own object active.</summary>
-	static T PopUpPrefab<T>(bool active = false) where T : PopUp
+	/// <summary>The listings opened on the runway tab: its panel, with its buttons up.</summary>
+	internal static RunwayPanelController RunwayPanel()
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.active = active;
-		return go.AddComponent<T>();
+		EventListingsController.Instance.DisplayRunway();
+		PlayerLoop.Run(30);
+		return EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>();
 	}
 
 	static bool Enter()
@@ -78,7 +78,7 @@ public class RunwayTests : IDisposable
 	{
 		StartOnline();
 		string level = Application.loadedLevelName;
-		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		TapButton(RunwayPanel(), "enterButton");
 		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance != null && EnterContestUI.Instance.mIsShown, 300), "no entry screen");
 
 		TapButton(EnterContestUI.Instance, "Change");
@@ -98,7 +98,7 @@ public class RunwayTests : IDisposable
 		StartOnline();
 		int coins = PlayerStats.Instance.coins;
 		// The runway panel's Enter button checks the contest, then shows the entry screen.
-		EventListingsController.Instance.runwayPanel.GetComponent<RunwayPanelController>().OnClickEnterRunway();
+		TapButton(RunwayPanel(), "enterButton");
 		Xunit.Assert.True(PlayerLoop.Run(() => PopUpManager.Instance.GetComponentsInChildren<EnterContestUI>(true).Any(ui => ui.mIsShown), 300), "no entry screen");
 		Xunit.Assert.Equal(ContestManager.Instance.numCoinsToEnter.ToString(), EnterContestUI.Instance.numCoinsText.Text);
 		Xunit.Assert.StartsWith("Time left: ", EnterContestUI.Instance.timeRemaining.Text);
@@ -120,7 +120,7 @@ public class RunwayTests : IDisposable
 
 		// A second entry: the button does nothing, and the contest refuses it.
 		EnterContestUI.Display();
-		EnterContestUI.Instance.OnClickEnter();
+		TapButton(EnterContestUI.Instance, "Enter");
 		PlayerLoop.Run(60);
 		Xunit.Assert.Equal(coins - ContestManager.Instance.numCoinsToEnter, PlayerStats.Instance.coins);
 		Xunit.Assert.False(Enter());
@@ -152,11 +152,10 @@ public class RunwayTests : IDisposable
 		Xunit.Assert.Equal(winner == "Ann" ? 2 : 4, rows[loser].score);
 		Xunit.Assert.Equal(ContestManager.NumVotesPerPeriod - 1, ContestManager.Instance.votingContest.contestData.numVotesRemainingThisPeriod);
 
-		PopUpManager.Instance.judgeRewardUI = PopUpPrefab<JudgeRewardUI>();
 		int coins = PlayerStats.Instance.coins;
 		bool exited = false;
 		JudgeRewardUI.Display(ContestManager.Instance.judgeCoinsReward, () => exited = true);
-		((JudgeRewardUI)UnityEngine.Object.FindObjectOfType(typeof(JudgeRewardUI))).OnClickOK();
+		TapButton((JudgeRewardUI)UnityEngine.Object.FindObjectOfType(typeof(JudgeRewardUI)), "OnClickOK");
 		Xunit.Assert.Equal(coins + ContestManager.Instance.judgeCoinsReward, PlayerStats.Instance.coins);
 		Xunit.Assert.True(exited);
 	}
@@ -178,19 +177,16 @@ public class RunwayTests : IDisposable
 	public void TheStatusCheckCostsADiamondOnlyWhenItShowsTheScore()
 	{
 		StartOnline();
-		ContestStatusUI prefab = PopUpPrefab<ContestStatusUI>(true);
-		prefab.resultText = Child<SpriteText>(prefab.gameObject, "Result");
-		PopUpManager.Instance.contestStatusUI = prefab;
 		PlayerStats.Instance.diamonds = 5;
 
 		// Not entered: nothing is asked and nothing spent.
 		ContestStatusUI.Display();
-		ContestStatusUI.Instance.OnClickQuestionOK();
+		TapButton(ContestStatusUI.Instance, "OnClickQuestionOK");
 		PlayerLoop.Run(30);
 		Xunit.Assert.Equal(5, PlayerStats.Instance.diamonds);
 
 		Xunit.Assert.True(Enter());
-		ContestStatusUI.Instance.OnClickQuestionOK();
+		TapButton(ContestStatusUI.Instance, "OnClickQuestionOK");
 		Xunit.Assert.True(PlayerLoop.Run(() => PlayerStats.Instance.diamonds != 5, 300));
 		Xunit.Assert.Equal(5 - ContestManager.Instance.numDiamondsToCheckStatus, PlayerStats.Instance.diamonds);
 		Xunit.Assert.Equal("Your score: 0", ContestStatusUI.Instance.resultText.Text);
@@ -200,9 +196,6 @@ public class RunwayTests : IDisposable
 	public void AClosedContestIsCheckedOnceAndPaysItsDiamondsAndFashionWeekCoins()
 	{
 		StartOnline();
-		PopUpManager.Instance.contestRewardUI = PopUpPrefab<ContestRewardUI>();
-		PopUpManager.Instance.contestStatusUI = PopUpPrefab<ContestStatusUI>(true);
-		PopUpManager.Instance.contestStatusUI.timeRemainingText = Child<SpriteText>(PopUpManager.Instance.contestStatusUI.gameObject, "Time");
 		Xunit.Assert.True(Enter());
 		PutOtherEntry(ContestManager.Instance.enteredContest.contestName, "Ann", 0, 6000);
 		ContestManager.Instance.useFWSpecialPrizes = true;
@@ -215,7 +208,7 @@ public class RunwayTests : IDisposable
 		PlayerLoop.Run(300);
 		Xunit.Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(ContestRewardUI)));
 
-		((ContestRewardUI)UnityEngine.Object.FindObjectOfType(typeof(ContestRewardUI))).OnClickClaimNow();
+		TapButton((ContestRewardUI)UnityEngine.Object.FindObjectOfType(typeof(ContestRewardUI)), "OnClickClaimNow");
 		Xunit.Assert.True(PlayerLoop.Run(() => PlayerStats.Instance.diamonds != diamonds, 300));
 		// Both entries score 0; the player's is first.
 		int rank1 = ContestManager.Instance.contestDiamondsReward[0] + ContestManager.Instance.fashionWeekFirstPlaceRewardDiamonds;
@@ -238,13 +231,31 @@ public class RunwayTests : IDisposable
 		Xunit.Assert.Equal(0, contest.GetDiamondsRewardForRank(6, 99));
 
 		// The Fashion Week table lists the extra prizes that a closed contest pays.
-		FashionWeekRewardsContestUI table = PopUpPrefab<FashionWeekRewardsContestUI>();
-		table.placementRewardAmounts = Enumerable.Range(0, 7).Select(i => Child<SpriteText>(table.gameObject, "Amount" + i)).ToArray();
-		PopUpManager.Instance.fwRewardsContestUI = table;
 		FashionWeekRewardsContestUI.Display();
 		FashionWeekRewardsContestUI shown = PopUpManager.Instance.GetComponentsInChildren<FashionWeekRewardsContestUI>(true).Single();
 		Xunit.Assert.True(shown.gameObject.active);
 		Xunit.Assert.Equal(new[] { "100", "5000", "50", "2500", "25", "1000", "10" }, shown.placementRewardAmounts.Select(t => t.Text));
+	}
+
+	[Fact]
+	public void TheRunwayTabShowsEnterThenStatusAndJudgeDisabledWithTheWaitOnceTheVotesAreSpent()
+	{
+		StartOnline();
+		CurrentContest();
+		RunwayPanelController panel = RunwayPanel();
+		string[] others = { "leaderboardButton", "OnClickAboutRunway", "OnClickFWBanner" };
+		Xunit.Assert.Equal(new[] { "Enabled", "enterButton" }.Concat(others), panel.GetComponentsInChildren<UIButton>().Select(b => b.name));
+		Xunit.Assert.True(Enter());
+		ServerTime.Time now = null;
+		ServerTime.Instance.RequestServerTime((time, error) => now = time);
+		Xunit.Assert.True(PlayerLoop.Run(() => now != null, 300));
+		for (int i = 0; i < ContestManager.NumVotesPerPeriod; i++)
+			ContestManager.Instance.votingContest.contestData.AddVote(now);
+		PlayerLoop.Run(2);
+		Xunit.Assert.Equal(new[] { "Disabled", "statusButton" }.Concat(others), panel.GetComponentsInChildren<UIButton>().Select(b => b.name));
+		Xunit.Assert.StartsWith("Judge again in ", panel.transform.Find("judgeTimeToWait").GetComponent<SpriteText>().Text);
+		TapButton(panel, "Disabled");
+		Xunit.Assert.Equal(LocalizationText.GetText("CONTEST_JUDGEDISABLEDMSG"), WarningPopUp.Instance.txtMessage.Text);
 	}
 
 	[Fact]
