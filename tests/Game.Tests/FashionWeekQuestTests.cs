@@ -10,7 +10,7 @@ public class FashionWeekQuestTests
 	static void GoNow(Quest quest)
 	{
 		QuestUIController.Instance.ShowQuest(quest);
-		QuestUIController.Instance.SendMessage("OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
 		PlayerLoop.Run(2);
 	}
 

@@ -104,7 +104,7 @@ public class QuestRowsTests
 			CharacterLoadController.FollowerCharacterInfo["zoe"] = new CharacterInformation(null, "Zoe", 3) { UniqueName = "zoe", UId = "u1", Sns = SocialPlugin.SNS.FACEBOOK };
 		PlayerQuests.AddSocialNPCQuest();
 		QuestUIController.Instance.ShowQuest(quests.GetQuest(75));
-		QuestUIController.Instance.SendMessage("OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
 		PartiesTests.RunUntilLoaded("LatinQuarter");
 		TutorialManager tutorial = TutorialManager.Instance;
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.SocialNPC, tutorial.ActiveTutorial);
@@ -118,7 +118,7 @@ public class QuestRowsTests
 		Xunit.Assert.Equal("StyleBattle with Follower", tutorial.CurrentTutorialStage());
 		TutorialMessage message = (TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage));
 		Xunit.Assert.Equal(LocalizationText.GetText("UPDATE_3_SOCIAL_NPC_BATTLE"), message.txtMessage.Text);
-		message.OnClickOK();
+		TestGame.TapButton(message, "btnOkay");
 		Xunit.Assert.True(PartiesTests.PlayersTurn());
 		StyleBattleUIController.Instance.SendMessage("Button1"); // a pose knocks her out in the tutorial
 		Xunit.Assert.True(PlayerLoop.Run(() => StyleBattle.Instance.GetCurrentBattleState() == StyleBattle.BattleGameState.Results, 500));
@@ -142,7 +142,7 @@ public class QuestRowsTests
 			CharacterLoadController.mFollowerLeaderboard.Add(new LeaderboardManager.LeaderboardRow(1, 100, "Zoe", "zoe", ""));
 		PlayerQuests.AddLeaderboardQuest();
 		QuestUIController.Instance.ShowQuest(quests.GetQuest(76));
-		QuestUIController.Instance.SendMessage("OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
 		TutorialManager tutorial = TutorialManager.Instance;
 		Xunit.Assert.Equal("Runway Menu", tutorial.CurrentTutorialStage());
 		Xunit.Assert.Equal(EventListingsController.EventListTab.Runway, EventListingsController.Instance.tab);
