@@ -24,8 +24,12 @@ namespace Host
 			// The gift popup: its main panel (texts, icons and their layout slots, the busy indicator, the external controls and the
 			// internal ones with their OK and send-back buttons) and its reward panel (the amount and its OK).
 			SocialGiftUI gift = popUps.socialGiftUIPrefab = Screen<SocialGiftUI>("PopUps/SocialGiftUI", "OnClickRewardOK");
-			gift.titleSingular = gift.titlePlural = new LocalizationKey("GIFT_TITLE");
-			gift.message1Giver = gift.message2Givers = gift.message3Givers = gift.messageGreaterThan3Givers = new LocalizationKey("GIFT_FROMBOYFRIEND");
+			gift.titleSingular = new LocalizationKey("GIFT_TITLE");
+			gift.titlePlural = new LocalizationKey("GIFTS_TITLE");
+			gift.message1Giver = new LocalizationKey("GIFT_FROMBOYFRIEND");
+			gift.message2Givers = new LocalizationKey("GIFT_FROM2GIVERS");
+			gift.message3Givers = new LocalizationKey("GIFT_FROM3GIVERS");
+			gift.messageGreaterThan3Givers = new LocalizationKey("GIFT_FROMMOREGIVERS");
 			foreach (Transform[] layout in new[] { gift.layout1Icon, gift.layout2Icons, gift.layout3Icons })
 				for (int i = 0; i < layout.Length; i++) layout[i] = Quests.Child(gift.gameObject, "Layout" + layout.Length + "Icon" + i).transform;
 			Quests.Button(gift.internalOKButton, gift, "OnClickOK");
