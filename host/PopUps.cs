@@ -21,8 +21,8 @@ namespace Host
 			popUps.warningPopUpPrefab.diamondCost = Child(popUps.warningPopUpPrefab.root, "Cost", typeof(SpriteText)).GetComponent<SpriteText>();
 			popUps.louisePopUpPrefab = MessageBox<LouisePopUpUI>("PopUps/LouisePopUp");
 
-			// The gift popup: its main panel (texts, icons and their layout slots, the busy indicator, the external controls and the
-			// internal ones with their OK and send-back buttons) and its reward panel (the amount and its OK).
+			// The gift popup: its main panel (texts, icons and their layout slots, the busy indicator, the external controls with their OK,
+			// the internal ones with their OK and send-back buttons) and its reward panel (the amount and its OK).
 			SocialGiftUI gift = popUps.socialGiftUIPrefab = Screen<SocialGiftUI>("PopUps/SocialGiftUI", "OnClickRewardOK");
 			gift.titleSingular = new LocalizationKey("GIFT_TITLE");
 			gift.titlePlural = new LocalizationKey("GIFTS_TITLE");
@@ -33,6 +33,7 @@ namespace Host
 			foreach (Transform[] layout in new[] { gift.layout1Icon, gift.layout2Icons, gift.layout3Icons })
 				for (int i = 0; i < layout.Length; i++) layout[i] = Quests.Child(gift.gameObject, "Layout" + layout.Length + "Icon" + i).transform;
 			Quests.Button(gift.internalOKButton, gift, "OnClickOK");
+			Quests.Button(Quests.Child(gift.externalGiftControls, "OnClickOK"), gift, "OnClickOK");	// the external panel's own OK
 			Quests.Button(gift.internalSendGiftButton, gift, "OnClickSendAGiftBack");
 			Under(gift.rewardPanel, "rewardAmount", "OnClickRewardOK");
 			Under(gift.internalGiftControls, "internalOKButton", "internalSendGiftButton");
