@@ -161,11 +161,9 @@ using UnityEngine;
 	/// <summary>ItemDescription with coins and experience multiplied, as the daily lotto's streak credits them.</summary>
 	public string ToString(int multiplier)
 	{
-		int baseAmount = amount;
-		if (type == Type.Coins || type == Type.Experience) amount *= multiplier;
-		string description = ItemDescription();
-		amount = baseAmount;
-		return description;
+		Prize credited = (Prize)MemberwiseClone();
+		if (type == Type.Coins || type == Type.Experience) credited.amount *= multiplier;
+		return credited.ItemDescription();
 	}
 	
 	public string ItemDescription()
