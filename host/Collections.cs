@@ -51,7 +51,7 @@ namespace Host
 			{
 				BoyfriendItem job = Part<BoyfriendItem>(row, "Job" + i);
 				job.lockedRoot = Part(job.gameObject, "Locked", typeof(UISprite));
-				Quests.Button(Part(job.lockedRoot, "OnClickUnlock"), job, "OnClickUnlock");	// the locked job's unlock button
+				Quests.Buttons(job.lockedRoot, job, "OnClickUnlock");	// the locked job's unlock button
 				job.unlockedRoot = Part(job.gameObject, "Unlocked", typeof(UISprite));
 				job.iconJob = Part<UISprite>(job.gameObject, "Icon");
 				job.txtJobTitle = Part<SpriteText>(job.gameObject, "Title");
@@ -98,7 +98,8 @@ namespace Host
 		static void EventListings()
 		{
 			GameObject row = Quests.Screen("GUI/NEW_EventsListings/EventItem", typeof(EventItem));
-			Quests.Button(row.GetComponent<EventItem>().actionButton.gameObject, row.GetComponent<EventItem>(), "OnClickAction");
+			EventItem item = row.GetComponent<EventItem>();
+			Quests.Button(item.actionButton.gameObject, item, "OnClickAction");
 			GameObject menu = Menu("NEW_EventsListings", typeof(EventListingsController));
 			EventListingsController listings = menu.GetComponent<EventListingsController>();
 			listings.slideWindow = menu.GetComponent<UISlidingWindow>();
@@ -112,21 +113,21 @@ namespace Host
 			// The runway panel's private fields: the judge button (the "Enabled" state of its toggle, whose "Disabled" state warns), the
 			// wait's text, and the enter, status and leaderboard buttons; with the about and Fashion Week banner buttons.
 			RunwayPanelController runway = listings.runwayPanel.GetComponent<RunwayPanelController>();
-			System.Reflection.BindingFlags field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 			UIStateToggle judge = Part<UIStateToggle>(listings.runwayPanel, "judgeButtonStates");
 			GameObject[] states = { Part(judge.gameObject, "Enabled"), Part(judge.gameObject, "Disabled") };
-			typeof(UIStateToggle).GetField("states", field).SetValue(judge, states);
-			typeof(RunwayPanelController).GetField("judgeButtonStates", field).SetValue(runway, judge);
-			typeof(RunwayPanelController).GetField("judgeButton", field).SetValue(runway, states[0]);
-			typeof(RunwayPanelController).GetField("judgeTimeToWait", field).SetValue(runway, Part<SpriteText>(listings.runwayPanel, "judgeTimeToWait"));
+			Screens.Set(judge, "states", states);
+			Screens.Set(runway, "judgeButtonStates", judge);
+			Screens.Set(runway, "judgeButton", states[0]);
+			Screens.Set(runway, "judgeTimeToWait", Part<SpriteText>(listings.runwayPanel, "judgeTimeToWait"));
 			Quests.Button(states[0], runway, "OnClickJudge");
 			Quests.Button(states[1], runway, "OnClickJudgeDisabled");
-			foreach (var (part, handler) in new[] { ("enterButton", "OnClickEnterRunway"), ("statusButton", "OnClickStatus"), ("leaderboardButton", "OnClickLeaderboards"), ("OnClickAboutRunway", "OnClickAboutRunway"), ("OnClickFWBanner", "OnClickFWBanner") })
+			foreach (var (part, handler) in new[] { ("enterButton", "OnClickEnterRunway"), ("statusButton", "OnClickStatus"), ("leaderboardButton", "OnClickLeaderboards") })
 			{
 				GameObject button = Part(listings.runwayPanel, part);
 				Quests.Button(button, runway, handler);
-				typeof(RunwayPanelController).GetField(part, field)?.SetValue(runway, button);
+				Screens.Set(runway, part, button);
 			}
+			Quests.Buttons(listings.runwayPanel, runway, "OnClickAboutRunway", "OnClickFWBanner");
 			listings.radiobuttons = new UIRadioButton[4];
 			foreach (EventListingsController.EventListTab tab in System.Enum.GetValues(typeof(EventListingsController.EventListTab)))
 			{
@@ -171,8 +172,7 @@ namespace Host
 			winner.icons = new System.Collections.Generic.List<UISprite>();
 			foreach (DailyLottoWinnerUI.IconType type in new[] { DailyLottoWinnerUI.IconType.Diamonds, DailyLottoWinnerUI.IconType.Coins, DailyLottoWinnerUI.IconType.XP })
 				winner.icons.Add(Part<UISprite>(winner.root, type.ToString()));
-			foreach (string handler in new[] { "OnClickBack", "OnClickOkay", "OnClickSpinAgain" })
-				Quests.Button(Part(winner.root, handler), winner, handler);
+			Quests.Buttons(winner.root, winner, "OnClickBack", "OnClickOkay", "OnClickSpinAgain");
 			PlayerLoop.RegisterResource("GUI/Daily Lotto Root", prefab);
 		}
 
@@ -183,7 +183,7 @@ namespace Host
 			UISlidingWindow window = menu.GetComponent<UISlidingWindow>();
 			window.activeState = UISlidingWindow.State.Opened;
 			window.inactivePos = new Vector3(0, -2000, 0);
-			Quests.Button(Part(menu, "OnClickBack"), (MonoBehaviour)menu.GetComponent(controller), "OnClickBack");
+			Quests.Buttons(menu, (MonoBehaviour)menu.GetComponent(controller), "OnClickBack");
 			return menu;
 		}
 

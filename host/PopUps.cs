@@ -2,8 +2,8 @@
 // the gift popup, the full-screen busy indicator, and the runway contest's popups (leaderboard, status, reward, judge's reward,
 // about the contest, Fashion Week prizes).
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
+using static Host.Screens;
 
 namespace Host
 {
@@ -33,7 +33,7 @@ namespace Host
 			foreach (Transform[] layout in new[] { gift.layout1Icon, gift.layout2Icons, gift.layout3Icons })
 				for (int i = 0; i < layout.Length; i++) layout[i] = Quests.Child(gift.gameObject, "Layout" + layout.Length + "Icon" + i).transform;
 			Quests.Button(gift.internalOKButton, gift, "OnClickOK");
-			Quests.Button(Quests.Child(gift.externalGiftControls, "OnClickOK"), gift, "OnClickOK");	// the external panel's own OK
+			Quests.Buttons(gift.externalGiftControls, gift, "OnClickOK");	// the external panel's own OK
 			Quests.Button(gift.internalSendGiftButton, gift, "OnClickSendAGiftBack");
 			Under(gift.rewardPanel, "rewardAmount", "OnClickRewardOK");
 			Under(gift.internalGiftControls, "internalOKButton", "internalSendGiftButton");
@@ -82,25 +82,6 @@ namespace Host
 			popUps.aboutContestUI.placementRewardAmounts = Texts(popUps.aboutContestUI, 5);
 			popUps.fwRewardsContestUI = Screen<FashionWeekRewardsContestUI>("PopUps/FashionWeekRewardsContestUI", "OnClickExit", "OnClickOK");
 			popUps.fwRewardsContestUI.placementRewardAmounts = Texts(popUps.fwRewardsContestUI, 7);
-		}
-
-		/// <summary>A popup's prefab from Quests.Screen (a part per inspector field, a button per handler given); parts put under it later belong to it too.</summary>
-		static T Screen<T>(string path, params string[] handlers) where T : Component
-		{
-			return Quests.Screen(path, typeof(T), handlers).GetComponent<T>();
-		}
-
-		/// <summary>Moves the popup's parts of those names (none named: all its other parts) under the panel, which the popup turns on and off.</summary>
-		static void Under(GameObject panel, params string[] parts)
-		{
-			foreach (Transform part in panel.transform.parent.Cast<Transform>().ToArray())
-				if (part != panel.transform && (parts.Length == 0 || parts.Contains(part.name))) part.parent = panel.transform;
-		}
-
-		/// <summary>Sets a private serialized field, as the inspector does.</summary>
-		static void Set(Component target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		/// <summary>A text per prize under the popup, in the order of its table.</summary>

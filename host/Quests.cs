@@ -72,7 +72,7 @@ namespace Host
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Child(go, f.Name).AddComponent(f.FieldType));
 				else if (f.FieldType.IsAbstract && f.FieldType.IsAssignableFrom(typeof(UISprite))) f.SetValue(c, Child(go, f.Name).AddComponent<UISprite>());
 			}
-			foreach (string handler in handlers) Button(Child(go, handler), (MonoBehaviour)c, handler);
+			Buttons(go, (MonoBehaviour)c, handlers);
 			PlayerLoop.RegisterResource(path, go);
 			return go;
 		}
@@ -84,6 +84,12 @@ namespace Host
 			UIButton button = go.AddComponent<UIButton>();
 			button.scriptWithMethodToInvoke = controller;
 			button.methodToInvoke = method;
+		}
+
+		/// <summary>A button under the parent for each tap handler, named after it, that calls it on the controller.</summary>
+		internal static void Buttons(GameObject parent, MonoBehaviour controller, params string[] handlers)
+		{
+			foreach (string handler in handlers) Button(Child(parent, handler), controller, handler);
 		}
 
 		/// <summary>A new object put under the parent.</summary>

@@ -41,8 +41,7 @@ namespace Host
 			login.errorTitle = new LocalizationKey("LOGIN_ERROR");
 			Button(Quests.Child(login.gameObject, "Login"), login, "OnClickLogin");
 			Button(Quests.Child(login.gameObject, "Cancel"), login, "OnClickCancel");
-			foreach (string handler in new[] { "OnClickBack", "OnClickCreateAccount", "OnClickForgotPassword" })
-				Button(Quests.Child(login.gameObject, handler), login, handler);
+			Buttons(login.gameObject, login, "OnClickBack", "OnClickCreateAccount", "OnClickForgotPassword");
 
 			// The social screen: its panels, the gradient box its panels widen, and the two lists, each a scroll list with its
 			// rows (one friend or follower in each, with its buttons), the followers' first row with the invite button, and the paging footer.
@@ -115,7 +114,7 @@ namespace Host
 			Object.DestroyImmediate(list.shopItemPrefab);
 			ShopListItem cell = Screen<ShopListItem>("GUI/ShopListItem");
 			Button(cell.actionButton.gameObject, cell, "OnClickGo");
-			Button(Quests.Child(cell.lockedRoot, "OnClickUnlock"), cell, "OnClickUnlock");
+			Buttons(cell.lockedRoot, cell, "OnClickUnlock");
 			list.grid.prefab = list.shopItemPrefab = cell.gameObject;
 			list.mCellSpacing = 100;
 			BoxCollider[] tabs = { list.quartierLatinBtn, list.avenueMontaigneBtn, list.leMaraisBtn };
@@ -133,7 +132,7 @@ namespace Host
 		}
 
 		/// <summary>A screen's prefab from Quests.Screen, with a button for each tap handler given; the parts put under it later belong to the prefab too.</summary>
-		static T Screen<T>(string path, params string[] handlers) where T : Component
+		internal static T Screen<T>(string path, params string[] handlers) where T : Component
 		{
 			return Quests.Screen(path, typeof(T), handlers).GetComponent<T>();
 		}
@@ -148,11 +147,17 @@ namespace Host
 			return row;
 		}
 
-		/// <summary>Moves the screen's other parts under its root, which its Show and Hide turn on and off.</summary>
-		static void Under(GameObject root)
+		/// <summary>Moves the screen's parts of those names (none named: all its other parts) under the root or panel, which the screen turns on and off.</summary>
+		internal static void Under(GameObject root, params string[] parts)
 		{
 			foreach (Transform part in root.transform.parent.Cast<Transform>().ToArray())
-				if (part != root.transform) part.parent = root.transform;
+				if (part != root.transform && (parts.Length == 0 || parts.Contains(part.name))) part.parent = root.transform;
+		}
+
+		/// <summary>Sets a private serialized field, as the inspector does.</summary>
+		internal static void Set(Component target, string field, object value)
+		{
+			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }
