@@ -6,8 +6,11 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-public class CasinoTests
+public class CasinoTests : IDisposable
 {
+	// The lotto tests move the clock a day on.
+	public void Dispose() { Tools.hoursAdded = 0; }
+
 	static Prize Coins(int amount) { return new Prize { type = Prize.Type.Coins, amount = amount, itemID = 0 }; }
 
 	internal static Casino.Wheel Wheel(int bid, Prize prize)
@@ -186,66 +189,50 @@ public class CasinoTests
 	[Fact]
 	public void TheDailyLottoShowsOnANewDayAndGivesItsPrizeOnce()
 	{
-		try
-		{
-			DailyLotto lotto = StartOnANewDay();
-			Xunit.Assert.Equal("Day 1", lotto.consecutiveDaysText.Text);	// the login streak
-			FlickTheWheel(lotto);
-			int coins = PlayerStats.Instance.coins;
-			TestGame.TapButton(lotto.winnerPopUp, "OnClickOkay");
-			PlayerLoop.Run(30);
-			Xunit.Assert.False(PopUpManager.Instance.Active());
-			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
-		}
-		finally { Tools.hoursAdded = 0; }
+		DailyLotto lotto = StartOnANewDay();
+		Xunit.Assert.Equal("Day 1", lotto.consecutiveDaysText.Text);	// the login streak
+		FlickTheWheel(lotto);
+		int coins = PlayerStats.Instance.coins;
+		TestGame.TapButton(lotto.winnerPopUp, "OnClickOkay");
+		PlayerLoop.Run(30);
+		Xunit.Assert.False(PopUpManager.Instance.Active());
+		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 	}
 
 	[Fact]
 	public void OnTheSecondDayOfAStreakTheLottoPaysAndShowsTwiceThePrize()
 	{
-		try
-		{
-			DailyLotto lotto = StartOnANewDay(2);
-			Xunit.Assert.Equal("Day 2", lotto.consecutiveDaysText.Text);
-			FlickTheWheel(lotto, 2);
-			TestGame.TapButton(lotto.winnerPopUp, "OnClickBack");	// the back key claims it as Okay does
-			Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
-		}
-		finally { Tools.hoursAdded = 0; }
+		DailyLotto lotto = StartOnANewDay(2);
+		Xunit.Assert.Equal("Day 2", lotto.consecutiveDaysText.Text);
+		FlickTheWheel(lotto, 2);
+		TestGame.TapButton(lotto.winnerPopUp, "OnClickBack");	// the back key claims it as Okay does
+		Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
 	}
 
 	[Fact]
 	public void TheLottosExitAsksFirstAndLeavesWithoutASpin()
 	{
-		try
-		{
-			DailyLotto lotto = StartOnANewDay();
-			TestGame.TapButton(lotto, "Exit");
-			WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// Yes
-			Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
-		}
-		finally { Tools.hoursAdded = 0; }
+		DailyLotto lotto = StartOnANewDay();
+		TestGame.TapButton(lotto, "Exit");
+		WarningPopUp.Instance.btn2.GetComponent<UIInvokeWhenClicked>().SendMessage("OnClick");	// Yes
+		Xunit.Assert.True(PlayerLoop.Run(() => !PopUpManager.Instance.Active(), 30));
 	}
 
 	[Fact]
 	public void SpinningTheLottoAgainCostsADiamondAndIsRefusedWithoutOne()
 	{
-		try
-		{
-			DailyLotto lotto = StartOnANewDay();
-			FlickTheWheel(lotto);
-			TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
-			Xunit.Assert.Equal(1, PlayerStats.Instance.diamonds);
-			Xunit.Assert.False(lotto.winnerPopUp.IsPushed());
-			FlickTheWheel(lotto);	// pays again
+		DailyLotto lotto = StartOnANewDay();
+		FlickTheWheel(lotto);
+		TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
+		Xunit.Assert.Equal(1, PlayerStats.Instance.diamonds);
+		Xunit.Assert.False(lotto.winnerPopUp.IsPushed());
+		FlickTheWheel(lotto);	// pays again
 
-			PlayerStats.Instance.SpendDiamonds(1);
-			int coins = PlayerStats.Instance.coins;
-			TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
-			Xunit.Assert.True(lotto.winnerPopUp.IsPushed());
-			Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
-		}
-		finally { Tools.hoursAdded = 0; }
+		PlayerStats.Instance.SpendDiamonds(1);
+		int coins = PlayerStats.Instance.coins;
+		TestGame.TapButton(lotto.winnerPopUp, "OnClickSpinAgain");
+		Xunit.Assert.True(lotto.winnerPopUp.IsPushed());
+		Xunit.Assert.Equal(coins, PlayerStats.Instance.coins);
 	}
 
 	[Fact]
