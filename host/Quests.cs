@@ -48,7 +48,12 @@ namespace Host
 
 			// The quest screen's prefab and the GUI root it is put under (kept across levels with the root).
 			Child(Child(root, "QuestUI"), "EZScreenCenter");
-			Screen("GUI/QuestUI", typeof(QuestUIController), "OnClickGoNow", "OnClickOkay", "OnClickBack");
+			QuestUIController screen = Screen("GUI/QuestUI", typeof(QuestUIController), "OnClickBack").GetComponent<QuestUIController>();
+			Button(screen.btnGoNow, screen, "OnClickGoNow");
+			Button(screen.btnDialogOK, screen, "OnClickOkay");
+			Button(screen.completeNowRoot, screen, "OnCompleteQuest");
+			Button(screen.btnCompletedOK, screen, "BlogThis");
+			Buttons(screen.blogPanel.gameObject, screen, "PostBlogPositive", "PostBlogNeutral", "PostBlogNegative");
 			// The collection menus, the listings and the lotto, and the scene root the menus are put under.
 			new GameObject("New Menu", typeof(MakePersistent));
 			Collections.Register();

@@ -10,7 +10,7 @@ public class FashionWeekQuestTests
 	static void GoNow(Quest quest)
 	{
 		QuestUIController.Instance.ShowQuest(quest);
-		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "btnGoNow");
 		PlayerLoop.Run(2);
 	}
 

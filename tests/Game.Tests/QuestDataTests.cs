@@ -50,7 +50,7 @@ public class QuestDataTests
 		Xunit.Assert.Equal(Task.TaskType.Celebrity, celebrity.task.taskType);
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(celebrity);
-		TapButton(ui, "OnClickGoNow"); // the listings open on the Latin Quarter, her party first
+		TapButton(ui, "btnGoNow"); // the listings open on the Latin Quarter, her party first
 		Xunit.Assert.Equal(EventListingsController.EventListTab.QuartierLatin, EventListingsController.Instance.tab);
 		EventsManager.SocialEvent party = em.Events_QuartierLatin[0];
 		Xunit.Assert.True(party.ID == 1 && party.isCelebrityEvent);

@@ -104,7 +104,7 @@ public class QuestRowsTests
 			CharacterLoadController.FollowerCharacterInfo["zoe"] = new CharacterInformation(null, "Zoe", 3) { UniqueName = "zoe", UId = "u1", Sns = SocialPlugin.SNS.FACEBOOK };
 		PlayerQuests.AddSocialNPCQuest();
 		QuestUIController.Instance.ShowQuest(quests.GetQuest(75));
-		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "btnGoNow");
 		PartiesTests.RunUntilLoaded("LatinQuarter");
 		TutorialManager tutorial = TutorialManager.Instance;
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.SocialNPC, tutorial.ActiveTutorial);
@@ -142,7 +142,7 @@ public class QuestRowsTests
 			CharacterLoadController.mFollowerLeaderboard.Add(new LeaderboardManager.LeaderboardRow(1, 100, "Zoe", "zoe", ""));
 		PlayerQuests.AddLeaderboardQuest();
 		QuestUIController.Instance.ShowQuest(quests.GetQuest(76));
-		TestGame.TapButton(QuestUIController.Instance, "OnClickGoNow");
+		TestGame.TapButton(QuestUIController.Instance, "btnGoNow");
 		TutorialManager tutorial = TutorialManager.Instance;
 		Xunit.Assert.Equal("Runway Menu", tutorial.CurrentTutorialStage());
 		Xunit.Assert.Equal(EventListingsController.EventListTab.Runway, EventListingsController.Instance.tab);

@@ -74,7 +74,7 @@ public class QuestScreenTests
 		PlayerLoop.Run(2);
 		QuestUIController ui = QuestUIController.Instance;
 		Xunit.Assert.Same(quests.GetQuest(20), QuestUIController.mCurrentQuest);
-		TapButton(ui, "OnClickOkay");
+		TapButton(ui, "btnDialogOK");
 
 		quests.UpdateJobDone();
 		Xunit.Assert.Equal(LocalizationText.GetText("QUEST_HUD_PROGRESS"), Icon(bar, 20).bannerRoot.GetComponentInChildren<SpriteText>().Text);
@@ -86,10 +86,13 @@ public class QuestScreenTests
 		Xunit.Assert.True(stats.currentXP > xp);
 		Xunit.Assert.True(QuestUIController.isCompletedScreenUp);
 
-		ui.SendMessage("BlogThis");
+		TapButton(ui, "btnCompletedOK");
 		PlayerLoop.Run(2);
-		Xunit.Assert.Equal(QuestUIController.mCurrentQuest.blogStatus1Text, ui.positiveBlog.Text);
-		ui.SendMessage("PostBlogPositive"); // closes: the icon leaves the bar, the next quest takes its place
+		string headline = QuestUIController.mCurrentQuest.blogStatus1Text;
+		Xunit.Assert.Equal(headline, ui.positiveBlog.Text);
+		TapButton(ui, "PostBlogPositive"); // closes: the icon leaves the bar, the next quest takes its place
+		Xunit.Assert.False(QuestUIController.isCompletedScreenUp);
+		Xunit.Assert.Equal(headline, PlayerBlog.Instance.entries[0].GetText(Blog.Entry.Location.Blog));
 		PlayerLoop.Run(60);
 		Xunit.Assert.Null(Icon(bar, 20));
 		Xunit.Assert.NotNull(Icon(bar, 61));
@@ -115,16 +118,21 @@ public class QuestScreenTests
 		Icon(bar, 20).SendMessage("OnClickIcon");
 		mission.SendMessage("OnClickOkayButton");
 		PlayerLoop.Run(2);
-		TapButton(QuestUIController.Instance, "OnClickOkay");
+		TapButton(QuestUIController.Instance, "btnDialogOK");
 		Icon(bar, 20).SendMessage("OnClickIcon"); // the second time: the quest screen at once
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(mission.IsActive());
 		Xunit.Assert.Same(quests.GetQuest(20), QuestUIController.mCurrentQuest);
-		TapButton(QuestUIController.Instance, "OnClickOkay");
+		TapButton(QuestUIController.Instance, "btnDialogOK");
 
 		Icon(bar, random.ID).SendMessage("OnClickIcon");
 		PlayerLoop.Run(2);
 		Xunit.Assert.False(mission.IsActive());
 		Xunit.Assert.Same(random, QuestUIController.mCurrentQuest);
+		TapButton(QuestUIController.Instance, "btnDialogOK");
+
+		QuestUIController.Instance.ShowQuest(quests.AddQuest(3, false)); // a flirt: no Go now
+		PlayerLoop.Run(2);
+		Xunit.Assert.False(QuestUIController.Instance.btnGoNow.collider.enabled);
 	}
 }

@@ -80,21 +80,23 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void CompletingAQuestWithDiamondsChargesTwoForAStoryQuestAndPaysItsRewards()
+	public void ARandomQuestsCompleteNowButtonChargesADiamondAndCompletesItButWithoutOneChangesNothing()
 	{
 		PlayerQuests quests = StartCreated();
 		PlayerStats stats = PlayerStats.Instance;
-		stats.AddDiamonds(2 - stats.diamonds);
+		quests.enableMonetizationRandomQuests = true;
+		Quest random = quests.GetRandomizedQuests()[0];
+		stats.AddDiamonds(-stats.diamonds);
 		QuestUIController ui = QuestUIController.Instance;
-		ui.ShowQuest(quests.AddQuest(20, false));
-		ui.SendMessage("OnCompleteQuest"); // the "complete now" button
-		Xunit.Assert.True(quests.IsQuestCompleted(20));
-		Xunit.Assert.Equal(1, stats.diamonds); // 2 - 2 + the quest's 1
+		ui.ShowQuest(random);
+		PlayerLoop.Run(2);
+		TestGame.TapButton(ui, "completeNowRoot");
+		Xunit.Assert.True(quests.IsQuestActive(random.ID)); // not enough diamonds: nothing changes
 
-		ui.ShowQuest(quests.AddQuest(61, false));
-		ui.SendMessage("OnCompleteQuest");
-		Xunit.Assert.True(quests.IsQuestActive(61)); // not enough diamonds: nothing changes
-		Xunit.Assert.Equal(1, stats.diamonds);
+		stats.AddDiamonds(1);
+		TestGame.TapButton(ui, "completeNowRoot");
+		Xunit.Assert.True(quests.IsQuestCompleted(random.ID));
+		Xunit.Assert.Equal(random.realCash, stats.diamonds); // 1 - 1 + the quest's diamonds
 	}
 
 	[Fact]

@@ -64,10 +64,10 @@ public static class TestGame
 		return true;
 	}
 
-	/// <summary>Taps the screen's shown EZ GUI button of that name, as a finger does: the button calls its method.</summary>
+	/// <summary>Taps the screen's shown EZ GUI button of that name, as a finger does: its collider takes the touch, the button calls its method.</summary>
 	public static void TapButton(Component screen, string name)
 	{
-		System.Linq.Enumerable.Single(screen.GetComponentsInChildren<UIButton>(), b => b.name == name).OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
+		System.Linq.Enumerable.Single(screen.GetComponentsInChildren<UIButton>(), b => b.name == name && b.collider.enabled).OnEZInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
 		PlayerLoop.Run(2);
 	}
 

@@ -34,7 +34,7 @@ public class TutorialTests
 		QuestBarUI bar = QuestScreenTests.Bar();
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(quests.AddQuest(1, false)); // Louise's first quest
-		TestGame.TapButton(ui, "OnClickOkay");
+		TestGame.TapButton(ui, "btnDialogOK");
 		Xunit.Assert.Equal(PlayerStats.TutorialStage.AddBattleEvent, stats.tutorialStage);
 		Xunit.Assert.Equal(1, bar.GetNumQuests());
 
@@ -125,7 +125,7 @@ public class TutorialTests
 		camera.tag = "MainCamera";
 		Object.DontDestroyOnLoad(camera);
 		ui.ShowQuest(quests.GetQuest(72)); // "create an item", which the photo quest leads to
-		TestGame.TapButton(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "btnGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Closet", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Go to Merge Box", tutorial.CurrentTutorialStage());
@@ -166,7 +166,7 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		tutorial.mAlternateStartIndex = 1; // the phone's casino button
 		ui.ShowQuest(quests.AddQuest(70, false)); // "spin the wheel"
-		TestGame.TapButton(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "btnGoNow");
 		Xunit.Assert.True(Host.Program.RunUntilLevelLoaded());
 		Xunit.Assert.Equal("Casino", LoadingScreen.currentLevel);
 		Xunit.Assert.Equal("Given 5 Diamonds", tutorial.CurrentTutorialStage());
@@ -195,7 +195,7 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		MainCamera();
 		ui.ShowQuest(quests.AddQuest(71, false)); // "take a photo"
-		TestGame.TapButton(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "btnGoNow");
 		Xunit.Assert.Equal(LocalizationText.GetText("EVO_CONNECT_TO_FACEBOOK"), WarningPopUp.Instance.txtMessage.Text); // not signed in
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial);
 		WarningPopUp.Instance.Close();
@@ -275,7 +275,7 @@ public class TutorialTests
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(PlayerQuests.Instance.GetQuest(1)); // the quest bar's icon opens it
 		first.Close();
-		TestGame.TapButton(ui, "OnClickOkay");
+		TestGame.TapButton(ui, "btnDialogOK");
 		Xunit.Assert.Equal(PlayerStats.TutorialStage.AddBattleEvent, PlayerStats.Instance.tutorialStage);
 		Xunit.Assert.Equal(LocalizationText.GetText("EVO_TUTORIAL_ENTER_PARTY_MENU"), Message());
 		Xunit.Assert.False(Player.Instance.GetComponent<ClickToMove>().enabled);
@@ -464,7 +464,7 @@ public class TutorialTests
 		TutorialManager tutorial = TutorialManager.Instance;
 		QuestUIController ui = QuestUIController.Instance;
 		ui.ShowQuest(PlayerQuests.Instance.AddQuest(72, false)); // "create an item"
-		TestGame.TapButton(ui, "OnClickGoNow");
+		TestGame.TapButton(ui, "btnGoNow");
 		Xunit.Assert.Equal(TutorialManager.FeatureTutorialType.None, tutorial.ActiveTutorial); // asked first
 		WarningPopUp.Instance.SendMessage("OnClickBtn1"); // leave
 		PlayerLoop.Run(1);
