@@ -47,6 +47,11 @@ namespace Host
 			// rows (one friend or follower in each, with its buttons), the followers' first row with the invite button, and the paging footer.
 			SocialUI social = Screen<SocialUI>("GUI/SocialUI", "OnClickLogout", "OnClickSMS", "OnClickFacebook", "OnClickIxtarexLive", "OnClickFacebookFriends",
 				"OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack", "OnClickFollowersPanelBack", "OnClickSocialPanelBack", "OnClickExit");
+			social.socialPanel.name = "SocialPanel";
+			Under(social.socialPanel.gameObject, "OnClickFacebook", "OnClickIxtarexLive", "OnClickSocialPanelBack");
+			Under(social.smsButtonPanel.gameObject, "OnClickSMS");
+			Under(social.friendsPanel.gameObject, "OnClickFacebookFriends", "OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack");
+			Under(social.followersPanel.gameObject, "OnClickFollowersPanelBack", "OnClickLogout");
 			Quests.Child(social.gameObject, "RS_GradientBox");
 			GameObject inviteRow = StartScene.Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
 			GameObject invite = Quests.Child(inviteRow, "Invite");
@@ -57,6 +62,8 @@ namespace Host
 				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 				field.SetValue(footer.GetComponent<PagingController>(), Quests.Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
 			}
+			foreach (string page in new[] { "Next", "Previous", "First", "Last" })
+				Button(footer.transform.Find("btn" + page + "Page").gameObject, footer.GetComponent<PagingController>(), "OnGoto" + page + "Page");
 			FriendListItemController friend = ListRow<FriendListItemController>("GUI/SocialFriendRow");
 			Button(friend.inviteButton, friend, "OnClickInvite");
 			FollowerListItemController follower = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
@@ -114,6 +121,7 @@ namespace Host
 			Object.DestroyImmediate(list.shopItemPrefab);
 			ShopListItem cell = Screen<ShopListItem>("GUI/ShopListItem");
 			Button(cell.actionButton.gameObject, cell, "OnClickGo");
+			Under(cell.unlockedRoot, "actionButton");
 			Buttons(cell.lockedRoot, cell, "OnClickUnlock");
 			list.grid.prefab = list.shopItemPrefab = cell.gameObject;
 			list.mCellSpacing = 100;

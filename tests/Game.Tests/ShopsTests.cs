@@ -352,7 +352,15 @@ public class ShopsTests
 		Xunit.Assert.DoesNotContain("Amour", names);
 		Xunit.Assert.True(Cells(list).Single(c => c.isPremiumStore) != null && Cells(list).Single(c => c.isSalon) != null && Cells(list).Single(c => c.isCafe) != null);
 		Xunit.Assert.True(Cell(list, "Vibrante").lockedRoot.active);
+		Xunit.Assert.False(Cell(list, "Vibrante").actionButton.gameObject.active); // a locked cell shows no Go
 		Xunit.Assert.False(Cell(list, "Beo").lockedRoot.active);
+
+		list.avenueMontaigneBtn.SendMessage("OnClick"); // the district's tab
+		PlayerLoop.Run(2);
+		names = Cells(list).Select(c => c.storeName.Text).ToArray();
+		Xunit.Assert.Equal(new[] { "Premium store", "Amour", "Bef" }, names);
+		list.quartierLatinBtn.SendMessage("OnClick");
+		PlayerLoop.Run(2);
 
 		TapButton(Cell(list, "Vibrante"), "OnClickUnlock");
 		Xunit.Assert.Equal("20", WarningPopUp.Instance.diamondCost.Text);
@@ -361,13 +369,8 @@ public class ShopsTests
 		Xunit.Assert.True(StoreOf("Int_Vibrante").unlocked);
 		Xunit.Assert.False(Cell(list, "Vibrante").lockedRoot.active);
 
-		list.avenueMontaigneBtn.SendMessage("OnClick"); // the district's tab
-		PlayerLoop.Run(2);
-		names = Cells(list).Select(c => c.storeName.Text).ToArray();
-		Xunit.Assert.Equal(new[] { "Premium store", "Amour", "Bef" }, names);
-
-		TapButton(Cell(list, "Amour"), "actionButton");
-		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Amour", 300));
+		TapButton(Cell(list, "Vibrante"), "actionButton");
+		Xunit.Assert.True(PlayerLoop.Run(() => Application.loadedLevelName == "Int_Vibrante", 300));
 	}
 	[Fact]
 	public void OnTheStandInsTabletWideScreenTheListFillsItsRowsAndNeverStartsThePhoneScrollGrid()

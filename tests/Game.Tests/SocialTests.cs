@@ -194,6 +194,41 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void SignedOutTheSocialScreenShowsItsSignInPanelWithItsOwnButtonsOnlyWhichTheAdBannerSees()
+	{
+		TestGame.StartCreated();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		SocialUI social = SocialUI.Instance;
+		social.Show();
+		PlayerLoop.Run(2);
+		Xunit.Assert.NotNull(GameObject.Find("SocialPanel")); // the phone and the ad server keep the banner off
+		string[] shown = social.GetComponentsInChildren<UIButton>().Select(b => b.name).OrderBy(n => n).ToArray();
+		Xunit.Assert.Equal(new[] { "OnClickExit", "OnClickFacebook", "OnClickIxtarexLive", "OnClickSocialPanelBack" }, shown); // no SMS: unsupported
+	}
+
+	[Fact]
+	public void TheFriendsListsFooterGoesToTheSecondPageAndBack()
+	{
+		TestGame.StartCreated();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		SocialUI social = SocialUI.Instance;
+		social.UseTestSocialNetwork(23); // 20 a page
+		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
+		Func<string> first = () => social.scrollListGrid.GetComponentInChildren<FriendListItemController>()?.userName.Text;
+		Xunit.Assert.True(TestGame.Wait(() => first() == "Fake Friend 0"), "no rows");
+
+		TestGame.TapButton(social.scrollListGrid, "btnNextPage");
+		Xunit.Assert.True(TestGame.Wait(() => first() == "Fake Friend 20"), "not on the second page");
+		Xunit.Assert.Equal(3, social.scrollListGrid.GetComponentsInChildren<FriendListItemController>().Length);
+		TestGame.TapButton(social.scrollListGrid, "btnPreviousPage");
+		Xunit.Assert.True(TestGame.Wait(() => first() == "Fake Friend 0"), "not back on the first page");
+		TestGame.TapButton(social.scrollListGrid, "btnLastPage");
+		Xunit.Assert.True(TestGame.Wait(() => first() == "Fake Friend 20"), "not on the last page");
+		TestGame.TapButton(social.scrollListGrid, "btnFirstPage");
+		Xunit.Assert.True(TestGame.Wait(() => first() == "Fake Friend 0"), "not on the first page");
+	}
+
+	[Fact]
 	public void SendingAGiftBackWhileSignedOutShowsTheErrorPaysNothingAndClosesThePopUp()
 	{
 		TestGame.StartFresh();
