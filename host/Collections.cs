@@ -109,7 +109,7 @@ namespace Host
 			listings.grid.scrollViewCamera = listings.scrollListCamera = Part<Camera>(menu, "ScrollCamera");
 			listings.dragAreaCollider = Part<BoxCollider>(menu, "DragArea");
 			listings.scrollBarObject = Part(menu, "ScrollBar");
-			listings.runwayPanel = Part(menu, "RunwayPanel", typeof(RunwayPanelController));
+			listings.runwayPanel = Part(menu, "Runway Panel", typeof(RunwayPanelController));
 			// The runway panel's private fields: the judge button (the "Enabled" state of its toggle, whose "Disabled" state warns), the
 			// wait's text, and the enter, status and leaderboard buttons; with the about and Fashion Week banner buttons.
 			RunwayPanelController runway = listings.runwayPanel.GetComponent<RunwayPanelController>();

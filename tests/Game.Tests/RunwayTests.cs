@@ -93,6 +93,15 @@ public class RunwayTests : IDisposable
 	}
 
 	[Fact]
+	public void TheWelcomeScreensRunwayEnterLinkOpensTheListingsOnTheRunwayAndTheEntryScreen()
+	{
+		StartOnline();
+		SocialPlugin.Instance.SendMessage("SplashScreenFunc", "runway_enter"); // the native welcome screen's link
+		Xunit.Assert.True(PlayerLoop.Run(() => EnterContestUI.Instance != null && EnterContestUI.Instance.mIsShown, 300), "no entry screen");
+		Xunit.Assert.False(IGPWelcomScreen.mNeedToUpdateRunwayPanel);
+	}
+
+	[Fact]
 	public void EnteringSendsTheOutfitAndChargesTheFeeOnce()
 	{
 		StartOnline();
