@@ -13,8 +13,8 @@ namespace Host
 			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController), "OnClickBack");
 			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController), "OnClickMyStuff", "OnClickStats", "OnClickAchievements", "OnClickBoyfriends", "OnClickCelebrities", "OnClickSettings", "OnClickBack");
 			Quests.Screen("GUI/MyStats", typeof(MyStatsController), "OnClickBack");
-			Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp), "OkButton");
-			Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification), "OnClickOkay");
+			Screens.Under(Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp), "OkButton").GetComponent<NewItemsInShopPopUp>().rootObject, "OkButton");
+			Screens.Under(Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification), "OnClickOkay").GetComponent<MasteryNotification>().root, "OnClickOkay");
 
 			// The inventory: its back button, and a slot (its count, its buy-more icon and its button) per energy, confidence and battle-item consumable.
 			ConsumableMenuController inventory = Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController)).GetComponent<ConsumableMenuController>();

@@ -311,6 +311,7 @@ public class WorldTests
 		Xunit.Assert.False(mastery.txtReward.gameObject.active);
 		TapButton(mastery, "OnClickOkay");
 		Xunit.Assert.False(mastery.IsPushed());
+		Xunit.Assert.Throws<InvalidOperationException>(() => TapButton(mastery, "OnClickOkay")); // hidden, it takes no tap
 
 		mastery.DisplayMastery("Chef", true, 5);
 		Xunit.Assert.Equal("5", mastery.txtDiamonds.Text);
@@ -412,6 +413,7 @@ public class WorldTests
 		Xunit.Assert.Equal("Ten new dresses", popUp.descText.Text);
 		TapButton(popUp, "OkButton");
 		Xunit.Assert.False(popUp.rootObject.active);
+		Xunit.Assert.Throws<InvalidOperationException>(() => TapButton(popUp, "OkButton"));
 	}
 
 	[Fact]
