@@ -13,8 +13,10 @@ namespace Host
 			Quests.Screen("GUI/NotificationsMenu", typeof(NotificationsController), "OnClickBack");
 			Quests.Screen("GUI/PurseMenu", typeof(PurseMenuController), "OnClickMyStuff", "OnClickStats", "OnClickAchievements", "OnClickBoyfriends", "OnClickCelebrities", "OnClickSettings", "OnClickBack");
 			Quests.Screen("GUI/MyStats", typeof(MyStatsController), "OnClickBack");
-			Screens.Under(Quests.Screen("GUI/NewItemsInShopPopUp", typeof(NewItemsInShopPopUp), "OkButton").GetComponent<NewItemsInShopPopUp>().rootObject, "OkButton");
-			Screens.Under(Quests.Screen("GUI/MasteryNotification", typeof(MasteryNotification), "OnClickOkay").GetComponent<MasteryNotification>().root, "OnClickOkay");
+			NewItemsInShopPopUp newItems = Screens.Screen<NewItemsInShopPopUp>("GUI/NewItemsInShopPopUp");
+			Quests.Buttons(newItems.rootObject, newItems, "OkButton");
+			MasteryNotification mastery = Screens.Screen<MasteryNotification>("GUI/MasteryNotification");
+			Quests.Buttons(mastery.root, mastery, "OnClickOkay");
 
 			// The inventory: its back button, and a slot (its count, its buy-more icon and its button) per energy, confidence and battle-item consumable.
 			ConsumableMenuController inventory = Quests.Screen("GUI/ConsumablesMenu", typeof(ConsumableMenuController)).GetComponent<ConsumableMenuController>();

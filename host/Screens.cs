@@ -45,25 +45,25 @@ namespace Host
 
 			// The social screen: its panels, the gradient box its panels widen, and the two lists, each a scroll list with its
 			// rows (one friend or follower in each, with its buttons), the followers' first row with the invite button, and the paging footer.
-			SocialUI social = Screen<SocialUI>("GUI/SocialUI", "OnClickLogout", "OnClickSMS", "OnClickFacebook", "OnClickIxtarexLive", "OnClickFacebookFriends",
-				"OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack", "OnClickFollowersPanelBack", "OnClickSocialPanelBack", "OnClickExit");
+			SocialUI social = Screen<SocialUI>("GUI/SocialUI", "OnClickExit");
 			social.socialPanel.name = "SocialPanel";
-			Under(social.socialPanel.gameObject, "OnClickFacebook", "OnClickIxtarexLive", "OnClickSocialPanelBack");
-			Under(social.smsButtonPanel.gameObject, "OnClickSMS");
-			Under(social.friendsPanel.gameObject, "OnClickFacebookFriends", "OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack");
-			Under(social.followersPanel.gameObject, "OnClickFollowersPanelBack", "OnClickLogout");
+			Buttons(social.socialPanel.gameObject, social, "OnClickFacebook", "OnClickIxtarexLive", "OnClickSocialPanelBack");
+			Buttons(social.smsButtonPanel.gameObject, social, "OnClickSMS");
+			Buttons(social.friendsPanel.gameObject, social, "OnClickFacebookFriends", "OnClickIxtarexLiveFriends", "OnClickFriendsPanelBack");
+			Buttons(social.followersPanel.gameObject, social, "OnClickFollowersPanelBack", "OnClickLogout");
 			Quests.Child(social.gameObject, "RS_GradientBox");
 			GameObject inviteRow = StartScene.Prefab("GUI/SocialInviteRow", typeof(UIListItemContainer), typeof(ScrollListRow));
 			GameObject invite = Quests.Child(inviteRow, "Invite");
 			Button(invite, invite.AddComponent<InviteFriendsButton>(), "OnClickInviteFriends");
 			GameObject footer = StartScene.Prefab("GUI/SocialPagingFooter", typeof(UIListItemContainer), typeof(PagingController));
+			PagingController paging = footer.GetComponent<PagingController>();
 			foreach (string part in new[] { "btnNextPage", "btnPreviousPage", "btnFirstPage", "btnLastPage", "txtPageIndex" })
 			{
 				System.Reflection.FieldInfo field = typeof(PagingController).GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-				field.SetValue(footer.GetComponent<PagingController>(), Quests.Child(footer, part).AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
+				GameObject go = Quests.Child(footer, part);
+				field.SetValue(paging, go.AddComponent(field.FieldType.IsAbstract ? typeof(UISprite) : field.FieldType));
+				if (part.StartsWith("btn")) Button(go, paging, "OnGoto" + part.Substring("btn".Length));	// btnNextPage: OnGotoNextPage
 			}
-			foreach (string page in new[] { "Next", "Previous", "First", "Last" })
-				Button(footer.transform.Find("btn" + page + "Page").gameObject, footer.GetComponent<PagingController>(), "OnGoto" + page + "Page");
 			FriendListItemController friend = ListRow<FriendListItemController>("GUI/SocialFriendRow");
 			Button(friend.inviteButton, friend, "OnClickInvite");
 			FollowerListItemController follower = ListRow<FollowerListItemController>("GUI/SocialFollowerRow");
