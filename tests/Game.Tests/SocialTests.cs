@@ -13,6 +13,14 @@ public class SocialTests
 		TestGame.StartCreated();
 	}
 
+	/// <summary>A created character, with the GUI root that the social screen is put under: the social screen.</summary>
+	static SocialUI SocialScreen()
+	{
+		TestGame.StartCreated();
+		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
+		return SocialUI.Instance;
+	}
+
 	/// <summary>What the server holds under the key for the game's login, asked every second until it holds what is wanted.</summary>
 	static bool WaitForData(string key, Func<string, bool> wanted, int seconds)
 	{
@@ -178,9 +186,7 @@ public class SocialTests
 	[Fact]
 	public void TheCheatsTestNetworkFillsTheSocialScreensFriendRowsAndItsFollowersAfterTheInviteRow()
 	{
-		TestGame.StartCreated();
-		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		SocialUI social = SocialUI.Instance;
+		SocialUI social = SocialScreen();
 		social.UseTestSocialNetwork(3); // the cheat menu's Use Test Social Network
 		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
 		Xunit.Assert.True(TestGame.Wait(() => social.scrollListGrid.numItems == 3), "no rows");
@@ -196,9 +202,7 @@ public class SocialTests
 	[Fact]
 	public void SignedOutTheSocialScreenShowsItsSignInPanelWithItsOwnButtonsOnlyWhichTheAdBannerSees()
 	{
-		TestGame.StartCreated();
-		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		SocialUI social = SocialUI.Instance;
+		SocialUI social = SocialScreen();
 		social.Show();
 		PlayerLoop.Run(2);
 		Xunit.Assert.NotNull(GameObject.Find("SocialPanel")); // the phone and the ad server keep the banner off
@@ -209,9 +213,7 @@ public class SocialTests
 	[Fact]
 	public void TheFriendsListsFooterGoesToTheSecondPageAndBack()
 	{
-		TestGame.StartCreated();
-		TestGame.Child(new GameObject("PlayerUI"), "EZScreenCenter");
-		SocialUI social = SocialUI.Instance;
+		SocialUI social = SocialScreen();
 		social.UseTestSocialNetwork(23); // 20 a page
 		new GameObject("Invite", typeof(InviteFriendsButton)).GetComponent<InviteFriendsButton>().OnClickInviteFriends();
 		Func<string> first = () => social.scrollListGrid.GetComponentInChildren<FriendListItemController>()?.userName.Text;
