@@ -48,7 +48,11 @@ namespace Host
 
 			// The quest screen's prefab and the GUI root it is put under (kept across levels with the root).
 			Child(Child(root, "QuestUI"), "EZScreenCenter");
-			QuestUIController screen = Screen("GUI/QuestUI", typeof(QuestUIController), "OnClickBack").GetComponent<QuestUIController>();
+			// The dialog's parts are under dialogRoot and the completion's OK under completedRoot, which the screen shows and hides.
+			QuestUIController screen = Screen("GUI/QuestUI", typeof(QuestUIController)).GetComponent<QuestUIController>();
+			foreach (GameObject part in new[] { screen.btnGoNow, screen.btnDialogOK, screen.completeNowRoot }) part.transform.parent = screen.dialogRoot.transform;
+			screen.btnCompletedOK.transform.parent = screen.completedRoot.transform;
+			Buttons(screen.dialogRoot, screen, "OnClickBack");
 			Button(screen.btnGoNow, screen, "OnClickGoNow");
 			Button(screen.btnDialogOK, screen, "OnClickOkay");
 			Button(screen.completeNowRoot, screen, "OnCompleteQuest");

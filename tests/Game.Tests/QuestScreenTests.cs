@@ -93,6 +93,7 @@ public class QuestScreenTests
 		TapButton(ui, "PostBlogPositive"); // closes: the icon leaves the bar, the next quest takes its place
 		Xunit.Assert.False(QuestUIController.isCompletedScreenUp);
 		Xunit.Assert.Equal(headline, PlayerBlog.Instance.entries[0].GetText(Blog.Entry.Location.Blog));
+		Xunit.Assert.DoesNotContain(ui.GetComponentsInChildren<UIButton>(), b => b.collider.enabled); // the closed screen takes no tap
 		PlayerLoop.Run(60);
 		Xunit.Assert.Null(Icon(bar, 20));
 		Xunit.Assert.NotNull(Icon(bar, 61));
