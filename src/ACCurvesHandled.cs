@@ -33,14 +33,15 @@ public class ACCurvesHandled : Achievement
 	{
 		// amount is an index into stages, not a count, so it must lie in 0..3; ACCatchEmAll
 		// advances only the first time each bit is set.
-		if ((mProgress & stages[amount]) == 0)
+		bool newBit = (mProgress & stages[amount]) == 0;
+		if (newBit)
 			Achievement.Advance<ACCatchEmAll>(1);
 		
 		mProgress |= stages[amount];
 		
-		// Completion needs all four bits, so repeating a task already done never reaches this
-		// branch again.
-		if (CountPositiveBits(mProgress) == stages.Length)
+		// Completion needs all four bits and a newly set one, so repeating a task already done
+		// never reaches this branch again.
+		if (newBit && CountPositiveBits(mProgress) == stages.Length)
 		{
 			if(Database.Instance)
 				gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);

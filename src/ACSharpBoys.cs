@@ -43,6 +43,10 @@ public class ACSharpBoys : Achievement
 			 //add stamp cho achievement Catching up
 			Achievement.Advance<ACCatchEmAll>(1);
 		}
+		else
+		{
+			return false;
+		}
 		
 		mProgress |= stages[amount];
 		

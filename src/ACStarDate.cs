@@ -46,6 +46,10 @@ public class ACStarDate : Achievement
 			 //add stamp cho achievement Catching up
 			Achievement.Advance<ACCatchEmAll>(1);
 		}
+		else
+		{
+			return false;
+		}
 		
 		mProgress |= stages[amount];
 		

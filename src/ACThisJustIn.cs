@@ -35,8 +35,7 @@ public class ACThisJustIn : Achievement
 	}
 	
 	/// <summary>
-	/// amount selects which of the four bits to set; the same amount twice changes nothing but can
-	/// complete again.
+	/// amount selects which of the four bits to set; the same amount twice changes nothing.
 	/// </summary>
 	protected override bool OnAdvance (int amount)
 	{
@@ -44,6 +43,10 @@ public class ACThisJustIn : Achievement
 		{
 			 //add stamp cho achievement Catching up
 			Achievement.Advance<ACCatchEmAll>(1);
+		}
+		else
+		{
+			return false;
 		}
 		
 		mProgress |= stages[amount];

@@ -47,6 +47,10 @@ public class ACWithTheBand : Achievement
 			 //add stamp cho achievement Catching up
 			Achievement.Advance<ACCatchEmAll>(1);
 		}
+		else
+		{
+			return false;
+		}
 		
 		mProgress |= stages[amount];
 		
