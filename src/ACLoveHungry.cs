@@ -34,6 +34,8 @@ public class ACLoveHungry : Achievement
 		// amount is an index into stages, 0..3; ACCatchEmAll counts only a newly set bit.
 		if ((mProgress & stages[amount]) == 0)
 			Achievement.Advance<ACCatchEmAll>(1);
+		else
+			return false;
 		
 		mProgress |= stages[amount];
 		
