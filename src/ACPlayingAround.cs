@@ -32,13 +32,14 @@ public class ACPlayingAround : Achievement
 	protected override bool OnAdvance (int amount)
 	{
 		// amount indexes stages, 0..3; ACCatchEmAll advances only when the bit is new.
-		if ((mProgress & stages[amount]) == 0)
+		bool isNewBit = (mProgress & stages[amount]) == 0;
+		if (isNewBit)
 			Achievement.Advance<ACCatchEmAll>(1);
 		
 		mProgress |= stages[amount];
 		
 		// Completion requires all four bits, so repeats never trigger it again.
-		if (CountPositiveBits(mProgress) == stages.Length)
+		if (isNewBit && CountPositiveBits(mProgress) == stages.Length)
 		{
 			if(Database.Instance)
 				gift = Database.Instance.GetItem(giftIDs[mCurrentGift]);
