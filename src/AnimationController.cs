@@ -164,8 +164,8 @@ public class AnimationController :  MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops and hides every effect, then runs the completion and cheat-menu callbacks once each
-	/// before clearing them.
+	/// Stops and hides every effect, then clears the completion and cheat-menu callbacks and runs
+	/// each of them once.
 	/// </summary>
 	public void Dismiss()
 	{
@@ -195,25 +195,31 @@ public class AnimationController :  MonoBehaviour
 		isAnimating = false;
 		// Cleared before the callbacks so a pop that never fired cannot fire later.
 		giftPopDelegate = null;
-		if(completionDelegate != null) 
-		{
-			completionDelegate();
-		}
-
-		if (cheatMenuDelegate != null)
-		{
-			cheatMenuDelegate();
-		}
+		CompletionDelegate completion = completionDelegate;
+		CompletionDelegate cheatMenu = cheatMenuDelegate;
+		AudioSource bgmSource = animationBGMSource;
 		cheatMenuDelegate = null;
 		completionDelegate = null;
+		if(completion != null) 
+		{
+			completion();
+		}
+
+		if (cheatMenu != null)
+		{
+			cheatMenu();
+		}
 
 
 		//Stop the animation BGM and play the end chime.
 		if(GlobalAudioListener.instance)
 		{
 			// Stops this sequence's music before the end chime plays, so the two do not overlap.
-			GlobalAudioListener.instance.StopSound(animationBGMSource);
-			animationBGMSource = null;
+			GlobalAudioListener.instance.StopSound(bgmSource);
+			if(animationBGMSource == bgmSource)
+			{
+				animationBGMSource = null;
+			}
 			GlobalAudioListener.instance.Play(animationEndChime);
 		}
 	}
