@@ -112,6 +112,7 @@ public class BFGiftGiving : MonoBehaviour
         }
 
         SetUpGiftList();
+        SetupManlinessGiftOdds();
     }
 
     void OnDestroy()
@@ -197,15 +198,16 @@ public class BFGiftGiving : MonoBehaviour
         int random = Random.Range(0, 100);
         ManlinessCategory category = GetManlinessCategory(manlinessScore);
         int rollPosition = 0;
+        int oddsIndex = Mathf.Min((int)category, giftOdds.Count - 1);
         
-        for (int i = 0; i < giftOdds[(int)category].Count; i++)
+        for (int i = 0; i < giftOdds[oddsIndex].Count; i++)
         {
-            rollPosition += giftOdds[(int)category][i];
+            rollPosition += giftOdds[oddsIndex][i];
             // If the weights sum to less than 100, a high roll matches nothing and no gift is
             // given.
             if (random < rollPosition && System.Enum.IsDefined(typeof(GiftTypes), i))
             {
-                GiveGift((GiftTypes)i, 1, (GiftTypes)i);
+                GiveGift((GiftTypes)i, 1, GiftTypes.MediumConfidenceDrink);
                 break;
             }
         }
