@@ -61,7 +61,7 @@ public static class BannedWords {
 
 		if (!string.IsNullOrEmpty(text)) {
 			// Every delimiter becomes a space so that \b marks a word boundary.
-			string delimiterRegex = "[" + string.Join(string.Empty, WORD_DELIMITERS_STR) + "]"; // because delim joiner does not work for regex matching
+			string delimiterRegex = "[" + string.Join(string.Empty, WORD_DELIMITERS_STR).Replace("-", @"\-") + "]"; // because delim joiner does not work for regex matching
 			text = Regex.Replace(text, delimiterRegex, " ");
 			counter = 0;
 			foreach (string _bannedPhrase in mBadWordsList) {
