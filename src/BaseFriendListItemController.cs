@@ -77,13 +77,13 @@ public class BaseFriendListItemController : ScrollListRow.RowItem
     }
     
 	/// <summary>
-	/// Note that mAvatarUpdated is not reset here, so a reused row that already showed one avatar
-	/// does not load the next one.
+	/// Resets mAvatarUpdated so a reused row loads the avatar of the new friend.
 	/// </summary>
 	public void Initialize(SocialNetwork socialNetwork, Friend friend)
     {
 		mSocialNetwork = socialNetwork;
 		mFriend = friend;
+		mAvatarUpdated = false;
 
         InitAppearance();
     }
