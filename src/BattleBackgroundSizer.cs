@@ -13,6 +13,7 @@ public class BattleBackgroundSizer : MonoBehaviour {
 		Vector3 go_scale = this.gameObject.transform.lossyScale;
 		iphoneScale = new Vector3(iphoneScale.x/go_scale.x, iphoneScale.y/go_scale.y, iphoneScale.z/go_scale.z);
 		ipadScale = new Vector3(ipadScale.x/go_scale.x, ipadScale.y/go_scale.y, ipadScale.z/go_scale.z);
+		androidScale = new Vector3(androidScale.x/go_scale.x, androidScale.y/go_scale.y, androidScale.z/go_scale.z);
 		Camera thisCamera = Camera.mainCamera;
 		if(thisCamera){
 			camSize = thisCamera.orthographicSize;
