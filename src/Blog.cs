@@ -252,7 +252,7 @@ public abstract class Blog : MonoBehaviour
         /// </summary>
         private const float version = 11.3f;
         /// <summary>
-        /// Values are not escaped, so a string that contains '|' shifts every field after it.
+        /// Values are not escaped, so AddField replaces any '|' in a value with a broken bar.
         /// </summary>
         private const char separator = '|';
 
@@ -608,7 +608,7 @@ public abstract class Blog : MonoBehaviour
         {
             // Every field, the last included, ends with a separator, so splitting leaves one
             // trailing empty field.
-            mBuffer += field + separator;
+            mBuffer += (field != null ? field.Replace(separator, '\u00A6') : field) + separator;
         }
         #endregion
 
