@@ -41,8 +41,7 @@ public class BoyfriendNPCSwitch : MonoBehaviour {
             if ( boy1 ) DisableBoyNPC( boy1 );
             mDisableBoyNPC = false;
         }
-		// PlayerStats.Instance is not null-checked on this line, unlike the checks above.
-		if (PlayerStats.Instance.showDoanloadMessage && messagePrefab != null)
+		if (PlayerStats.Instance && PlayerStats.Instance.showDoanloadMessage && messagePrefab != null)
 			ShowDownloadMessage();
 	}
     private void DisableBoyNPC( NPCClick npc )
