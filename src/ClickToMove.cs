@@ -55,9 +55,10 @@ public class ClickToMove : MonoBehaviour
 	{
 		if (Camera.main != null)
 		{
-			// The z of the screen position is zero, so the point lies on the camera's near plane.
+			// The z of the screen position is this object's depth from the camera, so the point lies on its plane.
 			// Passability is judged on its x and y.
-			Vector3 point = Camera.main.ScreenToWorldPoint(screenPos);
+			float depth = Camera.main.WorldToScreenPoint(transform.position).z;
+			Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, depth));
 			
 			// Don't move into blocked areas
 			if (PathFinding.Instance == null || PathFinding.Instance.IsPassable(point))
