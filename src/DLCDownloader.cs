@@ -226,6 +226,7 @@ public class DLCDownloader : MonoBehaviour
                             {
                                 retValue.Add(prefab);
                             }
+                            bundle.asset.Unload(false);
                         }
                     }
                 }
@@ -1317,6 +1318,7 @@ public class DLCDownloader : MonoBehaviour
         else
         {
             NativeUtils.NativeLog("Failed to unzip pack: " + m_currentLoadingBundle.downloadPath);
+            OnGetDLC(false);
         }
     }
 
