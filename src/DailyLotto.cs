@@ -176,6 +176,7 @@ public class DailyLotto : PopUp
 		ToggleButtonEnabled(exitButtonRoot, true);
 		isBackActive = true;
 
+		InitializeLotto();
 		StartSpin();
 		OnDisplay();
 		Push();
@@ -327,8 +328,8 @@ public class DailyLotto : PopUp
 	}
 	public void StartSpin()
 	{
-		// mItemsAlreadyGiven is cleared only by InitializeLotto. Calling this again without
-		// clearing it adds the saved ids a second time.
+		// Adds the saved ids to mItemsAlreadyGiven, which its callers first clear with
+		// InitializeLotto.
 		string startingValue = Profile.Instance.GetString("DailyLottoItemsGiven");
 		if (!String.IsNullOrEmpty(startingValue))
 		{
