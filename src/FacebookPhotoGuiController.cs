@@ -108,6 +108,7 @@ public class FacebookPhotoGuiController : MonoBehaviour
 			Debug.LogError("Textbox is NULL");
 		else
 		{
+			TextBox.onEdit -= OnEditText;
 			TextBox.onEdit += OnEditText;
 			TextBox.text = string.Empty;
 		}
