@@ -120,8 +120,8 @@ public class FederationManager : Blog.BlogSerializer.SerializableMonoBehaviour
 		protected abstract void OnUpdate();
 		
 		/// <summary>
-		/// A failure starts the retry countdown. No AsyncTask shown here changes state again after
-		/// Failed, so any retry has to come from its owner.
+		/// A failure starts the retry countdown. Of the tasks shown here, only AddPermissionTask
+		/// leaves Failed, and only when its owner updates it again.
 		/// </summary>
 		protected void OnResult(FederationPlugin.RequestResult result) {
 			
@@ -680,9 +680,10 @@ public class AddPermissionsTask {
 		
 		protected override void OnUpdate() {
 			switch (mState) {
-			// The request is sent only once, from the None state. Failed is final for this object,
-			// and retrying is left to the owning queue.
+			// The request is sent from the None state, and sent again from the Failed state when
+			// the owning queue picks this task up once more.
 			case State.None:
+			case State.Failed:
 				mState = State.InProgress;
 				FederationPlugin.AddPermission(mAccount, mUID, FederationPlugin.ToCredential(mSNS), FederationPlugin.Service.Storage, OnResult);
 				break;
