@@ -622,6 +622,11 @@ public class DLCDownloader : MonoBehaviour
     /// </summary>
     protected void OnGetPackList(List<string> assetURLList)
     {
+        if (assetURLList == null)
+        {
+            OnConfigLoadedFail();
+            return;
+        }
         NativeUtils.NativeLog("On get pack list num: " + assetURLList.Count);
         List<DLCPackInfo> hdDLCList = new List<DLCPackInfo>();
         string separatorToSearch = Tools.IsHighEndDevice() ? SeparatorHD : SeparatorSD;

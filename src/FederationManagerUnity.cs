@@ -286,6 +286,7 @@ public static class FederationManagerUnity
 			{
 				EventCurrent += hashRequest.error;
 				NativeUtils.NativeLog (EventCurrent);
+				assetListCallback(null);
 				yield break;
 			}
 			
@@ -305,6 +306,7 @@ public static class FederationManagerUnity
 			{
 				EventCurrent += assetRequest.error;
 				NativeUtils.NativeLog (EventCurrent);
+				assetListCallback(null);
 				yield break;
 			}
 			
