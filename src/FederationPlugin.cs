@@ -1041,7 +1041,8 @@ public class FederationPlugin : MonoBehaviour
     public static void LotteryAuthorize(Account account, SocialPlugin.SNS sns, FederationPlugin.OnRequestResult resultDelegate)
     {
         int requestID = -1;
-        FederationPlugin.Authorize(sns, FederationPlugin.Service.Lottery, resultDelegate);
+        Initialize();
+        Import.Federation_Authorize(ref requestID, (uint) account, (uint) ToCredential(sns), (uint) FederationPlugin.Service.Lottery, string.Empty, string.Empty);
 
         if (verbosity >= Verbosity.Low)
         {
