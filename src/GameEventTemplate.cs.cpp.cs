@@ -110,8 +110,8 @@ public class GameEventTemplate
 		//-----------------------------------------------------------------
 		public DetailTemplate(DetailTemplate other)
 		{	
-			// mOptional is not copied, so a copy always starts with optional false.
 			mName = other.mName;
+			mOptional = other.mOptional;
             mValueList = other.mValueList;
             mValueTypeName = other.mValueTypeName;
             mValueType = other.mValueType;
