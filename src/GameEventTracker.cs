@@ -667,7 +667,7 @@ public class GameEventTracker : MonoBehaviour
 	/// Goes through the saved file and repopulates here.
 	/// </summary>
 	public void LoadBatchableEvents() {
-		if (File.Exists(mFilePath) && saveEvents) {
+		if (File.Exists(mFilePath)) {
 			Stream stream = File.Open (mFilePath, FileMode.Open);
 			List<GameEvent> events = new List<GameEvent>();
 			// Reads records until the end of the stream; merged events from the file are folded
@@ -694,7 +694,7 @@ public class GameEventTracker : MonoBehaviour
 	/// </summary>
 	public void LoadQueuedEvents() {
 		string newFilePath = mFilePath + "Queued";
-		if (File.Exists(newFilePath) && saveEvents) {
+		if (File.Exists(newFilePath)) {
 			Stream stream = File.Open (newFilePath, FileMode.Open);
 			List<GameEvent> events = new List<GameEvent>();
 			while (stream.Position < stream.Length) {
