@@ -763,7 +763,7 @@ public class GetDressed : PopUp
                 }
                 if (LanvoNoNetwork.Instance != null && LanvoNoNetwork.Instance.cachedFollowers != null)
                 {
-                    playerFollowersCount+= LanvoNoNetwork.Instance.followers.Count;
+                    playerFollowersCount+= LanvoNoNetwork.Instance.cachedFollowers.Count;
                 }
                 
                 if (requiredFollowers)
