@@ -156,6 +156,7 @@ public class ItemThumbnail : MonoBehaviour
 				}
 
 				mAlpha = 0.0f;
+				m_textureMaterial.m_renderReady = false;
 				// Stays hidden until RenderCompleteCallback, so the previous picture is not shown
 				// while rendering.
 				mRen.enabled = false;
