@@ -108,7 +108,7 @@ namespace JSONSharp {
 
 		/// <summary>
 		/// Reads a quoted string. Besides the JSON escapes, a backslash before any other character
-		/// keeps that character, so the "\," that JSONStringValue writes reads back as a comma.
+		/// keeps that character, so a "\," reads back as a comma.
 		/// </summary>
 		private string ReadString() {
 			StringBuilder result = new StringBuilder();

@@ -24,8 +24,8 @@ namespace JSONSharp.Values {
 		
 		/// <summary>
 		/// Escapes text as a quoted JSON string literal. Control characters below 32 other than
-		/// backspace, tab, newline, form feed and carriage return are dropped, and commas are also
-		/// backslash-escaped. A null text throws on ToCharArray.
+		/// backspace, tab, newline, form feed and carriage return are dropped. A null text throws on
+		/// ToCharArray.
 		/// </summary>
 		public static string ToJSONString(string text) {
 			char[] chars = text.ToCharArray();
@@ -45,7 +45,7 @@ namespace JSONSharp.Values {
 				} else if(c == '"') {
 					result.Add("\\"+c);
 				} else if(c == ',') {
-					result.Add("\\"+c);
+					result.Add(c.ToString());
 				} else if(c == '/') {
 					result.Add("\\"+c);
 				} else if(c == '\\') {
