@@ -382,6 +382,10 @@ public class JobItem : MonoBehaviour
 				// Effect sits to the right of the bar's starting position by the bar's fill value.
 				Vector3 position = new Vector3(initialBEFXPos.x + barXP.GetValue(),barXP.transform.position.y, -730f);
 				ButtonExplosionFX fxRef = this.gameObject.GetComponentInChildren<ButtonExplosionFX>();
+				if(!fxRef)
+				{
+					StartCoroutine(TriggerJobQuestCompleted(0f));
+				}
 				if(fxRef)
 				{
 					//refresh pos and scale - shouldn't be necessary 
