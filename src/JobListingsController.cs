@@ -87,14 +87,17 @@ public class JobListingsController : MenuController
 		base.gameObject.SendMessage( "OnState", 1, SendMessageOptions.DontRequireReceiver );
 		
 		// Entered from the BF screen: characters go back to the world and the super-fullscreen HUD
-		// is turned off. HUDController.Instance is used even when it is null; only the log line is
-		// guarded.
+		// is turned off. HUDController.Instance is used only when it exists; the log line and the
+		// call are both guarded.
 		if(BFGUI.Instance.mIsShow)
 		{
 			isFromBF = true;
 			BFGUI.Instance.MoveCharactersToWorld();
-			if(HUDController.Instance != null) Debug.Log("OnShowFullScreen");
-			HUDController.Instance.ShowHideSuperFullscreen(false);
+			if(HUDController.Instance != null)
+			{
+				Debug.Log("OnShowFullScreen");
+				HUDController.Instance.ShowHideSuperFullscreen(false);
+			}
 		}
 	}
 	
