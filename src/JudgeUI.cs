@@ -409,8 +409,8 @@ public class JudgeUI : MonoBehaviour
 			
 			// These defaults apply to states the switch does not override, such as
 			// SelectContestants, WaitForContestants and Exit.
-			ContestantState rightVoteContestantState = ContestantState.Winner;
-			ContestantState rightResultContestantState = ContestantState.Winner;
+			ContestantState rightVoteContestantState = ContestantState.Voting;
+			ContestantState rightResultContestantState = ContestantState.Voting;
 		
 			// what to show/hide for the new state
 			switch(newState)
