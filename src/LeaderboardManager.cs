@@ -629,9 +629,13 @@ public class LeaderboardManager : MonoBehaviour
 						
 					// Fetches only one row with this device's entry name, just to check that login
 					// and authentication succeed; the friends' rows come from the follower
-					// leaderboard, not from this request. Unlike LeaderboardMe, entry is not
-					// null-checked here.
-					FederationPlugin.GetLeaderboard(FederationPlugin.Account.iPhone,mContestName,entry.entryName,0,1,OnResult);	// Query one just to check the result of login and authentication to federation
+					// leaderboard, not from this request. As in LeaderboardMe, a missing entry
+					// fires the failure callback at once.
+					if ( entry != null ){
+						FederationPlugin.GetLeaderboard(FederationPlugin.Account.iPhone,mContestName,entry.entryName,0,1,OnResult);	// Query one just to check the result of login and authentication to federation
+					}else{
+						SendQueryResult(false,LeaderboardUI.ErrorType.Unknown);
+					}
 				}
 				
 				//==============================================	
