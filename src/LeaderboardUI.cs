@@ -214,6 +214,8 @@ public class LeaderboardUI : PopUp
 									}
 								}
 							}
+						} else {
+							entryObject.SetActiveRecursively(false);
 						}
 					} else {
 						entryObject.SetActiveRecursively(false);		
