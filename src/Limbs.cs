@@ -459,6 +459,12 @@ public class Limbs : MonoBehaviour
 								if (ren != null)
 								{
 									Material mat = ren.material;
+
+									if (mat == null)
+									{
+										mat = new Material(ent.useShader ? mask : limb);
+										ren.material = mat;
+									}
 									// Tinted entries use the mask shader with three colours; plain
 									// entries use the transparent tint with white.
 									mat.shader = ent.useShader ? mask : limb;
