@@ -61,9 +61,6 @@ public class MenuController : MonoBehaviour
 	{
 		Debug.Log("Iniciando metodo Show()");
 		
-		// Set this menu active to start
-		mIsActive = true;
-		
 		// DEBUG
 		if(currentMenu != null)
 		{
@@ -88,6 +85,9 @@ public class MenuController : MonoBehaviour
 			currentMenu = this;
 			lastMenu = currentMenu;
 		}
+
+		// Set this menu active
+		mIsActive = true;
 
 		// Disable the pan camera
 		Camera camera = Camera.main;
