@@ -17,7 +17,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 	{
 		// This reset happens before Release, so a stage method that runs later finds the pipeline
 		// inactive.
-		mFinal = null;
+		mFinal.Clear();
 		Release();
 	}
 
@@ -155,6 +155,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 				}
 				else
 				{
+					Disable();
 					mFinal.Clear();
 					Debug.LogWarning("MergeSkinnedMesh failed on " + Tools.GetHierarchy(gameObject) + ": expected to find 2 or more skinned meshes on the object");
 					return true;
@@ -327,6 +328,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 	float mAlpha = 1f;
 
 	List<SkinnedMeshRenderer> mActive = new List<SkinnedMeshRenderer>();
+	Dictionary<Material, string> mTexNames = new Dictionary<Material, string>();
 
 	void OnApplicationPause (bool paused) { if (!paused) RemergeNextFrame(); }
 
@@ -485,6 +487,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 	void PrepareTexturesForAtlas ()
 	{
 		mFinal.te.Clear();
+		mTexNames.Clear();
 
 		foreach (SkinnedMeshRenderer ren in mActive)
 		{
@@ -497,6 +500,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 			{
 				if (entry.mat == mat)
 				{
+					mTexNames[mat] = entry.texName;
 					addTexture = true;
 					break;
 				}
@@ -511,12 +515,14 @@ public class MergeSkinnedMesh : MonoBehaviour
 						entry.mat.GetColor("_Color1") == mat.GetColor("_Color1") &&
 						entry.mat.GetColor("_Color2") == mat.GetColor("_Color2"))
 					{
+						mTexNames[mat] = entry.texName;
 						addTexture = true;
 						break;
 					}
 				}
 				else
 				{
+					mTexNames[mat] = entry.texName;
 					addTexture = true;
 					break;
 				}
@@ -526,7 +532,8 @@ public class MergeSkinnedMesh : MonoBehaviour
 			{
 				TextureEntry tex = new TextureEntry();
 				tex.mat = mat;
-				tex.texName = mat.mainTexture.name;
+				tex.texName = mat.mainTexture.name + "#" + mFinal.te.Count;
+				mTexNames[mat] = tex.texName;
 				tex.uvOffset = Vector2.zero;
 				tex.uvSize = Vector2.one;
 				mFinal.te.Add(tex);
@@ -778,7 +785,8 @@ public class MergeSkinnedMesh : MonoBehaviour
 			data.bw = ren.sharedMesh.boneWeights;
 			data.tri = ren.sharedMesh.triangles;
 
-			data.texName = ren.material.mainTexture.name;
+			string texName;
+			data.texName = mTexNames.TryGetValue(ren.material, out texName) ? texName : ren.material.mainTexture.name;
 			data.bones = ren.bones;
 			data.poses = ren.sharedMesh.bindposes;
 
@@ -828,7 +836,7 @@ public class MergeSkinnedMesh : MonoBehaviour
 				// Combine the UVs
 				foreach (Vector2 uv in data.uv)
 				{
-					// Meshes are matched to atlas entries by main texture name. When no entry
+					// Meshes are matched to atlas entries by texture entry name. When no entry
 					// matches, the UV is kept as is.
 					Vector2 v = GetUV(mFinal, data.texName, uv);
 					mFinal.uv.Add(v);
