@@ -170,7 +170,7 @@ public class Music : MonoBehaviour
             {
                 for (int i = 0; i < mAudioSources.Length; ++i)
                 {
-                    // Play() restarts every track, so it can run several times in one frame when
+                    // Play() restarts any stopped track, so it can run several times in one frame when
                     // several sources have stopped.
                     if (!mAudioSources[i].isPlaying && !IsPaused())
                     {
@@ -192,7 +192,7 @@ public class Music : MonoBehaviour
                     else if ((mVolume == volume) && (volume > 0f))
                     {
                         mVolume = volume;
-                        mAudioSources[i].volume = mVolume;
+                        mAudioSources[i].volume = mVolume * ((tracks != null && i < tracks.Length) ? tracks[i].volume : 1f);
                         mAudioSources[i].mute = false;
                     }
                 }
@@ -242,8 +242,30 @@ public class Music : MonoBehaviour
         {
             for (int i = 0; i < tracks.Length; ++i)
             {
-                Play(tracks[i].clip, tracks[i].volume);
+                PlayOnSource(i, tracks[i].clip, tracks[i].volume);
             }
+        }
+    }
+
+    private void PlayOnSource(int i, AudioClip clip, float vol)
+    {
+        if (mAudioSources == null || i >= mAudioSources.Length)
+        {
+            return;
+        }
+
+        if (clip != null)
+        {
+            if (!mAudioSources[i].isPlaying || mAudioSources[i].clip != clip)
+            {
+                mAudioSources[i].volume = vol * volume;
+                mAudioSources[i].clip = clip;
+                mAudioSources[i].Play();
+            }
+        }
+        else if (mAudioSources[i].isPlaying)
+        {
+            mAudioSources[i].Stop();
         }
     }
 
