@@ -82,6 +82,11 @@ public static class OpengraphManager
 		
 		private static string BASE_URL = "http://game-portal-beta.example/ios/1279/public/builder.php";
 		
+		private static string Escape(string _Value)
+		{
+			return _Value == null ? _Value : System.Uri.EscapeDataString(_Value);
+		}
+		
 		protected void SetAction(string _Action)
 		{
 			m_Action = _Action;
@@ -89,14 +94,14 @@ public static class OpengraphManager
 		
 		protected void SetType(string _Type)
 		{
-			// Replace substitutes the text as given, with no URL encoding.
-			URL = URL.Replace("{_TYPE_}", _Type);
+			// Replace substitutes the text URL-encoded.
+			URL = URL.Replace("{_TYPE_}", Escape(_Type));
 			m_Type = _Type;
 		}
 		
 		protected void SetDescription(string _Desc)
 		{
-			URL = URL.Replace("{_DESC_}", _Desc);
+			URL = URL.Replace("{_DESC_}", Escape(_Desc));
 			
 			// The tempGraph fields keep only the most recent title, description and image, shared
 			// by all entries.
@@ -105,13 +110,13 @@ public static class OpengraphManager
 		
 		protected void SetTitle(string _Title)
 		{
-			URL = URL.Replace("{_TITLE_}", _Title);
+			URL = URL.Replace("{_TITLE_}", Escape(_Title));
 			tempGraph1 = _Title;
 		}
 		
 		protected void SetImage(string _Image)
 		{
-			URL = URL.Replace("{_IMAGE_}", _Image);
+			URL = URL.Replace("{_IMAGE_}", Escape(_Image));
 			tempGraph3 = "http://game-portal-beta.example/ios/1279/public/" + _Image;
 		}
 		
