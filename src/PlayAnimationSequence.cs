@@ -135,16 +135,16 @@ public class PlayAnimationSequence : MonoBehaviour
 				{
 					animationState = mAnimation.PlayQueued(entry);
 					animationState.layer = (int)layer;
-					// ClampForever holds the last frame instead of stopping, so a state only ends
-					// when it is removed from the Animation.
-					animationState.wrapMode = WrapMode.ClampForever;
+					// Once lets the state stop at its end and be removed from the Animation, so the
+					// next queued clip can start.
+					animationState.wrapMode = WrapMode.Once;
 					animationStates.Add(animationState);
 				}
 				else
 				{
 					animationState = mAnimation.CrossFadeQueued(entry);
 					animationState.layer = (int)layer;
-					animationState.wrapMode = WrapMode.ClampForever;
+					animationState.wrapMode = WrapMode.Once;
 					animationStates.Add(animationState);
 				}
 			}
