@@ -150,6 +150,13 @@ public class PlayRandomAnimations : MonoBehaviour
 			PlayNextClip();
 		}
 
+		// Forget the current state once it has reached its end (or has been removed)
+		if (null != mCurrentState &&
+		    (!mCurrentState || mCurrentState.normalizedTime >= 1.0f))
+		{
+			mCurrentState = null;
+		}
+
 		// Play some animation once we have stopped playing
 		if (null != mAnimation &&
 		    null == mCurrentState)
