@@ -450,14 +450,14 @@ public class Profile : MonoBehaviour
 	/// Reads a space-separated list of ids. Tokens that are not numbers are skipped.
 	/// </summary>
 	public List<int> GetProfileList(string name){
-		string profileListStr = Profile.Instance.GetString(name);
+		string profileListStr = Profile.Instance.GetStringOrInt(name);
 
 		List<int> clothesList = new List<int>();
 
 		// only spawn character clothes if we have them, none given through script if not
 		if (!string.IsNullOrEmpty(profileListStr)) {
 			string[] charClothes = profileListStr.Split( new[] {' '}, StringSplitOptions.RemoveEmptyEntries);
-			if(charClothes.Length > 1) {
+			if(charClothes.Length > 0) {
 				foreach( string character in charClothes ) {
 					int id = 0;
 					if( int.TryParse( character, out id ) ) {
