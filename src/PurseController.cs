@@ -109,7 +109,8 @@ public class PurseController : GenericItemListController
 	}
 	
 	/// <summary>
-	/// Fills one list with consumables of the given type, leaving out any whose bonus is non-zero.
+	/// Fills one list with consumables of the given type, leaving out any whose bonus is non-zero
+	/// unless the type is Bonus.
 	/// The running index counts only the kept items.
 	/// </summary>
 	void UpdateList(Consumable.Type type, UIScrollList list)
@@ -122,7 +123,7 @@ public class PurseController : GenericItemListController
 			if (consumable.type != type) continue;
 
 			// Also don't list passive bonus items.
-			if ((int)consumable.bonus != 0) continue;
+			if (type != Consumable.Type.Bonus && (int)consumable.bonus != 0) continue;
 
 			GenericItemData<Consumable> item = new GenericItemData<Consumable>(consumable, index++);
 			consumeList.Add(item);
@@ -352,7 +353,7 @@ public class PurseController : GenericItemListController
 		if( purseTitle && PlayerStats.Instance)
 			purseTitle.Text = LocalizationText.GetText("LIFESTYLE_PURSE_STATS_TITLE");
 		
-		// Bonus-type consumables with a non-zero bonus are filtered out by UpdateList.
+		// Bonus-type consumables are listed by UpdateList whatever their bonus value.
 		UpdateList(Consumable.Type.Bonus,passiveBonusList);
 	}
 	
