@@ -103,7 +103,7 @@ public partial class RandomEventsGenData
 				string[] items = line.Split(new[] { ','}, StringSplitOptions.RemoveEmptyEntries);
 				
 				// ensure that it's a valid line
-				if (items.Length > 11)
+				if (items.Length > 10)
 				{
 					string exTypes = string.Empty;
 
