@@ -74,14 +74,15 @@ public class SearchBarUI : MonoBehaviour
             RepositionAbovePlayerHead();
             if (mSearchingCounter >= 1.0f)
             {
-                if (mCallbackFunction != null)
-                {
-                    // The callback runs before Reset clears it, so it may start a new Search;
-                    // Reset would then cancel that search.
-                    mCallbackFunction();
-                }
+                CallbackFunction callback = mCallbackFunction;
                 searchOn = false;
                 Reset();
+                if (callback != null)
+                {
+                    // The callback runs after Reset clears the state, so it may start a new Search
+                    // that keeps running.
+                    callback();
+                }
             }
             else
             {
