@@ -31,6 +31,7 @@ public abstract class SelectableItemController : GenericItemController
 		if (transform.parent != null)
 		{
 			mListItemContainer = transform.parent.GetComponent<UIListItemContainer>();
+			mChild = gameObject;
 		}
 
 		mBorder = gameObject.GetComponentInChildren<UIStateToggleBtn>();
