@@ -27,6 +27,10 @@ public class Serializer
 		{
 			saveFolder = Application.persistentDataPath;
 		}
+		catch(System.DllNotFoundException)
+		{
+			saveFolder = Application.persistentDataPath;
+		}
 	}
 	
 	private bool mFileLoaded;
