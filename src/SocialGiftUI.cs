@@ -142,8 +142,8 @@ public class SocialGiftUI : PopUp
 
 		// Copies are taken so later changes to the caller's lists do not alter what this pop-up
 		// shows or whom it sends gifts back to.
-		mGiverUIDs = new List<string>(giverUIDs);
-		mGiverNames = new List<string>(giverNames);
+		mGiverUIDs = giverUIDs != null ? new List<string>(giverUIDs) : null;
+		mGiverNames = giverNames != null ? new List<string>(giverNames) : null;
 
 		InitSendGiftUIDs(sns, mGiverUIDs);
 
