@@ -1785,7 +1785,7 @@ public class HUDController : MonoBehaviour
                             PopUpSounds.PlaySound(PopUpSounds.PopUpSound.Normal);
                         }
                     }
-                    else if (ShareUI.Instance.IsActive())
+                    else if (ShareUI.Instance != null && ShareUI.Instance.IsActive())
                     {
                         Debug.Log("== SHARE FROM BACK KEY==");
                         ShareUI.Instance.OnClickBack();

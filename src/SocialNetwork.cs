@@ -721,7 +721,7 @@ public abstract class SocialNetwork : Blog.BlogSerializer.SerializableMonoBehavi
             UpdateRequestUID();
             UpdateRequestName();
 
-            if (ShareUI.Instance.IsPushed()) { ShareUI.Instance.OnClickBack(); }
+            if (ShareUI.Instance != null && ShareUI.Instance.IsPushed()) { ShareUI.Instance.OnClickBack(); }
         }
 
 		if (!result.succeeded)
