@@ -143,8 +143,8 @@ public class StyleBattleManager : MonoBehaviour
 			LoadingScreen.Instance.DisplayLoadingScreen(true);
 		}
 		
-		// With no EnvironmentLevel or with the optimization off, no unload starts, so Update only
-		// proceeds if an earlier unload operation is still stored and done.
+		// With no EnvironmentLevel or with the optimization off, no unload starts, so Update
+		// proceeds once any stored earlier unload operation is done, or at once if none is stored.
 		if (EnvironmentLevel.Instance && mUseLoadingOptimization)
 		{
 			if (EnvironmentLevel.Instance.environmentRoot != null)
@@ -242,13 +242,13 @@ public class StyleBattleManager : MonoBehaviour
 	
 	private void Update()
 	{
-		if (mBeginPartTwo == true && mUnloadingAssetsOperation != null && mUnloadingAssetsOperation.isDone == true)
+		if (mBeginPartTwo == true && (mUnloadingAssetsOperation == null || mUnloadingAssetsOperation.isDone == true))
 		{
 			mBeginPartTwo = false;
 			BeginPartTwo();
 		}
 		
-		if (mEndPartTwo == true && mUnloadingAssetsOperation != null && mUnloadingAssetsOperation.isDone == true)
+		if (mEndPartTwo == true && (mUnloadingAssetsOperation == null || mUnloadingAssetsOperation.isDone == true))
 		{
 			mEndPartTwo = false;
 			EndPartTwo();
