@@ -1865,7 +1865,7 @@ public class StyleBattleUIController : MonoBehaviour {
 		// mCurrentNPC must still exist here; PreparePlayersForMiniGame sets it.
 		NPCClick npcClick = mCurrentNPC.GetComponent<NPCClick>();
 		
-		if(null != npcClick)
+		if(null != npcClick && (mCurrentResultsScreen == MiniGameScreen.BattleResultsWin || mCurrentResultsScreen == MiniGameScreen.FlirtingResultsWin))
 		{
 			if(npcClick.IsMale())
 			{
