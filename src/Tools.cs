@@ -57,7 +57,7 @@ public static class Tools
 	static public Bounds CalculateLocalBounds (Transform transform)
 	{
 		Bounds b = CalculateWorldBounds(transform);
-		return new Bounds(b.min - transform.position, b.max - transform.position);
+		return new Bounds(b.center - transform.position, b.size);
 	}
 
 	/// <summary>
@@ -70,7 +70,7 @@ public static class Tools
 		float dS = Vector3.Dot(planeNormal, rayOrigin);
 		float dD = Vector3.Dot(planeNormal, rayNormal);
 
-		return -((dS + dO) / dD);
+		return -((dS - dO) / dD);
 	}
 
 	/// <summary>
@@ -79,8 +79,8 @@ public static class Tools
 
 	static public void HeightMapToNormals (float[,] heightMap, Vector3[,] normals, bool seamless)
 	{
-		int heightMapW = heightMap.GetLength(0);
-		int heightMapH = heightMap.GetLength(1);
+		int heightMapW = heightMap.GetLength(1);
+		int heightMapH = heightMap.GetLength(0);
 
 		float ox = 1f / (float)heightMapW;
 		float oy = 1f / (float)heightMapH;
