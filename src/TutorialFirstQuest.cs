@@ -156,7 +156,10 @@ public class TutorialFirstQuest : MonoBehaviour
                 Transform[] transformList = npc.GetComponentsInChildren<Transform>();
                 foreach (Transform trans in transformList)
                 {
-                    DestroyImmediate(trans.gameObject);
+                    if (trans)
+                    {
+                        DestroyImmediate(trans.gameObject);
+                    }
                 }
             }
             // The quest is only handed out while the street sign panel is in state 0.
