@@ -228,8 +228,8 @@ public class TutorialStoreController : MonoBehaviour
                 }
 				mPrefabLoaded = true;
 			}
-            // mCurrentSparkleParent assumes mClothingRack was found. The sparkle is placed on the
-            // rack so the sparkles property can find it again.
+            // mCurrentSparkleParent is the object the sparkle is placed on (the rack when found),
+            // so the sparkles property can find it again.
             if (!mSparklesCreated && SparkleManager.Instance && mStore)
             {
                 Transform target = mStore.transform;
@@ -242,7 +242,7 @@ public class TutorialStoreController : MonoBehaviour
                 }
                 SparkleManager.Instance.CreateSparkleFromScratch(origin, SparkleManager.SparklePrefab.ClothingRack,
                                                                  target, Vector3.zero, Quaternion.AngleAxis(180, new Vector3(0, 1, 0)), new Vector3(0.2f, 0.1f, 1));
-                mCurrentSparkleParent = mClothingRack.gameObject;
+                mCurrentSparkleParent = target.gameObject;
                 mSparklesCreated = true;
             }
             // the exit shop button
