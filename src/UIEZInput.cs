@@ -66,7 +66,7 @@ public class UIEZInput : MonoBehaviour
 
 	void UpdateDisplayText()
 	{
-		Debug.Log("Texto: " + text);
+		Debug.Log("Texto: " + (isPassword ? string.Empty : text));
 		
 		// Korean masks passwords with '@', other languages with '*'. While selected, a '|' is
 		// appended as a cursor.
@@ -118,7 +118,7 @@ public class UIEZInput : MonoBehaviour
 					// screen width and is 50 high.
 					UnityOS_showKeyboard((isPassword)?2:1, text, maxLength, 0, 0, (int)Screen.width, 50);
 					mOpened = true;
-					Debug.Log("UnityOS_showKeyboard: " + text);
+					Debug.Log("UnityOS_showKeyboard: " + (isPassword ? string.Empty : text));
 				}
 			}
 			else
@@ -145,6 +145,9 @@ public class UIEZInput : MonoBehaviour
 			{
 				Debug.Log("UnityOS_isReturnKeyboard == 1");
 				mOpened = false;
+				System.IntPtr doneBuff = UnityOS_getKeyboardText();
+				text = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(doneBuff);
+				EditText(text, true);
 				UpdateDisplayText();
 			}
 			else if (UnityOS_isKeyboardRequired() == 0 && mUpdate == true)
@@ -160,7 +163,7 @@ public class UIEZInput : MonoBehaviour
 	
 	public void EditText(string newText, bool isKeyboardDone)
 	{
-		Debug.Log("EditText: " + newText);
+		Debug.Log("EditText: " + (isPassword ? string.Empty : newText));
         // Assigning text truncates and redraws before the filter below. The filter then runs on
         // the already truncated string.
         text = newText;
@@ -176,7 +179,7 @@ public class UIEZInput : MonoBehaviour
 	void SendEditEvent(bool isKeyboardDone)
 	{
 		Debug.Log("SendEditEvent");
-		if (onEdit != null) StartCoroutine(onEdit(mText, isKeyboardDone));
+		if (onEdit != null) foreach (OnEdit handler in onEdit.GetInvocationList()) StartCoroutine(handler(mText, isKeyboardDone));
 		OnTextChanged();
 	}
 	
