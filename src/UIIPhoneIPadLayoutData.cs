@@ -106,8 +106,11 @@ public class UIIPhoneIPadLayoutData : MonoBehaviour
 			iphoneScale = gameObject.transform.localScale;
 			ipadPosition = gameObject.transform.localPosition;
 			ipadScale = gameObject.transform.localScale;
-			kindlePosition = gameObject.transform.localPosition;
-			kindleScale = gameObject.transform.localScale;
+			if (!hasKindleSettings)
+			{
+				kindlePosition = gameObject.transform.localPosition;
+				kindleScale = gameObject.transform.localScale;
+			}
 		}
 	}
 	
