@@ -766,7 +766,7 @@ public class UIItem : MonoBehaviour
 
             if (boughtIcon != null && showBoughtStatus)
 			{
-				bool visible = PlayerClothes.Instance.HasUnlocked(mItem.itemID);
+				bool visible = (mItem != null && PlayerClothes.Instance.HasUnlocked(mItem.itemID));
 				boughtIcon.color = visible ? Color.white : disabledColor;
 				
 				Renderer[] renderers = boughtIcon.gameObject.GetComponentsInChildren<Renderer>();
