@@ -93,7 +93,15 @@ public class UIShopItemWithPrice : MonoBehaviour
 	void OnSelected()
 	{
 		// mCloth stays null until Update finds the player's Clothing, so a click before that
-		// throws.
+		// looks it up here.
+		if(mCloth == null)
+		{
+			mCloth = (Player.Instance).gameObject.GetComponentInChildren<Clothing>();
+			if(mCloth == null)
+			{
+				return;
+			}
+		}
 		mCloth.Equip(shopItem);
 		HighLightBtn();
 	}
