@@ -53,6 +53,7 @@ public class UITiledSprite : UIWidget
 			// Each tile spans rect/size of the unit quad. A 25-wide rect on a 100-wide size gives
 			// 0.25, so four tiles per row.
 			float yMax = Mathf.Abs(mRect.height / mSize.y);
+			if (xMax == 0f || yMax == 0f) return;
 			Vector2 uvMin = new Vector2(mRect.xMin/tex.width,  mRect.yMin/tex.height);
 			Vector2 uvMax = new Vector2(mRect.xMax/tex.width,  mRect.yMax/tex.height);
 			
