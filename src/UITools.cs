@@ -59,7 +59,7 @@ public static class UITools
 			
 			// Moves the object 10 units nearer than the player on z only when it is not already in
 			// front.
-			if (UIPosition.z <= playerPos.z) {
+			if (UIPosition.z >= playerPos.z) {
 				UIPosition.z = playerPos.z - 10;
 				gameObject.transform.position = UIPosition;
 			}
@@ -150,7 +150,8 @@ public static class UITools
 	public static T InstantiatePopUp<T>(string resourcePath, string newName) where T : Component
 	{
 		T component = null;
-		GameObject popup = UnityEngine.Object.Instantiate(Resources.Load(resourcePath)) as GameObject;
+		UnityEngine.Object resource = Resources.Load(resourcePath);
+		GameObject popup = (resource != null) ? UnityEngine.Object.Instantiate(resource) as GameObject : null;
 	    if (popup != null) {
 	                    
 	    	component = Tools.FindFirstChild<T>(popup);
