@@ -284,7 +284,7 @@ public class UnityAssetBundle : MonoBehaviour
 	/// The tracker will check with this function, and upon seeing that the resource has indeed finished, will destroy itself.
 	/// </summary>
 
-	bool IsDoneLoading () { return mBundle.finishedLoading; }
+	bool IsDoneLoading () { return mBundle != null && mBundle.finishedLoading; }
 
 	/// <summary>
 	/// Ensure that all references to the asset bundle are removed. Because we remember the asset by path name, this is safe to do,
@@ -298,7 +298,7 @@ public class UnityAssetBundle : MonoBehaviour
 			if (mBundle == e)
 			{
 				// The bundle is unloaded, along with its loaded objects, only when the last
-				// referencing component is destroyed. The entry stays in the list by path.
+				// referencing component is destroyed. The entry is then removed from the list.
 				if (--mBundle.references == 0)
 				{
 					if (mBundle.asset != null)
@@ -306,6 +306,7 @@ public class UnityAssetBundle : MonoBehaviour
 						mBundle.asset.Unload(true);
 						mBundle.asset = null;
 					}
+					mList.Remove(mBundle);
 				}
 				break;
 			}
