@@ -52,8 +52,8 @@ public static class Utils
 			// Always yields 32 flags per key, so the list can be longer than the one encoded.
 			for (int j = 0; j < 8*4; ++j)
 			{
-				// The test is > 0, so bit 31 of a negative int reads back as false.
-				bList.Add((val & (1 << j)) > 0);
+				// The test is != 0, so bit 31 of a negative int also reads back as true.
+				bList.Add((val & (1 << j)) != 0);
 			}
 		}
 		
