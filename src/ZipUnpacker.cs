@@ -73,6 +73,10 @@ internal class ZipUnpacker
 					// it.
 					Stream stream = zipFile.GetInputStream(e);
 					
+					string fileDir = Path.GetDirectoryName(filePath);
+					if (!string.IsNullOrEmpty(fileDir))
+						Directory.CreateDirectory(fileDir);
+					
 					using (FileStream stream2 = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite))
 					{
 				        StreamUtils.Copy(stream, stream2, buffer);
