@@ -125,6 +125,21 @@ public class BlogTests
 	}
 
 	[Fact]
+	public void AStatusWithABarKeepsTheRestOfTheBlogAcrossARestart()
+	{
+		StartCreated();
+		PlayerBlog.Instance.BlogLevelUp(2);
+		PlayerBlog.Instance.themeID = 2;
+		PlayerBlog.Instance.status = "Paris | Rome";
+		int entries = PlayerBlog.Instance.entries.Count;
+
+		TestGame.Restart();
+		Xunit.Assert.Equal(2, PlayerBlog.Instance.themeID);
+		Xunit.Assert.Equal(entries, PlayerBlog.Instance.entries.Count);
+		Xunit.Assert.StartsWith("Paris ", PlayerBlog.Instance.status);
+	}
+
+	[Fact]
 	public void AFollowersBlogReadFromItsUploadIsShownWithoutEditingOrSharing()
 	{
 		StartCreated();
