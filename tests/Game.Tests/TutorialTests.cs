@@ -319,6 +319,20 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void InAShopWithoutTheRackTheShopTutorialSparklesOnTheStore()
+	{
+		Start(PlayerStats.TutorialStage.Shopping);
+		MainCamera();
+		Player.Instance.gameObject.AddComponent<SetZDepthByHeight>(); // as the player prefab holds it
+		TutorialLoadingController.shopQuestId = 20; // latched by the dispatcher
+		TutorialStoreController store = null;
+		PlayerLoop.Build(() => (store = new GameObject("StoreTutorial").AddComponent<TutorialStoreController>()).storeView = View("Tests/StoreView", "TutorialArrow", "TutorialArrow2"));
+		PlayerLoop.Run(3);
+		Xunit.Assert.NotNull(store.sparkles);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheStreetTutorialOpensTheShopDoorAfterTheFirstWalkAndInFlirtingPointsToMontaigne()
 	{
 		Start(PlayerStats.TutorialStage.Shopping);
