@@ -71,6 +71,8 @@ public class MenuTests
 		purse.Show();
 		PlayerLoop.Run(2);
 		Xunit.Assert.Equal(HUDController.Mode.Menu, hud.GetMode());
+		purse.Show(); // shown again, it stays the active one that the back key closes
+		Xunit.Assert.True(purse.IsActive());
 
 		// Another menu takes over; one hidden to remain is the one a later Show brings back.
 		MyStatsController.Instance.Show();
