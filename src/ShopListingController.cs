@@ -136,8 +136,7 @@ public class ShopListingController : MenuController
 		}
 		if (currentSelectedRadioBtn != selectedRadioBtn)
 		{
-			UIRadioButton[] array = radiobuttons;
-			foreach (UIRadioButton uIRadioButton in array)
+			foreach (UIRadioButton uIRadioButton in radiobuttons)
 			{
 				if (uIRadioButton != selectedRadioBtn)
 				{
@@ -249,8 +248,7 @@ public class ShopListingController : MenuController
 		}
 		// Disables every UIMouse under the controller on each non-iPhone rebuild.
 		UIMouse[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIMouse>(true);
-		UIMouse[] array = componentsInChildren;
-		foreach (UIMouse uIMouse in array)
+		foreach (UIMouse uIMouse in componentsInChildren)
 		{
 			if ((bool)uIMouse)
 			{
