@@ -75,8 +75,8 @@ public class ShopListingController : MenuController
 		{
 			if (sInstance == null)
 			{
-				UnityEngine.Object original = Resources.Load("GUI/NEW_ShopListings");
-				GameObject gameObject = UnityEngine.Object.Instantiate(original, new Vector3(0f, -2000f, 0f), Quaternion.AngleAxis(0f, Vector3.zero)) as GameObject;
+				UnityEngine.Object prefab = Resources.Load("GUI/NEW_ShopListings");
+				GameObject gameObject = UnityEngine.Object.Instantiate(prefab, new Vector3(0f, -2000f, 0f), Quaternion.AngleAxis(0f, Vector3.zero)) as GameObject;
 				if (gameObject != null)
 				{
 					sInstance = gameObject.GetComponent<ShopListingController>();
@@ -136,29 +136,29 @@ public class ShopListingController : MenuController
 		}
 		if (currentSelectedRadioBtn != selectedRadioBtn)
 		{
-			foreach (UIRadioButton uIRadioButton in radiobuttons)
+			foreach (UIRadioButton radioButton in radiobuttons)
 			{
-				if (uIRadioButton != selectedRadioBtn)
+				if (radioButton != selectedRadioBtn)
 				{
-					uIRadioButton.selected = false;
+					radioButton.selected = false;
 					currentSelectedRadioBtn = selectedRadioBtn;
 				}
 			}
 		}
-		bool flag = false;
-		// A tab change forces a rebuild; flag keeps the gambling tutorial from advancing on a tab
+		bool tabChanged = false;
+		// A tab change forces a rebuild; tabChanged keeps the gambling tutorial from advancing on a tab
 		// switch, so only Show-triggered refreshes advance it.
 		if (mTab != tab)
 		{
 			mTab = tab;
 			refresh = true;
-			flag = true;
+			tabChanged = true;
 		}
 		if (refresh && shopItemPrefab != null)
 		{
 			RefreshList();
 			refresh = false;
-			if ((bool)TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !Tools.IsIPhoneDevice() && !flag)
+			if ((bool)TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !Tools.IsIPhoneDevice() && !tabChanged)
 			{
 				TutorialManager.Instance.ExecuteNextTutorialStage();
 			}
@@ -225,9 +225,9 @@ public class ShopListingController : MenuController
 
 	private void ClearList()
 	{
-		foreach (ShopListItem mListStore in mListStores)
+		foreach (ShopListItem store in mListStores)
 		{
-			UnityEngine.Object.DestroyImmediate(mListStore.gameObject);
+			UnityEngine.Object.DestroyImmediate(store.gameObject);
 		}
 		mListStores.Clear();
 		if (!Tools.IsHighEndDevice())
@@ -248,11 +248,11 @@ public class ShopListingController : MenuController
 		}
 		// Disables every UIMouse under the controller on each non-iPhone rebuild.
 		UIMouse[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIMouse>(true);
-		foreach (UIMouse uIMouse in componentsInChildren)
+		foreach (UIMouse mouse in componentsInChildren)
 		{
-			if ((bool)uIMouse)
+			if ((bool)mouse)
 			{
-				uIMouse.enabled = false;
+				mouse.enabled = false;
 			}
 		}
 		StoreID.StoreLocation storeLocation = StoreID.StoreLocation.QuartierLatin;
@@ -265,62 +265,62 @@ public class ShopListingController : MenuController
 			storeLocation = StoreID.StoreLocation.LeMarais;
 			break;
 		}
-		int num = 0;
-		int num2 = 0;
-		GameObject original = null;
+		int placedCount = 0;
+		int cellIndex = 0;
+		GameObject vipCell = null;
 		// Cells are reused by index when mListStores already holds one, otherwise a new one is
-		// instantiated; num2 is that index and num counts cells parented to a row.
-		original = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
-		if ((bool)original)
+		// instantiated; cellIndex is that index and placedCount counts cells parented to a row.
+		vipCell = ((mListStores.Count < cellIndex + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[cellIndex].gameObject);
+		if ((bool)vipCell)
 		{
 			if (shopItemsRow1 != null)
 			{
-				num++;
-				original.transform.parent = shopItemsRow1.transform;
+				placedCount++;
+				vipCell.transform.parent = shopItemsRow1.transform;
 			}
-			original.transform.localScale = Vector3.one;
-			original.transform.localPosition = Vector3.zero;
-			original.transform.localPosition += new Vector3(0f, 0f, -10f);
-			ShopListItem component = original.GetComponent<ShopListItem>();
-			if ((bool)component)
+			vipCell.transform.localScale = Vector3.one;
+			vipCell.transform.localPosition = Vector3.zero;
+			vipCell.transform.localPosition += new Vector3(0f, 0f, -10f);
+			ShopListItem vipItem = vipCell.GetComponent<ShopListItem>();
+			if ((bool)vipItem)
 			{
-				component.SetVIPStore();
+				vipItem.SetVIPStore();
 			}
-			if (mListStores.Count < num2 + 1)
+			if (mListStores.Count < cellIndex + 1)
 			{
-				mListStores.Add(component);
+				mListStores.Add(vipItem);
 			}
-			num2++;
+			cellIndex++;
 		}
 
 		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
 		{
-			GameObject original2 = null;
-			original2 = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
-			if ((bool)original2)
+			GameObject salonCell = null;
+			salonCell = ((mListStores.Count < cellIndex + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[cellIndex].gameObject);
+			if ((bool)salonCell)
 			{
 				if (shopItemsRow1 != null)
 				{
-					num++;
-					original2.transform.parent = shopItemsRow1.transform;
+					placedCount++;
+					salonCell.transform.parent = shopItemsRow1.transform;
 				}
-				original2.transform.localScale = Vector3.one;
-				original2.transform.localPosition = Vector3.zero;
-				original2.transform.localPosition += new Vector3(0f, 0f, -10f);
-				ShopListItem component2 = original2.GetComponent<ShopListItem>();
-				if ((bool)component2)
+				salonCell.transform.localScale = Vector3.one;
+				salonCell.transform.localPosition = Vector3.zero;
+				salonCell.transform.localPosition += new Vector3(0f, 0f, -10f);
+				ShopListItem salonItem = salonCell.GetComponent<ShopListItem>();
+				if ((bool)salonItem)
 				{
-					component2.SetSalon();
+					salonItem.SetSalon();
 				}
-				if (mListStores.Count < num2 + 1)
+				if (mListStores.Count < cellIndex + 1)
 				{
-					mListStores.Add(component2);
+					mListStores.Add(salonItem);
 				}
-				num2++;
+				cellIndex++;
 			}
 		}
-		List<StoreID> list = new List<StoreID>(StoreIDs.Instance.storeIDs);
-		list.Sort(SortStoreByLevel);
+		List<StoreID> storeIDs = new List<StoreID>(StoreIDs.Instance.storeIDs);
+		storeIDs.Sort(SortStoreByLevel);
 		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
 		{
 			// QuartierLatin has salon and café cells too, so its first row holds 3 instead of 4.
@@ -330,86 +330,86 @@ public class ShopListingController : MenuController
 		{
 			mShopsPerRow = 4;
 		}
-		foreach (StoreID item in list)
+		foreach (StoreID item in storeIDs)
 		{
 			if (item.location != storeLocation)
 			{
 				continue;
 			}
-			GameObject gameObject = null;
-			gameObject = ((mListStores.Count < num2 + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[num2].gameObject);
-			if (!gameObject)
+			GameObject storeCell = null;
+			storeCell = ((mListStores.Count < cellIndex + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[cellIndex].gameObject);
+			if (!storeCell)
 			{
 				continue;
 			}
 			// The first mShopsPerRow parented cells fill row 1 and the rest go to row 2.
-			if (num < mShopsPerRow)
+			if (placedCount < mShopsPerRow)
 			{
 				if (shopItemsRow1 != null)
 				{
-					num++;
-					gameObject.transform.parent = shopItemsRow1.transform;
+					placedCount++;
+					storeCell.transform.parent = shopItemsRow1.transform;
 				}
 			}
 			else if (shopItemsRow2 != null)
 			{
-				num++;
-				gameObject.transform.parent = shopItemsRow2.transform;
+				placedCount++;
+				storeCell.transform.parent = shopItemsRow2.transform;
 			}
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localPosition += new Vector3(0f, 0f, -10f);
-			if (!gameObject.active)
+			storeCell.transform.localScale = Vector3.one;
+			storeCell.transform.localPosition = Vector3.zero;
+			storeCell.transform.localPosition += new Vector3(0f, 0f, -10f);
+			if (!storeCell.active)
 			{
-				gameObject.SetActiveRecursively(true);
+				storeCell.SetActiveRecursively(true);
 			}
-			ShopListItem component3 = gameObject.GetComponent<ShopListItem>();
-			if (!component3)
+			ShopListItem storeItem = storeCell.GetComponent<ShopListItem>();
+			if (!storeItem)
 			{
 				continue;
 			}
-			component3.SetStoreData(item);
-			if (mListStores.Count < num2 + 1)
+			storeItem.SetStoreData(item);
+			if (mListStores.Count < cellIndex + 1)
 			{
-				mListStores.Add(component3);
+				mListStores.Add(storeItem);
 			}
-			num2++;
+			cellIndex++;
 		}
 		if (storeLocation == StoreID.StoreLocation.QuartierLatin)
 		{
-			GameObject gameObject2 = null;
+			GameObject cafeCell = null;
 			// The café is always freshly instantiated and inserted at index 3, shifting later
 			// stores by one; this keeps it in list order at the end of row 1's range.
-			gameObject2 = UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject;
-			if ((bool)gameObject2)
+			cafeCell = UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject;
+			if ((bool)cafeCell)
 			{
 				if (shopItemsRow2 != null)
 				{
-					num++;
-					gameObject2.transform.parent = shopItemsRow2.transform;
+					placedCount++;
+					cafeCell.transform.parent = shopItemsRow2.transform;
 				}
-				gameObject2.transform.localScale = Vector3.one;
-				gameObject2.transform.localPosition = Vector3.zero;
-				gameObject2.transform.localPosition += new Vector3(0f, 0f, -10f);
-				ShopListItem component4 = gameObject2.GetComponent<ShopListItem>();
-				if ((bool)component4)
+				cafeCell.transform.localScale = Vector3.one;
+				cafeCell.transform.localPosition = Vector3.zero;
+				cafeCell.transform.localPosition += new Vector3(0f, 0f, -10f);
+				ShopListItem cafeItem = cafeCell.GetComponent<ShopListItem>();
+				if ((bool)cafeItem)
 				{
-					component4.SetCafe();
+					cafeItem.SetCafe();
 				}
-				mListStores.Insert(3, component4);
+				mListStores.Insert(3, cafeItem);
 			}
 		}
 		// Reused cells beyond the count placed this time are hidden rather than destroyed.
-		if (num < mListStores.Count)
+		if (placedCount < mListStores.Count)
 		{
-			for (int j = num; j < mListStores.Count; j++)
+			for (int j = placedCount; j < mListStores.Count; j++)
 			{
 				mListStores[j].gameObject.SetActiveRecursively(false);
 			}
 		}
 		// Each row lays out from x = 0 in steps of mCellSpacing; the index restarts at 0 for row
 		// 2.
-		for (int l = 0; l < num; l++)
+		for (int l = 0; l < placedCount; l++)
 		{
 			if (l >= mShopsPerRow)
 			{
@@ -420,27 +420,27 @@ public class ShopListingController : MenuController
 				mListStores[l].gameObject.transform.localPosition += new Vector3(l * mCellSpacing, 0f, 0f);
 			}
 		}
-		int num3 = 0;
+		int rowOffset = 0;
 		if ((bool)shopItemsRow1)
 		{
-			if (num >= mShopsPerRow)
+			if (placedCount >= mShopsPerRow)
 			{
 				// Centres the row: for 4 cells at spacing 100, offset = 100*2 - 50 + 100 = 250, so
 				// the row is moved to x = -250.
-				num3 = (int)((float)mCellSpacing * ((float)mShopsPerRow / 2f) - (float)mCellSpacing / 2f);
+				rowOffset = (int)((float)mCellSpacing * ((float)mShopsPerRow / 2f) - (float)mCellSpacing / 2f);
 			}
 			else
 			{
-				num3 = (int)((float)mCellSpacing * ((float)num / 2f) - (float)mCellSpacing / 2f);
+				rowOffset = (int)((float)mCellSpacing * ((float)placedCount / 2f) - (float)mCellSpacing / 2f);
 			}
-			num3 += (int)((float)mCellSpacing / 1f);
-			shopItemsRow1.transform.localPosition = new Vector3(-num3, shopItemsRow1.transform.localPosition.y, shopItemsRow1.transform.localPosition.z);
+			rowOffset += (int)((float)mCellSpacing / 1f);
+			shopItemsRow1.transform.localPosition = new Vector3(-rowOffset, shopItemsRow1.transform.localPosition.y, shopItemsRow1.transform.localPosition.z);
 		}
-		if ((bool)shopItemsRow2 && num >= mShopsPerRow)
+		if ((bool)shopItemsRow2 && placedCount >= mShopsPerRow)
 		{
-			num3 = (int)((float)mCellSpacing * (((float)num - (float)mShopsPerRow) / 2f) - (float)mCellSpacing / 2f);
-			num3 += (int)((float)mCellSpacing / 1f);
-			shopItemsRow2.transform.localPosition = new Vector3(-num3, shopItemsRow2.transform.localPosition.y, shopItemsRow2.transform.localPosition.z);
+			rowOffset = (int)((float)mCellSpacing * (((float)placedCount - (float)mShopsPerRow) / 2f) - (float)mCellSpacing / 2f);
+			rowOffset += (int)((float)mCellSpacing / 1f);
+			shopItemsRow2.transform.localPosition = new Vector3(-rowOffset, shopItemsRow2.transform.localPosition.y, shopItemsRow2.transform.localPosition.z);
 		}
 	}
 
