@@ -427,19 +427,19 @@ public class ShopListingController : MenuController
 			{
 				// Centres the row: for 4 cells at spacing 100, offset = 100*2 - 50 + 100 = 250, so
 				// the row is moved to x = -250.
-				rowOffset = (int)((float)mCellSpacing * ((float)mShopsPerRow / 2f) - (float)mCellSpacing / 2f);
+				rowOffset = (int)(mCellSpacing * (mShopsPerRow / 2f) - mCellSpacing / 2f);
 			}
 			else
 			{
-				rowOffset = (int)((float)mCellSpacing * ((float)placedCount / 2f) - (float)mCellSpacing / 2f);
+				rowOffset = (int)(mCellSpacing * (placedCount / 2f) - mCellSpacing / 2f);
 			}
-			rowOffset += (int)((float)mCellSpacing / 1f);
+			rowOffset += (int)(mCellSpacing / 1f);
 			shopItemsRow1.transform.localPosition = new Vector3(-rowOffset, shopItemsRow1.transform.localPosition.y, shopItemsRow1.transform.localPosition.z);
 		}
 		if ((bool)shopItemsRow2 && placedCount >= mShopsPerRow)
 		{
-			rowOffset = (int)((float)mCellSpacing * (((float)placedCount - (float)mShopsPerRow) / 2f) - (float)mCellSpacing / 2f);
-			rowOffset += (int)((float)mCellSpacing / 1f);
+			rowOffset = (int)(mCellSpacing * ((placedCount - mShopsPerRow) / 2f) - mCellSpacing / 2f);
+			rowOffset += (int)(mCellSpacing / 1f);
 			shopItemsRow2.transform.localPosition = new Vector3(-rowOffset, shopItemsRow2.transform.localPosition.y, shopItemsRow2.transform.localPosition.z);
 		}
 	}
