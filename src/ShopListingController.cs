@@ -96,7 +96,7 @@ public class ShopListingController : MenuController
 	private void Awake()
 	{
 		mIphoneMode = Tools.IsIPhoneDevice();
-		if (!mIphoneMode && (bool)grid)
+		if (!mIphoneMode && grid)
 		{
 			grid.enabled = false;
 		}
@@ -110,17 +110,17 @@ public class ShopListingController : MenuController
 			// slide-in has finished and the scroll grid can be shown.
 			if (!mGridIsShowing && slideWindow != null && (slideWindow.transform.localPosition.x - slideWindow.activePos.x) * (slideWindow.transform.localPosition.x - slideWindow.activePos.x) + (slideWindow.transform.localPosition.y - slideWindow.activePos.y) * (slideWindow.transform.localPosition.y - slideWindow.activePos.y) <= 0.25f)
 			{
-				if ((bool)scrollList)
+				if (scrollList)
 				{
 					scrollList.SetActiveRecursively(true);
 				}
-				if ((bool)grid)
+				if (grid)
 				{
 					grid.enabled = true;
 				}
 				mGridIsShowing = true;
 			}
-			if (mIsOpen && (bool)PopUpManager.Instance)
+			if (mIsOpen && PopUpManager.Instance)
 			{
 				if (PopUpManager.Instance.Active())
 				{
@@ -158,7 +158,7 @@ public class ShopListingController : MenuController
 		{
 			RefreshList();
 			refresh = false;
-			if ((bool)TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !Tools.IsIPhoneDevice() && !tabChanged)
+			if (TutorialManager.Instance && TutorialManager.Instance.ActiveTutorial == TutorialManager.FeatureTutorialType.Gambling && !Tools.IsIPhoneDevice() && !tabChanged)
 			{
 				TutorialManager.Instance.ExecuteNextTutorialStage();
 			}
@@ -184,11 +184,11 @@ public class ShopListingController : MenuController
 		if (mIphoneMode)
 		{
 			mGridIsShowing = false;
-			if ((bool)grid)
+			if (grid)
 			{
 				grid.refresh = true;
 			}
-			if ((bool)scrollListCamera)
+			if (scrollListCamera)
 			{
 				scrollListCamera.enabled = true;
 			}
@@ -204,15 +204,15 @@ public class ShopListingController : MenuController
 		mIsOpen = false;
 		if (mIphoneMode)
 		{
-			if ((bool)grid)
+			if (grid)
 			{
 				grid.enabled = false;
 			}
-			if ((bool)scrollListCamera)
+			if (scrollListCamera)
 			{
 				scrollListCamera.enabled = false;
 			}
-			if ((bool)scrollList)
+			if (scrollList)
 			{
 				scrollList.SetActiveRecursively(false);
 			}
@@ -240,7 +240,7 @@ public class ShopListingController : MenuController
 	{
 		if (mIphoneMode)
 		{
-			if ((bool)grid)
+			if (grid)
 			{
 				grid.refresh = true;
 			}
@@ -250,7 +250,7 @@ public class ShopListingController : MenuController
 		UIMouse[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIMouse>(true);
 		foreach (UIMouse mouse in componentsInChildren)
 		{
-			if ((bool)mouse)
+			if (mouse)
 			{
 				mouse.enabled = false;
 			}
@@ -271,7 +271,7 @@ public class ShopListingController : MenuController
 		// Cells are reused by index when mListStores already holds one, otherwise a new one is
 		// instantiated; cellIndex is that index and placedCount counts cells parented to a row.
 		vipCell = ((mListStores.Count < cellIndex + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[cellIndex].gameObject);
-		if ((bool)vipCell)
+		if (vipCell)
 		{
 			if (shopItemsRow1 != null)
 			{
@@ -282,7 +282,7 @@ public class ShopListingController : MenuController
 			vipCell.transform.localPosition = Vector3.zero;
 			vipCell.transform.localPosition += new Vector3(0f, 0f, -10f);
 			ShopListItem vipItem = vipCell.GetComponent<ShopListItem>();
-			if ((bool)vipItem)
+			if (vipItem)
 			{
 				vipItem.SetVIPStore();
 			}
@@ -297,7 +297,7 @@ public class ShopListingController : MenuController
 		{
 			GameObject salonCell = null;
 			salonCell = ((mListStores.Count < cellIndex + 1) ? (UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject) : mListStores[cellIndex].gameObject);
-			if ((bool)salonCell)
+			if (salonCell)
 			{
 				if (shopItemsRow1 != null)
 				{
@@ -308,7 +308,7 @@ public class ShopListingController : MenuController
 				salonCell.transform.localPosition = Vector3.zero;
 				salonCell.transform.localPosition += new Vector3(0f, 0f, -10f);
 				ShopListItem salonItem = salonCell.GetComponent<ShopListItem>();
-				if ((bool)salonItem)
+				if (salonItem)
 				{
 					salonItem.SetSalon();
 				}
@@ -381,7 +381,7 @@ public class ShopListingController : MenuController
 			// The café is always freshly instantiated and inserted at index 3, shifting later
 			// stores by one; this keeps it in list order at the end of row 1's range.
 			cafeCell = UnityEngine.Object.Instantiate(shopItemPrefab, Vector3.one, Quaternion.identity) as GameObject;
-			if ((bool)cafeCell)
+			if (cafeCell)
 			{
 				if (shopItemsRow2 != null)
 				{
@@ -392,7 +392,7 @@ public class ShopListingController : MenuController
 				cafeCell.transform.localPosition = Vector3.zero;
 				cafeCell.transform.localPosition += new Vector3(0f, 0f, -10f);
 				ShopListItem cafeItem = cafeCell.GetComponent<ShopListItem>();
-				if ((bool)cafeItem)
+				if (cafeItem)
 				{
 					cafeItem.SetCafe();
 				}
@@ -421,7 +421,7 @@ public class ShopListingController : MenuController
 			}
 		}
 		int rowOffset = 0;
-		if ((bool)shopItemsRow1)
+		if (shopItemsRow1)
 		{
 			if (placedCount >= mShopsPerRow)
 			{
@@ -436,7 +436,7 @@ public class ShopListingController : MenuController
 			rowOffset += (int)(mCellSpacing / 1f);
 			shopItemsRow1.transform.localPosition = new Vector3(-rowOffset, shopItemsRow1.transform.localPosition.y, shopItemsRow1.transform.localPosition.z);
 		}
-		if ((bool)shopItemsRow2 && placedCount >= mShopsPerRow)
+		if (shopItemsRow2 && placedCount >= mShopsPerRow)
 		{
 			rowOffset = (int)(mCellSpacing * ((placedCount - mShopsPerRow) / 2f) - mCellSpacing / 2f);
 			rowOffset += (int)(mCellSpacing / 1f);
@@ -447,7 +447,7 @@ public class ShopListingController : MenuController
 	public void OnClickBack()
 	{
 		Hide();
-		if ((bool)SmartphoneUIController.Instance)
+		if (SmartphoneUIController.Instance)
 		{
 			SmartphoneUIController.Instance.SendMessage("OnState", 1);
 		}
@@ -455,7 +455,7 @@ public class ShopListingController : MenuController
 
 	public override void Close()
 	{
-		if ((bool)grid)
+		if (grid)
 		{
 			grid.Clear();
 		}
