@@ -71,22 +71,22 @@ public class ShopListItem : MonoBehaviour
 		{
 			store.unlocked = true;
 		}
-		if ((bool)backgroundNormal)
+		if (backgroundNormal)
 		{
 			backgroundNormal.SetActiveRecursively(true);
 		}
-		if ((bool)backgroundPremium)
+		if (backgroundPremium)
 		{
 			backgroundPremium.SetActiveRecursively(false);
 		}
-		if ((bool)storeName)
+		if (storeName)
 		{
 			// Clears flags left over from a previous SetVIPStore, SetSalon or SetCafe on a reused
 			// item; it is only reached when storeName is assigned.
 			isPremiumStore = (isCafe = (isSalon = false));
 			storeName.Text = store.localizedStoreName;
 		}
-		if ((bool)iconImage)
+		if (iconImage)
 		{
 			iconImage.textureRect = store.thumbnail;
 			iconImage.transform.localRotation = Quaternion.Euler(new Vector3(iconImage.transform.localRotation.x, iconImage.transform.localRotation.y, store.rotation));
@@ -98,16 +98,16 @@ public class ShopListItem : MonoBehaviour
 			}
 		}
 		iconRectOnAtlas = store.thumbnail;
-		if ((bool)unlockPrice)
+		if (unlockPrice)
 		{
 			unlockPrice.Text = store.price.ToString();
 		}
 		diamondPrice = store.price;
-		if ((bool)unlockLevel)
+		if (unlockLevel)
 		{
 			unlockLevel.Text = store.unlockLevel.ToString();
 		}
-		if ((bool)btnText)
+		if (btnText)
 		{
 			btnText.Text = LocalizationText.TryGetText("LIFESTYLE_SHOP_OPTION_GO");
 		}
@@ -126,27 +126,27 @@ public class ShopListItem : MonoBehaviour
 	{
 		if (!ShopListingController.Instance.supressVIPStoreHighlight)
 		{
-			if ((bool)backgroundNormal)
+			if (backgroundNormal)
 			{
 				backgroundNormal.SetActiveRecursively(false);
 			}
-			if ((bool)backgroundPremium)
+			if (backgroundPremium)
 			{
 				backgroundPremium.SetActiveRecursively(true);
 			}
 		}
 		else
 		{
-			if ((bool)backgroundNormal)
+			if (backgroundNormal)
 			{
 				backgroundNormal.SetActiveRecursively(true);
 			}
-			if ((bool)backgroundPremium)
+			if (backgroundPremium)
 			{
 				backgroundPremium.SetActiveRecursively(false);
 			}
 		}
-		if ((bool)storeName)
+		if (storeName)
 		{
 			isPremiumStore = true;
 			storeName.Text = LocalizationText.TryGetText("EXTRA_TEXT_015");
@@ -160,20 +160,20 @@ public class ShopListItem : MonoBehaviour
 
 	public void SetCafe()
 	{
-		if ((bool)backgroundNormal)
+		if (backgroundNormal)
 		{
 			backgroundNormal.SetActiveRecursively(true);
 		}
-		if ((bool)backgroundPremium)
+		if (backgroundPremium)
 		{
 			backgroundPremium.SetActiveRecursively(false);
 		}
-		if ((bool)storeName)
+		if (storeName)
 		{
 			isCafe = true;
 			storeName.Text = LocalizationText.TryGetText("PREMIUMSTORE_CAFE");
 		}
-		if ((bool)iconImage)
+		if (iconImage)
 		{
 			iconImage.textureRect = cafeThumbnailRect;
 			iconImage.transform.localRotation = Quaternion.Euler(cafeThumbnailRotation);
@@ -187,20 +187,20 @@ public class ShopListItem : MonoBehaviour
 
 	public void SetSalon()
 	{
-		if ((bool)backgroundNormal)
+		if (backgroundNormal)
 		{
 			backgroundNormal.SetActiveRecursively(true);
 		}
-		if ((bool)backgroundPremium)
+		if (backgroundPremium)
 		{
 			backgroundPremium.SetActiveRecursively(false);
 		}
-		if ((bool)storeName)
+		if (storeName)
 		{
 			isSalon = true;
 			storeName.Text = LocalizationText.TryGetText("PREMIUMSTORE_SALON");
 		}
-		if ((bool)iconImage)
+		if (iconImage)
 		{
 			iconImage.textureRect = salonThumbnailRect;
 			iconImage.transform.localRotation = Quaternion.Euler(salonThumbnailRotation);
@@ -214,15 +214,15 @@ public class ShopListItem : MonoBehaviour
 
 	public void SetLock(bool lockStore)
 	{
-		if ((bool)unlockedRoot)
+		if (unlockedRoot)
 		{
 			unlockedRoot.SetActiveRecursively(!lockStore);
 		}
-		if ((bool)lockedRoot)
+		if (lockedRoot)
 		{
 			lockedRoot.SetActiveRecursively(lockStore);
 		}
-		if ((bool)iconImage)
+		if (iconImage)
 		{
 			if (lockStore)
 			{
@@ -237,7 +237,7 @@ public class ShopListItem : MonoBehaviour
 
 	public void OnClickGo()
 	{
-		if ((bool)EventsManager.Instance)
+		if (EventsManager.Instance)
 		{
 			EventsManager.Instance.ShowLeavePartyWarning(GoToStoreCallBack);
 		}
@@ -251,7 +251,7 @@ public class ShopListItem : MonoBehaviour
 	{
 		if (isPremiumStore)
 		{
-			if ((bool)PlayerStats.Instance)
+			if (PlayerStats.Instance)
 			{
 				PlayerStats.Instance.insidePremiumStore = true;
 			}
@@ -286,7 +286,7 @@ public class ShopListItem : MonoBehaviour
 			}
 			LoadingScreen.Load(mStore.sceneName);
 		}
-		if ((bool)ShopListingController.Instance)
+		if (ShopListingController.Instance)
 		{
 			ShopListingController.Instance.Hide();
 		}

@@ -84,13 +84,13 @@ public class UIItem : MonoBehaviour
         {
             // The tutorial sparkle is handed back to SparkleManager only during the AddBattleEvent
             // stage. The arrow is only destroyed if a sparkle was also created.
-            if ((bool)PlayerStats.Instance && 
+            if (PlayerStats.Instance && 
                 PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.AddBattleEvent &&
-                (bool)SparkleManager.Instance)
+                SparkleManager.Instance)
             {
                 SparkleManager.Instance.RemoveSparkle(mTutorialSparkles);
             }
-            if((bool)mTutorialArrow)
+            if(mTutorialArrow)
             {
                 DestroyImmediate(mTutorialArrow);
             }
@@ -106,15 +106,15 @@ public class UIItem : MonoBehaviour
     {
         // During the AddBattleEvent tutorial, any tile click also puts a sparkle on the Done
         // button, sized at half its collider.
-        if ((bool)PlayerStats.Instance && 
+        if (PlayerStats.Instance && 
             PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.AddBattleEvent)
         {
             GameObject button = GameObject.Find("Button - Done (Clothed)");
-            if ((bool)button)
+            if (button)
             {
                 BoxCollider doneCollider = button.GetComponentInChildren<BoxCollider>();
                 Vector3 size = new Vector3(1f, 1f, 1f);
-                if ((bool)doneCollider)
+                if (doneCollider)
                 {
                     size = new Vector3(doneCollider.size.x * 0.5f, doneCollider.size.y * 0.5f, 1f);
                 }
@@ -428,13 +428,13 @@ public class UIItem : MonoBehaviour
 
         // Done once per visible stretch: enlarges the particles and moves the sparkle onto this
         // tile's layer so it draws with the tile.
-        if (mTutorialSparkles != null && !mSparklesResized && (bool)SparkleManager.Instance)
+        if (mTutorialSparkles != null && !mSparklesResized && SparkleManager.Instance)
         {
-            if ((bool)PlayerStats.Instance &&
+            if (PlayerStats.Instance &&
                 PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.AddBattleEvent)
             {
 				ParticleEmitter sparklesEmitter = mTutorialSparkles.GetComponentInChildren<ParticleEmitter>();
-				if ((bool)sparklesEmitter)
+				if (sparklesEmitter)
 				{
 					sparklesEmitter.minSize = 50;
 					sparklesEmitter.maxSize = 50;
@@ -448,13 +448,13 @@ public class UIItem : MonoBehaviour
         // While this holds, every tile runs this each frame. Only the tutorial item keeps its
         // collider enabled, and dragging is switched off on all tiles.
         if (mTutorialSparkles == null &&
-            (bool)PlayerStats.Instance &&
+            PlayerStats.Instance &&
             PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.AddBattleEvent)
         {
-            bool showTutorial = (bool)TutorialController.Instance && itemID == TutorialController.Instance.tutorialClothingItemID;
+            bool showTutorial = TutorialController.Instance && itemID == TutorialController.Instance.tutorialClothingItemID;
             if (showTutorial)
             {
-                if ((bool)SparkleManager.Instance)
+                if (SparkleManager.Instance)
                 {
                     Debug.Log("Create sparkles");
                     mTutorialSparkles = SparkleManager.Instance.CreateSparkleFromScratch(this.gameObject, 
@@ -465,11 +465,11 @@ public class UIItem : MonoBehaviour
                                                                                          new Vector3(0.5f, 0.5f, 1f));
                 }
 
-                if ((bool)TutorialController.Instance)
+                if (TutorialController.Instance)
                 {
                     Debug.Log("Create arrow");
                     mTutorialArrow = Instantiate(TutorialController.Instance.arrowPrefab) as GameObject;
-                    if ((bool)mTutorialArrow)
+                    if (mTutorialArrow)
                     {
                         mTutorialArrow.transform.parent = this.transform;
 
@@ -488,7 +488,7 @@ public class UIItem : MonoBehaviour
                         mTutorialArrow.layer = LayerMask.NameToLayer("GUI Scroll View");
 
                         SineMovement sineMovement = mTutorialArrow.GetComponent<SineMovement>();
-                        if ((bool)sineMovement)
+                        if (sineMovement)
                         {
                             sineMovement.movement = new Vector3(0.1f, 0f, 0f);
                         }
@@ -497,13 +497,13 @@ public class UIItem : MonoBehaviour
             }
 
             BoxCollider boxCollider = GetComponent<BoxCollider>();
-            if ((bool)boxCollider)
+            if (boxCollider)
             {
                 boxCollider.enabled = showTutorial;
             }
 
             UIDrag dragThumb = GetComponent<UIDrag>();
-            if ((bool)dragThumb)
+            if (dragThumb)
             {
                 dragThumb.enabled = false;
             }
@@ -632,12 +632,12 @@ public class UIItem : MonoBehaviour
             }
         }
 
-        if ((bool)saleUIParent)
+        if (saleUIParent)
         {
             UITools.EnableRecursive(saleUIParent, showSale);
         }
 
-        if( (bool)dateTimeFicheNewLongStamp)
+        if( dateTimeFicheNewLongStamp)
         {
             // Reset first. This stamp only carries the "new" ribbon when the item is also on sale.
             dateTimeFicheNewLongStamp.SetSalePercent(0);
@@ -699,17 +699,17 @@ public class UIItem : MonoBehaviour
             saleStamp.SetSalePercent(0);
         }
 		
-		if ((bool)diamondPositionOffset)
+		if (diamondPositionOffset)
 		{
 			diamondPositionOffset.Set(showSale);
 		}
 
-        if( (bool)beforeCostText)
+        if( beforeCostText)
         {
             beforeCostText.Hide(!showSale);
         }
 			
-        if( (bool)saleSlash)
+        if( saleSlash)
         {
             saleSlash.color.a = showSale ? 1 : 0;
         }
