@@ -278,8 +278,8 @@ public class ShopListItem : MonoBehaviour
 		{
 			// A normal store whose scene cannot be entered yet shows the download warning and
 			// returns before the list is hidden.
-			bool flag = LoadingScreen.Instance.CanEnterShopWithName(mStore.sceneName);
-			if (!flag)
+			bool canEnterShop = LoadingScreen.Instance.CanEnterShopWithName(mStore.sceneName);
+			if (!canEnterShop)
 			{
 				DLCDownloader.ShowDLCWarning();
 				return;

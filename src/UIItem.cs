@@ -541,13 +541,13 @@ public class UIItem : MonoBehaviour
         Color disabledColor = new Color(1f, 1f, 1f, 0f);
         
         bool showSale = false;
-        bool scarceYo = false;
+        bool showNew = false;
 
         if(mItem != null)
         {
             mSalePrice = mItem.GetAfterSaleCost(mPrice);
             mOriginalPrice = mItem.GetBeforeCost(mPrice);
-            scarceYo = mItem.m_IsEnableNewRibbon;
+            showNew = mItem.m_IsEnableNewRibbon;
 
             // A diamond price shows the sale look only if IsOnSale says so. A complete promo
             // always shows the sale look, with a cost of 0.
@@ -651,7 +651,7 @@ public class UIItem : MonoBehaviour
 
         // "New" without a sale goes on saleStamp. When on sale, saleStamp shows the rebate and
         // "new" moves to dateTimeFicheNewLongStamp.
-        if(scarceYo && 
+        if(showNew && 
            !purchased &&
            !showSale)
         {  
@@ -679,7 +679,7 @@ public class UIItem : MonoBehaviour
             }
 
             if( (dateTimeFicheNewLongStamp != null) &&
-                (scarceYo))
+                (showNew))
             {
                 dateTimeFicheNewLongStamp.SetSaleRibbonText(LocalizationText.GetText("PREMIUMSTORE_TOPIC_NEW"));
 
