@@ -104,12 +104,12 @@ public class FollowerListItemController : BaseFriendListItemController
 		if (mFollower != null && instance != null)
 		{
 			GiftManager.GiftInfo sentGiftInfo = instance.GetSentGiftInfo(mFollower.sns, mFollower.uid);
-			bool flag = sentGiftInfo != null && sentGiftInfo.state == GiftManager.GiftInfo.State.Sent;
-			bool flag2 = sentGiftInfo != null && sentGiftInfo.state == GiftManager.GiftInfo.State.Sending;
+			bool giftSent = sentGiftInfo != null && sentGiftInfo.state == GiftManager.GiftInfo.State.Sent;
+			bool giftSending = sentGiftInfo != null && sentGiftInfo.state == GiftManager.GiftInfo.State.Sending;
 			if (sendGiftText != null)
 			{
-				sendGiftText.gameObject.SetActiveRecursively(flag);
-				if (flag)
+				sendGiftText.gameObject.SetActiveRecursively(giftSent);
+				if (giftSent)
 				{
 					DateTime currentTime = Tools.GetCurrentTime();
 					DateTime time = sentGiftInfo.time;
@@ -118,40 +118,40 @@ public class FollowerListItemController : BaseFriendListItemController
 					sendGiftText.Text = timeSpan.Hours.ToString("D2") + ":" + timeSpan.Minutes.ToString("D2") + ":" + timeSpan.Seconds.ToString("D2");
 				}
 			}
-			bool flag3 = true;
-			bool flag4 = true;
+			bool canSendGifts = true;
+			bool canDownloadBlog = true;
 			if (FederationManager.Instance != null)
 			{
 				FederationManager.SocialAccount socialAccount = FederationManager.GetSocialAccount(mFollower.sns);
 				if (socialAccount != null)
 				{
-					flag3 = socialAccount.CanSendGifts();
-					flag4 = socialAccount.CanDownloadBlog();
+					canSendGifts = socialAccount.CanSendGifts();
+					canDownloadBlog = socialAccount.CanDownloadBlog();
 				}
 			}
-			bool active = !flag && !flag2 && flag3;
+			bool showSendGift = !giftSent && !giftSending && canSendGifts;
 			if (sendGiftButton != null)
 			{
-				sendGiftButton.SetActiveRecursively(active);
+				sendGiftButton.SetActiveRecursively(showSendGift);
 			}
-			bool active2 = flag4 && !mViewBlogInProgress;
+			bool showViewBlog = canDownloadBlog && !mViewBlogInProgress;
 			if (viewBlogButton != null)
 			{
-				viewBlogButton.SetActiveRecursively(active2);
+				viewBlogButton.SetActiveRecursively(showViewBlog);
 			}
 			if (blogBusyIndicator != null)
 			{
-				blogBusyIndicator.isBusy = !active2;
+				blogBusyIndicator.isBusy = !showViewBlog;
 			}
 			if (giftBusyIndicator != null)
 			{
-				if (flag)
+				if (giftSent)
 				{
 					giftBusyIndicator.isBusy = false;
 				}
 				else
 				{
-					giftBusyIndicator.isBusy = (!flag3 || flag2);
+					giftBusyIndicator.isBusy = (!canSendGifts || giftSending);
 				}
 			}
 		}
@@ -159,16 +159,16 @@ public class FollowerListItemController : BaseFriendListItemController
 
 	private void UpdateReward()
 	{
-		bool flag = false;
+		bool showReward = false;
 		float t = 1f;
 		if (mRewardTimeRemaining > 0f)
 		{
 			mRewardTimeRemaining = Mathf.Max(mRewardTimeRemaining - Time.deltaTime, 0f);
 			t = Mathf.InverseLerp(0f, secondsToDisplayReward, mRewardTimeRemaining);
 			t = Mathf.Sin(t * ((float)Math.PI) * 0.5f);
-			flag = true;
+			showReward = true;
 		}
-		if (flag)
+		if (showReward)
 		{
 			ShowReward();
 			SetRewardAlpha(t);
@@ -346,11 +346,11 @@ public class FollowerListItemController : BaseFriendListItemController
 		if (mRewardWidgetsToFade != null)
 		{
 			UIWidget[] array = mRewardWidgetsToFade;
-			foreach (UIWidget uIWidget in array)
+			foreach (UIWidget widget in array)
 			{
-				Color color = uIWidget.color;
+				Color color = widget.color;
 				color.a = alpha;
-				uIWidget.color = color;
+				widget.color = color;
 			}
 		}
 		if (mRewardTextToFade != null)
