@@ -345,8 +345,7 @@ public class FollowerListItemController : BaseFriendListItemController
 	{
 		if (mRewardWidgetsToFade != null)
 		{
-			UIWidget[] array = mRewardWidgetsToFade;
-			foreach (UIWidget widget in array)
+			foreach (UIWidget widget in mRewardWidgetsToFade)
 			{
 				Color color = widget.color;
 				color.a = alpha;
@@ -355,8 +354,7 @@ public class FollowerListItemController : BaseFriendListItemController
 		}
 		if (mRewardTextToFade != null)
 		{
-			SpriteText[] array2 = mRewardTextToFade;
-			foreach (SpriteText spriteText in array2)
+			foreach (SpriteText spriteText in mRewardTextToFade)
 			{
 				Color color2 = spriteText.color;
 				color2.a = alpha;
