@@ -165,7 +165,7 @@ public class FollowerListItemController : BaseFriendListItemController
 		{
 			mRewardTimeRemaining = Mathf.Max(mRewardTimeRemaining - Time.deltaTime, 0f);
 			t = Mathf.InverseLerp(0f, secondsToDisplayReward, mRewardTimeRemaining);
-			t = Mathf.Sin(t * ((float)Math.PI) * 0.5f);
+			t = Mathf.Sin(t * Mathf.PI * 0.5f);
 			showReward = true;
 		}
 		if (showReward)
