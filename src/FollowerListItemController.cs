@@ -227,7 +227,7 @@ public class FollowerListItemController : BaseFriendListItemController
 				DLCDownloader.DoWeHaveNewDLCAsync(OnCheckDLCFinish);
 			}
 		}
-		else if (!mViewBlogInProgress && (bool)SocialUI.Instance)
+		else if (!mViewBlogInProgress && SocialUI.Instance)
 		{
 			WarningPopUp.ShowOneButton(SocialUI.Instance.viewBlogErrorMsgAuthorization.text, SocialUI.Instance.viewBlogErrorTitle.text, LocalizationText.GetText("GLOBAL_OK"));
 		}
@@ -246,7 +246,7 @@ public class FollowerListItemController : BaseFriendListItemController
 					socialAccount.GetIPhoneID(FederationPlugin.ToCredential(mFollower.sns), mFollower.uid, OnDownloadIPhoneIDResult);
 				}
 			}
-			else if (!mViewBlogInProgress && (bool)SocialUI.Instance)
+			else if (!mViewBlogInProgress && SocialUI.Instance)
 			{
 				WarningPopUp.ShowOneButton(SocialUI.Instance.viewBlogErrorMsgGet.text, SocialUI.Instance.viewBlogErrorTitle.text, LocalizationText.GetText("GLOBAL_OK"));
 			}
@@ -270,7 +270,7 @@ public class FollowerListItemController : BaseFriendListItemController
 				socialAccount.AuthorizeWithFriend(FederationPlugin.Credential.iPhone, mIPhoneID, OnAuthorizeIPhoneResult);
 			}
 		}
-		else if (!mViewBlogInProgress && (bool)SocialUI.Instance)
+		else if (!mViewBlogInProgress && SocialUI.Instance)
 		{
 			WarningPopUp.ShowOneButton(SocialUI.Instance.viewBlogErrorMsgGet.text, SocialUI.Instance.viewBlogErrorTitle.text, LocalizationText.GetText("GLOBAL_OK"));
 		}
@@ -289,7 +289,7 @@ public class FollowerListItemController : BaseFriendListItemController
 				return;
 			}
 		}
-		if (!mViewBlogInProgress && (bool)SocialUI.Instance)
+		if (!mViewBlogInProgress && SocialUI.Instance)
 		{
 			WarningPopUp.ShowOneButton(SocialUI.Instance.viewBlogErrorMsgAuthorization.text, SocialUI.Instance.viewBlogErrorTitle.text, LocalizationText.GetText("GLOBAL_OK"));
 		}
@@ -307,7 +307,7 @@ public class FollowerListItemController : BaseFriendListItemController
 				return;
 			}
 		}
-		if ((bool)SocialUI.Instance)
+		if (SocialUI.Instance)
 		{
 			WarningPopUp.ShowOneButton(SocialUI.Instance.viewBlogErrorMsgGet.text, SocialUI.Instance.viewBlogErrorTitle.text, LocalizationText.GetText("GLOBAL_OK"));
 		}
@@ -331,9 +331,9 @@ public class FollowerListItemController : BaseFriendListItemController
 
 	private void ShowReward()
 	{
-		if ((bool)rewardDialogRoot)
+		if (rewardDialogRoot)
 		{
-			if ((bool)rewardTransform)
+			if (rewardTransform)
 			{
 				rewardDialogRoot.transform.localPosition = rewardTransform.localPosition;
 			}
@@ -366,7 +366,7 @@ public class FollowerListItemController : BaseFriendListItemController
 	private void HideReward()
 	{
 		mRewardTimeRemaining = 0f;
-		if ((bool)rewardDialogRoot)
+		if (rewardDialogRoot)
 		{
 			rewardDialogRoot.transform.localPosition = mOriginalRewardPos;
 			rewardDialogRoot.SetActiveRecursively(false);
@@ -399,7 +399,7 @@ public class FollowerListItemController : BaseFriendListItemController
 				if (numCoinsRewarded > 0)
 				{
 					mRewardTimeRemaining = secondsToDisplayReward;
-					if ((bool)rewardAmount)
+					if (rewardAmount)
 					{
 						rewardAmount.Text = numCoinsRewarded + "!";
 					}

@@ -21,7 +21,7 @@ public class FriendListItemController : BaseFriendListItemController
 	private void Awake()
 	{
 		base.Awake();
-		if ((bool)inviteBusyIndicator)
+		if (inviteBusyIndicator)
 		{
 			inviteBusyIndicator.isBusy = false;
 		}

@@ -326,7 +326,7 @@ public class LocalizeSpriteText : MonoBehaviour
             }
         }
 
-        if ((bool)spriteTextComponent)
+        if (spriteTextComponent)
         {
             // Modify the SpriteText component
             if (correctText != string.Empty)

@@ -140,7 +140,7 @@ public class QuestBarIcon : MonoBehaviour
 	/// </summary>
 	void ResetBanner()
 	{
-		if ((bool)bannerRoot)
+		if (bannerRoot)
 		{
 			bannerRoot.transform.localPosition = mBannerInitialPos;
 
@@ -207,7 +207,7 @@ public class QuestBarIcon : MonoBehaviour
 		if (spriteText != null)
 		{
 			Renderer textRenderer = spriteText.gameObject.GetComponent<Renderer>();
-			if((bool)textRenderer) 
+			if(textRenderer) 
 			{
 				textRenderer.enabled = false;
 			}
@@ -234,7 +234,7 @@ public class QuestBarIcon : MonoBehaviour
 		if (spriteText != null)
 		{
 			Renderer textRenderer = spriteText.gameObject.GetComponent<Renderer>();
-			if ((bool)textRenderer) 
+			if (textRenderer) 
 			{
 				textRenderer.enabled = true;
 			}
@@ -274,7 +274,7 @@ public class QuestBarIcon : MonoBehaviour
 
 		// Clicks are ignored during the battle tutorial stage. The first-quest tutorial above is
 		// still closed even then.
-		if ((bool)PlayerStats.Instance && PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.Battle)
+		if (PlayerStats.Instance && PlayerStats.Instance.tutorialStage == PlayerStats.TutorialStage.Battle)
 		{
 			return;
 		}
@@ -464,7 +464,7 @@ public class QuestBarIcon : MonoBehaviour
 		// AlternateCelebrityIcon names. Like the celebrity overload, this cannot be undone.
 		DestroyImmediate(celebrityQuestIconsRoot);
 
-		if ((bool)randomQuestIconsRoot)
+		if (randomQuestIconsRoot)
 		{
 			// The list is taken before anything is destroyed. Because includeInactive is true,
 			// inactive frames are also pruned.

@@ -77,7 +77,7 @@ public class ShowDownResultUI : PopUp
 
 	public void GetMoreStyleButton()
 	{
-		if ((bool)PlayerStats.Instance)
+		if (PlayerStats.Instance)
 		{
 			PlayerStats.Instance.insidePremiumStore = true;
 		}
