@@ -43,33 +43,33 @@ public class SocialAvatar
 			{
 				return;
 			}
-			uint iAvatarKey = 0u;
-			bool flag = false;
-			bool flag2 = false;
+			uint bufferSize = 0u;
+			bool hasUnsupportedAvatar = false;
+			bool hasAvatar = false;
 			if (isLarge)
 			{
-				flag2 = SocialPlugin.SNS_HasAvatar(sns, uid, ref iAvatarKey, isLarge);
+				hasAvatar = SocialPlugin.SNS_HasAvatar(sns, uid, ref bufferSize, isLarge);
 			}
 			else
 			{
-				flag2 = SocialPlugin.SNS_HasUserDataAvatar(sns, uid, ref iAvatarKey, ref flag);
+				hasAvatar = SocialPlugin.SNS_HasUserDataAvatar(sns, uid, ref bufferSize, ref hasUnsupportedAvatar);
 			}
-			if (flag2)
+			if (hasAvatar)
 			{
 				byte[] imageAbytes = null;
-				int num = 50;
-				int num2 = 50;
+				int width = 50;
+				int height = 50;
 				if (isLarge)
 				{
-					SocialPlugin.SNS_GetAvatar(sns, ref imageAbytes, uid, iAvatarKey, isLarge);
+					SocialPlugin.SNS_GetAvatar(sns, ref imageAbytes, uid, bufferSize, isLarge);
 				}
 				else
 				{
-					SocialPlugin.SNS_GetUserDataAvatar(sns, uid, ref imageAbytes, iAvatarKey);
+					SocialPlugin.SNS_GetUserDataAvatar(sns, uid, ref imageAbytes, bufferSize);
 				}
 				if (imageAbytes != null && imageAbytes.Length > 0)
 				{
-					mTexture = new Texture2D(num, num2);
+					mTexture = new Texture2D(width, height);
 					mTexture.LoadImage(imageAbytes);
 					mState = State.TextureAvailable;
 				}
@@ -79,7 +79,7 @@ public class SocialAvatar
 					mState = State.TextureUnavailable;
 				}
 			}
-			else if (flag)
+			else if (hasUnsupportedAvatar)
 			{
 				mTexture = null;
 				mState = State.TextureUnavailable;
