@@ -80,7 +80,7 @@ public class FriendListItemController : BaseFriendListItemController
 		else
 		{
 			mInviteState = InviteState.None;
-			if (result.errorCode != 1 && result.errorCode != 0)
+			if (result.errorCode != (int)SocialPlugin.SNSErrorCode.SNS_ERROR_DIALOG_DISMISSED && result.errorCode != (int)SocialPlugin.SNSErrorCode.SNS_ERROR_NONE)
 			{
 				WarningPopUp.ShowOneButton(LocalizationText.GetText("EXTRA_TEXT_180"), LocalizationText.GetText("EXTRA_TEXT_035"), LocalizationText.GetText("GLOBAL_OK"));
 			}

@@ -317,7 +317,7 @@ public class LocalizationText
     {
         // Value 0 is EN by the systemLanguages order. When the current language is already
         // English, or English was not requested, the current table is used.
-        if(((int)Instance.mLanguage == 0) || (!_FromEnglish))
+        if((Instance.mLanguage == Languages.EN) || (!_FromEnglish))
         {
             return GetText(key);
         }

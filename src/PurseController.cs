@@ -123,7 +123,7 @@ public class PurseController : GenericItemListController
 			if (consumable.type != type) continue;
 
 			// Also don't list passive bonus items.
-			if (type != Consumable.Type.Bonus && (int)consumable.bonus != 0) continue;
+			if (type != Consumable.Type.Bonus && consumable.bonus != Consumable.WeeklyBonus.NULL) continue;
 
 			GenericItemData<Consumable> item = new GenericItemData<Consumable>(consumable, index++);
 			consumeList.Add(item);

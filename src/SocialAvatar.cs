@@ -39,7 +39,7 @@ public class SocialAvatar
 	{
 		if (isLoggedIn)
 		{
-			if (mState != 0)
+			if (mState != State.None)
 			{
 				return;
 			}
