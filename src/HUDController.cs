@@ -1339,7 +1339,7 @@ public class HUDController : MonoBehaviour
 
         // Key state 1 is handled as the back key. The branches are checked in order and only the
         // first match acts, so putting a screen earlier in the chain gives it priority.
-        if (message_reciver_h.getKeyState(1))
+        if (message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK))
         {
             if (SettingsMenuController.Instance && SettingsMenuController.Instance.IsActive())
             {
@@ -1815,7 +1815,7 @@ public class HUDController : MonoBehaviour
         // Key state 2 is handled as the menu key. It is ignored while a finger is down, during
         // loading, before the Closet stage, while a warning or tutorial popup shows, or during an
         // unfinished feature tutorial.
-        if (message_reciver_h.getKeyState(2)) // Menu Key
+        if (message_reciver_h.getKeyState(message_reciver_h.KEYCODE_MENU)) // Menu Key
         {
             if (Input.touchCount <= fingerId &&
                 LoadingScreen.Instance.GetLoadingStage() == 0 &&

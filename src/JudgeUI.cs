@@ -373,7 +373,7 @@ public class JudgeUI : MonoBehaviour
 		
 		UpdateContestants();
 		
-		if(message_reciver_h.getKeyState(1))
+		if(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK))
 		{
 			Exit();
 		}

@@ -525,7 +525,7 @@ public class LoadingScreen : MonoBehaviour
         }
         
 
-        if(Tools.IsHighEndDevice() && BackOneTime && mCamera.enabled && message_reciver_h.getKeyState(1)){
+        if(Tools.IsHighEndDevice() && BackOneTime && mCamera.enabled && message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK)){
            
             mGraphicsController.backKeyLocked.enabled = true ;
             BackOneTime=false;

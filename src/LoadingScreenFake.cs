@@ -79,7 +79,7 @@ public class LoadingScreenFake : MonoBehaviour
 	{
 		// For Android, pressing BACK will disable the splash screen to prevent
 		// it from flashing when Quicksilver suspends rendering.
-		if(Tools.IsHighEndDevice() && message_reciver_h.getKeyState(1))
+		if(Tools.IsHighEndDevice() && message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK))
 		{
 			// Stays set for the rest of the session; nothing here clears it.
 			backPressed = true;

@@ -77,7 +77,7 @@ public class UISetLanguage : MonoBehaviour
 		if(mWidget && hideWidgetOnClick)
 			mWidget.color.a = Mathf.Lerp(mWidget.color.a, (LocalizationText.NextLanguage == language) ? 1.0f : 0f, Mathf.Clamp01(Time.deltaTime * 10f));
 		
-		if(message_reciver_h.getKeyState(1))
+		if(message_reciver_h.getKeyState(message_reciver_h.KEYCODE_BACK))
 			if(LoadingScreen.Instance.BackOneTime)
 				OnClickBack();
 		
