@@ -39,8 +39,8 @@ public class ShowDownResultUI : PopUp
 		{
 			if (sInstance == null)
 			{
-				UnityEngine.Object original = Resources.Load("GUI/ShowDownResultUI");
-				GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
+				UnityEngine.Object prefab = Resources.Load("GUI/ShowDownResultUI");
+				GameObject gameObject = UnityEngine.Object.Instantiate(prefab) as GameObject;
 				if (gameObject != null)
 				{
 					sInstance = gameObject.GetComponent<ShowDownResultUI>();
@@ -94,15 +94,15 @@ public class ShowDownResultUI : PopUp
 
 	public static void OnShowShowdownResult(bool isWin, string OpponentName)
 	{
-		string text = LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_TITLE");
+		string title = LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_TITLE");
 		string empty = string.Empty;
-		string text2 = null;
+		string description = null;
 		// Shown before the texts are set; both branches only hide one button set, so the other
 		// must already be active from the prefab.
 		Instance.Show();
 		if (isWin)
 		{
-			text2 = string.Format(LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_DESC"), OpponentName, null);
+			description = string.Format(LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_DESC"), OpponentName, null);
 			PlayerStats instance = PlayerStats.Instance;
 			// Rewards are granted and shown only when a StyleBattle instance exists, though the
 			// amounts are read from static fields.
@@ -119,11 +119,11 @@ public class ShowDownResultUI : PopUp
 		}
 		else
 		{
-			text2 = string.Format(LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_LOOSE_DESC"), OpponentName);
+			description = string.Format(LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_LOOSE_DESC"), OpponentName);
 			Instance.winButtons.SetActiveRecursively(false);
 		}
-		Instance.title1completed.Text = text;
+		Instance.title1completed.Text = title;
 		Instance.title2completed.Text = empty;
-		Instance.completionTextCompleted.Text = text2;
+		Instance.completionTextCompleted.Text = description;
 	}
 }
