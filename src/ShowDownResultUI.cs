@@ -95,7 +95,6 @@ public class ShowDownResultUI : PopUp
 	public static void OnShowShowdownResult(bool isWin, string OpponentName)
 	{
 		string title = LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_TITLE");
-		string empty = string.Empty;
 		string description = null;
 		// Shown before the texts are set; both branches only hide one button set, so the other
 		// must already be active from the prefab.
@@ -123,7 +122,7 @@ public class ShowDownResultUI : PopUp
 			Instance.winButtons.SetActiveRecursively(false);
 		}
 		Instance.title1completed.Text = title;
-		Instance.title2completed.Text = empty;
+		Instance.title2completed.Text = string.Empty;
 		Instance.completionTextCompleted.Text = description;
 	}
 }
