@@ -90,9 +90,9 @@ public class FashionistaEventTracker : GameEventTracker
 		{
 			ForceSend();
 			SendBatchedEvents();
-			Profile profileXXX = Profile.Instance;
+			Profile profile = Profile.Instance;
 
-			if(profileXXX)
+			if(profile)
 			{
 				bool isStartFromPushNotification = false;
 				try
@@ -132,9 +132,9 @@ public class FashionistaEventTracker : GameEventTracker
 				// A launch from a push notification does not send the launch event.
 				if(!isStartFromPushNotification)
 				{
-					int timeSpendLastSesion = profileXXX.GetInt("TimeSpentLastSession");
+					int timeSpendLastSesion = profile.GetInt("TimeSpentLastSession");
 					int minsAfterLastSession = 0;
-					string dateLastSessionEnded = profileXXX.GetString("DateLastSessionEnded");
+					string dateLastSessionEnded = profile.GetString("DateLastSessionEnded");
 					if(dateLastSessionEnded != string.Empty)
 					{
 						DateTime currDate = DateTime.Now;
@@ -148,13 +148,13 @@ public class FashionistaEventTracker : GameEventTracker
 					
 					string language = "EN";
 					RegisterEvent("Launch Game (Fashionista)",
-					              PlayerStats.Decript(profileXXX.GetString("NPC3")),
-					              PlayerStats.Decript(profileXXX.GetString("NPC2")),
-					              profileXXX.GetInt("Confidence"), 
-					              profileXXX.GetInt("Energy"), 
-					              profileXXX.GetInt("Level"),
+					              PlayerStats.Decript(profile.GetString("NPC3")),
+					              PlayerStats.Decript(profile.GetString("NPC2")),
+					              profile.GetInt("Confidence"), 
+					              profile.GetInt("Energy"), 
+					              profile.GetInt("Level"),
 					              timeSpendLastSesion, 
-					              profileXXX.GetInt("AllFollowers"), 
+					              profile.GetInt("AllFollowers"), 
 					              minsAfterLastSession, 
 					              LoadingScreen.Instance.lastLoadingTimeInSecs,
 					              language);
@@ -162,7 +162,7 @@ public class FashionistaEventTracker : GameEventTracker
 				
 
 				bool userDeviceEventMustBeSended = false;
-				string userDeviceSendedAt = profileXXX.GetString("UsersDeviceEventSended");
+				string userDeviceSendedAt = profile.GetString("UsersDeviceEventSended");
 				if(userDeviceSendedAt!=string.Empty)
 				{
 					DateTime currDate = DateTime.Now;
@@ -173,12 +173,12 @@ public class FashionistaEventTracker : GameEventTracker
 					if(span.TotalHours < 0 || span.TotalHours > 24)
 					{
 						userDeviceEventMustBeSended = true;
-						profileXXX.Set("UsersDeviceEventSended", currDate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+						profile.Set("UsersDeviceEventSended", currDate.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 					}
 				}
 				else
 				{
-					profileXXX.Set("UsersDeviceEventSended", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+					profile.Set("UsersDeviceEventSended", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 					userDeviceEventMustBeSended = true;
 				}
 				

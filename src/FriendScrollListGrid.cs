@@ -29,10 +29,10 @@ public class FriendScrollListGrid : ScrollListGrid
 	public GameObject CreateFooter()
 	{
 		GameObject result = null;
-		UIListItemContainer uIListItemContainer = (UIListItemContainer)mScrollList.CreateItem(footerPrefab);
-		if (uIListItemContainer != null)
+		UIListItemContainer footer = (UIListItemContainer)mScrollList.CreateItem(footerPrefab);
+		if (footer != null)
 		{
-			result = uIListItemContainer.gameObject;
+			result = footer.gameObject;
 		}
 		return result;
 	}

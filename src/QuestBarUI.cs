@@ -491,10 +491,10 @@ public class QuestBarUI : MonoBehaviour{
                 }
                 
                 newPanel.name = "Quest Icon " + q.ID;
-                QuestBarIcon qbi_String = newPanel.GetComponent<QuestBarIcon>();
-                if (qbi_String != null) {
-                    qbi_String.questID = q.ID;
-                    qbi_String.SetupQuestIcon();
+                QuestBarIcon newIcon = newPanel.GetComponent<QuestBarIcon>();
+                if (newIcon != null) {
+                    newIcon.questID = q.ID;
+                    newIcon.SetupQuestIcon();
 
                     // Play new quest FX.
                     if (newQuest) {
@@ -503,13 +503,13 @@ public class QuestBarUI : MonoBehaviour{
 
                     // If the bar is not expanding we should show it immediately down below after expanding the bar.
                     if (!mExpanded) {
-                        qbi_String.Hide();
+                        newIcon.Hide();
 
                         // Queue up the new quest animation.
                         if (newQuest) {
                             QuestIconActionItem qia = new QuestIconActionItem();
                             qia.action = QuestIconAction.NewQuest;
-                            qia.questIcon = qbi_String;
+                            qia.questIcon = newIcon;
                             questIconActionsQueue.Add(qia);
                             // The bar is closed, so the banner waits in questIconActionsQueue, and
                             // the sparkle and notifier signal that something is pending.
@@ -532,13 +532,13 @@ public class QuestBarUI : MonoBehaviour{
 
                             // Play the new quest banner.
                             if (newQuest) {
-                                qbi_String.AnimateBanner(QuestBarIcon.BannerType.NewQuest);
+                                newIcon.AnimateBanner(QuestBarIcon.BannerType.NewQuest);
                             }
                         }
                     }
                     
                     CopyDrag(newPanel.transform);
-                    mListQuestItems.Add(qbi_String);
+                    mListQuestItems.Add(newIcon);
                     
                     if (newQuest && !mExpanded) {
                         // A genuinely new quest opens the closed bar. OnClickHomeButton still

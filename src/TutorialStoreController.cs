@@ -294,15 +294,15 @@ public class TutorialStoreController : MonoBehaviour
         SparkleManager mSparMan = SparkleManager.Instance;
         if (mSparMan && mClothingRack)
         {
-            GameObject sharkie = mSparMan.FindSparkleInObject(mClothingRack.gameObject);
-            if (sharkie)
+            GameObject sparkle = mSparMan.FindSparkleInObject(mClothingRack.gameObject);
+            if (sparkle)
             {
-                mSparMan.SetLayerRecursively(sharkie, true, "Default");
-                mSparMan.MoveSparkle(sharkie, Vector3.zero);
-                mSparMan.RotateSparkle(sharkie, Quaternion.AngleAxis(180, new Vector3(0, 1, 0)));
+                mSparMan.SetLayerRecursively(sparkle, true, "Default");
+                mSparMan.MoveSparkle(sparkle, Vector3.zero);
+                mSparMan.RotateSparkle(sparkle, Quaternion.AngleAxis(180, new Vector3(0, 1, 0)));
                 // A negative x scale mirrors the sparkle compared with the size 0.2 used when it
                 // was created.
-                mSparMan.ScaleSparkle(sharkie, new Vector3(-0.2f, 0.1f, 1));
+                mSparMan.ScaleSparkle(sparkle, new Vector3(-0.2f, 0.1f, 1));
             }
         }
 	}
