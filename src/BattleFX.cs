@@ -97,13 +97,13 @@ public class BattleFX : MonoBehaviour
 		// attacker and victim in Init.
 		if (attacker != null && victim != null && fxPrefab != null)
 		{
-			GameObject gameObject = Instantiate(fxPrefab) as GameObject;
+			GameObject fx = Instantiate(fxPrefab) as GameObject;
 
-			if (gameObject != null)
+			if (fx != null)
 			{
 				// The BattleFX may sit on a child of the prefab root. If none is found, the whole
 				// instance is destroyed so no orphan is left behind.
-				image = gameObject.GetComponentInChildren<BattleFX>();
+				image = fx.GetComponentInChildren<BattleFX>();
 
 				if (image != null)
 				{
@@ -112,7 +112,7 @@ public class BattleFX : MonoBehaviour
 				else
 				{
 					Debug.LogWarning("Expected to find BattleFX component.  Check: " + Tools.GetHierarchy(fxPrefab));
-					DestroyImmediate(gameObject);
+					DestroyImmediate(fx);
 				}
 			}
 		}

@@ -13,13 +13,13 @@ public class ButtonExplosionFX : MonoBehaviour
 	{
 		if (fxPrefab != null)
 		{
-			GameObject gameObject = Instantiate(fxPrefab) as GameObject;
+			GameObject fx = Instantiate(fxPrefab) as GameObject;
 
-			if (gameObject != null)
+			if (fx != null)
 			{
 				// add it as a child of the widget gameObject
-				Tools.ChangeParent(gameObject, this.gameObject, true);
-				return gameObject;
+				Tools.ChangeParent(fx, this.gameObject, true);
+				return fx;
 			}
 		}
 
@@ -33,18 +33,18 @@ public class ButtonExplosionFX : MonoBehaviour
 	public GameObject	Create(ref float duration)
 	{
 		duration = 0.0f;
-		GameObject gameObject = Create();
+		GameObject fx = Create();
 
-		if (gameObject != null)
+		if (fx != null)
 		{
 			// set duration to kill particle object
-			ParticleSystemLifetime lifetime = gameObject.GetComponent<ParticleSystemLifetime>();
+			ParticleSystemLifetime lifetime = fx.GetComponent<ParticleSystemLifetime>();
 			if (lifetime != null)
 			{
 				duration = lifetime.duration;
 			}
 		}
 
-		return gameObject;
+		return fx;
 	}
 }

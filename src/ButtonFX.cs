@@ -44,14 +44,14 @@ public class ButtonFX : MonoBehaviour
 
 		if (fxPrefab != null)
 		{
-			GameObject gameObject = Instantiate(fxPrefab) as GameObject;
+			GameObject fx = Instantiate(fxPrefab) as GameObject;
 
-			if (gameObject != null)
+			if (fx != null)
 			{
 				// add it as a child of the widget gameObject
-				Tools.ChangeParent(gameObject, this.gameObject, true);
+				Tools.ChangeParent(fx, this.gameObject, true);
 
-				mEmitter = gameObject.GetComponentInChildren<ParticleEmitter>();
+				mEmitter = fx.GetComponentInChildren<ParticleEmitter>();
 				if (mEmitter != null)
 				{
 					// Sizes are multiplied once on the fresh instance. Emission is turned off so

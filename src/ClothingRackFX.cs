@@ -23,14 +23,14 @@ public class ClothingRackFX : MonoBehaviour
 	{
 		if (fxPrefab != null)
 		{
-			GameObject gameObject = Instantiate(fxPrefab) as GameObject;
+			GameObject fx = Instantiate(fxPrefab) as GameObject;
 			
-			if (gameObject != null)
+			if (fx != null)
 			{
 				// add it as a child of the widget gameObject
-				Tools.ChangeParent(gameObject, this.gameObject, true);
+				Tools.ChangeParent(fx, this.gameObject, true);
 				
-				mEmitter = gameObject.GetComponentInChildren<ParticleEmitter>();
+				mEmitter = fx.GetComponentInChildren<ParticleEmitter>();
 				if (mEmitter != null)
 				{
 					// The prefab's sizes are scaled once. Automatic emission is turned off so only
