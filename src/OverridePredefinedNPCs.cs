@@ -142,7 +142,7 @@ public class OverridePredefinedNPCs: MonoBehaviour
                         var clothing = obj.GetComponent<WearClothes>();
                         if(clothing == null)
                         {
-                            clothing = (WearClothes)obj.AddComponent<WearClothes>();
+                            clothing = obj.AddComponent<WearClothes>();
                         }
                         clothing.clothesIDs = new int[clothes.Count];
                         int index = 0;
@@ -484,7 +484,7 @@ public class OverridePredefinedNPCs: MonoBehaviour
             var clothing = obj.GetComponent<WearClothes>();
             if(clothing == null)
             {
-                clothing = (WearClothes)obj.AddComponent<WearClothes>();
+                clothing = obj.AddComponent<WearClothes>();
             }
             clothing.clothesIDs = new int[rndNPC.clothes.Count];
             int index = 0;

@@ -689,7 +689,7 @@ public class ShopGUIController : MonoBehaviour
 
     public void OpenBuyMenu(Item item, GameObject rack)
     {
-        Movement movement = Player.Instance.GetComponent<Movement>() as Movement;
+        Movement movement = Player.Instance.GetComponent<Movement>();
         if (movement)
         {
             movement.StopMovement();
@@ -737,7 +737,7 @@ public class ShopGUIController : MonoBehaviour
     /// </summary>
     public void UpdatePopUpLocation(GameObject clothingRack)
     {
-        ClothingRackClick clothingRackClick = clothingRack.GetComponent<ClothingRackClick>() as ClothingRackClick;
+        ClothingRackClick clothingRackClick = clothingRack.GetComponent<ClothingRackClick>();
 		if (clothingRackClick != null)
 		{
 			Transform customPopUpLocation = clothingRackClick.customPopUpLocation;
@@ -790,7 +790,7 @@ public class ShopGUIController : MonoBehaviour
 	/// </summary>
 	public void CreateRackThumbnail(GameObject clothingRack)
 	{
-		ClothingRackClick clothingRackClick = clothingRack.GetComponent<ClothingRackClick>() as ClothingRackClick;
+		ClothingRackClick clothingRackClick = clothingRack.GetComponent<ClothingRackClick>();
 		if (clothingRackClick != null)
 		{
 			ThumbnailPopUp t = new ThumbnailPopUp();
@@ -805,7 +805,7 @@ public class ShopGUIController : MonoBehaviour
                 t.popUp.transform.rotation = GUICamera.Instance.transform.rotation;
             }
 			
-			RackThumbnailController thumbnail = t.popUp.GetComponentInChildren<RackThumbnailController>() as RackThumbnailController;
+			RackThumbnailController thumbnail = t.popUp.GetComponentInChildren<RackThumbnailController>();
             // Load Thumbnail
             if (clothingRackClick.mCurrentItem != null)
             {
@@ -868,7 +868,7 @@ public class ShopGUIController : MonoBehaviour
 	{
 		Vector3 destPos, finalPos = new Vector3();
 		//destination
-		ClothingRackClick clothingRackClick = mCurrentRack.GetComponent<ClothingRackClick>() as ClothingRackClick;
+		ClothingRackClick clothingRackClick = mCurrentRack.GetComponent<ClothingRackClick>();
 		if (clothingRackClick != null && clothingRackClick.customPopUpLocation != null)
 		{
 			destPos = clothingRackClick.customPopUpLocation.transform.position;
@@ -943,7 +943,7 @@ public class ShopGUIController : MonoBehaviour
         Camera guiCamera = null;
         if (stupGUIcam)
         {
-            guiCamera = stupGUIcam.GetComponent<Camera>() as Camera;
+            guiCamera = stupGUIcam.GetComponent<Camera>();
         }
 		
 		if (worldCamera != null && guiCamera != null)

@@ -261,7 +261,7 @@ public class TutorialBattleController : MonoBehaviour
 			DestroyImmediate(smv);
 		}
 		pointer.transform.position = target.transform.position + mArrowOffset;
-		SineMovement smObj = pointer.gameObject.AddComponent<SineMovement>() as SineMovement;
+		SineMovement smObj = pointer.gameObject.AddComponent<SineMovement>();
 		smObj.movement = mArrowMovPos;
 		smObj.factor = mArrowMovFactor;
 	}

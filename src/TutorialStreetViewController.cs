@@ -328,7 +328,7 @@ public class TutorialStreetViewController : MonoBehaviour
 			DestroyImmediate(smv);
 		}
 		arrow.transform.localPosition = pos;
-		SineMovement sm = arrow.gameObject.AddComponent<SineMovement>() as SineMovement;
+		SineMovement sm = arrow.gameObject.AddComponent<SineMovement>();
 		sm.factor = 5.0f;
 		sm.movement = factorPos;
 	}
@@ -346,7 +346,7 @@ public class TutorialStreetViewController : MonoBehaviour
 		}
 		arrow.gameObject.transform.localPosition = pos;
 		arrow.gameObject.transform.rotation = rotation;
-		SineMovement sm = arrow.gameObject.AddComponent<SineMovement>() as SineMovement;
+		SineMovement sm = arrow.gameObject.AddComponent<SineMovement>();
 		sm.factor = 5.0f;
 		sm.movement = factorPos;
 	}

@@ -203,7 +203,7 @@ public class TutorialUIController : MonoBehaviour
 			DestroyImmediate(smv);	
 		}
 		btn.transform.localPosition = pos;
-		SineMovement smObj = btn.gameObject.AddComponent<SineMovement>() as SineMovement;
+		SineMovement smObj = btn.gameObject.AddComponent<SineMovement>();
 		smObj.movement = mov;
 		smObj.factor = mArrowMovFactor;
 	}

@@ -27,7 +27,7 @@ public class UISetLanguage : MonoBehaviour
 		// entry and on exit.
 		LocalizationText.SetNextLanguage(LocalizationText.Language);
 		
-		mWidget = this.GetComponent<UIWidget>() as UIWidget;	
+		mWidget = this.GetComponent<UIWidget>();	
 		
 		mIsActive = true;
 		

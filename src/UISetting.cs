@@ -11,7 +11,7 @@ public class UISetting : MonoBehaviour
 	
 	void Awake()
 	{
-		mToggle = GetComponent<UIToggleState>() as UIToggleState;
+		mToggle = GetComponent<UIToggleState>();
 		// Syncs the toggle immediately, before the first frame.
 		Update();
 	}

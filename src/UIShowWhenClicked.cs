@@ -10,7 +10,7 @@ public class UIShowWhenClicked : MonoBehaviour
 
 	void Start()
 	{
-		mWidget = GetComponent<UIWidget>() as UIWidget;
+		mWidget = GetComponent<UIWidget>();
 	}
 	
 	void OnPress (bool pressed)
