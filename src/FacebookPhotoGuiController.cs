@@ -61,7 +61,7 @@ public class FacebookPhotoGuiController : MonoBehaviour
 									null,
 									MessageBox.IconType.None,
 									false,
-									(MonoBehaviour)this, "OnLeaveTutorial",
+									this, "OnLeaveTutorial",
 									null,
 									null,
 									null);

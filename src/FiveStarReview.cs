@@ -41,7 +41,7 @@ public class FiveStarReview : MonoBehaviour
 			   LocalizationText.GetText("REVIEW_REQUEST_OPTION_OK"),
 			   LocalizationText.GetText("REVIEW_REQUEST_OPTION_LATER"),
                MessageBox.IconType.None, false,
-			   (MonoBehaviour)this,
+			   this,
 			   "OnClickDontAskAgain",
 			   "OnClickReview",
 			   "OnClickNotRightNow", 

@@ -902,7 +902,7 @@ public class GetDressed : PopUp
                     LocalizationText.GetText("GLOBAL_YES"),
                     null,
                     MessageBox.IconType.None,
-                    false,(MonoBehaviour)this,null,"GoToShopListings",null,null,-1,
+                    false,this,null,"GoToShopListings",null,null,-1,
                     UIButtonColor.ColorType.Purple,UIButtonColor.ColorType.Green,UIButtonColor.ColorType.Red,
                     0,Consumable.CostType.Diamonds,null);
 
@@ -1084,7 +1084,7 @@ public class GetDressed : PopUp
                 LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_BOYFRIEND_OPTION_GET"), 
                 null, 
                 MessageBox.IconType.None, 
-                false,(MonoBehaviour)this,null,"GoToBoyfriendCollection",null,null,-1,
+                false,this,null,"GoToBoyfriendCollection",null,null,-1,
                 UIButtonColor.ColorType.Purple,UIButtonColor.ColorType.Green,UIButtonColor.ColorType.Red,
                 0,Consumable.CostType.Diamonds,null);
         }
@@ -1097,7 +1097,7 @@ public class GetDressed : PopUp
                 LocalizationText.GetText("LIFESTYLE_EVENT_WARNING_FOLLOWERS_OPTION_GET"), 
                 null, 
                 MessageBox.IconType.None, 
-                false,(MonoBehaviour)this,null,"GoToSocial",null,null,-1,
+                false,this,null,"GoToSocial",null,null,-1,
                 UIButtonColor.ColorType.Purple,UIButtonColor.ColorType.Green,UIButtonColor.ColorType.Red,
                 0,Consumable.CostType.Diamonds,null);
         }
