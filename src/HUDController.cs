@@ -73,7 +73,7 @@ public class HUDController : MonoBehaviour
     public ProgressBarRange confidenceBarRange = new ProgressBarRange();
     public ProgressBarRange energyBarRange = new ProgressBarRange();
 
-    public int debugProgressBar = (int)-1;
+    public int debugProgressBar = -1;
 
     public UITogglePosition freemiumBarBasicModePosition;
 

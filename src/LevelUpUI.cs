@@ -97,7 +97,7 @@ public class LevelUpUI : PopUp
 		// First Update claims the singleton and hides the popup straight away.
 		if ( mInstance == null )
 		{
-			mInstance = this as LevelUpUI;
+			mInstance = this;
 			Hide();
 		}
 

@@ -116,7 +116,7 @@ public class UIEZInput : MonoBehaviour
 					oldText = text;
 					// Passes 2 for a password field and 1 otherwise. The keyboard spans the full
 					// screen width and is 50 high.
-					UnityOS_showKeyboard((isPassword)?2:1, text, maxLength, 0, 0, (int)Screen.width, 50);
+					UnityOS_showKeyboard((isPassword)?2:1, text, maxLength, 0, 0, Screen.width, 50);
 					mOpened = true;
 					Debug.Log("UnityOS_showKeyboard: " + (isPassword ? string.Empty : text));
 				}

@@ -51,7 +51,7 @@ public class UITutorialNextButton : MonoBehaviour
 					PlayerClothes.Instance.clothing.GetHairBITID(),
 					PlayerClothes.Instance.clothing.GetEyesBITID(),
 					PlayerClothes.Instance.clothing.GetLipsBITID(),
-					(string)PlayerStats.Instance.name
+					PlayerStats.Instance.name
 				);
 			}
 		}
