@@ -677,12 +677,12 @@ public class Casino : MonoBehaviour
 
 
 				topPrizeDisplayArea.SetActiveRecursively(true);
-				((Component)topPrizeInfo).gameObject.SetActiveRecursively(false);
+				topPrizeInfo.gameObject.SetActiveRecursively(false);
 
 				topPrizeDisplayName.Text = MergeItem.GetNameForBase(topPrize.baseType);
-				((Behaviour)topPrizeMerge).enabled = true;
+				topPrizeMerge.enabled = true;
 				topPrizeMerge.textureRect = MergeItem.GetRectForBase(MergeItem.TypesOfBases.RingStat40);
-				((Component)topPrizeMerge).transform.localScale = new Vector3(topPrizeMerge.textureRect.width * 1.5f, topPrizeMerge.textureRect.height * 1.5f, 1f);
+				topPrizeMerge.transform.localScale = new Vector3(topPrizeMerge.textureRect.width * 1.5f, topPrizeMerge.textureRect.height * 1.5f, 1f);
 			}
 			else
 			{
@@ -690,7 +690,7 @@ public class Casino : MonoBehaviour
 				
 				topPrizeDisplayName.Text = topPrize.GetClothingName();
 				topPrizeInfo.itemID = topPrize.itemID;
-				((Behaviour)topPrizeMerge).enabled = false;
+				topPrizeMerge.enabled = false;
 
 				topPrizeInfo.UpdateThumbnail();
 			}
@@ -1071,7 +1071,7 @@ public class Casino : MonoBehaviour
 			break;
 		case Prize.Type.Consumable:
 			UISprite consumableIcon = ConsumableDatabase.Instance.GetConsumable(mWonItem.itemID).icon;
-            ((Behaviour)origSprite).enabled = true;
+            origSprite.enabled = true;
 			origSprite.CopySprite(consumableIcon);
 			origSprite.gameObject.transform.rotation = consumableIcon.gameObject.transform.rotation;
 			origSprite.gameObject.transform.localPosition = new Vector3(0.035f,0,0);
@@ -1081,7 +1081,7 @@ public class Casino : MonoBehaviour
 			targetScale = new Vector3(consumableIcon.transform.localScale.x * targetScaleOrig.x, consumableIcon.transform.localScale.y * targetScaleOrig.y, 1f);
 			break;
 		case Prize.Type.Merge:
-            ((Behaviour)evoSprite).enabled = true;
+            evoSprite.enabled = true;
 			evoSprite.gameObject.transform.rotation = Quaternion.Euler(0,0,0);
 			origSprite.gameObject.transform.localPosition = new Vector3(0.035f,0,0);
 			
@@ -1103,7 +1103,7 @@ public class Casino : MonoBehaviour
 			break;
 		case Prize.Type.Pose:
 			UISprite poseIcon = ConsumableDatabase.Instance.GetConsumable(mWonItem.itemID).icon;
-            ((Behaviour)origSprite).enabled = true;
+            origSprite.enabled = true;
 			origSprite.CopySprite(poseIcon);
 			origSprite.gameObject.transform.rotation = poseIcon.gameObject.transform.rotation;
 			origSprite.gameObject.transform.localPosition = new Vector3(0.035f,0,0);
@@ -1121,8 +1121,8 @@ public class Casino : MonoBehaviour
 	public void EndVictoryAnimation() {
 		
 		animationDummyBase.SetActiveRecursively(false);
-        ((Behaviour)evoSprite).enabled = false;
-        ((Behaviour)origSprite).enabled = false;
+        evoSprite.enabled = false;
+        origSprite.enabled = false;
 		if (GlobalAudioListener.instance && mSoundSource) {
             mSoundSource.mute = false;
         }
@@ -1424,8 +1424,8 @@ public class Casino : MonoBehaviour
 					xpIcon.SetActiveRecursively(false);
 					diamondIcon.SetActiveRecursively(false);
 					consumableIcon.SetActiveRecursively(false);
-                    ((Behaviour)consumableIconSprite).enabled = false;
-                    ((Behaviour)mergeIconSprite).enabled = false;
+                    consumableIconSprite.enabled = false;
+                    mergeIconSprite.enabled = false;
 					mergeIcon.SetActiveRecursively(false);
 					clothingThumbnailObj.SetActiveRecursively(false);
 					
@@ -1436,9 +1436,9 @@ public class Casino : MonoBehaviour
 					coinIcon.SetActiveRecursively(false);
 					diamondIcon.SetActiveRecursively(false);
 					consumableIcon.SetActiveRecursively(false);
-                    ((Behaviour)consumableIconSprite).enabled = false;
+                    consumableIconSprite.enabled = false;
 					mergeIcon.SetActiveRecursively(false);
-                    ((Behaviour)mergeIconSprite).enabled = false;
+                    mergeIconSprite.enabled = false;
 					
 					clothingThumbnailObj.SetActiveRecursively(false);
 				
@@ -1449,8 +1449,8 @@ public class Casino : MonoBehaviour
                     xpIcon.SetActiveRecursively(false);
                     coinIcon.SetActiveRecursively(false);
                     diamondIcon.SetActiveRecursively(false);
-                    ((Behaviour)consumableIconSprite).enabled = true;
-                    ((Behaviour)mergeIconSprite).enabled = false;
+                    consumableIconSprite.enabled = true;
+                    mergeIconSprite.enabled = false;
                     mergeIcon.SetActiveRecursively(false);
 					
 					UISprite icon = ConsumableDatabase.Instance.GetConsumable(prize.itemID).icon;
@@ -1490,8 +1490,8 @@ public class Casino : MonoBehaviour
 					coinIcon.SetActiveRecursively(false);
 					diamondIcon.SetActiveRecursively(false);
 					consumableIcon.SetActiveRecursively(false);
-                    ((Behaviour)consumableIconSprite).enabled = false;
-                    ((Behaviour)mergeIconSprite).enabled = false;
+                    consumableIconSprite.enabled = false;
+                    mergeIconSprite.enabled = false;
 					mergeIcon.SetActiveRecursively(false);
 					
 					clothingThumbnailObj.SetActiveRecursively(true);
@@ -1507,8 +1507,8 @@ public class Casino : MonoBehaviour
 					coinIcon.SetActiveRecursively(false);
 					diamondIcon.SetActiveRecursively(false);
 					consumableIcon.SetActiveRecursively(false);
-                    ((Behaviour)consumableIconSprite).enabled = false;
-                    ((Behaviour)mergeIconSprite).enabled = true;
+                    consumableIconSprite.enabled = false;
+                    mergeIconSprite.enabled = true;
 
                     if (prize.isMergeBase)
                     {

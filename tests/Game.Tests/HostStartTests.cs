@@ -77,7 +77,7 @@ public class HostStartTests
 		CasinoTests.SpinUntilTheResultShows(casino);
 
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
-		Xunit.Assert.True(((Behaviour)casino.middleItem.consumableIconSprite).enabled);
+		Xunit.Assert.True(casino.middleItem.consumableIconSprite.enabled);
 		Xunit.Assert.Equal("Handful of diamonds", casino.middleItem.nameText.Text);
 	}
 
