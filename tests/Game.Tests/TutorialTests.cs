@@ -292,13 +292,19 @@ public class TutorialTests
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	[Fact]
-	public void TheShopTutorialAddsTheShopQuestAndOnceLevelTwoIsReachedShowsTheWayOut()
+	/// <summary>The shopping stage with the shop quest latched, as the dispatcher leaves it on entering a shop.</summary>
+	static void InAShopOnTheShoppingStage()
 	{
 		Start(PlayerStats.TutorialStage.Shopping);
 		MainCamera();
 		Player.Instance.gameObject.AddComponent<SetZDepthByHeight>(); // as the player prefab holds it
 		TutorialLoadingController.shopQuestId = 20; // latched by the dispatcher
+	}
+
+	[Fact]
+	public void TheShopTutorialAddsTheShopQuestAndOnceLevelTwoIsReachedShowsTheWayOut()
+	{
+		InAShopOnTheShoppingStage();
 		GameObject exit = new GameObject("_Arrow"); // the exit carpet
 		GameObject rack = new GameObject("Rack", typeof(TutorialClothingRackClick));
 		rack.GetComponent<TutorialClothingRackClick>().enabled = false;
@@ -321,10 +327,7 @@ public class TutorialTests
 	[Fact]
 	public void InAShopWithoutTheRackTheShopTutorialSparklesOnTheStore()
 	{
-		Start(PlayerStats.TutorialStage.Shopping);
-		MainCamera();
-		Player.Instance.gameObject.AddComponent<SetZDepthByHeight>(); // as the player prefab holds it
-		TutorialLoadingController.shopQuestId = 20; // latched by the dispatcher
+		InAShopOnTheShoppingStage();
 		TutorialStoreController store = null;
 		PlayerLoop.Build(() => (store = new GameObject("StoreTutorial").AddComponent<TutorialStoreController>()).storeView = View("Tests/StoreView", "TutorialArrow", "TutorialArrow2"));
 		PlayerLoop.Run(3);
