@@ -44,8 +44,6 @@ namespace JSONSharp.Values {
 					result.Add("\\r");
 				} else if(c == '"') {
 					result.Add("\\"+c);
-				} else if(c == ',') {
-					result.Add(c.ToString());
 				} else if(c == '/') {
 					result.Add("\\"+c);
 				} else if(c == '\\') {
