@@ -79,7 +79,7 @@ public class DownloadManager : MonoBehaviour
 		}
 		else
 		{
-			m_aryDownloads.Remove(downloadable);
+			m_aryDownloads[nIndex] = null;
 		}
 	}
 	
@@ -91,10 +91,9 @@ public class DownloadManager : MonoBehaviour
 		for(int index = 0; index < m_aryDownloads.Count; index++)
 		{
 			CDownload downloadable = (CDownload)m_aryDownloads[index];
-			if(downloadable.state == DownloadState.COMPLETE)
+			if(downloadable != null && downloadable.state == DownloadState.COMPLETE)
 			{
-				m_aryDownloads.Remove(downloadable);
-				index--;
+				m_aryDownloads[index] = null;
 			}
 		}
 	}
@@ -205,7 +204,7 @@ public class DownloadManager : MonoBehaviour
 		{
 			yield return null;
 		}
-		// finally remove download from the queue...
-		m_aryDownloads.Remove(download);
+		// finally remove download from the queue, leaving its slot so that the other indices stay...
+		m_aryDownloads[m_aryDownloads.IndexOf(download)] = null;
 	}
 }

@@ -94,4 +94,17 @@ public class DlcTests : IDisposable
 		Xunit.Assert.Empty(server.Requests);
 		Xunit.Assert.False(DLCDownloader.CanDownloadDLC);
 	}
+
+	[Fact]
+	public void TheDownloadManagerKeepsTheIndicesItGaveWhenOneDownloadIsRemoved()
+	{
+		TestGame.StartFresh();
+		DownloadManager manager = new GameObject("downloads").AddComponent<DownloadManager>();
+		int first = manager.addDownload("http://config.example/a.pack");
+		int second = manager.addDownload("http://config.example/b.pack");
+		manager.removeDownload(first);
+		manager.clearAllCompletedDownloads();
+		Xunit.Assert.Equal(DownloadManager.DownloadState.PENDING, manager.getDownloadState(second));
+		Xunit.Assert.Equal(0f, manager.getDownloadProgress(second));
+	}
 }
