@@ -143,11 +143,11 @@ public class MagazineRackManager : MonoBehaviour
 	{
 		Region reg = Region.None;
 		
-		// The loop keeps the last stocked index, so LeMarais wins over Montaigne, which wins over
-		// QuartierLatin.
+		// The loop keeps the last stocked rotating region, so LeMarais wins over Montaigne, which wins over
+		// QuartierLatin; Salon and Cafe have no scene of their own and are passed over.
 		for(int i = 0; i < stocked.Length; i++)
 		{
-			if(stocked[i])
+			if(stocked[i] && i != (int)Region.Salon && i != (int)Region.Cafe)
 				reg = (Region)i;
 		}
 		

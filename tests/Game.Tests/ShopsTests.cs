@@ -265,6 +265,14 @@ public class ShopsTests
 		Xunit.Assert.True(MagazineRackManager.Instance.GetStockData(MagazineRackManager.Region.LeMarais));
 	}
 
+	[Fact]
+	public void AQuestToSearchARackGoesToTheNextStockedDistrictOnceLeMaraisIsSearched()
+	{
+		Begin(scene: "LatinQuarter");
+		MagazineRackManager.Instance.RackSearched(MagazineRackManager.Region.LeMarais);
+		Xunit.Assert.Equal("Montaigne", MagazineRackManager.Instance.GetSceneWithStockedRack());
+	}
+
 	// A store door of the street, as the scene holds it: the lock with the open door and the locked one, each a Door to the store.
 	static DoorLock BuildDoor(string shopName)
 	{
