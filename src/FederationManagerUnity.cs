@@ -9,7 +9,7 @@ using System.Security.Cryptography;
 public static class FederationManagerUnity 
 {	
 	private const string PID = "YOUR_PRODUCT_ID";
-	private const string EVE_URL = "http://config.example:20001/config/"; 
+	private const string EVE_URL = "https://config.example:20001/config/"; 
 	
 	[DllImport("androidcore")]
 	private static extern IntPtr UnityOS_GetGGI();
