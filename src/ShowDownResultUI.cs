@@ -94,7 +94,7 @@ public class ShowDownResultUI : PopUp
 
 	public static void OnShowShowdownResult(bool isWin, string OpponentName)
 	{
-		string title = LocalizationText.GetText("UPDATE_3_FRIENDS_BATTLE_WIN_TITLE");
+		string title = LocalizationText.GetText(isWin ? "UPDATE_3_FRIENDS_BATTLE_WIN_TITLE" : "STYLEBATTLE_LOSE");
 		string description = null;
 		// Shown before the texts are set; both branches only hide one button set, so the other
 		// must already be active from the prefab.

@@ -292,6 +292,7 @@ public class PartiesTests
 		ShowDownResultUI.OnShowShowdownResult(false, "Zoe");
 		Xunit.Assert.Equal(coins + StyleBattle.cashReward, stats.coins);
 		Xunit.Assert.Equal("Zoe won this time.", ui.completionTextCompleted.Text);
+		Xunit.Assert.Equal("You lose!", ui.title1completed.Text);
 		Xunit.Assert.Equal(new[] { false, true }, new[] { ui.winButtons.active, ui.loseButtons.active });
 	}
 
