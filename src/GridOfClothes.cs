@@ -606,21 +606,22 @@ public partial class GridOfClothes : GridOfIcons
 	
 	static int SortAscending(ItemEntry a, ItemEntry b) {
 
+		int aSortValue = a.sortValue;
+		int bSortValue = b.sortValue;
 		if(a.item.m_IsEnableNewRibbon)
 		{
-			// Comparer with side effects: each call subtracts 1000 from the entry's stored
-			// sortValue, so an entry compared several times during one sort drops by 1000 every
-			// time. The list also holds a different value after sorting than before.
-			a.sortValue -= k_SortValueForDateTimeItems;
+			// New-ribbon entries compare 1000 lower, so they sort first; the stored sortValue is
+			// left as it is.
+			aSortValue -= k_SortValueForDateTimeItems;
 			
 		}
 		if(b.item.m_IsEnableNewRibbon)
 		{
-			b.sortValue -= k_SortValueForDateTimeItems;
+			bSortValue -= k_SortValueForDateTimeItems;
 		}
 
 
-		return a.sortValue.CompareTo(b.sortValue);
+		return aSortValue.CompareTo(bSortValue);
 	}
 	
 	static int SortDescending(ItemEntry a, ItemEntry b) {

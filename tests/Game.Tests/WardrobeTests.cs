@@ -363,6 +363,36 @@ public class WardrobeTests
 	}
 
 	[Fact]
+	public void ThePremiumStoresDressesTabListsTheNewOnesFirstEachCheapestFirst()
+	{
+		TestGame.StartFresh();
+		Database db = Database.Instance;
+		ClothingInfo.m_DateTimeItemListOfNewItems.AddRange(new[] { db.GetItem(6000).e_commerce_ID, db.GetItem(6002).e_commerce_ID });
+		db.UpdateDateTimeNewItems();
+		try
+		{
+			GridOfClothes grid = Grid(UISlidingTab.Tab.PremiumStore);
+			UIClothingTab dresses = Screen("Dresses", typeof(UIClothingTab)).GetComponent<UIClothingTab>();
+			dresses.tabID = UISlidingTab.Tab.PremiumStore;
+			dresses.page = GridOfClothes.Page.Clothes;
+			dresses.group = Item.Group.Dress;
+			dresses.price = UIItem.Price.Diamonds;
+			dresses.SendMessage("OnClick");
+			PlayerLoop.Run(3);
+			// The new dresses at 25 and 40 diamonds, then the one at 60; tiles fill down each column
+			List<UIItem> tiles = new List<UIItem>(grid.GetComponentsInChildren<UIItem>());
+			tiles.Sort((a, b) => a.transform.localPosition.x != b.transform.localPosition.x ? a.transform.localPosition.x.CompareTo(b.transform.localPosition.x) : b.transform.localPosition.y.CompareTo(a.transform.localPosition.y));
+			Xunit.Assert.Equal(new[] { 6002, 6000, 6001 }, tiles.ConvertAll(t => t.itemID).ToArray());
+		}
+		finally
+		{
+			ClothingInfo.m_DateTimeItemListOfNewItems.Clear();
+			db.UpdateDateTimeNewItems();
+		}
+		NoErrors();
+	}
+
+	[Fact]
 	public void LeavingThePremiumStoreWearsTheStartingClothesWithThePurchasesOnTop()
 	{
 		TestGame.StartFresh();
