@@ -675,17 +675,15 @@ public partial class GridOfClothes : GridOfIcons
 				newButtonColor.SetColor(UIButtonColor.ColorType.Green);
 			}
 
-            // Sort runs before the null check below, so a null list from GetWhatsNewList throws
-            // here before the fallback is reached.
             whatsNewList = ClothingInfo.Instance.GetWhatsNewList(PlayerStats.Instance.level);
 
-			// Sort the list here
-            	whatsNewList.Sort(new Comparison<ItemEntry>(CompareItemsByNewRibbon));
-            
 			if(whatsNewList == null)
 			{
 				whatsNewList = new List<ItemEntry>();
 			}
+			// Sort the list here
+            	whatsNewList.Sort(new Comparison<ItemEntry>(CompareItemsByNewRibbon));
+            
 		}else if(page == Page.Top10)
 		{
 			if(top10ButtonColor)
