@@ -715,8 +715,7 @@ public partial class GridOfClothes : GridOfIcons
 				allButtonColor.SetColor(UIButtonColor.ColorType.Green);
 			}
 			whatsNewList = ClothingInfo.Instance.GetOnSaleItems();
-			// Count is read before the null check further down, so a null sale list throws here.
-			if(whatsNewList.Count>0)
+			if(whatsNewList != null && whatsNewList.Count>0)
 			{
 				OfflinePricingManager.clothingSaleOn = true;
 			}
