@@ -147,21 +147,20 @@ public class NPCPopUp : MonoBehaviour
 		this.Close();
 	}
 	/// <summary>
-	/// Shows the pop-up for an NPC. A second tap on the same NPC does nothing, apart from clearing
-	/// the cached gift, battle and character data first. Those three are reset before that early
-	/// return.
+	/// Shows the pop-up for an NPC. A second tap on the same NPC does nothing, so the cached gift,
+	/// battle and character data are reset only after that early return.
 	/// </summary>
 	public void DisplayPopUp(GameObject npc)
 	{
-		NPCPopUp.mCurCharacter = null;
-		this.sentGiftInfo = null;
-		this.battleInfo = null;
 		// This check must come before Close, because Close clears mCurrentCharacter and the pop-up
 		// would then reopen on every tap.
 		if (this.mCurrentCharacter == npc)
 		{
 			return;
 		}
+		NPCPopUp.mCurCharacter = null;
+		this.sentGiftInfo = null;
+		this.battleInfo = null;
 		this.Close();
 		this.mActive = true;
 		this.PlaySound(this.popUpSoundString);

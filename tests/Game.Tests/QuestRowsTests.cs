@@ -131,6 +131,28 @@ public class QuestRowsTests
 	}
 
 	[Fact]
+	public void TappingTheShownFollowerAgainKeepsHerForTheShowdown()
+	{
+		PartiesTests.StartPastTutorial();
+		PartiesTests.BattleStreet(NPCClick.NPCType.Follower);
+		lock (CharacterLoadController.FollowerCharacterInfoLock)
+			CharacterLoadController.FollowerCharacterInfo["zoe"] = new CharacterInformation(null, "Zoe", 3) { UniqueName = "zoe", UId = "u1", Sns = SocialPlugin.SNS.FACEBOOK };
+		PlayerQuests.AddSocialNPCQuest();
+		QuestUIController.Instance.ShowQuest(PlayerQuests.Instance.GetQuest(75));
+		TestGame.TapButton(QuestUIController.Instance, "btnGoNow");
+		PartiesTests.RunUntilLoaded("LatinQuarter");
+		GameObject follower = GameObject.Find("RANDOMNPCGIRL_3");
+		follower.GetComponent<NPCClick>().stats.uniqueName = "zoe";
+
+		follower.SendMessage("EmulatedOnMouseTap");
+		follower.SendMessage("EmulatedOnMouseTap"); // the same follower again, her pop-up still open
+		NPCPopUp.Instance.SendMessage("ActionShowdownButton");
+		Xunit.Assert.Equal("StyleBattle with Follower", TutorialManager.Instance.CurrentTutorialStage());
+		Xunit.Assert.NotNull(StyleBattleManager.Instance.GetBattleInfo(SocialPlugin.SNS.FACEBOOK, "u1"));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheFriendsLeaderboardQuestsGoNowStartsItsTutorialWhichTheFriendsBoardRunsToItsEnd()
 	{
 		RunwayTests.StartOnline();
