@@ -211,8 +211,8 @@ public class TutorialCustomizationController : MonoBehaviour {
 					if ( boxCollider != null ) mCurrentSparkleParent = boxCollider.gameObject;
 					
 					SparkleManager.Instance.CreateSparkleFromScratch( mCurrentSparkleParent, SparkleManager.SparklePrefab.Button, mCurrentSparkleParent.transform, new Vector3( 0f, 0f, -5f ), Quaternion.AngleAxis(180f,Vector3.zero) , new Vector3 (1f, 1f, 1f) );
+					mSparklesCreated = true;
 				}
-				mSparklesCreated = true;
 			}
 		}
 		else

@@ -539,6 +539,21 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TheAvatarTutorialSparklesItsOkButtonOnceThePromptBeforeItCloses()
+	{
+		TestGame.StartFresh();
+		GameObject view = View("Tests/CustomizeView");
+		TutorialCustomizationController tutorial = null;
+		PlayerLoop.Build(() => (tutorial = new GameObject("CustomizeTutorial").AddComponent<TutorialCustomizationController>()).customizeView = view);
+		PlayerLoop.Run(3); // Louise's news alerts prompt is up first
+		((LouisePopUpUI)Object.FindObjectOfType(typeof(LouisePopUpUI))).btn1.SendMessage("OnClick");
+		Xunit.Assert.True(PlayerLoop.Run(() => Message() == LocalizationText.GetText("TUTORIAL_CUSTOMIZATION"), 100));
+		TutorialMessage shown = (TutorialMessage)Object.FindObjectOfType(typeof(TutorialMessage));
+		Xunit.Assert.NotNull(SparkleManager.Instance.FindSparkleInObject(shown.btnOkay.GetComponentInChildren<BoxCollider>().gameObject));
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheRecapScreenNamesThePlayerAndSparklesItsDoneButtonUntilItCloses()
 	{
 		Start(PlayerStats.TutorialStage.Completed);
