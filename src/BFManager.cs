@@ -887,11 +887,17 @@ public class BFManager : MonoBehaviour
             if (PlayerStats.Instance != null)
             {
                 // Confidence is spent only when the opponent and style battle are available; on
-                // failure the battle does not start and the warning is offered again later.
+                // failure the battle does not start, the rival is removed and the warning is
+                // offered again later.
                 if (PlayerStats.Instance.SpendConfidence(StyleBattle.Instance.styleBattleFlirtingCost) == false)
                 {
                     // not enough confidence to fight; wait until the player comes back
                     mbWaitingForConfidence = true;
+                    Destroy(mGirlOpponent);
+                    if (mWarningMsgs != null && mWarningMsgs.Count > 0)
+                    {
+                        mWarningMsgs.Pop();
+                    }
                     return;
                 }
             }

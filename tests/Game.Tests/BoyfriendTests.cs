@@ -275,6 +275,25 @@ public class BoyfriendTests
 	}
 
 	[Fact]
+	public void FightingTheRivalWithoutConfidenceLeavesNoRivalAndNoWarningBehind()
+	{
+		BFManager bf = StartOnTheStreet();
+		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
+		bf.AddHappiness(-0.85f);
+		PlayerLoop.Run(3);	// the rival girl's warning is up
+		PlayerStats.Instance.AddConfidence(-1000);
+
+		bf.SendMessage("OnClickFightForBoyfriend");
+		bf.SendMessage("RepeatBreakupWarning");	// the running-low panel's Not Now brings the warning back
+		bf.SendMessage("OnClickFightForBoyfriend");
+		PlayerLoop.Run(1);
+		Xunit.Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(NPCClick)), n => ((NPCClick)n).npcType == NPCClick.NPCType.StyleBattler);
+		object warnings = typeof(BFManager).GetField("mWarningMsgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bf);
+		Xunit.Assert.Empty((System.Collections.IEnumerable)warnings);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheCollectionMenuListsARowPerJobCategoryAndBackReturnsToThePurse()
 	{
 		BFManager bf = StartOnTheStreet();
