@@ -498,14 +498,16 @@ public partial class RandomEventsGenData
 			maleMax   -= 2;
 		}
 
-		while(!PlayerStats.Instance)
+		if(!PlayerStats.Instance)
 		{
-			// Wait, don't crash
+			// Nothing to base the NPCs on yet: generate none, don't crash
+			return;
 		}
 		
-		while(!PlayerClothes.Instance)
+		if(!PlayerClothes.Instance)
 		{
-			// Wait, don't crash
+			// Nothing to base the NPCs on yet: generate none, don't crash
+			return;
 		}
 
 		// Excludes femaleMax, so a 3,5 pair would give 3 or 4.

@@ -329,6 +329,17 @@ public class PartiesTests
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void GuestsAskedForBeforeThePlayersStatsExistAreNoneAndTheGameGoesOn()
+	{
+		StartOn("LatinQuarter");
+		UnityEngine.Object.DestroyImmediate(PlayerStats.Instance);
+		EventsManager.SocialEvent party = new EventsManager.SocialEvent();
+		var generating = System.Threading.Tasks.Task.Run(() => RandomEventsGenData.Instance.GenerateRandomNPCsEvent(party));
+		Xunit.Assert.True(generating.Wait(5000), "the generation never returned");
+		Xunit.Assert.Empty(party.randomNPCs);
+	}
+
 	/// <summary>What a street level holds for a style battle (scenes are not written): its environment and battle spot art,
 	/// path finding, the main camera, the battle object, the battle screen, the NPC popup and one NPC standing there.</summary>
 	internal static GameObject BattleStreet(NPCClick.NPCType type)
