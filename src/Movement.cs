@@ -37,9 +37,10 @@ public class Movement : MonoBehaviour
         // Example: with a distance of 1.4 and the default speed of 0.7, mDuration is 2 seconds.
         mDuration = (mTargetPos - mStartPos).magnitude / movementSpeed;
 
-        // A zero-length leg, for example a path node at the current spot, moves straight on to the
-        // next node. Without this, mDuration stays 0 and Update would never advance the path.
-        if (mUsePathfinding && PathFinding.Instance != null && mDuration == 0.0f)
+        // A zero-length leg, for example a path node at the current spot or a move to where the
+        // character stands, moves straight on to the next node or finishes. Without this, mDuration
+        // stays 0 and Update would never advance the path.
+        if (mDuration == 0.0f)
         {
             MoveAlongPath();
         }

@@ -137,6 +137,21 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void AMoveToWhereThePlayerStandsFinishesAtOnceWithOrWithoutPathFinding()
+	{
+		TestGame.StartFresh();
+		Movement walk = Player.Instance.GetComponent<Movement>();
+		bool? reached = null;
+		walk.MoveTo(Player.Instance.transform.position, false, r => reached = r);
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(reached);
+		reached = null;
+		walk.MoveTo(Player.Instance.transform.position, true, r => reached = r); // no path finding in this level
+		PlayerLoop.Run(2);
+		Xunit.Assert.True(reached);
+	}
+
+	[Fact]
 	public void TheCameraIsPushedBackInsideItsLowerAndUpperBounds()
 	{
 		TestGame.StartFresh();
