@@ -1424,7 +1424,11 @@ public class PlayerQuests : MonoBehaviour
                         break;
 					
 					case Task.TaskType.EnterRunwayCompetitionWithClothes:
-                        tempInfo += "EnterRunwayCompetition*";
+                        tempInfo += "EnterRunwayCompetitionWithClothes";
+                        foreach( int item in ((EnterRunwayCompetitionWithClothes)q.task).m_SpecifiedItems )
+                        {
+                            tempInfo += "*" + item;
+                        }
                         break;
 					
                     case Task.TaskType.VisitXFollowersBlog:
@@ -1655,6 +1659,10 @@ public class PlayerQuests : MonoBehaviour
 					qObj.gameObject.AddComponent( "EnterRunwayCompetitionWithClothes" );
 					quest.task = (EnterRunwayCompetitionWithClothes)qObj.GetComponent( "EnterRunwayCompetitionWithClothes" );
 					quest.task.complete = false;
+					for( int i = 12; i < qSplit.Length; i++ )
+					{
+						((EnterRunwayCompetitionWithClothes)quest.task).m_SpecifiedItems.Add( int.Parse( qSplit[i] ) );
+					}
 					break;
 				case "JudgeRunwayCompetition":
 					qObj.gameObject.AddComponent( "JudgeRunwayCompetition" );

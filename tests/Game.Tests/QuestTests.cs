@@ -80,6 +80,21 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void ARandomRunwayQuestWithClothesKeepsItsTypeAndClothesAcrossARestart()
+	{
+		PlayerQuests quests = StartCreated();
+		quests.enableViralizationRandomQuests = true;
+		Quest runway = RandomQuestOf(quests, Task.TaskType.EnterRunwayCompetitionWithClothes);
+		Xunit.Assert.NotNull(runway);
+		((EnterRunwayCompetitionWithClothes)runway.task).m_SpecifiedItems.Add(1000);
+
+		TestGame.Restart();
+		Task task = PlayerQuests.Instance.quests.Find(q => q.ID == runway.ID).task;
+		Xunit.Assert.Equal(Task.TaskType.EnterRunwayCompetitionWithClothes, task.taskType);
+		Xunit.Assert.Equal(new[] { 1000 }, ((EnterRunwayCompetitionWithClothes)task).m_SpecifiedItems);
+	}
+
+	[Fact]
 	public void ARandomQuestsCompleteNowButtonChargesADiamondAndCompletesItButWithoutOneChangesNothing()
 	{
 		PlayerQuests quests = StartCreated();
