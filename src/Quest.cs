@@ -391,10 +391,13 @@ public class Quest
                 if(nonRandomQuestGiverClothes != null && nonRandomQuestGiverClothes != "")
                 {
                     string[] stringList = nonRandomQuestGiverClothes.Split(new Char [] {','}, StringSplitOptions.RemoveEmptyEntries);
+                    // Otherwise the list is only created in GetNPCClothes, which runs after this.
+                    if(questGiverClothes == null)
+                    {
+                        questGiverClothes = new List<int>();
+                    }
                     foreach(string str in stringList)
                     {
-                        // This assumes questGiverClothes is not null; it is only created in
-                        // GetNPCClothes, which runs after this.
                         questGiverClothes.Add(Int32.Parse(str));
                     }
                     

@@ -95,6 +95,15 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void AQuestMadeInCodeWithItsGiversClothesStartsDressingHerInThem()
+	{
+		PlayerQuests quests = StartCreated();
+		Quest quest = new Quest { ID = 20, prefab = QuestDatabase.Instance.GetQuest(20).prefab, nonRandomQuestGiverClothes = "1000,2000" };
+		Xunit.Assert.Same(quest, quests.AddQuest(quest, false));
+		Xunit.Assert.Equal(new[] { 1000, 2000 }, quest.questGiverClothes);
+	}
+
+	[Fact]
 	public void ARandomQuestsCompleteNowButtonChargesADiamondAndCompletesItButWithoutOneChangesNothing()
 	{
 		PlayerQuests quests = StartCreated();
