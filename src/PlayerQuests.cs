@@ -384,10 +384,11 @@ public class PlayerQuests : MonoBehaviour
 		}
 		
 		// This is evaluated every frame. Once AddQuest(70) succeeds, the quest counts as active
-		// and the condition stops passing. QuestBarUI.Instance is not null-checked here.
+		// and the condition stops passing. It waits for the quest bar, which the quest is pushed to.
 		if ( PlayerStats.Instance &&                      // If the player stats exist
              PlayerStats.Instance.level > 5 &&            // And the player is at least level 6
              Instance &&                                  // And the quest manager exists
+             QuestBarUI.Instance &&                       // And the quest bar exists
              !Instance.isQuestActiveOrCompleted( 70 ) )   // And the IskandarjayaUnlocked Quest Is not picked or completed
 		{
 			QuestBarUI.Instance.PushQuest( Instance.AddQuest( 70, false ) );     // Push the quest.
@@ -2451,7 +2452,7 @@ public class PlayerQuests : MonoBehaviour
     #region initializing quests
     /// <summary>
     /// Level to quest ID. Level 6 grants 70, which Update also adds for any player above level 5
-    /// who lacks it.
+    /// who lacks it, once the quest bar exists.
     /// </summary>
     private void populateLevelUpQuests ()
     {

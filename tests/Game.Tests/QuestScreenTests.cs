@@ -102,6 +102,19 @@ public class QuestScreenTests
 	}
 
 	[Fact]
+	public void APlayerAboveLevelFiveWithoutTheLevelSixQuestGetsItOnTheBarOnceTheBarIsUp()
+	{
+		PlayerQuests quests = StartCreated();
+		typeof(PlayerStats).GetField("mLevelIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(PlayerStats.Instance, 5); // level 6
+		PlayerLoop.Run(3);
+		Xunit.Assert.Empty(PlayerLoop.Exceptions);
+		QuestBarUI bar = Bar();
+		PlayerLoop.Run(10);
+		Xunit.Assert.True(quests.IsQuestActive(70));
+		Xunit.Assert.NotNull(Icon(bar, 70));
+	}
+
+	[Fact]
 	public void TheMissionScreenOpensOnlyOnceAndNeverForRandomQuests()
 	{
 		PlayerQuests quests = StartCreated();
