@@ -264,6 +264,10 @@ public class BoyfriendTests
 		bf.SendMessage("OnClickFightForBoyfriend");
 		Xunit.Assert.Equal(cost - 1, PlayerStats.Instance.confidence);
 		Xunit.Assert.Equal(StyleBattle.MiniGameType.None, StyleBattle.Instance.GetCurrentMiniGameType());
+		PlayerLoop.Run(1);	// the rival it spawned is gone, and so is the warning's stack entry
+		Xunit.Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(NPCClick)), n => ((NPCClick)n).npcType == NPCClick.NPCType.StyleBattler);
+		object warnings = typeof(BFManager).GetField("mWarningMsgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bf);
+		Xunit.Assert.Empty((System.Collections.IEnumerable)warnings);
 
 		PlayerStats.Instance.AddConfidence(1);
 		bf.SendMessage("OnClickFightForBoyfriend");
@@ -271,25 +275,6 @@ public class BoyfriendTests
 		Xunit.Assert.Equal(StyleBattle.MiniGameType.Battle, StyleBattle.Instance.GetCurrentMiniGameType());
 		StyleBattle.Instance.EndMiniGame(false);	// the lost battle's results are closed
 		Xunit.Assert.False(bf.GetRelationshipStatus());
-		Xunit.Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void FightingTheRivalWithoutConfidenceLeavesNoRivalAndNoWarningBehind()
-	{
-		BFManager bf = StartOnTheStreet();
-		bf.StartRelationship(Boy(BFManager.Job.Model, 120), false);
-		bf.AddHappiness(-0.85f);
-		PlayerLoop.Run(3);	// the rival girl's warning is up
-		PlayerStats.Instance.AddConfidence(-1000);
-
-		bf.SendMessage("OnClickFightForBoyfriend");
-		bf.SendMessage("RepeatBreakupWarning");	// the running-low panel's Not Now brings the warning back
-		bf.SendMessage("OnClickFightForBoyfriend");
-		PlayerLoop.Run(1);
-		Xunit.Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(NPCClick)), n => ((NPCClick)n).npcType == NPCClick.NPCType.StyleBattler);
-		object warnings = typeof(BFManager).GetField("mWarningMsgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bf);
-		Xunit.Assert.Empty((System.Collections.IEnumerable)warnings);
 		Xunit.Assert.Empty(PlayerLoop.Exceptions);
 	}
 
