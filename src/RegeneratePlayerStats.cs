@@ -374,6 +374,12 @@ public class RegeneratePlayerStats : MonoBehaviour
             }
         }
 
+        // Energy and confidence units wait, unpaid, until PlayerStats exists.
+        if (!stats)
+        {
+            return;
+        }
+
         float energyDelta = 0.0f;
         energyRegen.Update(ref energyDelta);
         if (energyDelta != 0.0f)
