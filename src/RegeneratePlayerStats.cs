@@ -264,13 +264,14 @@ public class RegeneratePlayerStats : MonoBehaviour
     }
 
     /// <summary>
-    /// A second copy returns before creating its stats, so only the first instance holds
-    /// regenerators.
+    /// A second copy removes itself, as a second PlayerStats does, so only the first instance
+    /// holds regenerators.
     /// </summary>
     private void Awake()
     {
         if (sInstance != null)
         {
+            DestroyImmediate(this);
             return;
         }
 

@@ -243,9 +243,12 @@ public class StatsTests
 		{
 			PlayerStats ps = StartNamedPlayer();
 			ps.SpendEnergy(10);
+			// A level scene that holds its own copy of the player: the copy steps aside for the first one.
+			new GameObject("Player", typeof(PlayerStats), typeof(RegeneratePlayerStats));
 			Tools.AddFakeHours(5.1f / 60);
 			PlayerLoop.Run(2);
 			Xunit.Assert.Equal(11, ps.energy);
+			Xunit.Assert.Empty(PlayerLoop.Exceptions);
 
 			// The next start (a new process, without the fake hours) finds the next unit due 12 minutes ago: units fell due at +0, +5 and +10, and the next is at +15.
 			Profile.onAboutToSave += pro =>
