@@ -562,9 +562,13 @@ public class GameEventTracker : MonoBehaviour
 	/// Creates a new dat file
 	/// </summary>
 	public void SaveAllEvents() {
-		// Deletes only the merged file; events are copied into saveQueueEvents and nothing here
-		// writes them to disk.
+		// The merged events stored on disk are first read back into the merged queue, so the new
+		// file holds them along with a copy of every queued event.
 		if (saveEvents) {
+			if (mBatchedQueuedGameEvents.Count > 0) {
+				WriteEvents(mBatchedQueuedGameEvents, true);
+			}
+			LoadBatchableEvents();
 			if (File.Exists(mFilePath)) {
 				File.Delete(mFilePath);
 			}
@@ -577,6 +581,14 @@ public class GameEventTracker : MonoBehaviour
 			// Save Queued Events
 			SaveEvents(mQueuedGameEvents);
 			SaveEvents(mBatchedQueuedGameEvents);
+
+			// Every queued event is on disk now, so the queues start empty and none is written or
+			// sent twice.
+			WriteEvents(saveQueueEvents, true);
+			saveQueueEvents.Clear();
+			mGameEventBatches.Clear();
+			mQueuedGameEvents.Clear();
+			mBatchedQueuedGameEvents.Clear();
 		}
 	}
 
