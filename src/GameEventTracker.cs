@@ -638,9 +638,8 @@ public class GameEventTracker : MonoBehaviour
 			if (!File.Exists(newFilePath)) {
 				stream = File.Create(filePathOC);
 			} else {
-				// A temp file left behind by an earlier failure makes this copy throw, and every
-				// later write then fails the same way.
-				File.Copy(newFilePath, filePathOC);
+				// A temp file left behind by an earlier failure is overwritten.
+				File.Copy(newFilePath, filePathOC, true);
 				stream = File.Open(filePathOC, FileMode.Append);
 			}
 			

@@ -204,12 +204,16 @@ public class PlatformTests
 		tracker.ForceSend();
 		Xunit.Assert.True(Wait(() => server.Batches.Length > 0 && File.Exists(Application.persistentDataPath + "/EventsQueued")));
 
+		// A write that an earlier run left unfinished does not stop the next event being saved.
+		File.WriteAllText(Application.persistentDataPath + "/EventsQueuedtmp", "");
+		tracker.RegisterEvent("Rate the Game", 16230, 4);
 		server.Refuse = false;
 		tracker.ForceSend();
 		Xunit.Assert.True(Wait(() => server.Batches.Length > 1));
 		var rated = server.Events.Where(e => e["type"] == "4").ToArray();
-		Xunit.Assert.Equal(2, rated.Length);
+		Xunit.Assert.Equal(3, rated.Length);
 		Xunit.Assert.Equal(rated[0]["token"], rated[1]["token"]);
+		Xunit.Assert.Equal("16230", rated[2]["data.action"]);
 	}
 
 	[Fact]
